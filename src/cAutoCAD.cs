@@ -1,5 +1,5 @@
 using System;
-using GarraVo.CEnumerator;
+using static GarraVo.CEnumerator;
 using System.IO;
 using System.Collections.Generic;
 using System.Data;

@@ -211,9 +211,9 @@ namespace GarraVo
         /// This loads the genealogy tree for navigation, leaving out hidden nodes and objects 2, 8,
         /// 17 and 26.
         /// </summary>
-        private Shared.CEnumerator.ReturnCode GetTreeListData(ref DataSet oDs)
+        private CEnumerator.ReturnCode GetTreeListData(ref DataSet oDs)
         {
-            Shared.CEnumerator.ReturnCode oReturnCode = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode oReturnCode = CEnumerator.ReturnCode.Failure;
             StringBuilder sbSQL = null;
             try
             {
@@ -235,12 +235,12 @@ namespace GarraVo
 
                 iRet = oTools.GetData(oTools.Native, sbQueryString, ref oDs, ref sError);
 
-                if (iRet == 1) return Shared.CEnumerator.ReturnCode.Success;
+                if (iRet == 1) return CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
 
             }
             finally
@@ -260,7 +260,7 @@ namespace GarraVo
         /// bSecurity is set only when the file and document ids both resolve. Otherwise it keeps
         /// the caller's value, and the return code is whatever GetRevitFileInfo gave.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode IsCheckoutPermissionExists(string filePath, ref bool bSecurity, ref string sErr)
+        public CEnumerator.ReturnCode IsCheckoutPermissionExists(string filePath, ref bool bSecurity, ref string sErr)
         {
             int iFileId = -1;
             string sLocalFilePath = string.Empty;
@@ -268,20 +268,20 @@ namespace GarraVo
             int iOrderId = -1;
             int iIsCentralFile = 0;
             string sCreatedBy = string.Empty;
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             WSecurity.CSecurity oWSecurity = null;
             int iGenoKey = -1;
 
             try
             {
                 iRet = GetRevitFileInfo(filePath, ref iIsCentralFile, ref sLocalFilePath, ref iDocId, ref iFileId, ref sCreatedBy, ref iGenoKey, ref sErr);
-                if (iRet == Shared.CEnumerator.ReturnCode.Success && !iDocId.Equals(-1) && !iFileId.Equals(-1))
+                if (iRet == CEnumerator.ReturnCode.Success && !iDocId.Equals(-1) && !iFileId.Equals(-1))
                 {
                     if (oWSecurity == null) oWSecurity = new WSecurity.CSecurity(ref oTools);
                     // This asks for the CreateCheckOut right on the document. A false result is
                     // not an error, and sErr may be empty.
                     bSecurity = oWSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOCUMENT, iDocId, oTools.LoginName, WSecurity.CSecurity.SecurityAccess.CreateCheckOut, ref sErr);
-                    iRet = Shared.CEnumerator.ReturnCode.Success;
+                    iRet = CEnumerator.ReturnCode.Success;
                 }
                 return iRet;
             }
@@ -304,7 +304,7 @@ namespace GarraVo
         /// machine. Later lookups find the copy from either path. A new SL_NO is drawn from
         /// SYS_COUNTERS for each call, so repeated copies add rows rather than replace them.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode UpdateRevitRecentFileInfo(int iFileID, string sCentralFilePath, string sLocalFilePath)
+        public CEnumerator.ReturnCode UpdateRevitRecentFileInfo(int iFileID, string sCentralFilePath, string sLocalFilePath)
         {
             string sStatusMsg = string.Empty;
             string Date = string.Empty;
@@ -345,13 +345,13 @@ namespace GarraVo
 
                 if (iRet < 0) throw new System.Exception(sStatusMsg);
 
-                return Shared.CEnumerator.ReturnCode.Success;
+                return CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
             {
                 sStatusMsg = ex.Message;
                 WriteLog(ex.StackTrace, "UpdateRevitRecentFileInfo", "CDocLibrary", "WA_DocLib");
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
 
             }
             finally
@@ -366,7 +366,7 @@ namespace GarraVo
         /// Allow when ALLOW_ACCESS is positive or the saver is the creator, Deny otherwise.
         /// NotFound means the user has no row for the file. Only the first row is read.
         /// </summary>
-        public Shared.CEnumerator.UserAccess CheckUserAccess(string sUserName, int iFileId, string sCreatdeBy)
+        public CEnumerator.UserAccess CheckUserAccess(string sUserName, int iFileId, string sCreatdeBy)
         {
             string sError = string.Empty;
             int iRet = -1;
@@ -374,7 +374,7 @@ namespace GarraVo
             string[] oSqlCmd = new string[1];
             string sSavedBy = string.Empty;
             DataSet oDsSetting = new DataSet();
-            Shared.CEnumerator.UserAccess eUserAccess = Shared.CEnumerator.UserAccess.Deny;
+            CEnumerator.UserAccess eUserAccess = CEnumerator.UserAccess.Deny;
 
             try
             {
@@ -388,7 +388,7 @@ namespace GarraVo
                     sSavedBy = oDsSetting.Tables[0].Rows[0]["SAVED_BY"].ToString();
                     if (blockAccess > 0)
                     {
-                        eUserAccess = Shared.CEnumerator.UserAccess.Allow;
+                        eUserAccess = CEnumerator.UserAccess.Allow;
 
                     }
                     else
@@ -397,24 +397,24 @@ namespace GarraVo
                         // spacing differences deny access.
                         if (sSavedBy.Equals(sCreatdeBy))
                         {
-                            eUserAccess = Shared.CEnumerator.UserAccess.Allow;
+                            eUserAccess = CEnumerator.UserAccess.Allow;
                         }
                         else
                         {
-                            eUserAccess = Shared.CEnumerator.UserAccess.Deny;
+                            eUserAccess = CEnumerator.UserAccess.Deny;
                         }
                     }
                 }
 
                 else
                 {
-                    eUserAccess = Shared.CEnumerator.UserAccess.NotFound;
+                    eUserAccess = CEnumerator.UserAccess.NotFound;
 
                 }
             }
             catch (Exception ex)
             {
-                eUserAccess = Shared.CEnumerator.UserAccess.Deny;
+                eUserAccess = CEnumerator.UserAccess.Deny;
                 MessageBox.Show(ex.Message, ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
             }
@@ -429,7 +429,7 @@ namespace GarraVo
         /// when a non-shared path was given and no newer record exists. Failure is reported as a
         /// return code with sErr set; it never throws.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode GetRevitFileInfo(string filePath, ref int isCentralFile,
+        public CEnumerator.ReturnCode GetRevitFileInfo(string filePath, ref int isCentralFile,
             ref string localFilePath, ref int iDocId, ref int fileID, ref string sCreatedBy, ref int iOrderId, ref string sErr)
         {
             sErr = string.Empty;
@@ -447,12 +447,12 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
                 if (!oCnnetion.IsLogIn(ref sErr))
                 {
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
                 oFileManager = new FileManager.FileManager(ref oTools);
@@ -552,13 +552,13 @@ namespace GarraVo
                     localFilePath = oDsRevitInfo.Tables[0].Rows[0]["LOCAL_FILE_PATH"].ToString();
                 }
 
-                return Shared.CEnumerator.ReturnCode.Success;
+                return CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
             {
                 sErr = ex.Message;
                 WriteLog(ex.StackTrace, "GetRevitFileInfo", "CDocLibrary", "WA_DocLib");
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
 
             }
             finally
@@ -829,7 +829,7 @@ namespace GarraVo
         /// rather than by central path. It fails with "not been checked out" when there is no
         /// record. machineName returns this machine's name.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode GetRevitFileInfoForUndoCheckout(string filePath, ref int isCentralFile, ref string localFilePath, ref string sSavedy
+        public CEnumerator.ReturnCode GetRevitFileInfoForUndoCheckout(string filePath, ref int isCentralFile, ref string localFilePath, ref string sSavedy
             , ref int iDocId, ref int fileID, ref string machineName, ref string sErr)
         {
             int iRet = -1;
@@ -909,15 +909,15 @@ namespace GarraVo
                 }
                 else
                 {
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
-                return Shared.CEnumerator.ReturnCode.Success;
+                return CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
             {
                 sErr = ex.Message;
                 WriteLog(ex.StackTrace, "GetRevitFileInfo", "CDocLibrary", "WA_DocLib");
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
 
             }
             finally
@@ -953,7 +953,7 @@ namespace GarraVo
         /// recent-file row matching file, path, user and machine. Rows for other users or machines
         /// stay. If the file does not exist on disk, nothing changes and Success is returned.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode UndoCheckout(string sUsername, int fileID, string filePath, string sMachineName, ref string sErr)
+        public CEnumerator.ReturnCode UndoCheckout(string sUsername, int fileID, string filePath, string sMachineName, ref string sErr)
         {
 
             string[] oCommand = null;
@@ -1010,22 +1010,22 @@ namespace GarraVo
 
                         if (oTools.ExecuteSQL(oTools.Native, oCommand, ref SQLRet, ref sErr) < 0)
                         {
-                            return Shared.CEnumerator.ReturnCode.Failure;
+                            return CEnumerator.ReturnCode.Failure;
                         }
 
-                        return Shared.CEnumerator.ReturnCode.Success;
+                        return CEnumerator.ReturnCode.Success;
                     }
                 }
                 else
                 {
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
             }
             catch (Exception ex)
             {
                 sErr = ex.Message;
                 WriteLog(ex.StackTrace, "GetRevitFileInfo", "CDocLibrary", "WA_DocLib");
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
 
             }
             finally
@@ -1033,7 +1033,7 @@ namespace GarraVo
                 oAcad = null;
             }
 
-            return Shared.CEnumerator.ReturnCode.Success;
+            return CEnumerator.ReturnCode.Success;
         }
 
         /// <summary>
@@ -1075,7 +1075,7 @@ namespace GarraVo
         /// </summary>
         public int Collaborate(string filePath, string userName, ref string rsErr)
         {
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             rsErr = string.Empty;
             DataSet oSSWDSetting = new DataSet();
             int iRetVal = -1;
@@ -1116,12 +1116,12 @@ namespace GarraVo
                         // to the shared form, which the permission check and the copy use.
                         oAcad.replaceDriveLetterWithSharedPath(ref filePath, ref rsErr);
 
-                        if (iRet == Shared.CEnumerator.ReturnCode.Success)
+                        if (iRet == CEnumerator.ReturnCode.Success)
                         {
 
                             if (isCentralFile.Equals(1))
                             {
-                                if (IsCheckoutPermissionExists(filePath, ref bSecurity, ref rsErr) == Shared.CEnumerator.ReturnCode.Failure) throw new Exception(rsErr);
+                                if (IsCheckoutPermissionExists(filePath, ref bSecurity, ref rsErr) == CEnumerator.ReturnCode.Failure) throw new Exception(rsErr);
                                 if (bSecurity.Equals(false))
                                 {
                                     if (!string.IsNullOrWhiteSpace(rsErr)) throw new Exception(rsErr);
@@ -1132,7 +1132,7 @@ namespace GarraVo
                                     if (!File.Exists(localFilePath))
                                     {
                                         string path = Environment.MachineName.ToString();
-                                        if (UndoCheckout(userName, iFileId, filePath, path, ref rsErr) == Shared.CEnumerator.ReturnCode.Failure)
+                                        if (UndoCheckout(userName, iFileId, filePath, path, ref rsErr) == CEnumerator.ReturnCode.Failure)
                                         {
                                             throw new Exception(rsErr);
                                         }
@@ -1290,10 +1290,10 @@ namespace GarraVo
 
 
 
-        public Shared.CEnumerator.ReturnCode GetSaveAsPathAndMetaData(ref int iFileId, ref string filePath, ref DataSet oDsFileInfo, ref bool bWrenchDoc, bool bCentralFile
+        public CEnumerator.ReturnCode GetSaveAsPathAndMetaData(ref int iFileId, ref string filePath, ref DataSet oDsFileInfo, ref bool bWrenchDoc, bool bCentralFile
             , ref string sErr, int RDoc_Type, string RevitLocalPath)
         {
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             frmAddCentralFile oFrmAddCentralfile = null;
 
             string machine_name = string.Empty;
@@ -1306,12 +1306,12 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
                 if (!oCnnetion.IsLogIn(ref sErr))
                 {
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
 
@@ -1330,11 +1330,11 @@ namespace GarraVo
                 filePath = oFrmAddCentralfile.filePath;
                 oDsFileInfo = oFrmAddCentralfile.oDsDocMetaData;
                 bWrenchDoc = oFrmAddCentralfile.bWrenchDoc;
-                iRet = Shared.CEnumerator.ReturnCode.Success;
+                iRet = CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
             {
-                iRet = Shared.CEnumerator.ReturnCode.Failure;
+                iRet = CEnumerator.ReturnCode.Failure;
                 sErr = ex.Message;
                 WriteLog(ex.StackTrace, "GetSaveAsPathAndMetaData", "CDocLibrary", "WA_DocLib");
             }
@@ -1349,9 +1349,9 @@ namespace GarraVo
 
         }
 
-        public Shared.CEnumerator.ReturnCode SaveRevitFile(ref string fileSavedPath, ref string sErr)
+        public CEnumerator.ReturnCode SaveRevitFile(ref string fileSavedPath, ref string sErr)
         {
-            Shared.CEnumerator.ReturnCode iRet1 = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet1 = CEnumerator.ReturnCode.Failure;
             cAutoCAD oAcad = null;
             int iRetVal = -1;
             string sDirectoryPath = string.Empty;
@@ -1360,7 +1360,7 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 oAcad = new cAutoCAD(ref oTools);
                 oAcad.replaceDriveLetterWithSharedPath(ref fileSavedPath, ref sErr);
@@ -1372,28 +1372,28 @@ namespace GarraVo
                     iRetVal = ApplyWindowsSecurityToDirectory(sDirectoryPath, 4, System.Security.AccessControl.AccessControlType.Allow, ref sErr);
                     if (iRetVal < 0)
                     {
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
                     if (File.Exists(fileSavedPath)) File.SetAttributes(fileSavedPath, System.IO.FileAttributes.Normal);
-                    iRet1 = Shared.CEnumerator.ReturnCode.Success;
+                    iRet1 = CEnumerator.ReturnCode.Success;
                 }
                 else
                 {
                     sErr = string.Format("Directory ({0}) does not exists.", sDirectoryPath);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
             }
             catch (Exception ex)
             {
                 sErr = ex.Message;
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
             }
 
             return iRet1;
         }
 
-        public Shared.CEnumerator.ReturnCode UpdateFileInfo(int iDocID, string sLoginName, string fileSavedPath, bool bCentralFile, ref string sErr)
+        public CEnumerator.ReturnCode UpdateFileInfo(int iDocID, string sLoginName, string fileSavedPath, bool bCentralFile, ref string sErr)
         {
 
             string[] sqlCmd = new string[2];
@@ -1407,7 +1407,7 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
 
@@ -1428,14 +1428,14 @@ namespace GarraVo
                 sqlCmd[1] = string.Format("UPDATE DOC_INFO SET FILE_ID = {0} WHERE IDOC_ID = {1}", iNextId, iDocID);
 
                 if (oTools.ExecuteSQL(oTools.Native, sqlCmd, ref oRetStat, ref sErr) < 0) throw new System.Exception(sErr);
-                return Shared.CEnumerator.ReturnCode.Success;
+                return CEnumerator.ReturnCode.Success;
 
             }
             catch (Exception ex)
             {
                 sErr = ex.Message;
                 WriteLog(ex.ToString(), "UpdateFileInfo", "CDocLibrary", "WA_DocLib");
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1450,11 +1450,11 @@ namespace GarraVo
         /// resource on its order with project security, and it is routed to the user in the
         /// workflow. Failing the project check returns the initial Failure without any message.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode OpenFromRevit(string filePath, string sLastPath, ref string sErr)
+        public CEnumerator.ReturnCode OpenFromRevit(string filePath, string sLastPath, ref string sErr)
         {
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             OpenFileDialog ofd = null;
-            Shared.CEnumerator.ReturnCode isFileExists = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode isFileExists = CEnumerator.ReturnCode.Failure;
             int iDocId = 0;
             int isCentralFile = -1;
             int iFileId = 0;
@@ -1470,7 +1470,7 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
                 ofd = new OpenFileDialog();
@@ -1490,13 +1490,13 @@ namespace GarraVo
                     sLastPath = Path.GetDirectoryName(filePath);
                     if (!oCnnetion.IsLogIn(ref sErr))
                     {
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
 
                     isFileExists = GetRevitFileInfo(filePath, ref isCentralFile, ref localFilePath, ref iDocId, ref iFileId
                     , ref sCreatedBy, ref iOrderId, ref sErr);
 
-                    if (isFileExists == Shared.CEnumerator.ReturnCode.Success)
+                    if (isFileExists == CEnumerator.ReturnCode.Success)
                     {
                         if (CheckProjectSecurity(ref bProjSecurity, iOrderId, ref sErr) == 1)
                         {
@@ -1505,14 +1505,14 @@ namespace GarraVo
                             if (iRet1 <= 0 || !string.IsNullOrWhiteSpace(sErr))
                             {
                                 WriteLog_RevitVersion(" Not in workspace ");
-                                return Shared.CEnumerator.ReturnCode.Failure;
+                                return CEnumerator.ReturnCode.Failure;
                             }
-                            if (OpenRevitFile(iFileId, filePath, ref localFilePath, isCentralFile, ref sErr) == Shared.CEnumerator.ReturnCode.Success) return Shared.CEnumerator.ReturnCode.Success;
+                            if (OpenRevitFile(iFileId, filePath, ref localFilePath, isCentralFile, ref sErr) == CEnumerator.ReturnCode.Success) return CEnumerator.ReturnCode.Success;
                         }
                         
 
                     }
-                    else return Shared.CEnumerator.ReturnCode.Failure;
+                    else return CEnumerator.ReturnCode.Failure;
 
 
                 }
@@ -1521,16 +1521,16 @@ namespace GarraVo
             catch (Exception ex)
             {
                 sErr = ex.Message;
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
             }
             return iRet;
         }
 
-        public Shared.CEnumerator.ReturnCode OpenCheckoutFromRevit(ref string filePath, string sLastPath, ref string rCentralFilePath, ref string rLocalFilePath, ref string sErr)
+        public CEnumerator.ReturnCode OpenCheckoutFromRevit(ref string filePath, string sLastPath, ref string rCentralFilePath, ref string rLocalFilePath, ref string sErr)
         {
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             OpenFileDialog ofd = null;
-            Shared.CEnumerator.ReturnCode isFileExists = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode isFileExists = CEnumerator.ReturnCode.Failure;
             int iDocId = 0;
             int isCentralFile = -1;
             int iFileId = 0;
@@ -1544,12 +1544,12 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
                 if (!oCnnetion.IsLogIn(ref sErr))
                 {
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
                 ofd = new OpenFileDialog();
@@ -1572,26 +1572,26 @@ namespace GarraVo
                     isFileExists = GetRevitFileInfo(filePath, ref isCentralFile, ref localFilePath, ref iDocId, ref iFileId
                     , ref sCreatedBy, ref iOrderId, ref sErr);
 
-                    if (isFileExists == Shared.CEnumerator.ReturnCode.Success)
+                    if (isFileExists == CEnumerator.ReturnCode.Success)
                     {
                         // iGenoKey stays at -1 here, so the genealogy query matches on that key.
                         if (CheckProjectAndGenealogySecurity(ref bProjSecurity, iOrderId, iGenoKey, iDocId, ref sErr) == 1)
                         {
 
-                            if (OpenRevitFile(iFileId, filePath, ref localFilePath, isCentralFile, ref sErr) == Shared.CEnumerator.ReturnCode.Success)
+                            if (OpenRevitFile(iFileId, filePath, ref localFilePath, isCentralFile, ref sErr) == CEnumerator.ReturnCode.Success)
                             {
                                 // After a successful open, filePath and rLocalFilePath both point
                                 // at the local copy, while rCentralFilePath keeps the chosen file.
                                 filePath = localFilePath;
                                 rLocalFilePath = localFilePath;
-                                return Shared.CEnumerator.ReturnCode.Success;
+                                return CEnumerator.ReturnCode.Success;
                             }
 
                         }
-                        else return Shared.CEnumerator.ReturnCode.Failure;
+                        else return CEnumerator.ReturnCode.Failure;
 
                     }
-                    else return Shared.CEnumerator.ReturnCode.Failure;
+                    else return CEnumerator.ReturnCode.Failure;
 
 
                 }
@@ -1600,12 +1600,12 @@ namespace GarraVo
             catch (Exception ex)
             {
                 sErr = ex.Message;
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
             }
             return iRet;
         }
         //Revit open 
-        private Shared.CEnumerator.ReturnCode OpenRevitFile(int iFileId, string filePath, ref string localFilePath, int isCentralFile, ref string sErr)
+        private CEnumerator.ReturnCode OpenRevitFile(int iFileId, string filePath, ref string localFilePath, int isCentralFile, ref string sErr)
         {
             string LocalFilePath = string.Empty;
             string sErrMsg = string.Empty;
@@ -1643,14 +1643,14 @@ namespace GarraVo
                                     {
                                     }
 
-                                    if (IsCheckoutPermissionExists(filePath, ref bForCheckout, ref sErrMsg) == Shared.CEnumerator.ReturnCode.Failure) throw new Exception(sErrMsg);
+                                    if (IsCheckoutPermissionExists(filePath, ref bForCheckout, ref sErrMsg) == CEnumerator.ReturnCode.Failure) throw new Exception(sErrMsg);
                                     if (bForCheckout.Equals(false))
                                     {
                                         if (!string.IsNullOrWhiteSpace(sErrMsg)) throw new Exception(sErrMsg);
                                         throw new Exception("You do not have edit permission for the current document.");
                                     }
 
-                                    if (CreateLocalCopy(iFileId, filePath, ref localFilePath, ref sErr) == Shared.CEnumerator.ReturnCode.Failure) throw new Exception(sErr);
+                                    if (CreateLocalCopy(iFileId, filePath, ref localFilePath, ref sErr) == CEnumerator.ReturnCode.Failure) throw new Exception(sErr);
 
 
                                 }
@@ -1663,7 +1663,7 @@ namespace GarraVo
                             }
                             else
                             {
-                                if (IsCheckoutPermissionExists(filePath, ref bForCheckout, ref sErrMsg) == Shared.CEnumerator.ReturnCode.Failure) throw new Exception(sErrMsg);
+                                if (IsCheckoutPermissionExists(filePath, ref bForCheckout, ref sErrMsg) == CEnumerator.ReturnCode.Failure) throw new Exception(sErrMsg);
                                 if (bForCheckout.Equals(false))
                                 {
                                     if (!string.IsNullOrWhiteSpace(sErrMsg)) throw new Exception(sErrMsg);
@@ -1672,7 +1672,7 @@ namespace GarraVo
 
                                 if (MessageBox.Show("Do you want to save it locally?", "Wrench Enterprise", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                                 {
-                                    if (CreateLocalCopy(iFileId, filePath, ref localFilePath, ref sErr) == Shared.CEnumerator.ReturnCode.Failure) throw new Exception(sErr);
+                                    if (CreateLocalCopy(iFileId, filePath, ref localFilePath, ref sErr) == CEnumerator.ReturnCode.Failure) throw new Exception(sErr);
                                 }
                                 else
                                 {
@@ -1682,25 +1682,25 @@ namespace GarraVo
                             }
 
                         }
-                        return Shared.CEnumerator.ReturnCode.Success;
+                        return CEnumerator.ReturnCode.Success;
                     }
                     else
                     {
                         sErr = "Failed to read file path.";
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
 
                 }
                 else
                 {
                     sErr = "Failed to read file path.";
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
             }
             catch (Exception ex)
             {
                 sErr = ex.Message;
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
             }
         }
 
@@ -1709,10 +1709,10 @@ namespace GarraVo
         /// "Tower_&lt;login&gt;_&lt;dd-MM-yyyy&gt;.rvt". Any existing file of that name is deleted
         /// first.
         /// </summary>
-        private Shared.CEnumerator.ReturnCode CreateLocalCopy(int iFileId, string sFilePath, ref string sLocalFilePath, ref string sErr)
+        private CEnumerator.ReturnCode CreateLocalCopy(int iFileId, string sFilePath, ref string sLocalFilePath, ref string sErr)
         {
             FileStream oFileStream = null;
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             string filePath = string.Empty;
             try
             {
@@ -1752,24 +1752,24 @@ namespace GarraVo
             catch (Exception ex)
             {
                 sErr = ex.Message;
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
             }
             finally
             {
                 if (oFileStream != null) oFileStream.Close();
             }
 
-            return Shared.CEnumerator.ReturnCode.Success;
+            return CEnumerator.ReturnCode.Success;
         }
 
         /// <summary>
         /// For a file opened from the shared drive, the checkout can be undone only by the user who
         /// recorded it.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode CheckUndoCheckoutForWDFiles(string filePath, ref string sErr)
+        public CEnumerator.ReturnCode CheckUndoCheckoutForWDFiles(string filePath, ref string sErr)
         {
-            Shared.CEnumerator.ReturnCode eReturn = Shared.CEnumerator.ReturnCode.Failure;
-            Shared.CEnumerator.ReturnCode iRet1 = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode eReturn = CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet1 = CEnumerator.ReturnCode.Failure;
             string localFilePath = string.Empty;
             int iRetVal = 0;
             int iRetVal1 = 0;
@@ -1786,11 +1786,11 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 if (!oCnnetion.IsLogIn(ref sErr))
                 {
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
 
@@ -1798,18 +1798,18 @@ namespace GarraVo
                 // The ref order matters: iRetVal1 receives the file id and strError receives the
                 // machine name. Both are passed on to UndoCheckout below.
                 iRet1 = GetRevitFileInfoForUndoCheckout(filePath, ref iIsCentralFile, ref sLocalFilePath, ref sLoginName, ref iRetVal, ref iRetVal1, ref strError, ref sErr);
-                if (iRet1 == Shared.CEnumerator.ReturnCode.Success)
+                if (iRet1 == CEnumerator.ReturnCode.Success)
                 {
                     oAcad.replaceDriveLetterWithSharedPath(ref filePath, ref sErr);
                     if (sLocalFilePath != null && !oTools.LoginName.Equals(sLoginName))
                     {
                         sErr = string.Format("The selected file has already been checked out by '{0}'", sLoginName);
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
 
                     iRet1 = UndoCheckout(oTools.LoginName, iRetVal1, filePath, strError, ref sErr);
 
-                    if (iRet1 == Shared.CEnumerator.ReturnCode.Success)
+                    if (iRet1 == CEnumerator.ReturnCode.Success)
                     {
                         MessageBox.Show("Operation successfull", "Wrench Enterprise", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         eReturn = iRet1;
@@ -1818,13 +1818,13 @@ namespace GarraVo
                 else
                 {
                     sErr = string.Format("The selected file has not been checkedout");
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
             }
             catch (Exception ex)
             {
                 sErr = ex.Message;
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
             }
             return eReturn;
         }
@@ -1833,10 +1833,10 @@ namespace GarraVo
         /// For a local copy, the central path decides the record. The checkout is refused only when
         /// another user owns the record for this same local path.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode CheckUndoCheckoutForNonWDFiles(string filePath, string sCentralfilePath, ref string sErr)
+        public CEnumerator.ReturnCode CheckUndoCheckoutForNonWDFiles(string filePath, string sCentralfilePath, ref string sErr)
         {
-            Shared.CEnumerator.ReturnCode eReturn = Shared.CEnumerator.ReturnCode.Failure;
-            Shared.CEnumerator.ReturnCode iRet1 = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode eReturn = CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet1 = CEnumerator.ReturnCode.Failure;
             string localFilePath = string.Empty;
             int iRetVal = 0;
             int iRetVal1 = 0;
@@ -1853,28 +1853,28 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 if (!oCnnetion.IsLogIn(ref sErr))
                 {
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 cAutoCAD oAcad = new cAutoCAD(ref oTools);
                 if (IsInlineFilePathIsInSharedDrvie(ref sCentralfilePath, ref sErr).Equals(true))
                 {
                     oAcad.replaceDriveLetterWithSharedPath(ref sCentralfilePath, ref sErr);
                     iRet1 = GetRevitFileInfoForUndoCheckout(sCentralfilePath, ref iIsCentralFile, ref sLocalFilePath, ref sLoginName, ref iRetVal, ref iRetVal1, ref strError, ref sErr);
-                    if (iRet1 == Shared.CEnumerator.ReturnCode.Success)
+                    if (iRet1 == CEnumerator.ReturnCode.Success)
                     {
                         if (sLocalFilePath != null && !oTools.LoginName.Equals(sLoginName) && sLocalFilePath.Trim().Equals(filePath.Trim()))
                         {
                             sErr = string.Format("The central file {0} has already been checked out by '{1}'", sCentralfilePath, sLoginName);
-                            return Shared.CEnumerator.ReturnCode.Failure;
+                            return CEnumerator.ReturnCode.Failure;
                         }
 
                         iRet1 = UndoCheckout(oTools.LoginName, iRetVal1, sCentralfilePath, strError, ref sErr);
 
-                        if (iRet1 == Shared.CEnumerator.ReturnCode.Success)
+                        if (iRet1 == CEnumerator.ReturnCode.Success)
                         {
                             MessageBox.Show("Operation successfull", "Wrench Enterprise", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             eReturn = iRet1;
@@ -1886,13 +1886,13 @@ namespace GarraVo
                         {
                             sErr = string.Format("The central file {0} of the selected file has not been checked out", sCentralfilePath);
                         }
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
                 }
                 else
                 {
                     sErr = "Wrench did not find any information regarding the file";
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
 
@@ -1900,7 +1900,7 @@ namespace GarraVo
             catch (Exception ex)
             {
                 sErr = ex.Message;
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
             }
             return eReturn;
         }
@@ -1910,9 +1910,9 @@ namespace GarraVo
         /// size means duplicate links or duplicate vault rows can upset the comparison. An empty
         /// list passes.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode ValidateExternalLinksRevitDocument(List<string> linkedDocuments, ref string sErr)
+        public CEnumerator.ReturnCode ValidateExternalLinksRevitDocument(List<string> linkedDocuments, ref string sErr)
         {
-            Shared.CEnumerator.ReturnCode iRet1 = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet1 = CEnumerator.ReturnCode.Failure;
             string sfilePath = string.Empty;
             string[] oSQLCmd = new string[1];
             DataSet oDsFileInfo = new DataSet();
@@ -1922,12 +1922,12 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
                 if (!oCnnetion.IsLogIn(ref sErr))
                 {
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
                 if (linkedDocuments.Count > 0)
@@ -1948,22 +1948,22 @@ namespace GarraVo
                         frmRevitExternalLinks ofrmRevitExternalLinks = new frmRevitExternalLinks(linkedDocuments, ref oTools);
                         ofrmRevitExternalLinks.ShowDialog();
                         sErr = "External linked documents are not added to wrench vault";
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
                     else
                     {
-                        return Shared.CEnumerator.ReturnCode.Success;
+                        return CEnumerator.ReturnCode.Success;
                     }
 
                 }
 
-                iRet1 = Shared.CEnumerator.ReturnCode.Success;
+                iRet1 = CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
             {
                 sErr = ex.Message;
                 WriteLog(ex.StackTrace, "ValidateExternalLinksRevitDocument", "CDocLibrary", "WA_DocLib");
-                iRet1 = Shared.CEnumerator.ReturnCode.Failure;
+                iRet1 = CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -2060,10 +2060,10 @@ namespace GarraVo
         /// replicas. Each step throws on failure, so a later step never runs after an earlier one
         /// fails. Steps already done are not rolled back.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode CreateVersion(int iDocId, int fileId, string filePath, ref string sErr)
+        public CEnumerator.ReturnCode CreateVersion(int iDocId, int fileId, string filePath, ref string sErr)
         {
             string sErrMsg = string.Empty;
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             FileManager.FileManager oFileManager = new FileManager.FileManager(ref oTools);
             DataSet x_DsDocInfo = new DataSet();
             int iRet1 = -1;
@@ -2164,7 +2164,7 @@ namespace GarraVo
                     throw new Exception(sErr);
                 }
                 WriteLog_RevitVersion("PostReplication() End");
-                return Shared.CEnumerator.ReturnCode.Success;
+                return CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
             {
@@ -2395,7 +2395,7 @@ namespace GarraVo
         /// </summary>
         public int ShowUserDetails(string filePath, ref string rsErr)
         {
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             rsErr = string.Empty;
             DataSet oSSWDSetting = new DataSet();
             int iRetVal = -1;
@@ -2432,7 +2432,7 @@ namespace GarraVo
                         if (oAcad == null) oAcad = new cAutoCAD(ref oTools);
                         oAcad.replaceDriveLetterWithSharedPath(ref filePath, ref rsErr);
 
-                        if (iRet == Shared.CEnumerator.ReturnCode.Success)
+                        if (iRet == CEnumerator.ReturnCode.Success)
                         {
 
                             if (isCentralFile.Equals(1))
@@ -2570,7 +2570,7 @@ namespace GarraVo
         /// </summary>
         public int CollaborateFromRevit(string filePath, string userName, ref string rsErr)
         {
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             rsErr = string.Empty;
             DataSet oSSWDSetting = new DataSet();
             int iRetVal = -1;
@@ -2620,11 +2620,11 @@ namespace GarraVo
                     iRet = GetRevitFileInfo(filePath, ref isCentralFile, ref localFilePath, ref iDocId, ref iFileId
                     , ref sCreatedBy, ref iOrderId, ref rsErr);
                     oAcad.replaceDriveLetterWithSharedPath(ref filePath, ref rsErr);
-                    if (iRet == Shared.CEnumerator.ReturnCode.Success)
+                    if (iRet == CEnumerator.ReturnCode.Success)
                     {
                         if (isCentralFile.Equals(1))
                         {
-                            if (IsCheckoutPermissionExists(filePath, ref bHasPermission, ref rsErr) == Shared.CEnumerator.ReturnCode.Failure) throw new Exception(rsErr);
+                            if (IsCheckoutPermissionExists(filePath, ref bHasPermission, ref rsErr) == CEnumerator.ReturnCode.Failure) throw new Exception(rsErr);
                             if (bHasPermission.Equals(false))
                             {
                                 if (!string.IsNullOrWhiteSpace(rsErr)) throw new Exception(rsErr);
@@ -2636,7 +2636,7 @@ namespace GarraVo
                                 if (!File.Exists(localFilePath))
                                 {
                                     string path = Environment.MachineName.ToString();
-                                    if (UndoCheckout(userName, iFileId, filePath, path, ref rsErr) == Shared.CEnumerator.ReturnCode.Failure)
+                                    if (UndoCheckout(userName, iFileId, filePath, path, ref rsErr) == CEnumerator.ReturnCode.Failure)
                                     {
                                         throw new Exception(rsErr);
                                     }
@@ -2841,9 +2841,9 @@ namespace GarraVo
         /// A Save As to the shared drive is refused. A Save As elsewhere from a shared original is
         /// recorded as that file's local copy. Note that the success path leaves iRet at Failure.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode RevitDocumentSavedAs(string sSavedpath, string sOriginalPath, ref string sErr)
+        public CEnumerator.ReturnCode RevitDocumentSavedAs(string sSavedpath, string sOriginalPath, ref string sErr)
         {
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             int iIsCentralFile = 0;
             string localfilePath = string.Empty;
             int iDocid = -1;
@@ -2857,7 +2857,7 @@ namespace GarraVo
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 if (oAcad == null) oAcad = new cAutoCAD(ref oTools);
                 if (IsInlineFilePathIsInSharedDrvie(ref sSavedpath, ref sErr).Equals(false))
@@ -2865,25 +2865,25 @@ namespace GarraVo
                     if (IsInlineFilePathIsInSharedDrvie(ref sOriginalPath, ref sErr).Equals(true))
                     {
                         if (GetRevitFileInfo(sOriginalPath, ref iIsCentralFile, ref localfilePath, ref iDocid, ref ifileId
-                         , ref screatedBy, ref iOrderId, ref sErr) == Shared.CEnumerator.ReturnCode.Success)
+                         , ref screatedBy, ref iOrderId, ref sErr) == CEnumerator.ReturnCode.Success)
                         {
-                            if (UpdateRevitRecentFileInfo(ifileId, sOriginalPath, sSavedpath) == Shared.CEnumerator.ReturnCode.Failure) return Shared.CEnumerator.ReturnCode.Failure;
+                            if (UpdateRevitRecentFileInfo(ifileId, sOriginalPath, sSavedpath) == CEnumerator.ReturnCode.Failure) return CEnumerator.ReturnCode.Failure;
                         }
                         else
-                            return Shared.CEnumerator.ReturnCode.Failure;
+                            return CEnumerator.ReturnCode.Failure;
                     }
                 }
                 else
                 {
                     sErr = "File cannot be saved to Wrench Drive";
-                    iRet = Shared.CEnumerator.ReturnCode.Failure;
+                    iRet = CEnumerator.ReturnCode.Failure;
 
                 }
             }
             catch (Exception ex)
             {
                 sErr = ex.Message;
-                iRet = Shared.CEnumerator.ReturnCode.Failure;
+                iRet = CEnumerator.ReturnCode.Failure;
             }
 
             return iRet;
@@ -3146,33 +3146,33 @@ namespace GarraVo
         /// bCancel stops the save. bOpenFromWrench tells the caller whether the file is
         /// vault-managed.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode RevitDocumentSaving(string sPath, ref bool bOpenFromWrench, ref bool bCancel, ref string sErr)
+        public CEnumerator.ReturnCode RevitDocumentSaving(string sPath, ref bool bOpenFromWrench, ref bool bCancel, ref string sErr)
         {
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             bool bHasPermission = false;
             try
             {
                 if (!InitialiseTools(ref sErr))
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 if (oAcad == null) oAcad = new cAutoCAD(ref oTools);
                 if (IsInlineFilePathIsInSharedDrvie(ref sPath, ref sErr).Equals(true))
                 {
                     bOpenFromWrench = true;
-                    if (IsCheckoutPermissionExists(sPath, ref bHasPermission, ref sErr) == Shared.CEnumerator.ReturnCode.Failure) return Shared.CEnumerator.ReturnCode.Failure;
+                    if (IsCheckoutPermissionExists(sPath, ref bHasPermission, ref sErr) == CEnumerator.ReturnCode.Failure) return CEnumerator.ReturnCode.Failure;
                     if (bHasPermission.Equals(false))
                     {
                         //Stop saving happening in revit
                         bCancel = true;
                         if (!string.IsNullOrWhiteSpace(sErr))
                         {
-                            return Shared.CEnumerator.ReturnCode.Failure;
+                            return CEnumerator.ReturnCode.Failure;
                         }
 
                         sErr = "You do not have checkout permission for the current document. ";
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
                 }
                 else
@@ -3183,7 +3183,7 @@ namespace GarraVo
             catch (Exception ex)
             {
                 sErr = ex.Message;
-                iRet = Shared.CEnumerator.ReturnCode.Failure;
+                iRet = CEnumerator.ReturnCode.Failure;
             }
             return iRet;
         }
@@ -3239,10 +3239,10 @@ namespace GarraVo
         /// path sets bCancel so the host stops the synchronise. On success bIsSync is set and a new
         /// document version plus a sync alert are recorded.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode RevitDocumentSynchronizingWithCentral(string sCentralPath, string sFilePath, ref bool bCancel, ref bool bOpenFromWrench, ref bool bIsSync, ref string sErr)
+        public CEnumerator.ReturnCode RevitDocumentSynchronizingWithCentral(string sCentralPath, string sFilePath, ref bool bCancel, ref bool bOpenFromWrench, ref bool bIsSync, ref string sErr)
         {
-            Shared.CEnumerator.ReturnCode iRet = Shared.CEnumerator.ReturnCode.Failure;
-            Shared.CEnumerator.UserAccess eUserAccess = Shared.CEnumerator.UserAccess.Deny;
+            CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
+            CEnumerator.UserAccess eUserAccess = CEnumerator.UserAccess.Deny;
             int iRetVal = -1;
             bool CheckoutPermission = false;
             int iCentralFile = 0;
@@ -3263,13 +3263,13 @@ namespace GarraVo
                 {
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     bCancel = true;
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
 
                 if (!oCnnetion.IsLogIn(ref sErr))
                 {
                     bCancel = true;
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 FileManager.FileManager oFileManager = new FileManager.FileManager(ref oTools);
 
@@ -3289,7 +3289,7 @@ namespace GarraVo
                     bCancel = true; 
                     sErr = "Please check out to synchronize";
                     WriteLog_RevitVersion(" oAcad.IsInlineFilePathIsInSharedDrvie() Error :" + sErr + "  and Return. End");
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 WriteLog_RevitVersion(" oAcad.IsInlineFilePathIsInSharedDrvie() sFilePath :" + sFilePath + " End");
                 WriteLog_RevitVersion(" oAcad.IsInlineFilePathIsInSharedDrvie() Started");
@@ -3298,17 +3298,17 @@ namespace GarraVo
                     bCancel = true;
                     sErr = "Central file is not in Wrench Drive";
                     WriteLog_RevitVersion(" oAcad.IsInlineFilePathIsInSharedDrvie() Error :" + sErr + "  and Return. End");
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 WriteLog_RevitVersion(" oAcad.IsInlineFilePathIsInSharedDrvie() sCentralPath :" + sCentralPath + " End");
                 WriteLog_RevitVersion(" CheckForLatestRevitFile(ref bIsSync, sCentralPath, ref sErr) Started");
                 bOpenFromWrench = true;
 
                 WriteLog_RevitVersion("GetRevitFileInfo() Started");
-                if (GetRevitFileInfo(sCentralPath, ref iCentralFile, ref localFilePath, ref iDocId, ref iFileId, ref sCreatdeBy, ref iOrderId, ref sErr) == Shared.CEnumerator.ReturnCode.Failure)
+                if (GetRevitFileInfo(sCentralPath, ref iCentralFile, ref localFilePath, ref iDocId, ref iFileId, ref sCreatdeBy, ref iOrderId, ref sErr) == CEnumerator.ReturnCode.Failure)
                 {
                     bCancel = true;
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 WriteLog_RevitVersion("GetRevitFileInfo() >> isCentralFile :" + iCentralFile + "\t localFilePath : " + localFilePath + " \t iDocId :" + iDocId + "\t iFileId :" + iFileId + "\t sCreatdeBy :" + sCreatdeBy + "\t iOrderId:" + iOrderId + "  End");
                 WriteLog_RevitVersion("CheckProjectSecurity() Started");
@@ -3319,7 +3319,7 @@ namespace GarraVo
                 {
                     bCancel = true;
                     WriteLog_RevitVersion("CheckProjectSecurity() Failure and Return");
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
 
                 }
                 iRetVal = -1;
@@ -3328,7 +3328,7 @@ namespace GarraVo
                 {
                     bCancel = true;
                     WriteLog_RevitVersion(" Not in workspace ");
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 WriteLog_RevitVersion("CheckProjectSecurity() and workspace End");
 
@@ -3339,14 +3339,14 @@ namespace GarraVo
                 // The creator of the document may synchronise even when their REVIT_LATEST_FILES
                 // row does not grant access or is missing. Everyone else needs CheckUserAccess to
                 // return Allow.
-                if (eUserAccess == Shared.CEnumerator.UserAccess.Allow || sCreatdeBy.Equals(oTools.LoginName))
+                if (eUserAccess == CEnumerator.UserAccess.Allow || sCreatdeBy.Equals(oTools.LoginName))
                 {
                     WriteLog_RevitVersion("UserAccess IS Allow or Created by is logged in user");
                     WriteLog_RevitVersion("IsCheckoutPermissionExists() Start. sCentralPath :" + sCentralPath ?? "");
-                    if (IsCheckoutPermissionExists(sCentralPath, ref CheckoutPermission, ref sErr) == Shared.CEnumerator.ReturnCode.Failure)
+                    if (IsCheckoutPermissionExists(sCentralPath, ref CheckoutPermission, ref sErr) == CEnumerator.ReturnCode.Failure)
                     {
                         WriteLog_RevitVersion("IsCheckoutPermissionExists() Failure");
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
                     WriteLog_RevitVersion("IsCheckoutPermissionExists() End");
                     // Both the document-level checkout right and the project membership from
@@ -3356,10 +3356,10 @@ namespace GarraVo
                     {
                         WriteLog_RevitVersion("CheckoutPermission is false and project security is not allowed");
                         bCancel = true;
-                        if (!string.IsNullOrWhiteSpace(sErr)) return Shared.CEnumerator.ReturnCode.Failure;
+                        if (!string.IsNullOrWhiteSpace(sErr)) return CEnumerator.ReturnCode.Failure;
 
                         sErr = "You do not have edit permission for the current document.";
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
 
 
@@ -3397,20 +3397,20 @@ namespace GarraVo
                     WriteLog_RevitVersion("CreateSynchAlert End");
 
                     bIsSync = true;
-                    iRet = Shared.CEnumerator.ReturnCode.Success;
+                    iRet = CEnumerator.ReturnCode.Success;
                 }
                 else
                 {
                     // NotFound means no REVIT_LATEST_FILES row exists for this user and file, so
                     // the file was never checked out by them. Any other refusal gets a generic
                     // authorisation message.
-                    if (eUserAccess == Shared.CEnumerator.UserAccess.NotFound)
+                    if (eUserAccess == CEnumerator.UserAccess.NotFound)
                     {
                         WriteLog_RevitVersion("UserAccess IS not found");
                         bCancel = true;
                         sErr = string.Format("The central file {0} has not been checked out by {1}", sCentralPath, oTools.LoginName);
                         WriteLog_RevitVersion("Error :" + sErr);
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
 
 
                     }
@@ -3419,7 +3419,7 @@ namespace GarraVo
                         bCancel = true;
                         sErr = "You are not authorized to perform this operation";
                         WriteLog_RevitVersion("UserAccess is different. Error :" + sErr);
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
                 }
                 WriteLog_RevitVersion("RevitDocumentSynchronizingWithCentral() Completed");
@@ -3428,7 +3428,7 @@ namespace GarraVo
             {
                 bCancel = true;
                 sErr = ex.Message;
-                iRet = Shared.CEnumerator.ReturnCode.Failure;
+                iRet = CEnumerator.ReturnCode.Failure;
             }
 
             return iRet;
@@ -3444,9 +3444,9 @@ namespace GarraVo
         /// Windows with a form fallback, and 2 is mixed. Success requires LoginName to be non-empty
         /// afterwards.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode Login(ref string rsLoginName)
+        public CEnumerator.ReturnCode Login(ref string rsLoginName)
         {
-            Shared.CEnumerator.ReturnCode oReturnCode = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode oReturnCode = CEnumerator.ReturnCode.Failure;
             string[] command = null;
             string LoginName = string.Empty;
             string domainName = string.Empty;
@@ -3470,7 +3470,7 @@ namespace GarraVo
                 if (sErrorConfig != string.Empty)
                 {
                     MessageBox.Show("Configuration File is Missing", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    oReturnCode = Shared.CEnumerator.ReturnCode.Failure;
+                    oReturnCode = CEnumerator.ReturnCode.Failure;
                     return oReturnCode;
                 }
 
@@ -3559,7 +3559,7 @@ namespace GarraVo
                 rsLoginName = oTools.LoginName.ToString();
                 sLoginId = oTools.sLogin_ID;
                 LoginName = rsLoginName;
-                oReturnCode = Shared.CEnumerator.ReturnCode.Success;
+                oReturnCode = CEnumerator.ReturnCode.Success;
 
             }
             catch (Exception e)
@@ -3601,16 +3601,16 @@ namespace GarraVo
             }
         }
 
-        public Shared.CEnumerator.ReturnCode PassSecurityInformation(string sCentralFileapth, ref string sError)
+        public CEnumerator.ReturnCode PassSecurityInformation(string sCentralFileapth, ref string sError)
         {
-            Shared.CEnumerator.ReturnCode oReturnCode = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode oReturnCode = CEnumerator.ReturnCode.Failure;
 
             return oReturnCode;
         }
 
-        public Shared.CEnumerator.ReturnCode AddFilesToRemoteServers(string sCentralFileapth, ref string sError)
+        public CEnumerator.ReturnCode AddFilesToRemoteServers(string sCentralFileapth, ref string sError)
         {
-            Shared.CEnumerator.ReturnCode oReturnCode = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode oReturnCode = CEnumerator.ReturnCode.Failure;
             DataSet ds = new DataSet();
             try
             {
@@ -3621,26 +3621,26 @@ namespace GarraVo
             {
                 WriteLog(ex.ToString());
                 sError = ex.Message;
-                oReturnCode = Shared.CEnumerator.ReturnCode.Failure;
+                oReturnCode = CEnumerator.ReturnCode.Failure;
 
             }
             return oReturnCode;
 
         }
-        public Shared.CEnumerator.ReturnCode SyncCentralFilesPull(string sCentralFileapth, ref string sError)
+        public CEnumerator.ReturnCode SyncCentralFilesPull(string sCentralFileapth, ref string sError)
         {
-            Shared.CEnumerator.ReturnCode oReturnCode = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode oReturnCode = CEnumerator.ReturnCode.Failure;
 
             return oReturnCode;
         }
 
-        public Shared.CEnumerator.ReturnCode CheckVPNConnection(string sCentralFileapth, ref string sError)
+        public CEnumerator.ReturnCode CheckVPNConnection(string sCentralFileapth, ref string sError)
         {
-            Shared.CEnumerator.ReturnCode oReturnCode = Shared.CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode oReturnCode = CEnumerator.ReturnCode.Failure;
             DataSet ds = new DataSet();
             try
             {
-                oReturnCode = Shared.CEnumerator.ReturnCode.Success;
+                oReturnCode = CEnumerator.ReturnCode.Success;
 
 
             }
@@ -3648,13 +3648,13 @@ namespace GarraVo
             {
                
                 sError = ex.Message;
-                oReturnCode = Shared.CEnumerator.ReturnCode.Failure;
+                oReturnCode = CEnumerator.ReturnCode.Failure;
 
             }
             return oReturnCode;
             
         }
-        public Shared.CEnumerator.ReturnCode GetRemoteServerDetails(string FilePath,ref string Error,ref List<int> ServerIds)
+        public CEnumerator.ReturnCode GetRemoteServerDetails(string FilePath,ref string Error,ref List<int> ServerIds)
         {
             string[] Command = new string[1];
             string sError = string.Empty;
@@ -3676,12 +3676,12 @@ namespace GarraVo
                         ServerIds.Add(iSId);
                     }
                 }
-                return Shared.CEnumerator.ReturnCode.Success;
+                return CEnumerator.ReturnCode.Success;
             }
             catch (Exception)
             {
                 
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
             }
         }
 
@@ -3690,7 +3690,7 @@ namespace GarraVo
         /// native server reports "Local Sync"; a lock held elsewhere reports a lock message. A
         /// queue row with no positive lock server falls through to Empty.
         /// </summary>
-        public Shared.CEnumerator.ReturnCode CheckTheFileIsForGlobalSync(ref string FilePath,ref string Error)
+        public CEnumerator.ReturnCode CheckTheFileIsForGlobalSync(ref string FilePath,ref string Error)
         {
             string[] Command = new string[1];
             int iRet = -1;
@@ -3706,7 +3706,7 @@ namespace GarraVo
                 }
                 if (!oCnnetion.IsLogIn(ref Error))
                 {
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
                 Command[0] = "*,SELECT * FROM FILE_INDEX WHERE VAULT_PATH=N'" + oTools.CompileSQL(FilePath) + "'";
                 WriteLog(Command[0]);
@@ -3740,13 +3740,13 @@ namespace GarraVo
                                     {
                                         Error = "Local Sync";
                                         WriteLog("Local Sync");
-                                        return Shared.CEnumerator.ReturnCode.Failure;
+                                        return CEnumerator.ReturnCode.Failure;
                                     }
                                     else
                                     {
                                         Error = "The file is locked in another server";
                                         WriteLog(Error);
-                                        return Shared.CEnumerator.ReturnCode.Failure;
+                                        return CEnumerator.ReturnCode.Failure;
                                     }
                                 }
 
@@ -3755,28 +3755,28 @@ namespace GarraVo
                         }
                         else
                         {
-                            return Shared.CEnumerator.ReturnCode.Success;
+                            return CEnumerator.ReturnCode.Success;
                         }
                     }
                     else
                     {
                         Error = "WRENCH has no information regarding the file.";
-                        return Shared.CEnumerator.ReturnCode.Failure;
+                        return CEnumerator.ReturnCode.Failure;
                     }
                 }
                 else
                 {
                     Error = "WRENCH has no information regarding the file.";
-                    return Shared.CEnumerator.ReturnCode.Failure;
+                    return CEnumerator.ReturnCode.Failure;
                 }
             }
             catch (Exception ex)
             {
                 Error = ex.Message;
-                return Shared.CEnumerator.ReturnCode.Failure;
+                return CEnumerator.ReturnCode.Failure;
                 
             }
-            return Shared.CEnumerator.ReturnCode.Empty;
+            return CEnumerator.ReturnCode.Empty;
         }
         #endregion
 
