@@ -1,0 +1,7 @@
+// Stand-in declarations of the framework namespace AppLink (skeleton).
+namespace AppLink
+{
+    public partial class WrenchExcelLink
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in declarations of the framework namespace Factory_Order (skeleton).
+namespace Factory_Order
+{
+    public partial class frmSearchFO
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in declarations of the framework namespace LevelManager (skeleton).
+namespace LevelManager
+{
+    public partial class LevelTools
+    {
+    }
+}

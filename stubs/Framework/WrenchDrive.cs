@@ -1,0 +1,7 @@
+// Stand-in declarations of the framework namespace WrenchDrive (skeleton).
+namespace WrenchDrive
+{
+    public partial class WrenchDrive
+    {
+    }
+}
