@@ -1,0 +1,24 @@
+#!/usr/bin/env bash
+# Starts the server's database for GarraVo: a PostgreSQL cluster of its own on 127.0.0.1 at the port named in
+# config/WrenchConfig.xml's connection (55432), and the database "garravo" with db/schema.sql loaded.
+# With --reset the database is dropped and loaded anew (CI and tests); without it an existing one is kept.
+set -euo pipefail
+root="$(cd "$(dirname "$0")/.." && pwd)"
+port=55432
+data=/tmp/garravo-pgdata-$port
+bin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -1)
+pg() { runuser -u postgres -- "$@"; }
+if [ ! -f "$data/PG_VERSION" ]; then
+  mkdir -p "$data"; chown postgres "$data"
+  pg "$bin/initdb" -D "$data" -A trust -U postgres -E UTF8 >/dev/null
+fi
+if ! pg "$bin/pg_ctl" -D "$data" status >/dev/null 2>&1; then
+  pg "$bin/pg_ctl" -D "$data" -l "$data/server.log" -w -o "-h 127.0.0.1 -p $port -k /tmp" start >/dev/null
+fi
+psql() { "$bin/psql" -h 127.0.0.1 -p $port -U postgres -v ON_ERROR_STOP=1 -q "$@"; }
+if [ "${1:-}" = "--reset" ]; then psql -d postgres -c "DROP DATABASE IF EXISTS garravo WITH (FORCE)"; fi
+if [ -z "$(psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname='garravo'")" ]; then
+  psql -d postgres -c "CREATE DATABASE garravo"
+  psql -d garravo -c "CREATE EXTENSION IF NOT EXISTS citext"
+  sed "s#@VAULT@#$root/vault#g" "$root/db/schema.sql" | psql -d garravo
+fi
