@@ -1,5 +1,11 @@
-// Replacement of the framework's settings reader, string decryption and return constants (Shared).
+// Replacement of the framework's settings reader (Manager), string decryption (Cryptography) and return
+// constants (CConstants). Settings live in an XML file: <root><SECTION><KEY>value</KEY></SECTION></root>.
+// Encrypted values are Base64 of a 16-byte IV followed by AES-256-CBC (PKCS7) cipher text.
 using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml;
 
 namespace Shared
 {
@@ -11,11 +17,55 @@ namespace Shared
 
     public static class Manager
     {
-        public static int ReadData(string vsSection, string vsKey, ref string rsValue, string vsConfigPath, ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>Reads SECTION/KEY of the settings file; FAILURE when the file or the key is missing.</summary>
+        public static int ReadData(string vsSection, string vsKey, ref string rsValue, string vsConfigPath, ref string rsErr)
+        {
+            try
+            {
+                XmlDocument oDoc = new XmlDocument();
+                oDoc.Load(vsConfigPath);
+                XmlNode oNode = oDoc.DocumentElement.SelectSingleNode(vsSection + "/" + vsKey);
+                if (oNode == null)
+                {
+                    rsErr = vsSection + "/" + vsKey + " is missing in " + vsConfigPath;
+                    return CConstants.FAILURE;
+                }
+                rsValue = oNode.InnerText;
+                return CConstants.SUCCESS;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return CConstants.FAILURE;
+            }
+        }
     }
 
     public static class Cryptography
     {
-        public static int Decrypt_String(string vsCipher, ref string rsPlain, ref string rsErr) { throw new NotImplementedException(); }
+        private static readonly byte[] Key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes("WrenchConfig"));
+
+        /// <summary>Decrypts a settings value; an empty value stays empty.</summary>
+        public static int Decrypt_String(string vsCipher, ref string rsPlain, ref string rsErr)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(vsCipher)) { rsPlain = ""; return CConstants.SUCCESS; }
+                byte[] abData = Convert.FromBase64String(vsCipher.Trim());
+                using (Aes oAes = Aes.Create())
+                {
+                    oAes.Key = Key;
+                    oAes.IV = new ArraySegment<byte>(abData, 0, 16).ToArray();
+                    using (ICryptoTransform oDec = oAes.CreateDecryptor())
+                        rsPlain = Encoding.UTF8.GetString(oDec.TransformFinalBlock(abData, 16, abData.Length - 16));
+                }
+                return CConstants.SUCCESS;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return CConstants.FAILURE;
+            }
+        }
     }
 }
