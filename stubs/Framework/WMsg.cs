@@ -1,7 +1,10 @@
-// Stand-in declarations of the framework namespace WMsg (skeleton).
+// Stand-in for the framework's message catalogue (WMsg): message texts by id.
+using System;
+
 namespace WMsg
 {
-    public partial class MsgManager
+    public static class MsgManager
     {
+        public static string GetMessage(string vsMessageID) { throw new NotImplementedException(); }
     }
 }

@@ -1,13 +1,78 @@
-// Stand-in declarations of the framework namespace Shared (skeleton).
+// Stand-ins for the framework's smaller Shared types that GarraVo uses: event arguments, result and
+// settings types, the open-form registry, the cache, the download thread and the re-login screen
+// (host program's screen).
+using System;
+using System.Data;
+using System.Windows.Forms;
+
 namespace Shared
 {
-    public partial class DCRArgs
+    #region "Event arguments and results"
+
+    /// <summary>Arguments of Tools.FastTrackDocuments: the documents to fast-track as a change request.</summary>
+    public class DCRArgs : EventArgs
     {
+        public DataTable voDtObjects { get; set; }
+        public int viCalledFrom { get; set; }
     }
-    public partial class IShowObjects
+
+    public class FunctionReturn
     {
+        public enum Result { Success, Failure, Invalid }
+
+        public Result FunctionResult { get; set; }
+        public string Message { get; set; } = "";
     }
-    public partial class Tools
+
+    public static class Global
     {
+        public enum AUTHENTICATION_TYPE { MIX = 2 }
     }
+
+    #endregion
+
+    #region "Screens and helpers"
+
+    /// <summary>Registry of the open module windows, found by caption.</summary>
+    public class UIOperations
+    {
+        public enum ExpViewOprTypes { ClearViewCache }
+
+        public Form GetExistingFormObject(string vsCaption) { throw new NotImplementedException(); }
+
+        public void DisposeExistingTransForm(string vsCaption) { throw new NotImplementedException(); }
+
+        public int ShowExistingForm(string vsCaption) { throw new NotImplementedException(); }
+
+        public static void Load(string vsCaption, Form voForm, ref bool rbCreated) { throw new NotImplementedException(); }
+
+        public static void ExplorerViewOperations(ExpViewOprTypes eOperation) { throw new NotImplementedException(); }
+    }
+
+    public class CacheManager
+    {
+        private Tools oTools;
+
+        public CacheManager(ref Tools roTools) { oTools = roTools; }
+
+        public int GetFromCache(string vsKey, ref DataSet roDs, ref string rsErr) { throw new NotImplementedException(); }
+    }
+
+    /// <summary>Runs a download described by a DataSet (started on its own thread by the caller).</summary>
+    public class InterFaceThread
+    {
+        private Tools oTools;
+
+        public InterFaceThread(ref Tools roTools) { oTools = roTools; }
+
+        public void StartThread(DataSet voDsInfo) { throw new NotImplementedException(); }
+    }
+
+    /// <summary>Re-login screen kept on Tools (oFrmReloginShared) for the session.</summary>
+    public class frmRelogin : Form
+    {
+        public frmRelogin(string vsLoginName, string vsUserName, string vsPassword, string vsAppName, bool vbFlag) { }
+    }
+
+    #endregion
 }
