@@ -81,6 +81,8 @@ namespace GarraVo
             iReportType = riReportType;
             IsSingle = rIsSingle;
         }
+        /// <summary>The 3-argument form cInterfaceImpl.ShowDocGenoKeys calls; it takes the defaults of the example above.</summary>
+        public frmDocGenealogy(ref Shared.Tools roTools, ref string rsGeno, ref string rsDocLevel) : this(ref roTools, ref rsGeno, ref rsDocLevel, 1, true) { }
         /// <summary>
         /// Constructor to be used in Reseve Document Function in WrenchClass (wpWrkFlwReserve) this constructor will disply the dialog only and does not take any values from the caller. Gets the genealogy key from the Return parameter.
         /// </summary>
