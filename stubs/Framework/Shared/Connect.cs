@@ -55,7 +55,9 @@ namespace Shared
                 using (Aes oAes = Aes.Create())
                 {
                     oAes.Key = Key;
-                    oAes.IV = new ArraySegment<byte>(abData, 0, 16).ToArray();
+                    byte[] abIV = new byte[16];
+                    Array.Copy(abData, abIV, 16);
+                    oAes.IV = abIV;
                     using (ICryptoTransform oDec = oAes.CreateDecryptor())
                         rsPlain = Encoding.UTF8.GetString(oDec.TransformFinalBlock(abData, 16, abData.Length - 16));
                 }
