@@ -1,7 +1,29 @@
-// Stand-in declarations of the framework namespace LevelManager (skeleton).
+// Replacement of the framework's LevelManager namespace: the genealogy-level tools (LevelTools).
+// Only the members GarraVo calls; a later issue gives their work.
+using System;
+using Shared;
+
 namespace LevelManager
 {
-    public partial class LevelTools
+    public class LevelTools
     {
+        #region Fields
+        private Tools oTools;
+        #endregion
+
+        #region Constructor
+        public LevelTools(ref Tools roTools)
+        {
+            oTools = roTools;
+        }
+        #endregion
+
+        #region Cache
+        /// <summary>Marks the cached genealogy levels dirty so the next read reloads them.</summary>
+        public void MakeCacheDirty()
+        {
+            throw new NotImplementedException();
+        }
+        #endregion
     }
 }

@@ -1,10 +1,96 @@
-// Stand-in declarations of the framework namespace Search (skeleton).
+// Stand-in for the framework's Search namespace: the host program's lookups (CommomSearch) and its search
+// screens (frmSelectProject, frmAdvancedSearch, frmOrderSearch). Only the members GarraVo calls; a later issue
+// gives their work.
+using System;
+using System.Data;
+using System.Windows.Forms;
+using Shared;
+
 namespace Search
 {
-    public partial class CommomSearch
+    public class CommomSearch
     {
+        #region Fields
+        private Tools oTools;
+        #endregion
+
+        #region Constructor
+        public CommomSearch(ref Tools roTools)
+        {
+            oTools = roTools;
+        }
+        #endregion
+
+        #region Origin lookups
+        public int Get_Customer(ref DataSet roDs, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Get_Vendor(ref DataSet roDs, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Get_OtherUnit(ref DataSet roDs, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Get_Discipline(ref DataSet roDs, int viFlag, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+        #endregion
     }
-    public partial class frmSelectProject
+
+    /// <summary>Project picker: after ShowDialog, ProjectNo and iOrderID hold the chosen project.</summary>
+    public class frmSelectProject : Form
     {
+        private Tools oTools;
+
+        public string ProjectNo { get; set; } = "";
+        public int iOrderID { get; set; } = -1;
+
+        public frmSelectProject(ref Tools roTools)
+        {
+            oTools = roTools;
+        }
+    }
+
+    /// <summary>Stand-in for the host program's document search; coDs holds the chosen documents.</summary>
+    public class frmAdvancedSearch : Form
+    {
+        private Tools oTools;
+
+        public int MDI_ChildMode { get; set; }
+        public int iCalledForSerachAndSelect { get; set; }
+        public int CallFromCorrespondence { get; set; }
+        public bool bIsMultiple { get; set; }
+        public DataSet coDs { get; set; }
+
+        public frmAdvancedSearch(ref Tools roTools)
+        {
+            oTools = roTools;
+        }
+    }
+
+    /// <summary>Stand-in for the host program's project (order) search; oDsSearchResult holds the choice.</summary>
+    public class frmOrderSearch : Form
+    {
+        private Tools oTools;
+        private string sProjectTypeId;
+        private bool bFromReport;
+        private bool bAllowEdit;
+
+        public DataSet oDsSearchResult { get; set; }
+
+        public frmOrderSearch(ref Tools roTools, ref string rsProjectTypeId, ref bool rbFromReport, bool vbAllowEdit)
+        {
+            oTools = roTools;
+            sProjectTypeId = rsProjectTypeId;
+            bFromReport = rbFromReport;
+            bAllowEdit = vbAllowEdit;
+        }
     }
 }

@@ -1,7 +1,73 @@
-// Stand-in declarations of the framework namespace WSecurity (skeleton).
+// Replacement of the framework's WSecurity namespace: object security checks (CSecurity) and level security
+// (LevelSecurity). Only the members GarraVo calls; a later issue gives their work.
+using System;
+using System.Data;
+using Shared;
+
 namespace WSecurity
 {
-    public partial class CSecurity
+    public class CSecurity
     {
+        #region Enums
+        public enum SecurityAccess
+        {
+            View, CreateCheckOut, EditCheckin, BOMShow, ViewPart, DAASDoc, DocAsAssociatedAdd, DocAsInplaceEditAllow,
+            eViewDoc, eCheckInDoc, eCheckOutReviseDoc, eCheckOutFile, eCopy
+        }
+        #endregion
+
+        #region Fields
+        private Tools oTools;
+        #endregion
+
+        #region Constructor
+        public CSecurity(ref Tools roTools)
+        {
+            oTools = roTools;
+        }
+        #endregion
+
+        #region Checks
+        /// <summary>true = vsLoginName has veAccess on the object; false = denied, the reason in rsErr.</summary>
+        public bool SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects veObject, int viObjectId, string vsLoginName, SecurityAccess veAccess, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>Checks every OBJECT_ID of table 0 and writes OBJECT_PERMISSION (1 = allowed) and SEC_MESSAGE
+        /// on its row. false when any row is denied.</summary>
+        public bool SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects veObject, ref DataSet roDsObjects, string vsLoginName, SecurityAccess veAccess)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>Join and OR-condition that let the project's view resources see its objects.</summary>
+        public int ProjectViewResourcesSecurity(ref string rsJoin, ref string rsWhere, string vsJoinType, string vsLoginName, string vsTableAlias)
+        {
+            throw new NotImplementedException();
+        }
+        #endregion
+    }
+
+    public class LevelSecurity
+    {
+        #region Fields
+        private Tools oTools;
+        #endregion
+
+        #region Constructor
+        public LevelSecurity(ref Tools roTools)
+        {
+            oTools = roTools;
+        }
+        #endregion
+
+        #region Checks
+        /// <summary>1 = vsLoginName is in the admin group.</summary>
+        public int GetAdminAccess(string vsLoginName, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+        #endregion
     }
 }

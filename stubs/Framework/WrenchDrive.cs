@@ -1,7 +1,45 @@
-// Stand-in declarations of the framework namespace WrenchDrive (skeleton).
+// Replacement of the framework's WrenchDrive namespace: the shared-drive integration class (WrenchDrive) and
+// the result object it returns (FunctionReturn). Only the members GarraVo calls; a later issue gives their work.
+using System;
+using Shared;
+
 namespace WrenchDrive
 {
-    public partial class WrenchDrive
+    public class WrenchDrive
     {
+        #region Fields
+        private Tools oTools;
+        #endregion
+
+        #region Constructor
+        public WrenchDrive(ref Tools roTools)
+        {
+            oTools = roTools;
+        }
+        #endregion
+
+        #region Shared drive
+        /// <summary>Counts the dynamic and static shared-drive paths configured for a genealogy level.</summary>
+        public int CheckWrenchDriveConfigured(int viGenoKey, ref int riDynamicCount, ref int riStaticCount, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>Writes the shared-drive security flag of an object for vsLoginName.</summary>
+        public FunctionReturn CreateWrenchDriveSecurityFlag(int viObjectId, NucleusEnumerators.Nucleus_Objects veObjectType, int viOrderId,
+            NucleusEnumerators.Utilities.WrenchDriveSecurityOperation veOperation, string vsLoginName, string vsRemark)
+        {
+            throw new NotImplementedException();
+        }
+        #endregion
+    }
+
+    /// <summary>Result of a WrenchDrive call.</summary>
+    public class FunctionReturn
+    {
+        public enum Result { Success, Failure, Invalid }
+
+        public Result FunctionResult { get; set; }
+        public string Message { get; set; } = "";
     }
 }
