@@ -1,16 +1,62 @@
-// Stand-in declarations of the framework namespace BOM (skeleton).
+// Stand-in for the framework's BOM module (host program's screens and helpers): the forms GarraVo
+// opens show the values they were handed; the helpers' framework work is not written
+// (NotImplementedException).
+using System;
+using System.Data;
+using Shared;
+using Transmittal;
+using WBizLogics;
+
 namespace BOM
 {
-    public partial class BOMUtilities
+    #region Helpers
+
+    public class BOMUtilities
     {
+        public BOMUtilities(ref Tools roTools) { }
+
+        public void ShowBOMExplorer(int viBOMId, CEnum.BOMCategory veBOMCategory, int viBOMRevNo, ref string rsMsg) { throw new NotImplementedException(); }
+
+        public int CompleteBOMOnTaskRelease(int viBOMId, bool vbCompleteSingle, ref string rsBOMStatus, ref string rsErr) { throw new NotImplementedException(); }
+
+        public int ReleaseBOMOnTaskRelease(int viBOMId, Enumerators.BOM_Actions veBOMAction, ref string rsBOMStatus, ref string rsErr) { throw new NotImplementedException(); }
     }
-    public partial class frmBOMDetails
+
+    #endregion Helpers
+
+    #region Forms
+
+    public class frmBOMPropertyValues : StandInForm
     {
+        public frmBOMPropertyValues(ref Tools roTools) : base(roTools) { }
+        public frmBOMPropertyValues(ref Tools roTools, CEnum.Action veAction) : base(roTools, veAction) { }
+
+        public CEnum.BOMCategory BOMCategory { get; set; }
+        public int GenoKey { get; set; }
+        public int BOM_ID { get; set; }
+        public int WS_CalledFromWorkspace { get; set; }
     }
-    public partial class frmBOMDisplay
+
+    /// <summary>BOM search; coDs is the selection (BOM_ID, PART_NO), empty until a BOM is picked.</summary>
+    public class frmBOMDisplay : StandInForm
     {
+        public frmBOMDisplay(ref Tools roTools) : base(roTools) { }
+
+        public DataSet coDs { get; set; } = EmptyResult("BOM_ID", "PART_NO");
     }
-    public partial class frmBOMPropertyValues
+
+    public class frmBOMDetails : StandInForm
     {
+        public frmBOMDetails(int viBOMId, CEnum.Action veAction, ref Tools roTools) : base(viBOMId, veAction, roTools) { }
     }
+
+    public class frmNewBOM : StandInForm
+    {
+        public frmNewBOM(ref Tools roTools, int viPartGenoKey, DataTable voDtGenealogy, Enumerators.ObjectType veObject, bool vbLink) : base(roTools, viPartGenoKey, voDtGenealogy, veObject, vbLink) { }
+
+        public bool IsNew { get; set; }
+        public int iBOM_iD { get; set; }
+    }
+
+    #endregion Forms
 }

@@ -1,7 +1,8 @@
-// Stand-in declarations of the framework namespace Reports (skeleton).
+// Stand-in for the framework's namespace Reports.CustomReports. It exists only so the namespace
+// named by a using in cInterfaceImpl exists; nothing from it is used.
 namespace Reports.CustomReports
 {
-    public partial class CustomReport
+    public class CustomReport
     {
     }
 }
