@@ -75,22 +75,4 @@ namespace Search
         }
     }
 
-    /// <summary>Stand-in for the host program's project (order) search; oDsSearchResult holds the choice.</summary>
-    public class frmOrderSearch : Form
-    {
-        private Tools oTools;
-        private string sProjectTypeId;
-        private bool bFromReport;
-        private bool bAllowEdit;
-
-        public DataSet oDsSearchResult { get; set; }
-
-        public frmOrderSearch(ref Tools roTools, ref string rsProjectTypeId, ref bool rbFromReport, bool vbAllowEdit)
-        {
-            oTools = roTools;
-            sProjectTypeId = rsProjectTypeId;
-            bFromReport = rbFromReport;
-            bAllowEdit = vbAllowEdit;
-        }
-    }
 }

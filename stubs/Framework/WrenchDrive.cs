@@ -34,12 +34,4 @@ namespace WrenchDrive
         #endregion
     }
 
-    /// <summary>Result of a WrenchDrive call.</summary>
-    public class FunctionReturn
-    {
-        public enum Result { Success, Failure, Invalid }
-
-        public Result FunctionResult { get; set; }
-        public string Message { get; set; } = "";
-    }
 }
