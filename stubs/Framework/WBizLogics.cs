@@ -18,7 +18,15 @@ namespace WBizLogics
     {
         public enum SearhModule { TreeViewActions }
 
-        public static void Initialise(CEnum.AppLocation eLocation, ref Shared.Tools roTools) { throw new NotImplementedException(); }
+        /// <summary>Where the business logic runs and with which session; the last call wins.</summary>
+        public static CEnum.AppLocation AppLocation { get; private set; }
+        public static Shared.Tools Tools { get; private set; }
+
+        public static void Initialise(CEnum.AppLocation eLocation, ref Shared.Tools roTools)
+        {
+            AppLocation = eLocation;
+            Tools = roTools;
+        }
 
         public static ArrayList Get_SearchValueFromCache(SearhModule eModule) { throw new NotImplementedException(); }
 

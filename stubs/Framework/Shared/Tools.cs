@@ -62,11 +62,40 @@ namespace Shared
         public event EventHandler<DCRArgs> FastTrackDocuments;
         public event RefreshCheckOutStatus oRefreshCheckOutStatus;
 
-        public void Initilise() { throw new NotImplementedException(); }
+        /// <summary>Checks the connection to the server's database and takes the server ids; throws when it fails.</summary>
+        public void Initilise()
+        {
+            using (OpenConnection()) { }
+            if (ServerID == 0) ServerID = LocalServerID;
+            if (LogOnServerID == 0) LogOnServerID = ServerID;
+            if (MainServerID == 0) MainServerID = ServerID;
+        }
 
-        public void ReadAndPopulateControlData() { throw new NotImplementedException(); }
+        /// <summary>Takes the server's settings (SYS_CONFIG) into the session.</summary>
+        public void ReadAndPopulateControlData()
+        {
+            DataSet oDs = null;
+            string sErr = "";
+            if (GetData(Native, new string[] { "*,SELECT * FROM SYS_CONFIG" }, ref oDs, ref sErr) != 1) throw new ApplicationException(sErr);
+            if (oDs.Tables[0].Rows.Count == 0) return;
+            DataRow oRow = oDs.Tables[0].Rows[0];
+            AuthenticationType = Convert.ToInt32(oRow["AUTHENTICATION_TYPE"]);
+            ProjectSecurity = Convert.ToInt32(oRow["PROJECT_SECURITY"]);
+            ShowProjIndependentDocs = Convert.ToInt32(oRow["SHOW_PROJ_INDEPENDENT_DOCS"]);
+            IntegratePart = Convert.ToInt32(oRow["INTEGRATE_PART"]);
+            IntegrateBOM = Convert.ToInt32(oRow["INTEGRATE_BOM"]);
+            IntegrateWrenchDrive = Convert.ToInt32(oRow["INTEGRATE_WRENCH_DRIVE"]);
+            DocumentPublishing = Convert.ToInt32(oRow["DOCUMENT_PUBLISHING"]);
+        }
 
-        public string GetMAC_ID() { throw new NotImplementedException(); }
+        /// <summary>The physical address of this machine's first working network card.</summary>
+        public string GetMAC_ID()
+        {
+            foreach (System.Net.NetworkInformation.NetworkInterface oNic in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
+                if (oNic.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Loopback && oNic.GetPhysicalAddress().GetAddressBytes().Length > 0)
+                    return oNic.GetPhysicalAddress().ToString();
+            return "";
+        }
 
         public int GetMachineNameAndIp(ref string rsMachineName, ref string rsIpAddress, ref string rsErr) { throw new NotImplementedException(); }
 
@@ -138,9 +167,21 @@ namespace Shared
 
         public void Msg() { throw new NotImplementedException(); }
 
-        public void ErrorLog(string vsDetails, string vsMessage, string vsFunction, string vsClass, string vsProject) { throw new NotImplementedException(); }
+        /// <summary>Appends the error to WA_DocLib_Log.txt in the session's temporary folder; never fails.</summary>
+        public void ErrorLog(string vsDetails, string vsMessage, string vsFunction, string vsClass, string vsProject)
+        {
+            PrintDiagResult(string.Format("ERROR {0}.{1}.{2}: {3} {4}", vsProject, vsClass, vsFunction, vsMessage, vsDetails));
+        }
 
-        public void PrintDiagResult(string vsText) { throw new NotImplementedException(); }
+        public void PrintDiagResult(string vsText)
+        {
+            try
+            {
+                string sFolder = LocalUserAppDataPath == "" ? Path.GetTempPath() : LocalUserAppDataPath;
+                File.AppendAllText(Path.Combine(sFolder, "WA_DocLib_Log.txt"), DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss ") + vsText + Environment.NewLine);
+            }
+            catch (Exception) { }
+        }
 
         #endregion
     }
