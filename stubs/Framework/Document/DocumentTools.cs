@@ -1,0 +1,396 @@
+// Replacement of the framework's Document.DocumentTools (document add, check-in/out, replace, copy,
+// associations and references on the database and the vault): the members GarraVo calls, with the
+// call forms it uses. The bodies come with the issues that give their behaviour.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Windows.Forms;
+using Shared;
+
+namespace Document
+{
+    public class DocumentTools
+    {
+        #region Nested types
+
+        /// <summary>Revision numbering handed to Add_InWBS (cInterfaceImpl.cs:1380).</summary>
+        public struct DocumentTaskRevsionData
+        {
+            public int iRevisionNo { get; }
+            public int iMajorNumber { get; }
+            public int iMinorNumber { get; }
+            public string sUserRevisionNumber { get; }
+
+            public DocumentTaskRevsionData(int viRevisionNo, int viMajorNumber, int viMinorNumber, string vsUserRevisionNumber)
+            {
+                iRevisionNo = viRevisionNo;
+                iMajorNumber = viMajorNumber;
+                iMinorNumber = viMinorNumber;
+                sUserRevisionNumber = vsUserRevisionNumber;
+            }
+        }
+
+        /// <summary>Kind of reference AddReference makes; cInterfaceImpl.cs:4471 casts it from an int.</summary>
+        public enum ReferenceAddType
+        {
+        }
+
+        #endregion
+
+        #region Fields and properties
+
+        private Tools oTools;
+
+        /// <summary>File that AddAssociatedDocument / Replace_Doc take.</summary>
+        public string SReplacePath { get; set; } = "";
+        /// <summary>Set by callers before AddAssociatedDocument / Addin_Doc_Asso.</summary>
+        public int PromptToSend { get; set; }
+        /// <summary>1 when AddAssociatedDocument really added the association.</summary>
+        public int iPluginAssociatedDoc { get; set; }
+        public bool bCheckOutCancelled { get; set; }
+        public bool bReplaceCancelled { get; set; }
+
+        #endregion
+
+        public DocumentTools(ref Tools roTools)
+        {
+            oTools = roTools;
+        }
+
+        #region Add
+
+        public int Add(int viOrderID, ref int riDocID, ref int riWorkflowStarted, bool vbIsCorrespondence, ref DataSet roDsCorDet
+            , int viGroupCorMailId, int viParentCorMailId, ref string rsGroupCaption, int viMailDirection, int viGenoKey, ref int riMailID
+            , int viParentDocId, string vsDocNo, ref string rsErr, StringCollection vscFileList)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Add_InWBS(int viTaskID, int viOrderID, ref int riDocID, Enumerators.DocumentTaskRevsionData vRevisionData, int viSelectedIndex
+            , int viGeno, string vsDocumentNo, string vsClientDocNo, string vsVendorDocNo, string vsSheetNumber, bool vbIsCorrespondence
+            , int viPreventWF, string vsFilePath, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Add_InWBS(int viTaskID, int viTaskRevNo, int viOrderID, ref int riDocID, DocumentTaskRevsionData vRevisionData
+            , bool vbIsCorrespondence, int viPreventWF, ref DataSet roDsCorDet, int viGroupCorMailId, int viParentCorMailId
+            , ref string rsGroupCaption, int viMailDirection, int viGenoKey, ref int riMailID, int viParentDocId, string vsDocNo, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int CheckCurrentUserHaveaddpermissionInanyOfGenealogy(string vsLoginName, bool vbFlag, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetRestrictedFileTypes(ref DataSet roDsFileTypes, int viObjectId, NucleusEnumerators.Document.Objects eObjectType
+            , NucleusEnumerators.Document.ObjectSubType eObjectSubType, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetRevisionSeriesDetailsForDocument(int viSeriesId, ref DataSet roDsRevision, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetGenealogyRevisionSeries(int viGenoKey, ref int riSeriesId, ref DataSet roDsRevision, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int DefaultRevisionSeries(ref DataSet roDsRevision)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region Correspondence
+
+        public int AddExisitingCorrespondenceReply(string vsDocIds, ref string rsErr, DataSet voDsCorrId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int AddExisitingCorrespondenceReply(int viDocID, int viMailID, int viParentMailId, int viGroupMailId, string vsGroupCaption
+            , int viObjectType, int viObjectID, ref DataSet roDsReply, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int AddCorrespondenceReply(int viDocID, int viMailID, int viParentMailId, int viGroupMailId, string vsGroupCaption
+            , int viObjectType, int viObjectID, int viObjRevNo, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int AddCorrespondenceLevel(int viOrderId, ref int riDocID, int viParentMailId, int viGroupMailId, string vsGroupCaption
+            , int viMailDirection, int viGenoKey, ref int riMailID, int viParentId, string vsDocNo, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region Lookup and status
+
+        public int Get_Documents(ref DataSet roDs, ref string rsErr, bool vbAllowMultiSelection)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Get_Documents(bool vbIsCalledFromTimesheet, string vsOrderNumber, ref DataSet roDsDoc, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Get_DocumentDetails(DataSet voDsInput, ref DataSet roDsDocDetails, ref int riRet, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Get_DocumentDetails(DataSet voDsInput, ref DataSet roDsDocDetails, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Get_DocumentDetails(int viDocID, ref DataSet roDsDocDetails, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int IsDocumentExists(int viDocID, ref bool rbExists, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetDocStatus(int viDocID, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int IsDocLinkedToOtherTransmittal(int viDocID, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsDocLinkedToOtherObjects(int viDocID, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int ValidateReleaseTransDocs(ref DataTable roDtDocs, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsLinkingEnabled(string vsExtension, int viFlag)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetDocumentWorkspaceData(int viDocID, ref DataSet roDsWorkspace, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int GetDocumentWorkspaceData(ref DataSet roDsWorkspace, ref string rsErr, ref string rsFieldList, ref string rsJoin, int viFlag
+            , bool vbFlag, ref string rsCondition, ref string[] rsSQL, string vsExtra)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int HandlePrevFileTransportStatus(int viDocID, DataSet voDsDocDetails, Enumerators.FileOperationType eFileOperationType, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void HandleVersions(int viDocID)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region Show and view
+
+        public int Show(int viDocID, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Show(int viDocID, DataSet voDsWorkspace, bool vbCallFromTask, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Show(int viDocID, ref int riMoveUpDownStatus, ref string rsErr, int viFlag1, int viFlag2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int View(int viDocID, ref string rsErr, int viRevNo, int viVerNo)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int View(int viDocID, int viRevisionNo, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int ViewSpecter(int viDocID, int viRevNo, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int PRevViewDocuments(int viDocID, int viRevNo, int viVerNo, Enumerators.ControlSettings.ViewerSettings eViewerSetting
+            , ref string rsPath, ref DataSet roDsErr, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int OpenSaveDocuments(int viFileId, string vsTargetPath, int viObjId, int viAssoType, ref string rsSourcePath, ref string rsErr, Panel voPanel)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region Check-in, check-out, replace, copy
+
+        public int Checkout(int viDocID, ref DataSet roDsFileInfo, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Checkin(int viDocID, ref DataSet roDsInput, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Check_In_Out(int viDocID, ref DataSet roDsDocs, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int MultipleCheckIn(ref List<int> rDocIdList, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int UndoCheckout(int viDocID, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Replace_Doc(int viDocID, ref DataSet roDs, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Copy(int viDocID, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int CopyOutWorkspace(int viDocID, int viCategory, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void CancelCommentingOrReview(List<int> vDocIdList)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region Workflow
+
+        public int AssignWorkflow(int viDocID, bool vbFlag, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int PromptAndSentDocTask(int viDocID, bool vbPrompt, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region Associated and referenced documents
+
+        public int GetAssociatedSchema(ref DataSet roDsSchema, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int AddAssociatedDocument(int viDocID, int viAssoType, DataSet voDsAssociate, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int ViewAssociatedDocument(int viDocID, int viAssociatedID, int viAssociatedType, bool vbCalledForOldRev, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int ShowAssoDetails(int viDocID, int viAssociatedType, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int PreviewAssoDocument(int viAssociatedDocID, Enumerators.ControlSettings.ViewerSettings eViewerSetting, ref string rsTargetPath, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int RemoveAssoicatedDocument(int viDocID, int viAssociatedID, int viAssociatedType, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int BulkAttachAssociatedDoc(DataTable voDtObjectDetails, string vsObjectType, int viLoadFrom, int viAssoType, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int CreateDocAssoAddTemplate(ref DataSet roDsTemplate, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Addin_Doc_Asso(DataSet voDsTemplate, ref int riDocID, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int DelinkDocument(int viParentId, int viChildId, int viMainIntRevNo, int viChildIntRevNo, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int AddReference(DataSet voDsDocSelected, ReferenceAddType eRefType, ref bool rbReferenceAdded, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int RemoveReferencedDocument(int viReferencedDocID, int viReferencedDocRevNo, int viDocID, int viDocRevNo, ref string rsErr)
+        {
+            throw new NotImplementedException();
+        }
+
+        public int ReferenceDocumentOperations(ref DataSet roDsRefDtls, int viOperation, ref string rsErr, bool vbReferenceDocOperation)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+    }
+}
