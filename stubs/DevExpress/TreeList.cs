@@ -40,7 +40,7 @@ namespace DevExpress.XtraTreeList
             oTv.MouseDown += oTv_MouseDown;
             oTv.MouseClick += oTv_MouseClick;
             Controls.Add(oTv);
-            Columns = new TreeListColumnCollection(this);
+            Columns = new TreeListColumnCollection();
             Selection = new TreeListMultiSelection(this);
         }
 
@@ -108,6 +108,14 @@ namespace DevExpress.XtraTreeList
         public void BeginInit() { }
 
         public void EndInit() { }
+
+        /// <summary>The tree stops following the data when it is disposed.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && oView != null)
+                oView.ListChanged -= oView_ListChanged;
+            base.Dispose(disposing);
+        }
 
         public void CollapseAll()
         {
@@ -352,14 +360,8 @@ namespace DevExpress.XtraTreeList.Columns
     /// <summary>The columns of a TreeList; the string indexer finds a column by its field name (any case).</summary>
     public class TreeListColumnCollection
     {
-        private readonly TreeList oTree;
         private readonly List<TreeListColumn> lColumns = new List<TreeListColumn>();
         internal readonly List<TreeListColumn> lVisible = new List<TreeListColumn>();
-
-        internal TreeListColumnCollection(TreeList voTree)
-        {
-            oTree = voTree;
-        }
 
         public TreeListColumn this[string vsFieldName]
         {
