@@ -1,6 +1,6 @@
 // Replacement of the framework's Nucleus_GateWay namespace: the service gateway classes (cDocument, cFileManager,
-// CNucleusTools, cWorkBreakdownStructure), the file-service proxy Nucleus_FileManager.FileManager, and a stand-in
-// for the sign-in gateway (cAccessControl). Only the members GarraVo calls; a later issue gives their work.
+// CNucleusTools, cWorkBreakdownStructure) and the file-service proxy Nucleus_FileManager.FileManager
+// (the sign-in gateway cAccessControl is in AccessControl.cs). Only the members GarraVo calls; a later issue gives their work.
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -66,47 +66,6 @@ namespace Nucleus_GateWay
         }
 
         public NucleusEnumerators.ReturnCode_Nucleus CopyDocument(ref DataSet roDsInput, ref string rsErr)
-        {
-            throw new NotImplementedException();
-        }
-        #endregion
-    }
-
-    public class cAccessControl
-    {
-        #region Fields
-        private Tools oTools;
-        #endregion
-
-        #region Constructor
-        public cAccessControl(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
-        #endregion
-
-        #region Sign-in
-        public NucleusEnumerators.ReturnCode_Nucleus Login(int viServerId, string vsLoginName, string vsPassword, string vsWorkStationId, string vsWorkStationName, ref string rsToken, ref string rsLoginId, ref int riActionFlag, ref string rsLanguage, ref string rsErr)
-        {
-            throw new NotImplementedException();
-        }
-
-        public NucleusEnumerators.ReturnCode_Nucleus Login(int viServerId, string vsOTP, int viUserId, string vsLoginName, string vsPassword, string vsWorkStationId, string vsWorkStationName, ref string rsToken, ref string rsLoginId, ref int riActionFlag, ref string rsLanguage, ref string rsErr)
-        {
-            throw new NotImplementedException();
-        }
-
-        public NucleusEnumerators.ReturnCode_Nucleus Login(int viServerId, string vsOTP, string vsLoginName, string vsWorkStationId, string vsWorkStationName, ref string rsToken, ref string rsLoginId, ref string rsLanguage, ref string rsErr)
-        {
-            throw new NotImplementedException();
-        }
-
-        public NucleusEnumerators.ReturnCode_Nucleus Logout(string vsToken, ref string rsErr)
-        {
-            throw new NotImplementedException();
-        }
-
-        public NucleusEnumerators.ReturnCode_Nucleus GetLoginTimeExpiry(ref DateTime rdExpiryTime, ref string rsErr)
         {
             throw new NotImplementedException();
         }

@@ -13,7 +13,7 @@ namespace Shared
         /// <summary>Name of the native database, handed back to GetData and ExecuteSQL.</summary>
         public string Native = "NATIVE";
 
-        private NpgsqlConnection OpenConnection()
+        internal NpgsqlConnection OpenConnection()
         {
             NpgsqlConnection oCon = new NpgsqlConnection(ServerURL);
             oCon.Open();

@@ -105,11 +105,50 @@ namespace Shared
 
         #region "Sign-in"
 
-        public int ValidateAuthentication(ref string rsLoginName, ref string rsPassword, ref string rsLoginID, ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>Windows sign-in: 1 when the operating-system user is a user of USER_MSTR (rsLoginName set), -1 when not.</summary>
+        public int ValidateAuthentication(ref string rsLoginName, ref string rsPassword, ref string rsDomain, ref string rsErr)
+        {
+            try
+            {
+                using (Npgsql.NpgsqlConnection oCon = OpenConnection())
+                {
+                    Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = @login", oCon);
+                    oCmd.Parameters.AddWithValue("login", Environment.UserName);
+                    object oLogin = oCmd.ExecuteScalar();
+                    if (oLogin == null)
+                    {
+                        rsErr = "The Windows user " + Environment.UserName + " is not a user of this server.";
+                        return -1;
+                    }
+                    rsLoginName = oLogin.ToString();
+                    rsPassword = "";
+                    rsDomain = Environment.UserDomainName;
+                }
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
+        }
 
         public int Relogin(ref string rsToken) { throw new NotImplementedException(); }
 
-        public int LogOut(ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>Closes the session: 1 when a user was signed in, -1 when none was.</summary>
+        public int LogOut(ref string rsErr)
+        {
+            if (sToken == "")
+            {
+                rsErr = "No user is logged in.";
+                return -1;
+            }
+            Tools oThis = this;
+            Nucleus_GateWay.cAccessControl oAccess = new Nucleus_GateWay.cAccessControl(ref oThis);
+            int iRet = oAccess.Logout(sToken, ref rsErr) == NucleusEnumerators.ReturnCode_Nucleus.SUCCESS ? 1 : -1;
+            LoginName = sLogin_ID = sToken = UserName = Password = "";
+            return iRet;
+        }
 
         #endregion
 

@@ -1,6 +1,5 @@
 // Stand-ins for the framework's utility screens (host program's screens): sign-in, reference handler,
 // help and message grids, copy summary and group customisation, with the members GarraVo sets and reads.
-// frmLogin becomes the plain sign-in stand-in later (PLAN: a user of USER_MSTR signs in).
 using System;
 using System.Data;
 using System.Windows.Forms;
@@ -10,11 +9,17 @@ namespace Utilities
 {
     #region frmLogin
 
-    /// <summary>Sign-in screen. On success Login/ShowDialog set Tools.LoginName, sLogin_ID and sToken;
-    /// LoginName stays "" when the user cancels.</summary>
+    /// <summary>Stand-in for the framework's sign-in screen: login name and password of a USER_MSTR user. On
+    /// success Login/ShowDialog set Tools.LoginName, sLogin_ID, UserName, Password and sToken; LoginName stays
+    /// "" when the user cancels.</summary>
     public class frmLogin : Form
     {
         private Tools oTools;
+        private TextBox txtLoginName = new TextBox { Left = 100, Top = 12, Width = 160, Name = "txtLoginName" };
+        private TextBox txtPassword = new TextBox { Left = 100, Top = 40, Width = 160, Name = "txtPassword", UseSystemPasswordChar = true };
+        private Label lblError = new Label { Left = 12, Top = 68, Width = 250, Height = 30, Name = "lblError" };
+        private Button btnOK = new Button { Left = 104, Top = 100, Text = "OK", Name = "btnOK" };
+        private Button btnCancel = new Button { Left = 186, Top = 100, Text = "Cancel", Name = "btnCancel", DialogResult = DialogResult.Cancel };
 
         public int IsCalledFromPlugIn { get; set; }
         public int AutoLogin { get; set; }
@@ -22,12 +27,42 @@ namespace Utilities
         public frmLogin(ref Tools roTools)
         {
             oTools = roTools;
+            Text = "Login";
+            ClientSize = new System.Drawing.Size(276, 134);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterScreen;
+            Controls.AddRange(new Control[] { new Label { Left = 12, Top = 15, Text = "Login name" }, txtLoginName, new Label { Left = 12, Top = 43, Text = "Password" }, txtPassword, lblError, btnOK, btnCancel });
+            AcceptButton = btnOK;
+            CancelButton = btnCancel;
+            btnOK.Click += btnOK_Click;
         }
 
-        /// <summary>Signs in without showing the window; the callers ignore the result.</summary>
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            string sErr = "";
+            if (Login(txtLoginName.Text, "", txtPassword.Text, ref sErr) == 1)
+            {
+                DialogResult = DialogResult.OK;
+                Close();
+            }
+            else
+                lblError.Text = sErr;
+        }
+
+        /// <summary>Signs in without showing the window. With AutoLogin (Windows sign-in) the operating-system
+        /// user signs in without a password. 1 on success, -1 with the reason.</summary>
         public int Login(string vsLoginName, string vsDomainName, string vsPassword, ref string rsErr)
         {
-            throw new NotImplementedException();
+            string sToken = "", sLoginId = "";
+            bool bWindows = AutoLogin == 1 && string.Equals(vsLoginName, Environment.UserName, StringComparison.OrdinalIgnoreCase);
+            if (new Nucleus_GateWay.cAccessControl(ref oTools).SignIn(oTools.ServerID, -1, vsLoginName, vsPassword, !bWindows, oTools.SloginID, Environment.MachineName, ref sToken, ref sLoginId, ref rsErr) != NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
+                return -1;
+            oTools.LoginName = vsLoginName;
+            oTools.UserName = vsLoginName;
+            oTools.Password = vsPassword;
+            oTools.sLogin_ID = sLoginId;
+            oTools.sToken = sToken;
+            return 1;
         }
     }
 
