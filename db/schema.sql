@@ -36,7 +36,15 @@ CREATE TABLE SYS_CONFIG (
     NATIVE_SERVER_ID      int NOT NULL DEFAULT 1,
     DB_TYPE               citext,
     FILE_CHUNK_SIZE       int,
-    DEF_GENO_KEY_CORRES   int
+    DEF_GENO_KEY_CORRES   int,
+    -- Taken into the session by Tools.ReadAndPopulateControlData; SESSION_TIMEOUT (minutes) by the sign-in.
+    PROJECT_SECURITY            int NOT NULL DEFAULT 0,
+    SHOW_PROJ_INDEPENDENT_DOCS  int NOT NULL DEFAULT 1,
+    INTEGRATE_PART              int NOT NULL DEFAULT 0,
+    INTEGRATE_BOM               int NOT NULL DEFAULT 0,
+    INTEGRATE_WRENCH_DRIVE      int NOT NULL DEFAULT 1,
+    DOCUMENT_PUBLISHING         int NOT NULL DEFAULT 0,
+    SESSION_TIMEOUT             int NOT NULL DEFAULT 30
 );
 
 -- GetNextID(field, table) reads and increments column <field> of the one-row table <table>. Each
@@ -88,6 +96,18 @@ CREATE TABLE USER_MSTR (
     ENABLE_PROJ_SECURITY    int NOT NULL DEFAULT 0,
     FILE_UPLOAD_MODE        int NOT NULL DEFAULT 0,
     XREF_GENO_KEY           int
+);
+
+-- The sign-in stand-in's sessions (Nucleus_GateWay.cAccessControl): one row per signed-in token.
+CREATE TABLE USER_SESSION (
+    TOKEN             citext PRIMARY KEY,
+    USER_ID           int NOT NULL,
+    LOGIN_NAME        citext NOT NULL,
+    SERVER_ID         int,
+    WORKSTATION_ID    citext,
+    WORKSTATION_NAME  citext,
+    LOGIN_ON          timestamp NOT NULL,
+    LAST_ACCESS_ON    timestamp NOT NULL
 );
 
 -- DBO.FNGETUSERID(N'login') (FrameworkTools.cs:873): the user's USER_ID.

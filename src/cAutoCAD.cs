@@ -1513,7 +1513,7 @@ namespace GarraVo
                             // The filter comes from the first input row. A null FILE_TYPE lists
                             // every document under the genealogy key.
                             if (rdsDocument.Tables[0].Rows[0]["FILE_TYPE"] != System.DBNull.Value)
-                                sFieldCriteria[0] = "*, SELECT * FROM DOC_INFO WHERE GENO_KEY =" + Convert.ToInt32(rdsDocument.Tables[0].Rows[0]["GENO_KEY"].ToString()) + " AND FILE_TYPE  IN (" + BuildFileTypeList(rdsDocument.Tables[0].Rows[0]["FILE_TYPE"].ToString()) + ")";
+                                sFieldCriteria[0] = "*, SELECT * FROM DOC_INFO WHERE GENO_KEY =" + Convert.ToInt32(rdsDocument.Tables[0].Rows[0]["GENO_KEY"].ToString()) + " AND FILE_ID IN (SELECT FILE_ID FROM FILE_INDEX WHERE FILE_TYPE IN (" + BuildFileTypeList(rdsDocument.Tables[0].Rows[0]["FILE_TYPE"].ToString()) + "))";
                             else
                                 sFieldCriteria[0] = "*, SELECT * FROM DOC_INFO WHERE GENO_KEY =" + Convert.ToInt32(rdsDocument.Tables[0].Rows[0]["GENO_KEY"].ToString()) + "";
                             sFieldCriteria[0] = sFieldCriteria[0].ToString() ?? "";
@@ -2286,13 +2286,13 @@ namespace GarraVo
             try
             {
                 sbTasks = new System.Text.StringBuilder();
-                sbTasks.Append("*, SELECT WD.TASK_ID,WD.TASK_NAME, DI.IDOC_ID,DI.DOC_NO,DI.DOC_DESCRIPTION,ORR.ORDER_NO,WFRH.SENT_BY,WFRH.SENT_DATE,WFRH.REQUEST,DI.USER_REV_NO ,");
-                sbTasks.Append(" CASE WO.LINK_TYPE WHEN 0 THEN 'LINK' WHEN  1 THEN 'REFER' END AS LINK_TYPE,DI.FILE_TYPE,DI.FILE_ID,DI.ORIGINAL_F_NAME,DI.REVISION_NO ");
+                sbTasks.Append("*, SELECT WD.TASK_ID,WD.TASK_NAME, DI.IDOC_ID,DI.DOC_NO,DI.DOC_DESCRIPTION,ORR.ORDER_NO,WFRH.SENT_BY,WFRH.SENT_DATE,WFRH.REQUEST,DI.USER_REV_NO_VALUE AS USER_REV_NO ,");
+                sbTasks.Append(" CASE WO.LINK_TYPE WHEN 0 THEN 'LINK' WHEN  1 THEN 'REFER' END AS LINK_TYPE,FI.FILE_TYPE,DI.FILE_ID,FI.ORIGINAL_F_NAME,DI.INT_REV_NO AS REVISION_NO ");
                 sbTasks.Append(" FROM WBS_DETAILS WD");
                 sbTasks.Append(" LEFT JOIN WF_RUN WR ON WR.OBJECT_ID=WD.TASK_ID AND WR.OBJECT_TYPE='TSK'");
                 sbTasks.Append(" LEFT JOIN WF_RUN_ROUTING_HISTORY WFRH ON WFRH.RUN_ID=WR.RUN_ID");
                 sbTasks.Append(" LEFT JOIN WBS_OBJECTS WO ON WD.TASK_ID =WO.TASK_ID AND WO.OBJECT_TYPE=0");
-                sbTasks.Append(" LEFT JOIN DOC_INFO DI ON DI.IDOC_ID=WO.OBJECT_ID");
+                sbTasks.Append(" LEFT JOIN DOC_INFO DI ON DI.IDOC_ID=WO.OBJECT_ID LEFT JOIN FILE_INDEX FI ON FI.FILE_ID=DI.FILE_ID");
                 sbTasks.Append(" LEFT OUTER JOIN ORDER_MASTER ORR ON ORR.ORDER_ID=DI.ORDER_ID ");
                 // Task rows are included only when they are routed to the current user, still
                 // open, and not deleted.
@@ -2557,7 +2557,10 @@ namespace GarraVo
 
             try
             {
-
+                if (oTools.GetData(oTools.Native, new string[] { "*," + sql }, ref roData, ref sErr) == 1)
+                    ReturnValue = CEnumerator.ReturnCode.Success;
+                else
+                    rlError.Add(sErr);
             }
 
 

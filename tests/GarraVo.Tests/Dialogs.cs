@@ -17,12 +17,32 @@ namespace GarraVo.Tests
         public readonly List<string> Texts = new List<string>();
         private readonly Timer oTimer = new Timer { Interval = 50 };
         private readonly string[] asNames;
+        private readonly Dictionary<string, Action<Form>> oAnswers = new Dictionary<string, Action<Form>>();
 
         public Dialogs(params string[] vasFormNames)
         {
             asNames = vasFormNames;
             oTimer.Tick += (s, e) => CloseOpen();
             oTimer.Start();
+        }
+
+        /// <summary>Hands the dialog of that type name, once shown, to vAnswer (which fills and closes it).</summary>
+        public Dialogs Answer(string vsFormName, Action<Form> vAnswer)
+        {
+            oAnswers[vsFormName] = vAnswer;
+            return this;
+        }
+
+        /// <summary>Signs in as admin on the sign-in screen.</summary>
+        public Dialogs SignIn(string vsLogin = "admin", string vsPassword = "admin")
+        {
+            return Answer("frmLogin", f =>
+            {
+                f.Controls["txtLoginName"].Text = vsLogin;
+                f.Controls["txtPassword"].Text = vsPassword;
+                ((Button)f.Controls["btnOK"]).PerformClick();
+                if (f.Visible) { Texts.Add(f.Controls["lblError"].Text); f.Close(); }
+            });
         }
 
         private void CloseOpen()
@@ -34,6 +54,10 @@ namespace GarraVo.Tests
                     FieldInfo oField = oForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     Texts.Add((string)oField.GetValue(oForm));
                     oForm.Close();
+                }
+                else if (oAnswers.ContainsKey(oForm.GetType().Name) && oForm.Visible)
+                {
+                    oAnswers[oForm.GetType().Name](oForm);
                 }
                 else if (asNames.Contains(oForm.GetType().Name) && oForm.Visible)
                 {

@@ -11,10 +11,10 @@ namespace Shared
         public enum EnumExplorerView { Explorer = 0, Simple = 1, Advanced = 2, QuickSearch = 3, FullTextSearch = 4, SavedSearch = 5, Personal = 6 }
         public enum FileOperationType { CheckIn = 0, CheckOut = 1 }
         public enum ObjectType { DOC = 0 }
-        public enum Objects { Document, Task, WBS, Project, Part, ProductStructure, ChangeRequest, ChangeNote, Transmittal, ProjectIssue, CostBreakDown, FrontOffice, ReportView }
+        public enum Objects { Document = 0, WBS = 1, Part = 2, ChangeRequest = 3, ChangeNote = 4, Project = 5, ProjectIssue = 6, ProductStructure = 8, Transmittal = 13, ReportView = 16, CostBreakDown = 17, FrontOffice = 26, Task = 27 }
         public class ChangeManagement { public enum EDCR_ORIGINS { DocUsageInfo = 0 } }
         public class ControlSettings { public enum ViewerSettings { Default = 0 } }
-        public class Document { public enum DocumentBrand { REFERENCE_DOC = 0, BOM = 1 } }
+        public class Document { public enum DocumentBrand { REFERENCE_DOC = 3, BOM = 4 } }
         public class Transmittal { public enum UICalledFrom { Default = 0 } }
         public class WorkBreakdownEnumerators { public enum WrenchMessages { } }
         public class WorkFlowEnumerators { public enum WrenchMessages { } }
