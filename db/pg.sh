@@ -2,9 +2,11 @@
 # Starts the server's database for GarraVo: a PostgreSQL cluster of its own on 127.0.0.1 at the port named in
 # config/WrenchConfig.xml's connection (55432), and the database "garravo" with db/schema.sql loaded.
 # With --reset the database is dropped and loaded anew (CI and tests); without it an existing one is kept.
+# GARRAVO_DB names another database than "garravo" (a second copy on the same server).
 set -euo pipefail
 root="$(cd "$(dirname "$0")/.." && pwd)"
 port=55432
+db=${GARRAVO_DB:-garravo}
 data=/tmp/garravo-pgdata-$port
 bin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -1)
 pg() { runuser -u postgres -- "$@"; }
@@ -16,9 +18,9 @@ if ! pg "$bin/pg_ctl" -D "$data" status >/dev/null 2>&1; then
   pg "$bin/pg_ctl" -D "$data" -l "$data/server.log" -w -o "-h 127.0.0.1 -p $port -k /tmp" start >/dev/null
 fi
 psql() { "$bin/psql" -h 127.0.0.1 -p $port -U postgres -v ON_ERROR_STOP=1 -q "$@"; }
-if [ "${1:-}" = "--reset" ]; then psql -d postgres -c "DROP DATABASE IF EXISTS garravo WITH (FORCE)"; fi
-if [ -z "$(psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname='garravo'")" ]; then
-  psql -d postgres -c "CREATE DATABASE garravo"
-  psql -d garravo -c "CREATE EXTENSION IF NOT EXISTS citext"
-  sed "s#@VAULT@#$root/vault#g" "$root/db/schema.sql" | psql -d garravo
+if [ "${1:-}" = "--reset" ]; then psql -d postgres -c "DROP DATABASE IF EXISTS $db WITH (FORCE)"; fi
+if [ -z "$(psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname='$db'")" ]; then
+  psql -d postgres -c "CREATE DATABASE $db"
+  psql -d $db -c "CREATE EXTENSION IF NOT EXISTS citext"
+  sed "s#@VAULT@#$root/vault#g" "$root/db/schema.sql" | psql -d $db
 fi
