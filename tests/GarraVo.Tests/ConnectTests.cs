@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Data;
+using Xunit;
+
+namespace GarraVo.Tests
+{
+    /// <summary>Connect (settings file, database, genealogy) and cAutoCAD's data providers on the seeded database.</summary>
+    public class ConnectTests
+    {
+        private static cAutoCAD SignedIn()
+        {
+            cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath };
+            string sName = "";
+            using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Login(ref sName));
+            return oCad;
+        }
+
+        [Fact]
+        public void ConnectReadsSettingsAndLoadsGenealogy()
+        {
+            cAutoCAD oCad = SignedIn();
+            Shared.Tools oTools = (Shared.Tools)oCad.ToolsObject;
+            Assert.Equal(1, oTools.ServerID);
+            Assert.Contains(Shared.Tools.oDsGenealogy.Tables[0].Rows.Cast<DataRow>(), r => r["GENO_KEY"].ToString() == "3");
+        }
+
+        [Fact]
+        public void ConnectWithoutSettingsFileFails()
+        {
+            cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath + ".missing" };
+            string sName = "";
+            using (Dialogs oDlg = new Dialogs())
+            {
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Login(ref sName));
+                Assert.NotEmpty(oDlg.Texts);
+            }
+        }
+
+        [Fact]
+        public void DataProvidersReturnSeededRows()
+        {
+            cAutoCAD oCad = SignedIn();
+            List<string> lMsg = new List<string>();
+            DataSet oDs = null;
+            Assert.Equal(1, oCad.GetGeneologyList(1, 0, ref oDs, ref lMsg));
+            Assert.Equal("3", oDs.Tables[0].Rows[0]["GENO_KEY"].ToString());
+            oDs = null;
+            Assert.Equal(1, oCad.GetUserInformations(ref oDs, ref lMsg));
+            Assert.Equal("admin", oDs.Tables[0].Rows[0]["LOGIN_NAME"].ToString());
+            oDs = null;
+            Assert.Equal(1, oCad.GetSchema(ref oDs, ref lMsg));
+            Assert.Equal(8, oDs.Tables.Count);
+            Assert.True(oDs.Tables["DOC_INFO"].Columns.Contains("DOC_NO"));
+            oDs = new DataSet();
+            oDs.Tables.Add().Columns.AddRange(new[] { new DataColumn("GENO_KEY"), new DataColumn("FILE_TYPE") });
+            oDs.Tables[0].Rows.Add("3", ".DWG");
+            Assert.Equal(1, oCad.GetDocumentList(ref oDs, ref lMsg));
+            Assert.True(oDs.Tables[0].Columns.Contains("IDOC_ID"));
+            oDs = null;
+            Assert.Equal(1, oCad.GetDocumentWorkSpaceData(ref oDs, ref lMsg));
+            oDs = null;
+            Assert.Equal(1, oCad.GetTaskWorkSpaceDocuments(ref oDs, ref lMsg));
+            Assert.True(oDs.Tables[0].Columns.Contains("ORIGINAL_F_NAME"));
+            oDs = null;
+            Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Get_Data("SELECT LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = N'admin'", ref oDs, ref lMsg));
+            Assert.Single(oDs.Tables[0].Rows);
+            Assert.Empty(lMsg);
+        }
+    }
+}
