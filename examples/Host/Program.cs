@@ -5,6 +5,8 @@
 // A method "oIShowObj.<name>" is called on the framework's IShowObjects of the connected facade.
 // Arguments are ints, strings or enum names ("-" for an empty string); ref/out DataSet, DataTable and List
 // arguments are created. The result and every ref/out value are printed after the call.
+// The object parameter of cMsExcelWord.Import/Export gets the Excel stand-in (stubs/Hosts), printed after the
+// call: no argument = no workbook open, "-" = an unsaved workbook, a path = a workbook saved at that path.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,6 +57,7 @@ namespace GarraVo.Host
             {
                 Type t = aoPar[i].ParameterType.IsByRef ? aoPar[i].ParameterType.GetElementType() : aoPar[i].ParameterType;
                 if (Created(aoPar[i])) aoVal[i] = Activator.CreateInstance(t);
+                else if (t == typeof(object) && (sMethod == "Import" || sMethod == "Export")) aoVal[i] = new Hosts.ExcelApplication(k < asArgs.Length ? Value(typeof(string), asArgs[k++]) as string : null);
                 else if (k < asArgs.Length) aoVal[i] = Value(t, asArgs[k++]);
                 else aoVal[i] = aoPar[i].HasDefaultValue ? aoPar[i].DefaultValue : (t == typeof(string) ? "" : t.IsValueType ? Activator.CreateInstance(t) : null);
             }
@@ -62,7 +65,7 @@ namespace GarraVo.Host
             object oRet = oMethod.Invoke(oTarget, aoVal);
             if (oMethod.ReturnType != typeof(void)) Print("result", oRet);
             for (int i = 0; i < aoPar.Length; i++)
-                if (aoPar[i].ParameterType.IsByRef) Print(aoPar[i].Name, aoVal[i]);
+                if (aoPar[i].ParameterType.IsByRef || aoVal[i] is Hosts.ExcelApplication) Print(aoPar[i].Name, aoVal[i]);
             return true;
         }
 

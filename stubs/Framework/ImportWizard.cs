@@ -1,16 +1,17 @@
 // Stand-in for the framework's ImportWizard namespace: the host program's WBS import/export wizard
-// (frmImportWizard), with the members GarraVo sets before showing it.
-using System.Windows.Forms;
+// (frmImportWizard), a plain form (StandInForm) that shows the operation, the source and the file it was
+// handed, with the members GarraVo sets before showing it. Nothing is imported or exported.
 using Shared;
+using Transmittal;
 
 namespace ImportWizard
 {
-    public class frmImportWizard : Form
+    public class frmImportWizard : StandInForm
     {
         public enum ImportFileTypes { Wrench }
 
-        #region Fields
-        private Tools oTools;
+        #region Constructor
+        public frmImportWizard(ref Tools roTools) : base(roTools) { Text = "Import Wizard"; }
         #endregion
 
         #region Properties
@@ -22,10 +23,11 @@ namespace ImportWizard
         public ImportFileTypes oImportFileType { get; set; }
         #endregion
 
-        #region Constructor
-        public frmImportWizard(ref Tools roTools)
+        #region Shown
+        protected override void OnLoad(System.EventArgs e)
         {
-            oTools = roTools;
+            if (oExcel != null) Handed("Excel", oExcel.moActiveBook, oExcel.moActiveSheet);
+            base.OnLoad(e);
         }
         #endregion
     }
