@@ -115,6 +115,8 @@ CREATE FUNCTION fngetuserid(login citext) RETURNS int LANGUAGE sql STABLE AS $$
     SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = login
 $$;
 
+-- Group ADMIN is the framework's administrators (WSecurity.LevelSecurity.GetAdminAccess); 'BIM Admin' is
+-- cRevit's own group for central-file access lists.
 CREATE TABLE USER_GROUP_MSTR (
     GROUP_CODE   citext PRIMARY KEY,
     GROUP_DESC   citext
@@ -1345,6 +1347,8 @@ VALUES (1, 'admin', 'admin', 'Administrator', 'admin@localhost', NULL, 0, 0, NUL
 
 INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES ('BIMADMIN', 'BIM Admin');
 INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES ('BIMADMIN', 'admin');
+INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES ('ADMIN', 'Administrators');
+INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES ('ADMIN', 'admin');
 
 -- Genealogy: the top root, the documents root and one document level under it.
 INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, OBJECT_CATEGORY, LEVEL_CODE,

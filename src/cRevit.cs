@@ -3558,7 +3558,7 @@ namespace GarraVo
                 }
                 rsLoginName = oTools.LoginName.ToString();
                 sLoginId = oTools.sLogin_ID;
-                LoginName = rsLoginName;
+                sLoginName = rsLoginName;
                 oReturnCode = CEnumerator.ReturnCode.Success;
 
             }

@@ -202,7 +202,7 @@ namespace GarraVo
 
                 rsLoginName = oTools.LoginName.ToString();
                 sLoginId = oTools.sLogin_ID;
-                sLoginID = rsLoginName;
+                this.sLoginName = rsLoginName;
                 lenReturnCode = CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)

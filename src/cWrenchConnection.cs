@@ -751,6 +751,7 @@ namespace GarraVo
                 Tools.oDsGenealogy = ds;
 
                 WriteLog("InitializeTools - Finished assigning  Shared.Tools.oDsGenealogy", "InitialiseTools", "CDocLibrary", "WA_DocLib");
+                iStatus = CConstants.SUCCESS;
             }
             catch (Exception Ex)
             {

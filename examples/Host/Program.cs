@@ -3,8 +3,8 @@
 // the public methods named on the command line, in one session:
 //   Host <facade> <method> [arg ...] [: <method> [arg ...]] ...
 // A method "oIShowObj.<name>" is called on the framework's IShowObjects of the connected facade.
-// Arguments are ints, strings or enum names ("-" for an empty string); ref/out DataSet, DataTable and List
-// arguments are created. The result and every ref/out value are printed after the call.
+// Arguments are ints, strings, one-item string arrays or enum names ("-" for an empty string); ref/out DataSet,
+// DataTable and List arguments are created. The result and every ref/out value are printed after the call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,6 +77,7 @@ namespace GarraVo.Host
             if (s == "-") s = "";
             if (t.IsEnum) return Enum.Parse(t, s);
             if (t == typeof(string) || t == typeof(object)) return s;
+            if (t == typeof(string[])) return new[] { s };
             return Convert.ChangeType(s, t);
         }
 

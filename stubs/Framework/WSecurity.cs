@@ -2,6 +2,7 @@
 // (LevelSecurity). Only the members GarraVo calls; a later issue gives their work.
 using System;
 using System.Data;
+using Npgsql;
 using Shared;
 
 namespace WSecurity
@@ -63,10 +64,24 @@ namespace WSecurity
         #endregion
 
         #region Checks
-        /// <summary>1 = vsLoginName is in the admin group.</summary>
+        /// <summary>1 = vsLoginName is in the administrators' group (USERS_IN_GROUP, GROUP_CODE 'ADMIN'), 0 = not,
+        /// -1 with the reason when the check fails.</summary>
         public int GetAdminAccess(string vsLoginName, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                using (NpgsqlConnection oCon = oTools.OpenConnection())
+                {
+                    NpgsqlCommand oCmd = new NpgsqlCommand("SELECT COUNT(*) FROM USERS_IN_GROUP WHERE GROUP_CODE = 'ADMIN' AND LOGIN_NAME = @login", oCon);
+                    oCmd.Parameters.AddWithValue("login", vsLoginName ?? "");
+                    return Convert.ToInt32(oCmd.ExecuteScalar()) > 0 ? 1 : 0;
+                }
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
         #endregion
     }

@@ -1,7 +1,8 @@
 // Stand-in for the framework's sign-in service (Nucleus_GateWay.cAccessControl): signs a user of USER_MSTR in
-// by login name and password and keeps the session in USER_SESSION; Windows sign-in (frmLogin.AutoLogin) maps
-// to the operating-system user. One-time passwords: this stand-in has no OTP service; the OTP overload without
-// a password takes the user's password as the one-time password, the one with a password checks the password.
+// by login name and password and keeps the session in USER_SESSION; the session becomes that of the Tools it is
+// given. Windows sign-in (frmLogin.AutoLogin) maps to the operating-system user. One-time passwords: this
+// stand-in has no OTP service; the OTP overload without a password takes the user's password as the one-time
+// password, the one with a password checks the password.
 using System;
 using Npgsql;
 using Shared;
@@ -39,7 +40,8 @@ namespace Nucleus_GateWay
             return SignIn(viServerId, -1, vsLoginName, vsOTP, true, vsWorkStationId, vsWorkStationName, ref rsToken, ref rsLoginId, ref rsErr);
         }
 
-        /// <summary>Signs the user in (with the password when vbCheckPassword) and opens a session.</summary>
+        /// <summary>Signs the user in (with the password when vbCheckPassword) and opens a session, which becomes
+        /// the session of oTools (LoginName, sLogin_ID, sToken).</summary>
         internal NucleusEnumerators.ReturnCode_Nucleus SignIn(int viServerId, int viUserId, string vsLoginName, string vsPassword, bool vbCheckPassword, string vsWorkStationId, string vsWorkStationName, ref string rsToken, ref string rsLoginId, ref string rsErr)
         {
             try
@@ -72,8 +74,10 @@ namespace Nucleus_GateWay
                     oCmd.Parameters.AddWithValue("wsid", vsWorkStationId ?? "");
                     oCmd.Parameters.AddWithValue("wsname", vsWorkStationName ?? "");
                     oCmd.ExecuteNonQuery();
-                    rsToken = sToken;
-                    rsLoginId = iUserId.ToString();
+                    rsToken = oTools.sToken = sToken;
+                    rsLoginId = oTools.sLogin_ID = iUserId.ToString();
+                    oTools.LoginName = sLoginName;
+                    oTools.miLoginSessionExpired = 0;
                     return NucleusEnumerators.ReturnCode_Nucleus.SUCCESS;
                 }
             }
@@ -98,6 +102,8 @@ namespace Nucleus_GateWay
                         return NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
                     }
                 }
+                // The session of oTools itself is closed: nobody is signed in on it any more.
+                if (vsToken == oTools.sToken) oTools.LoginName = oTools.sLogin_ID = oTools.sToken = "";
                 return NucleusEnumerators.ReturnCode_Nucleus.SUCCESS;
             }
             catch (Exception eX)

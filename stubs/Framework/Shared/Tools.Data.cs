@@ -22,7 +22,7 @@ namespace Shared
 
         /// <summary>
         /// Runs each item "name,SQL" (name "*" = default name) and adds one table per item, in order, to roDs.
-        /// 1 on success, -1 with the message on failure.
+        /// Keeps the signed-in session alive (KeepSessionAlive). 1 on success, -1 with the message on failure.
         /// </summary>
         public int GetData(string vsTargetDB, string[] vsSQL, ref DataSet roDs, ref string rsErr)
         {
@@ -31,6 +31,7 @@ namespace Shared
                 if (roDs == null) roDs = new DataSet();
                 using (NpgsqlConnection oCon = OpenConnection())
                 {
+                    KeepSessionAlive(oCon);
                     for (int i = 0; i < vsSQL.Length; i++)
                     {
                         if (vsSQL[i] == null) continue;

@@ -105,7 +105,8 @@ namespace Shared
 
         #region "Sign-in"
 
-        /// <summary>Windows sign-in: 1 when the operating-system user is a user of USER_MSTR (rsLoginName set), -1 when not.</summary>
+        /// <summary>Windows sign-in: 1 when the operating-system user is a user of USER_MSTR (rsLoginName set), 0 when
+        /// it is not (the sign-in screen is shown), -1 when the check fails.</summary>
         public int ValidateAuthentication(ref string rsLoginName, ref string rsPassword, ref string rsDomain, ref string rsErr)
         {
             try
@@ -118,7 +119,7 @@ namespace Shared
                     if (oLogin == null)
                     {
                         rsErr = "The Windows user " + Environment.UserName + " is not a user of this server.";
-                        return -1;
+                        return 0;
                     }
                     rsLoginName = oLogin.ToString();
                     rsPassword = "";
@@ -147,7 +148,20 @@ namespace Shared
             Nucleus_GateWay.cAccessControl oAccess = new Nucleus_GateWay.cAccessControl(ref oThis);
             int iRet = oAccess.Logout(sToken, ref rsErr) == NucleusEnumerators.ReturnCode_Nucleus.SUCCESS ? 1 : -1;
             LoginName = sLogin_ID = sToken = UserName = Password = "";
+            miLoginSessionExpired = 0;
             return iRet;
+        }
+
+        /// <summary>Marks the session of sToken as used now (GetData calls it); when the session was closed or had
+        /// gone SYS_CONFIG.SESSION_TIMEOUT minutes without use, sets miLoginSessionExpired to 1 instead.</summary>
+        internal void KeepSessionAlive(Npgsql.NpgsqlConnection voCon)
+        {
+            if (sToken == "" || miLoginSessionExpired == 1) return;
+            using (Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("UPDATE USER_SESSION S SET LAST_ACCESS_ON = LOCALTIMESTAMP FROM SYS_CONFIG C WHERE S.TOKEN = @token AND S.LAST_ACCESS_ON + C.SESSION_TIMEOUT * INTERVAL '1 minute' > LOCALTIMESTAMP", voCon))
+            {
+                oCmd.Parameters.AddWithValue("token", sToken);
+                if (oCmd.ExecuteNonQuery() == 0) miLoginSessionExpired = 1;
+            }
         }
 
         #endregion

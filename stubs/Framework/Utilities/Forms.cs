@@ -57,11 +57,8 @@ namespace Utilities
             bool bWindows = AutoLogin == 1 && string.Equals(vsLoginName, Environment.UserName, StringComparison.OrdinalIgnoreCase);
             if (new Nucleus_GateWay.cAccessControl(ref oTools).SignIn(oTools.ServerID, -1, vsLoginName, vsPassword, !bWindows, oTools.SloginID, Environment.MachineName, ref sToken, ref sLoginId, ref rsErr) != NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
                 return -1;
-            oTools.LoginName = vsLoginName;
-            oTools.UserName = vsLoginName;
+            oTools.UserName = oTools.LoginName;
             oTools.Password = vsPassword;
-            oTools.sLogin_ID = sLoginId;
-            oTools.sToken = sToken;
             return 1;
         }
     }
