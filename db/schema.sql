@@ -1271,6 +1271,18 @@ CREATE TABLE WRENCH_DRIVE_PATH_STATIC_DET (
     CHAR_VALUE  citext
 );
 
+-- Requests to (re)apply an object's security on the product drive for a user (WrenchDrive.CreateWrenchDriveSecurityFlag,
+-- cInterfaceImpl.cs:5284): the drive service applies and clears them. OBJECT_TYPE is NucleusEnumerators.Nucleus_Objects.
+CREATE TABLE WRENCH_DRIVE_SECURITY_FLAG (
+    OBJECT_ID    int NOT NULL,
+    OBJECT_TYPE  int NOT NULL,
+    ORDER_ID     int,
+    OPERATION    int NOT NULL,
+    LOGIN_NAME   citext NOT NULL,
+    REMARK       citext,
+    CREATED_ON   timestamp NOT NULL
+);
+
 -- =====================================================================================================
 -- Revit models
 -- =====================================================================================================

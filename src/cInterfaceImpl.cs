@@ -442,7 +442,8 @@ namespace GarraVo
                         return; //Frame_work error so we don't allow to view details.
                     }
 
-                    frmBOMPropertyValues oBOM = new frmBOMPropertyValues(ref oTools);
+                    this.oBOMDetails = new frmBOMPropertyValues(ref oTools, WBizLogics.CEnum.Action.VIEW);
+                    frmBOMPropertyValues oBOM = this.oBOMDetails;
 
                     // Category 0 is the main revision BOM; every other value is treated as an
                     // execution BOM.
@@ -455,7 +456,6 @@ namespace GarraVo
                         oBOM.BOMCategory = WBizLogics.CEnum.BOMCategory.EXECUTION;
                     }
 
-                    this.oBOMDetails = new frmBOMPropertyValues(ref oTools, WBizLogics.CEnum.Action.VIEW);
                     Cursor.Current = Cursors.Default;
                     this.oBOMDetails.GenoKey = iGenoKey;
                     this.oBOMDetails.BOM_ID = iBOMId;

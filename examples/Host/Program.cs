@@ -3,8 +3,8 @@
 // the public methods named on the command line, in one session:
 //   Host <facade> <method> [arg ...] [: <method> [arg ...]] ...
 // A method "oIShowObj.<name>" is called on the framework's IShowObjects of the connected facade.
-// Arguments are ints, strings or enum names ("-" for an empty string); ref/out DataSet, DataTable and List
-// arguments are created. The result and every ref/out value are printed after the call.
+// Arguments are ints, strings or enum names ("-" for an empty string); DataSet, DataTable and ref/out List
+// arguments are created (empty) and a Tools argument is the session's Tools. The result and every ref/out value are printed after the call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +54,8 @@ namespace GarraVo.Host
             for (int i = 0; i < aoPar.Length; i++)
             {
                 Type t = aoPar[i].ParameterType.IsByRef ? aoPar[i].ParameterType.GetElementType() : aoPar[i].ParameterType;
-                if (Created(aoPar[i])) aoVal[i] = Activator.CreateInstance(t);
+                if (t.FullName == "Shared.Tools") aoVal[i] = oFacade.GetType().GetProperty("ToolsObject").GetValue(oFacade);
+                else if (Created(aoPar[i])) aoVal[i] = Activator.CreateInstance(t);
                 else if (k < asArgs.Length) aoVal[i] = Value(t, asArgs[k++]);
                 else aoVal[i] = aoPar[i].HasDefaultValue ? aoPar[i].DefaultValue : (t == typeof(string) ? "" : t.IsValueType ? Activator.CreateInstance(t) : null);
             }
@@ -68,8 +69,8 @@ namespace GarraVo.Host
 
         private static bool Created(ParameterInfo p)
         {
-            Type t = p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : null;
-            return t != null && (t == typeof(DataSet) || t == typeof(DataTable) || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)));
+            Type t = p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType;
+            return t == typeof(DataSet) || t == typeof(DataTable) || t.FullName == "Shared.Tools" || (p.ParameterType.IsByRef && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>));
         }
 
         private static object Value(Type t, string s)

@@ -132,20 +132,14 @@ namespace Workflow
         #endregion
     }
 
-    /// <summary>Stand-in for the host program's workflow-design picker.</summary>
-    public class frmSelWorkFlow : Form
+    /// <summary>Stand-in for the host program's workflow-design picker: shows the values it was handed; oDsRes
+    /// (the chosen design) stays null until a design is picked.</summary>
+    public class frmSelWorkFlow : Transmittal.StandInForm
     {
-        private Tools oTools;
-        private int iMode;
-
         public bool bNonTransWF { get; set; }
         public DataSet oDsRes { get; set; }
 
-        public frmSelWorkFlow(int viMode, ref Tools roTools)
-        {
-            iMode = viMode;
-            oTools = roTools;
-        }
+        public frmSelWorkFlow(int viMode, ref Tools roTools) : base(viMode, roTools) { }
     }
 
     /// <summary>Stand-in for the host program's workflow-assignment screen.</summary>

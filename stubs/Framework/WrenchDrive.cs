@@ -25,11 +25,37 @@ namespace WrenchDrive
             throw new NotImplementedException();
         }
 
-        /// <summary>Writes the shared-drive security flag of an object for vsLoginName.</summary>
+        /// <summary>Writes the shared-drive security flag of an object for vsLoginName (WRENCH_DRIVE_SECURITY_FLAG).
+        /// Invalid when vsLoginName is no user of the server, Failure when the row can't be written.</summary>
         public FunctionReturn CreateWrenchDriveSecurityFlag(int viObjectId, NucleusEnumerators.Nucleus_Objects veObjectType, int viOrderId,
             NucleusEnumerators.Utilities.WrenchDriveSecurityOperation veOperation, string vsLoginName, string vsRemark)
         {
-            throw new NotImplementedException();
+            FunctionReturn oReturn = new FunctionReturn { FunctionResult = FunctionReturn.Result.Success };
+            try
+            {
+                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
+                using (Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand(@"INSERT INTO WRENCH_DRIVE_SECURITY_FLAG (OBJECT_ID, OBJECT_TYPE, ORDER_ID, OPERATION, LOGIN_NAME, REMARK, CREATED_ON)
+                    SELECT @id, @type, @order, @op, LOGIN_NAME, @remark, LOCALTIMESTAMP FROM USER_MSTR WHERE LOGIN_NAME = @login", oCon))
+                {
+                    oCmd.Parameters.AddWithValue("id", viObjectId);
+                    oCmd.Parameters.AddWithValue("type", (int)veObjectType);
+                    oCmd.Parameters.AddWithValue("order", viOrderId);
+                    oCmd.Parameters.AddWithValue("op", (int)veOperation);
+                    oCmd.Parameters.AddWithValue("remark", vsRemark ?? "");
+                    oCmd.Parameters.AddWithValue("login", vsLoginName ?? "");
+                    if (oCmd.ExecuteNonQuery() == 0)
+                    {
+                        oReturn.FunctionResult = FunctionReturn.Result.Invalid;
+                        oReturn.Message = "The user " + vsLoginName + " is not a user of this server.";
+                    }
+                }
+            }
+            catch (Exception eX)
+            {
+                oReturn.FunctionResult = FunctionReturn.Result.Failure;
+                oReturn.Message = eX.Message;
+            }
+            return oReturn;
         }
         #endregion
     }

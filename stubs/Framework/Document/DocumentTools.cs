@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
+using System.IO;
 using System.Windows.Forms;
 using Shared;
 
@@ -168,9 +169,13 @@ namespace Document
             throw new NotImplementedException();
         }
 
+        /// <summary>The document's DOC_STATUS (0 work in progress .. 4 obsolete); -1 with the reason when there is no such document.</summary>
         public int GetDocStatus(int viDocID, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query("SELECT DOC_STATUS FROM DOC_INFO WHERE IDOC_ID = @p0", ref rsErr, viDocID);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " does not exist."; return -1; }
+            return Convert.ToInt32(oDt.Rows[0]["DOC_STATUS"]);
         }
 
         public int IsDocLinkedToOtherTransmittal(int viDocID, ref string rsErr)
@@ -218,29 +223,49 @@ namespace Document
 
         #region Show and view
 
+        /// <summary>Opens the document's details screen; -1 with the reason when there is no such document.</summary>
         public int Show(int viDocID, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return ShowDetails(viDocID, -1, null, ref rsErr);
         }
 
         public int Show(int viDocID, DataSet voDsWorkspace, bool vbCallFromTask, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return ShowDetails(viDocID, -1, voDsWorkspace, ref rsErr);
         }
 
-        public int Show(int viDocID, ref int riMoveUpDownStatus, ref string rsErr, int viFlag1, int viFlag2)
+        /// <summary>The details screen at revision viRevNo (-1 = current); riMoveUpDownStatus stays as handed.</summary>
+        public int Show(int viDocID, ref int riMoveUpDownStatus, ref string rsErr, int viRevNo, int viVerNo)
         {
-            throw new NotImplementedException();
+            return ShowDetails(viDocID, viRevNo, null, ref rsErr);
         }
 
+        private int ShowDetails(int viDocID, int viRevNo, DataSet voDsWorkspace, ref string rsErr)
+        {
+            DataTable oDt = Query("SELECT IDOC_ID FROM DOC_INFO WHERE IDOC_ID = @p0", ref rsErr, viDocID);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " does not exist."; return -1; }
+            using (frmDocDetails oDetails = new frmDocDetails(ref oTools, viDocID, viRevNo))
+            {
+                oDetails.WS_WorkSpaceDetails = voDsWorkspace;
+                oDetails.ShowDialog();
+            }
+            return 1;
+        }
+
+        /// <summary>Copies the document's vault file (revision viRevNo, -1 = current) read-only into the viewing
+        /// folder (temp\WRENCHTEMP) and opens it in the viewer. 1, or -1 with the reason.</summary>
         public int View(int viDocID, ref string rsErr, int viRevNo, int viVerNo)
         {
-            throw new NotImplementedException();
+            string sLocal = "";
+            if (CopyFile(viDocID, viRevNo, Path.Combine(Path.GetTempPath(), "WRENCHTEMP"), true, ref sLocal, ref rsErr) != 1) return -1;
+            new frmViewDocument(ref oTools, viDocID, sLocal).Show();
+            return 1;
         }
 
         public int View(int viDocID, int viRevisionNo, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return View(viDocID, ref rsErr, viRevisionNo, -1);
         }
 
         public int ViewSpecter(int viDocID, int viRevNo, ref string rsErr)
@@ -273,9 +298,18 @@ namespace Document
             throw new NotImplementedException();
         }
 
+        /// <summary>Checks the document in when the current user has it checked out, else checks it out;
+        /// refuses a document checked out by someone else.</summary>
         public int Check_In_Out(int viDocID, ref DataSet roDsDocs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query("SELECT COALESCE(FI.COUT_BY, '') AS COUT_BY FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = @p0", ref rsErr, viDocID);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " does not exist."; return -1; }
+            string sBy = oDt.Rows[0]["COUT_BY"].ToString();
+            if (sBy == "") return Checkout(viDocID, ref roDsDocs, ref rsErr);
+            if (string.Equals(sBy, oTools.LoginName, StringComparison.OrdinalIgnoreCase)) return Checkin(viDocID, ref roDsDocs, ref rsErr);
+            rsErr = "The document is checked out by " + sBy + ".";
+            return -1;
         }
 
         public int MultipleCheckIn(ref List<int> rDocIdList, ref string rsErr)
@@ -293,9 +327,16 @@ namespace Document
             throw new NotImplementedException();
         }
 
+        /// <summary>Copies the document's current vault file into the user's check-out folder (USER_MSTR.DEFAULT_CHECK_OUT_PATH,
+        /// else the program's folder) without checking it out. 1, or -1 with the reason.</summary>
         public int Copy(int viDocID, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query("SELECT COALESCE(DEFAULT_CHECK_OUT_PATH, '') AS DEFAULT_CHECK_OUT_PATH FROM USER_MSTR WHERE LOGIN_NAME = @p0", ref rsErr, oTools.LoginName);
+            if (oDt == null) return -1;
+            string sFolder = oDt.Rows.Count > 0 ? oDt.Rows[0]["DEFAULT_CHECK_OUT_PATH"].ToString() : "";
+            if (sFolder == "") sFolder = Application.StartupPath;
+            string sLocal = "";
+            return CopyFile(viDocID, -1, sFolder, false, ref sLocal, ref rsErr);
         }
 
         public int CopyOutWorkspace(int viDocID, int viCategory, ref string rsErr)
@@ -381,14 +422,90 @@ namespace Document
             throw new NotImplementedException();
         }
 
+        /// <summary>Removes the reference of document viDocID (revision viDocRevNo) to viReferencedDocID (revision
+        /// viReferencedDocRevNo) from DOC_REF_DOC. 1, or -1 with the reason when there is no such reference.</summary>
         public int RemoveReferencedDocument(int viReferencedDocID, int viReferencedDocRevNo, int viDocID, int viDocRevNo, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
+                using (Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("DELETE FROM DOC_REF_DOC WHERE IDOC_ID = @doc AND DOC_INT_REV_NO = @docrev AND REF_IDOC_ID = @ref AND REF_INT_REV_NO = @refrev", oCon))
+                {
+                    oCmd.Parameters.AddWithValue("doc", viDocID);
+                    oCmd.Parameters.AddWithValue("docrev", viDocRevNo);
+                    oCmd.Parameters.AddWithValue("ref", viReferencedDocID);
+                    oCmd.Parameters.AddWithValue("refrev", viReferencedDocRevNo);
+                    if (oCmd.ExecuteNonQuery() > 0) return 1;
+                }
+                rsErr = "The document " + viDocID + " does not refer to document " + viReferencedDocID + " at that revision.";
+                return -1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
         public int ReferenceDocumentOperations(ref DataSet roDsRefDtls, int viOperation, ref string rsErr, bool vbReferenceDocOperation)
         {
             throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region Database and vault helpers (Show, View, Copy, status)
+
+        /// <summary>Runs one parameterised query (@p0, @p1, ...); null with the reason on failure.</summary>
+        private DataTable Query(string vsSql, ref string rsErr, params object[] voValues)
+        {
+            try
+            {
+                DataTable oDt = new DataTable();
+                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
+                using (Npgsql.NpgsqlDataAdapter oDa = new Npgsql.NpgsqlDataAdapter(vsSql, oCon))
+                {
+                    for (int i = 0; i < voValues.Length; i++) oDa.SelectCommand.Parameters.AddWithValue("p" + i, voValues[i]);
+                    oDa.Fill(oDt);
+                }
+                return oDt;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return null;
+            }
+        }
+
+        /// <summary>Copies the vault file of the document at revision viRevNo (-1 = current) into vsFolder under its original
+        /// name; rsLocal is the copy. VAULT_PATH is taken relative to the server's SERVER_VAULT_PATH unless it is rooted.</summary>
+        private int CopyFile(int viDocID, int viRevNo, string vsFolder, bool vbReadOnly, ref string rsLocal, ref string rsErr)
+        {
+            DataTable oDt = Query(@"SELECT FI.VAULT_PATH, FI.ORIGINAL_F_NAME, COALESCE(SM.SERVER_VAULT_PATH, '') AS SERVER_VAULT_PATH
+                FROM DOC_INFO DI
+                LEFT JOIN DOC_INFO_REV DIR ON DIR.IDOC_ID = DI.IDOC_ID AND DIR.INT_REV_NO = @p1 AND DI.INT_REV_NO <> @p1
+                INNER JOIN FILE_INDEX FI ON FI.FILE_ID = COALESCE(DIR.FILE_ID, DI.FILE_ID)
+                LEFT JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID
+                WHERE DI.IDOC_ID = @p0", ref rsErr, viDocID, viRevNo);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " has no file in the vault."; return -1; }
+            try
+            {
+                DataRow oRow = oDt.Rows[0];
+                string sVault = oRow["VAULT_PATH"].ToString().Replace('\\', Path.DirectorySeparatorChar);
+                if (!Path.IsPathRooted(sVault)) sVault = Path.Combine(oRow["SERVER_VAULT_PATH"].ToString(), sVault);
+                Directory.CreateDirectory(vsFolder);
+                rsLocal = Path.Combine(vsFolder, oRow["ORIGINAL_F_NAME"].ToString());
+                if (File.Exists(rsLocal)) File.SetAttributes(rsLocal, FileAttributes.Normal);
+                File.Copy(sVault, rsLocal, true);
+                if (vbReadOnly) File.SetAttributes(rsLocal, FileAttributes.ReadOnly);
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
         #endregion

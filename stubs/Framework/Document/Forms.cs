@@ -1,7 +1,8 @@
 // Stand-ins for the framework's document screens (host program's screens): the forms GarraVo opens from
-// namespace Document, with the members it sets and reads. frmAddDocument becomes a working replacement later.
+// namespace Document, with the members it sets and reads; frmDocDetails and the viewer show the values they were handed. frmAddDocument becomes a working replacement later.
 using System;
 using System.Data;
+using System.IO;
 using System.Windows.Forms;
 using Shared;
 
@@ -28,12 +29,9 @@ namespace Document
 
     #region frmDocDetails
 
-    /// <summary>Document details screen; also used unshown for ShowFileSize and AddComment.</summary>
-    public class frmDocDetails : Form
+    /// <summary>Document details screen (stand-in: shows the values it was handed); also used unshown for ShowFileSize and AddComment.</summary>
+    public class frmDocDetails : Transmittal.StandInForm
     {
-        private Tools oTools;
-        private int iRevNo = -1;
-
         public int DocumentID { get; set; }
         public bool CallForWfDetals { get; set; }
         public int WS_CalledFromWorkspace { get; set; }
@@ -44,18 +42,13 @@ namespace Document
         public int iGroupToExpand { get; set; }
         public bool showDocumentAttachments { get; set; }
 
-        public frmDocDetails(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public frmDocDetails(ref Tools roTools) : base(roTools) { }
 
         /// <summary>frmDocumentList.cs:111,144 pass the document's REVISION_NO as the third argument;
         /// cInterfaceImpl.cs:325 passes -1 there.</summary>
-        public frmDocDetails(ref Tools roTools, int viDocID, int viRevNo)
+        public frmDocDetails(ref Tools roTools, int viDocID, int viRevNo) : base(roTools, viDocID, viRevNo)
         {
-            oTools = roTools;
             DocumentID = viDocID;
-            iRevNo = viRevNo;
         }
 
         public void ShowFileSize(int viFileId)
@@ -67,6 +60,16 @@ namespace Document
         {
             throw new NotImplementedException();
         }
+    }
+
+    #endregion
+
+    #region frmViewDocument
+
+    /// <summary>Stand-in for the framework's viewer: shows the document and the local viewing copy it was handed.</summary>
+    public class frmViewDocument : Transmittal.StandInForm
+    {
+        public frmViewDocument(ref Tools roTools, int viDocID, string vsLocalFile) : base(roTools, viDocID, vsLocalFile) { Text = "View - " + Path.GetFileName(vsLocalFile); }
     }
 
     #endregion

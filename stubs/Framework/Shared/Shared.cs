@@ -38,13 +38,36 @@ namespace Shared
     {
         public enum ExpViewOprTypes { ClearViewCache }
 
-        public Form GetExistingFormObject(string vsCaption) { throw new NotImplementedException(); }
+        /// <summary>The open window with that caption, or null.</summary>
+        public Form GetExistingFormObject(string vsCaption)
+        {
+            foreach (Form oForm in Application.OpenForms)
+                if (!oForm.IsDisposed && oForm.Text == vsCaption) return oForm;
+            return null;
+        }
 
-        public void DisposeExistingTransForm(string vsCaption) { throw new NotImplementedException(); }
+        public void DisposeExistingTransForm(string vsCaption)
+        {
+            Form oForm = GetExistingFormObject(vsCaption);
+            if (oForm != null) oForm.Dispose();
+        }
 
-        public int ShowExistingForm(string vsCaption) { throw new NotImplementedException(); }
+        /// <summary>Brings the open window with that caption to the front: 1, or 0 when none is open.</summary>
+        public int ShowExistingForm(string vsCaption)
+        {
+            Form oForm = GetExistingFormObject(vsCaption);
+            if (oForm == null) return 0;
+            oForm.WindowState = FormWindowState.Normal;
+            oForm.Activate();
+            return 1;
+        }
 
-        public static void Load(string vsCaption, Form voForm, ref bool rbCreated) { throw new NotImplementedException(); }
+        /// <summary>Registers a new window under its caption; the open windows are the registry, so the caption is all it needs.</summary>
+        public static void Load(string vsCaption, Form voForm, ref bool rbCreated)
+        {
+            voForm.Text = vsCaption;
+            rbCreated = true;
+        }
 
         public static void ExplorerViewOperations(ExpViewOprTypes eOperation) { throw new NotImplementedException(); }
     }

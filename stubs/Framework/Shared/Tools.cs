@@ -162,7 +162,23 @@ namespace Shared
         public int DocumentPublishing { get; set; }
         public bool bShowAttachments { get; set; }
 
-        public string GetCustomObjectTableName(int viObjectType, bool vbFlag) { throw new NotImplementedException(); }
+        /// <summary>The CUSTOM_*_CHAR_DETAILS table that holds the custom characteristics of an object type (Enumerators.Objects); "" for none.</summary>
+        public string GetCustomObjectTableName(int viObjectType, bool vbFlag)
+        {
+            switch ((Enumerators.Objects)viObjectType)
+            {
+                case Enumerators.Objects.Document: return "CUSTOM_DOC_CHAR_DETAILS";
+                case Enumerators.Objects.WBS: return "CUSTOM_TASK_CHAR_DETAILS";
+                case Enumerators.Objects.Part: return "CUSTOM_PART_CHAR_DETAILS";
+                case Enumerators.Objects.Project:
+                case Enumerators.Objects.ProjectIssue: return "CUSTOM_PROJECT_CHAR_DETAILS";
+                case Enumerators.Objects.ChangeRequest: return "CUSTOM_CHANGE_REQUEST_CHAR_DETAILS";
+                case Enumerators.Objects.ChangeNote: return "CUSTOM_CHANGE_NOTE_CHAR_DETAILS";
+                case Enumerators.Objects.ProductStructure: return "CUSTOM_PRODUCT_STRUCTURE_CHAR_DETAILS";
+                case Enumerators.Objects.Transmittal: return "CUSTOM_TRANSMITTAL_CHAR_DETAILS";
+                default: return "";
+            }
+        }
 
         public int GetDefaultCommentShareType(int viAssoType) { throw new NotImplementedException(); }
 
@@ -202,9 +218,25 @@ namespace Shared
 
         #region "Messages and logging"
 
-        public string GetMessage(string vsDefaultText, int viMessageNo, bool vbFlag) { throw new NotImplementedException(); }
+        /// <summary>The text of message viMessageNo in MESSAGE_CONTENT_MASTER, else the caller's default text.</summary>
+        public string GetMessage(string vsDefaultText, int viMessageNo, bool vbFlag)
+        {
+            try
+            {
+                using (Npgsql.NpgsqlConnection oCon = OpenConnection())
+                {
+                    Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT MESSAGE_CONTENT FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = @id", oCon);
+                    oCmd.Parameters.AddWithValue("id", viMessageNo);
+                    object oText = oCmd.ExecuteScalar();
+                    if (oText != null && oText != DBNull.Value) return oText.ToString();
+                }
+            }
+            catch (Exception) { }
+            return vsDefaultText;
+        }
 
-        public void Msg() { throw new NotImplementedException(); }
+        /// <summary>Lets the screen catch up (pending paints and events) before the caller goes on.</summary>
+        public void Msg() { System.Windows.Forms.Application.DoEvents(); }
 
         /// <summary>Appends the error to WA_DocLib_Log.txt in the session's temporary folder; never fails.</summary>
         public void ErrorLog(string vsDetails, string vsMessage, string vsFunction, string vsClass, string vsProject)

@@ -1,5 +1,6 @@
 // Stand-ins for the framework's utility screens (host program's screens): sign-in, reference handler,
 // help and message grids, copy summary and group customisation, with the members GarraVo sets and reads.
+// frmHelpGrid shows the values it was handed.
 using System;
 using System.Data;
 using System.Windows.Forms;
@@ -108,19 +109,11 @@ namespace Utilities
         }
     }
 
-    public class frmHelpGrid : Form
+    /// <summary>Message with the rows it concerns (stand-in: shows the message, the key column and the data it was handed).</summary>
+    public class frmHelpGrid : Transmittal.StandInForm
     {
-        private string sMessage;
-        private DataSet oDsData;
-        private string sKeyColumn;
-
         /// <summary>vsKeyColumn: "Document NumbeR" (cInterfaceImpl) or "IDOC_ID" (frmOpen).</summary>
-        public frmHelpGrid(string vsMessage, DataSet voDsData, string vsKeyColumn = "")
-        {
-            sMessage = vsMessage;
-            oDsData = voDsData;
-            sKeyColumn = vsKeyColumn;
-        }
+        public frmHelpGrid(string vsMessage, DataSet voDsData, string vsKeyColumn = "") : base(vsMessage, voDsData, vsKeyColumn) { }
     }
 
     #endregion
