@@ -785,6 +785,15 @@ CREATE TABLE WF_TEAM_STAGE_DET (
     PRIMARY KEY (WF_TEAM_ID, STAGE_ID)
 );
 
+-- The users of each stage of a workflow team: a run starting on the team routes the object to the users of
+-- its first stage (Workflow.cWorkFlow.StartRun).
+CREATE TABLE WF_TEAM_STAGE_RES (
+    WF_TEAM_ID  int NOT NULL,
+    STAGE_ID    int NOT NULL,
+    LOGIN_NAME  citext NOT NULL,
+    PRIMARY KEY (WF_TEAM_ID, STAGE_ID, LOGIN_NAME)
+);
+
 -- A workflow run of one object. OBJECT_TYPE 'DOC', 'TSK', 'DCR', 'DCN', 'PRT', 'BOM'; STATUS 0 = active.
 CREATE TABLE WF_RUN (
     RUN_ID           int PRIMARY KEY,

@@ -1225,7 +1225,7 @@ namespace GarraVo
                                                     if (dgrFrmMessage == DialogResult.Yes)
                                                     {
                                                         Document.DocumentTools oDocTools = new Document.DocumentTools(ref oTools);
-                                                        oDocTools.AssignWorkflow(iDocId, bIsFixed, ref sErr);
+                                                        iHasWorkFlow = oDocTools.AssignWorkflow(iDocId, bIsFixed, ref sErr);
                                                         if (iHasWorkFlow < 1)
                                                         {
                                                             if (!string.IsNullOrWhiteSpace(sErr))

@@ -18,6 +18,7 @@ namespace GarraVo.Tests
         private readonly Timer oTimer = new Timer { Interval = 50 };
         private readonly string[] asNames;
         private readonly Dictionary<string, Action<Form>> oAnswers = new Dictionary<string, Action<Form>>();
+        private bool bYes;
 
         public Dialogs(params string[] vasFormNames)
         {
@@ -30,6 +31,13 @@ namespace GarraVo.Tests
         public Dialogs Answer(string vsFormName, Action<Form> vAnswer)
         {
             oAnswers[vsFormName] = vAnswer;
+            return this;
+        }
+
+        /// <summary>Answers Yes to the message boxes that ask Yes or No (their text is still recorded).</summary>
+        public Dialogs Yes()
+        {
+            bYes = true;
             return this;
         }
 
@@ -53,7 +61,8 @@ namespace GarraVo.Tests
                 {
                     FieldInfo oField = oForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     Texts.Add((string)oField.GetValue(oForm));
-                    oForm.Close();
+                    Button oYes = oForm.Controls.OfType<Button>().FirstOrDefault(b => bYes && b.Text == "Yes");
+                    if (oYes != null) oYes.PerformClick(); else oForm.Close();
                 }
                 else if (oAnswers.ContainsKey(oForm.GetType().Name) && oForm.Visible)
                 {

@@ -265,6 +265,9 @@ namespace Document
 
         public int Checkout(int viDocID, ref DataSet roDsFileInfo, ref string rsErr)
         {
+            // The check-out right comes first: a refusal touches neither the vault nor FILE_INDEX.
+            if (!new WSecurity.CSecurity(ref oTools).SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects.DOC, viDocID, oTools.LoginName, WSecurity.CSecurity.SecurityAccess.CreateCheckOut, ref rsErr))
+                return -1;
             throw new NotImplementedException();
         }
 
@@ -312,9 +315,27 @@ namespace Document
 
         #region Workflow
 
+        /// <summary>The user picks a workflow team (Workflow.frmAssignWF) and its run starts on the document.
+        /// 1 = started, 0 = cancelled, -1; rsErr gives the reason.</summary>
         public int AssignWorkflow(int viDocID, bool vbFlag, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                using (Workflow.frmAssignWF oFrm = new Workflow.frmAssignWF(-1, -1, ref oTools) { sObjectType = "DOC" })
+                {
+                    if (oFrm.ShowDialog() != DialogResult.OK)
+                    {
+                        rsErr = "Workflow assignment cancelled by the user.";
+                        return 0;
+                    }
+                    return Workflow.cWorkFlow.StartRun(oTools, viDocID, "DOC", oFrm.iWorkFlowTeamID, ref rsErr);
+                }
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
         public int PromptAndSentDocTask(int viDocID, bool vbPrompt, ref string rsErr)

@@ -1,6 +1,7 @@
-// Replacement of the framework's Utilities.WBSPublicTools (task of a document) and stand-in for
-// Utilities.MailTools (external mail): the members GarraVo calls.
+// Replacement of the framework's Utilities.WBSPublicTools (the task a document is linked to, from WBS_OBJECTS)
+// and stand-in for Utilities.MailTools (external mail): the members GarraVo calls.
 using System;
+using System.Data;
 using Shared;
 
 namespace Utilities
@@ -14,16 +15,31 @@ namespace Utilities
             oTools = roTools;
         }
 
-        /// <summary>1 = looked up; riTaskId stays at or below 0 when the object belongs to no task.</summary>
+        /// <summary>The task the document is linked to (WBS_OBJECTS, OBJECT_TYPE 0, LINK_TYPE 0, a task not
+        /// deleted). 1 = looked up; riTaskId stays at or below 0 when the object belongs to no task; -1 on error.</summary>
         public int Get_Task_ID(int viObjectID, NucleusEnumerators.Nucleus_Objects eObject, ref int riTaskId, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return Get_Task_ID_LinkItem(viObjectID, ref riTaskId, "DOC", ref rsErr);
         }
 
-        /// <summary>Below 1 = failure; riTaskId stays -1 when the object belongs to no task.</summary>
+        /// <summary>As Get_Task_ID for an object named by type ("DOC"). Below 1 = failure; riTaskId stays -1 when
+        /// the object belongs to no task.</summary>
         public int Get_Task_ID_LinkItem(int viObjectID, ref int riTaskId, string vsObjectType, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                riTaskId = -1;
+                if (vsObjectType != "DOC") return 1;
+                DataTable oDt = Workflow.WfSql.Rows(oTools, "SELECT WO.TASK_ID FROM WBS_OBJECTS WO INNER JOIN WBS_DETAILS WD ON WD.TASK_ID = WO.TASK_ID " +
+                    "WHERE WO.OBJECT_ID = @p0 AND WO.OBJECT_TYPE = 0 AND WO.LINK_TYPE = 0 AND WD.IS_DELETED = 0 ORDER BY WO.TASK_ID LIMIT 1", viObjectID);
+                if (oDt.Rows.Count > 0) riTaskId = Workflow.WfSql.Int(oDt.Rows[0], "TASK_ID");
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
     }
 
