@@ -474,6 +474,9 @@ namespace Workflow
     /// <summary>Stand-in for the host program's workflow-design picker: the teams; oDsRes holds the picked one.</summary>
     public class frmSelWorkFlow : frmWFPickList
     {
+        private Tools oTools;
+        private int iMode;
+
         public bool bNonTransWF { get; set; }
         public DataSet oDsRes { get; set; }
 

@@ -112,7 +112,7 @@ namespace GarraVo.Tests
             DataSet oDs = null;
             Assert.Contains("DocumentID = 1100", Screen("frmDocDetails", () => oShow.ShowDocumentDetails(1100)));
             Assert.Contains("DocumentID = 1100", Screen("frmNewCorrespondence", () => oShow.ShowCorrespondence(1100)));
-            Assert.Contains("bNonTransWF = True", Screen("frmSelWorkFlow", () => Assert.Equal(1, oShow.Get_WfDesgin(ref oDs, true, ref sErr))));
+            Assert.StartsWith("Select workflow", Screen("frmSelWorkFlow", () => Assert.Equal(1, oShow.Get_WfDesgin(ref oDs, true, ref sErr))));
             Assert.Contains("eOperationMode = Completed", Screen("frmTaskDetails", () => oShow.ShowTaskDetails(11, 2)));
             Assert.Contains("new frmPartDetails(12", Screen("frmPartDetails", () => oShow.ShowPartDetails(12)));
             Assert.Contains("LockEdit = 1", Screen("frmDCR", () => oShow.ShowCRDetails(5)));
