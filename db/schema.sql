@@ -192,6 +192,12 @@ CREATE TABLE DOC_LINK_DEFAULTS (
     GENO_KEY  int
 );
 
+-- File types whose documents keep external links (xrefs): Document.DocumentTools.IsLinkingEnabled.
+CREATE TABLE CONFIG_LINK_FILE_TYPES (
+    FILE_TYPE  citext PRIMARY KEY
+);
+INSERT INTO CONFIG_LINK_FILE_TYPES (FILE_TYPE) VALUES ('.DWG'), ('.DGN');
+
 -- Groups of genealogy levels and the properties a personal folder passes on (cInterfaceImpl.cs:1529).
 CREATE TABLE OBJECT_GENO_GROUP (
     GROUP_ID           int PRIMARY KEY,
@@ -587,6 +593,21 @@ CREATE TABLE DOC_REF_DOC (
     DOC_INT_REV_NO  int NOT NULL DEFAULT 0,
     REF_IDOC_ID     int NOT NULL,
     REF_INT_REV_NO  int
+);
+
+-- Files associated with a document (Document.DocumentTools.AddAssociatedDocument): ASSO_TYPE 6 = attachment,
+-- 1 = comment; RUN_ID/ROUTING_ID/ROUTING_SUB_ID name the workflow step it was added at (fixed workflows).
+-- DOC_INFO.ASSOCIATION_STATUS counts them.
+CREATE TABLE DOC_ASSOCIATED_FILES (
+    IDOC_ID         int NOT NULL,
+    INT_REV_NO      int NOT NULL DEFAULT 0,
+    ASSO_TYPE       int NOT NULL,
+    FILE_ID         int NOT NULL,
+    RUN_ID          int,
+    ROUTING_ID      int,
+    ROUTING_SUB_ID  int,
+    CREATED_BY      citext,
+    CREATED_ON      timestamp
 );
 
 -- External references (xrefs/links): IDOC_ID (at revision INT_REV_NO) links X_IDOC_ID. REVISION_NO is the

@@ -619,9 +619,6 @@ namespace GarraVo
         {
             ReturnCode ReturnValue = CEnumerator.ReturnCode.Failure;
             Document.frmAddDocument oDocumentAdd = null;
-            string path = string.Empty;
-            int iLastSlashIndex = sFileName.LastIndexOf(@"\");
-             path = sFileName.Substring(0, iLastSlashIndex);
             try
             {
                 if (!InitialiseTools(ref sErr))

@@ -1,6 +1,11 @@
 // Replacement of the framework's FileManager namespace: the vault file manager (class FileManager) that GarraVo
-// creates with the session's Tools. Only the members GarraVo calls; a later issue gives their work.
+// creates with the session's Tools. Only the members GarraVo calls. The shared drive is the server's
+// DRIVE_LETTER (a letter, the code appends ":") mapped to SHARED_PATH (SERVER_MST); its backups are kept in
+// the vault's BACKUP folder. Copy and CheckAndRaiseReplicationRequest come with the issues that need them.
 using System;
+using System.Data;
+using System.IO;
+using Shared;
 
 namespace FileManager
 {
@@ -21,25 +26,64 @@ namespace FileManager
         /// <summary>Rewrites a shared-drive letter path ("W:\x") to the shared UNC path. 1 = ok, below 1 = failure.</summary>
         public int replaceDriveLetterWithSharedPath(ref string rsPath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // "W:\P1\a.dwg" becomes SHARED_PATH + "/P1/a.dwg" (this platform's separator); other paths are kept.
+            try
+            {
+                DataRow oSrv = Server();
+                string sLetter = oSrv["DRIVE_LETTER"].ToString().Trim() + ":";
+                if (sLetter.Length > 1 && rsPath.StartsWith(sLetter, StringComparison.OrdinalIgnoreCase))
+                    rsPath = Path.Combine(oSrv["SHARED_PATH"].ToString(), rsPath.Substring(sLetter.Length).Replace('\\', Path.DirectorySeparatorChar).TrimStart(Path.DirectorySeparatorChar));
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         /// <summary>The reverse of replaceDriveLetterWithSharedPath.</summary>
         public int replaceSharedPathWithDriveLetter(ref string rsPath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // A path under SHARED_PATH becomes "W:\..."; other paths are kept.
+            try
+            {
+                DataRow oSrv = Server();
+                string sShared = oSrv["SHARED_PATH"].ToString().TrimEnd('\\', '/');
+                if (sShared != "" && rsPath.StartsWith(sShared, StringComparison.OrdinalIgnoreCase))
+                    rsPath = oSrv["DRIVE_LETTER"].ToString().Trim() + ":" + rsPath.Substring(sShared.Length).Replace('/', '\\');
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         /// <summary>Backup copy of a shared-drive file taken before an in-place edit. 1 = ok.</summary>
         public int CreateBackupFileInSharedDrive(string vsFilePath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                string sBackup = Vault.BackupPath(oTools, vsFilePath);
+                Directory.CreateDirectory(Path.GetDirectoryName(sBackup));
+                File.Copy(vsFilePath, sBackup, true);
+                File.SetAttributes(sBackup, FileAttributes.Normal);
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         /// <summary>Finds the backup made by CreateBackupFileInSharedDrive. 1 = ok.</summary>
         public int GetBackupFileFromSharedDrive(string vsFilePath, ref string rsBackupFilePath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                rsBackupFilePath = Vault.BackupPath(oTools, vsFilePath);
+                if (File.Exists(rsBackupFilePath)) return 1;
+                rsErr = "No backup of " + vsFilePath + " was made before the in-place edit.";
+                return -1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
+        }
+        private DataRow Server()
+        {
+            DataTable oDt = Vault.Query(oTools, "SELECT SHARED_PATH, DRIVE_LETTER FROM SERVER_MST WHERE SERVER_ID = @p0", oTools.ServerID);
+            if (oDt.Rows.Count == 0) throw new ApplicationException("Server " + oTools.ServerID + " is not in SERVER_MST.");
+            return oDt.Rows[0];
         }
         #endregion
 
@@ -47,7 +91,9 @@ namespace FileManager
         /// <summary>Next FILE_ID.</summary>
         public int GetNextFileID()
         {
-            throw new NotImplementedException();
+            int iID = -1;
+            string sErr = "";
+            return oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iID, ref sErr) == 1 ? iID : -1;
         }
 
         /// <summary>Copies the vault file viFileId to vsDestination. 1 = ok, below 1 = failure.</summary>

@@ -1,6 +1,7 @@
 // Replacement of the framework's Document.DocumentTools (document add, check-in/out, replace, copy,
 // associations and references on the database and the vault): the members GarraVo calls, with the
-// call forms it uses. The bodies come with the issues that give their behaviour.
+// call forms it uses. The vault members (check-out, check-in, undo, replace, associations, details) work
+// on the database and the vault folder through Shared.Vault; the others come with the issues that give their behaviour.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -83,7 +84,14 @@ namespace Document
 
         public int CheckCurrentUserHaveaddpermissionInanyOfGenealogy(string vsLoginName, bool vbFlag, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // 1 when the user may add documents (CAN_ADD) on some document level, 0 when not, -1 on failure.
+            try
+            {
+                if (Vault.Query(oTools, "SELECT 1 FROM SEC_GENEALOGY_USER WHERE LOGIN_NAME = @p0 AND OBJECT_TYPE = 0 AND CAN_ADD = 1", vsLoginName).Rows.Count > 0) return 1;
+                rsErr = "You have no permission to add documents in any genealogy.";
+                return 0;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int GetRestrictedFileTypes(ref DataSet roDsFileTypes, int viObjectId, NucleusEnumerators.Document.Objects eObjectType
@@ -155,7 +163,19 @@ namespace Document
 
         public int Get_DocumentDetails(DataSet voDsInput, ref DataSet roDsDocDetails, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // Table 0 of the input names the documents (IDOC_ID); the result has one row each, with the file and check-out.
+            try
+            {
+                List<int> lIDs = new List<int>();
+                if (voDsInput != null && voDsInput.Tables.Count > 0)
+                    foreach (DataRow oRow in voDsInput.Tables[0].Rows) lIDs.Add(Convert.ToInt32(oRow["IDOC_ID"]));
+                roDsDocDetails = new DataSet();
+                roDsDocDetails.Tables.Add(Vault.Query(oTools, @"SELECT DI.IDOC_ID, DI.DOC_NO, DI.DOC_DESCRIPTION, DI.INT_REV_NO, DI.VERSION_NO, DI.DOC_STATUS,
+                    FI.ORIGINAL_F_NAME, FI.FILE_TYPE, FI.COUT_BY, FI.COUT_PATH, FI.COUT_ON FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID
+                    WHERE DI.IDOC_ID = ANY(@p0) ORDER BY DI.IDOC_ID", lIDs.ToArray()));
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int Get_DocumentDetails(int viDocID, ref DataSet roDsDocDetails, ref string rsErr)
@@ -165,7 +185,12 @@ namespace Document
 
         public int IsDocumentExists(int viDocID, ref bool rbExists, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                rbExists = Vault.Query(oTools, "SELECT 1 FROM DOC_INFO WHERE IDOC_ID = @p0", viDocID).Rows.Count > 0;
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int GetDocStatus(int viDocID, ref string rsErr)
@@ -190,7 +215,8 @@ namespace Document
 
         public bool IsLinkingEnabled(string vsExtension, int viFlag)
         {
-            throw new NotImplementedException();
+            // True when documents of the file type keep external links (CONFIG_LINK_FILE_TYPES); viFlag is not used.
+            return Vault.Query(oTools, "SELECT 1 FROM CONFIG_LINK_FILE_TYPES WHERE UPPER(FILE_TYPE) = UPPER(@p0)", vsExtension ?? "").Rows.Count > 0;
         }
 
         public int GetDocumentWorkspaceData(int viDocID, ref DataSet roDsWorkspace, ref string rsErr)
@@ -265,12 +291,44 @@ namespace Document
 
         public int Checkout(int viDocID, ref DataSet roDsFileInfo, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // Copies the vault file to the check-out path and records the check-out. The path is Tools.checkoutPath
+            // when Tools.CheckoutToOriginal is 1, else the file name in the user's DEFAULT_CHECK_OUT_PATH (or the
+            // session's temporary folder). roDsFileInfo gets the document's row after the check-out.
+            try
+            {
+                DataRow oDoc = Vault.Document(oTools, viDocID);
+                if (oDoc == null) throw new ApplicationException("The document " + viDocID + " does not exist.");
+                string sTarget = oTools.checkoutPath;
+                if (oTools.CheckoutToOriginal == 1 && sTarget != "")
+                {
+                    string sErr = "";
+                    new FileManager.FileManager(ref oTools).replaceDriveLetterWithSharedPath(ref sTarget, ref sErr);
+                }
+                else
+                {
+                    DataTable oUser = Vault.Query(oTools, "SELECT DEFAULT_CHECK_OUT_PATH FROM USER_MSTR WHERE LOGIN_NAME = @p0", oTools.LoginName);
+                    string sFolder = oUser.Rows.Count > 0 && oUser.Rows[0][0].ToString().Trim() != "" ? oUser.Rows[0][0].ToString()
+                        : System.IO.Path.Combine(oTools.LocalUserAppDataPath == "" ? System.IO.Path.GetTempPath() : oTools.LocalUserAppDataPath, "CheckOut");
+                    sTarget = System.IO.Path.Combine(sFolder, oDoc["ORIGINAL_F_NAME"].ToString());
+                }
+                Vault.CheckOut(oTools, viDocID, sTarget, "", true);
+                roDsFileInfo = new DataSet();
+                roDsFileInfo.Tables.Add(Vault.Document(oTools, viDocID).Table);
+                bCheckOutCancelled = false;
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int Checkin(int viDocID, ref DataSet roDsInput, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // Stores the checked-out copy (FILE_INDEX.COUT_PATH) as the next version and clears the check-out.
+            try
+            {
+                Vault.CheckIn(oTools, viDocID, null, "");
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int Check_In_Out(int viDocID, ref DataSet roDsDocs, ref string rsErr)
@@ -285,12 +343,24 @@ namespace Document
 
         public int UndoCheckout(int viDocID, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                Vault.UndoCheckOut(oTools, viDocID);
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int Replace_Doc(int viDocID, ref DataSet roDs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // Stores SReplacePath as the document's next version.
+            try
+            {
+                Vault.Replace(oTools, viDocID, SReplacePath);
+                bReplaceCancelled = false;
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int Copy(int viDocID, ref string rsErr)
@@ -328,12 +398,24 @@ namespace Document
 
         public int GetAssociatedSchema(ref DataSet roDsSchema, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // The workflow step an association is added at: one empty table.
+            roDsSchema = new DataSet();
+            DataTable oDt = roDsSchema.Tables.Add("ASSOCIATE");
+            foreach (string sCol in new[] { "IDOC_ID", "RUN_ID", "ROUTING_ID", "ROUTING_SUB_ID" }) oDt.Columns.Add(sCol, typeof(int));
+            return 1;
         }
 
         public int AddAssociatedDocument(int viDocID, int viAssoType, DataSet voDsAssociate, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // Adds SReplacePath to the document as an attachment (6) or comment (1); iPluginAssociatedDoc is 1 when added.
+            iPluginAssociatedDoc = 0;
+            try
+            {
+                Vault.AddAssociated(oTools, viDocID, viAssoType, SReplacePath, voDsAssociate);
+                iPluginAssociatedDoc = 1;
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int ViewAssociatedDocument(int viDocID, int viAssociatedID, int viAssociatedType, bool vbCalledForOldRev, ref string rsErr)

@@ -1,5 +1,5 @@
 // Stand-ins for the framework's document screens (host program's screens): the forms GarraVo opens from
-// namespace Document, with the members it sets and reads. frmAddDocument becomes a working replacement later.
+// namespace Document, with the members it sets and reads; frmAddDocument is a working replacement (plain).
 using System;
 using System.Data;
 using System.Windows.Forms;
@@ -9,18 +9,72 @@ namespace Document
 {
     #region frmAddDocument
 
-    /// <summary>Add-document screen. Sets Tools.DOC_OPERATION to "SUCCESS" when the document was added.</summary>
+    /// <summary>
+    /// Add-document screen (working replacement, kept plain): the user gives the document number, description,
+    /// genealogy level (those with CAN_ADD for the user) and project; OK registers the DOC_INFO/FILE_INDEX rows,
+    /// copies the file into the vault and sets Tools.DOC_OPERATION to "SUCCESS".
+    /// </summary>
     public class frmAddDocument : Form
     {
         private Tools oTools;
         private string sFileName;
         private Enumerators.AddFileType eAddFileType;
+        private TextBox txtDocNo = new TextBox { Name = "txtDocNo", Left = 110, Top = 40, Width = 300 };
+        private TextBox txtDescription = new TextBox { Name = "txtDescription", Left = 110, Top = 70, Width = 300 };
+        private ComboBox cboGenealogy = new ComboBox { Name = "cboGenealogy", Left = 110, Top = 100, Width = 300, DropDownStyle = ComboBoxStyle.DropDownList };
+        private ComboBox cboProject = new ComboBox { Name = "cboProject", Left = 110, Top = 130, Width = 300, DropDownStyle = ComboBoxStyle.DropDownList };
+        private Button btnOK = new Button { Name = "btnOK", Text = "OK", Left = 254, Top = 165 };
+        private Button btnCancel = new Button { Name = "btnCancel", Text = "Cancel", Left = 335, Top = 165, DialogResult = DialogResult.Cancel };
+
+        /// <summary>The IDOC_ID of the document added (0 until then).</summary>
+        public int DocumentID { get; private set; }
 
         public frmAddDocument(ref Tools roTools, string vsFileName, Enumerators.AddFileType veAddFileType)
         {
             oTools = roTools;
             sFileName = vsFileName;
             eAddFileType = veAddFileType;
+            oTools.DOC_OPERATION = "";
+            Text = "Add Document";
+            Name = "frmAddDocument";
+            ClientSize = new System.Drawing.Size(425, 200);
+            StartPosition = FormStartPosition.CenterScreen;
+            Controls.Add(new Label { Text = "File: " + vsFileName, Left = 10, Top = 12, Width = 400 });
+            string[] asLabels = { "Document No", "Description", "Genealogy", "Project" };
+            for (int i = 0; i < 4; i++) Controls.Add(new Label { Text = asLabels[i], Left = 10, Top = 43 + 30 * i, Width = 95 });
+            Controls.AddRange(new Control[] { txtDocNo, txtDescription, cboGenealogy, cboProject, btnOK, btnCancel });
+            AcceptButton = btnOK;
+            CancelButton = btnCancel;
+            txtDocNo.Text = System.IO.Path.GetFileNameWithoutExtension(vsFileName);
+            cboGenealogy.DisplayMember = "GENEALOGY_STRING";
+            cboGenealogy.ValueMember = "GENO_KEY";
+            cboGenealogy.DataSource = Vault.Query(oTools, @"SELECT G.GENO_KEY, G.GENEALOGY_STRING FROM GENEALOGY G INNER JOIN SEC_GENEALOGY_USER S
+                ON S.GENO_KEY = G.GENO_KEY AND S.OBJECT_TYPE = 0 AND S.CAN_ADD = 1 WHERE S.LOGIN_NAME = @p0 ORDER BY G.GENEALOGY_STRING", oTools.LoginName);
+            DataTable oProjects = Vault.Query(oTools, "SELECT ORDER_ID, ORDER_NO FROM ORDER_MASTER ORDER BY ORDER_NO");
+            oProjects.Rows.InsertAt(oProjects.NewRow(), 0);
+            cboProject.DisplayMember = "ORDER_NO";
+            cboProject.ValueMember = "ORDER_ID";
+            cboProject.DataSource = oProjects;
+            btnOK.Click += btnOK_Click;
+        }
+
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (txtDocNo.Text.Trim() == "" || cboGenealogy.SelectedValue == null) throw new ApplicationException("Give the document number and the genealogy.");
+                int iDocID = 0;
+                object oOrder = cboProject.SelectedValue == null || cboProject.SelectedValue == DBNull.Value ? null : cboProject.SelectedValue;
+                Vault.AddDocument(oTools, sFileName, txtDocNo.Text.Trim(), txtDescription.Text.Trim(), Convert.ToInt32(cboGenealogy.SelectedValue), oOrder, ref iDocID);
+                DocumentID = iDocID;
+                oTools.DOC_OPERATION = "SUCCESS";
+                DialogResult = DialogResult.OK;
+                Close();
+            }
+            catch (Exception eX)
+            {
+                MessageBox.Show(eX.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            }
         }
     }
 

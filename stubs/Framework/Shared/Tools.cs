@@ -188,15 +188,48 @@ namespace Shared
         public string sharedDriveLetter { get; set; } = "";
         public string sharedPath { get; set; } = "";
 
-        public string GetSharedDrivePath() { throw new NotImplementedException(); }
+        /// <summary>The product drive's folder (SERVER_MST.WRENCH_DRIVE_SHARED_PATH of the session's server).</summary>
+        public string GetSharedDrivePath()
+        {
+            DataTable oDt = Vault.Query(this, "SELECT WRENCH_DRIVE_SHARED_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", ServerID);
+            return oDt.Rows.Count == 0 ? "" : oDt.Rows[0][0].ToString();
+        }
 
-        public bool IsFileSavedToSharedDrive(int viValue1, int viValue2, string vsFilePath) { throw new NotImplementedException(); }
+        /// <summary>True when the path is on the shared drive: its letter ("W:"), SHARED_PATH or WRENCH_DRIVE_SHARED_PATH.</summary>
+        public bool IsFileSavedToSharedDrive(int viValue1, int viValue2, string vsFilePath)
+        {
+            if (string.IsNullOrWhiteSpace(vsFilePath)) return false;
+            DataTable oDt = Vault.Query(this, "SELECT DRIVE_LETTER, SHARED_PATH, WRENCH_DRIVE_SHARED_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", ServerID);
+            if (oDt.Rows.Count == 0) return false;
+            if (oDt.Rows[0][0].ToString().Trim() != "" && vsFilePath.StartsWith(oDt.Rows[0][0].ToString().Trim() + ":", StringComparison.OrdinalIgnoreCase)) return true;
+            for (int i = 1; i < 3; i++)
+            {
+                string sRoot = oDt.Rows[0][i].ToString().TrimEnd('\\', '/');
+                if (sRoot != "" && vsFilePath.StartsWith(sRoot, StringComparison.OrdinalIgnoreCase)
+                    && (vsFilePath.Length == sRoot.Length || vsFilePath[sRoot.Length] == '\\' || vsFilePath[sRoot.Length] == '/')) return true;
+            }
+            return false;
+        }
 
-        public bool IsFilePathInSharedDrive(string vsFilePath) { throw new NotImplementedException(); }
+        public bool IsFilePathInSharedDrive(string vsFilePath) { return IsFileSavedToSharedDrive(0, 0, vsFilePath); }
 
-        public int ChangeFileAttributes(string vsFilePath, FileAttributes eAttributes, ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>Sets the attributes of a shared-drive file. 1 or -1.</summary>
+        public int ChangeFileAttributes(string vsFilePath, FileAttributes eAttributes, ref string rsErr)
+        {
+            try { File.SetAttributes(vsFilePath, eAttributes); return 1; }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
+        }
 
-        public int ApplyWindowsSecurityToDirectory(string vsPath, int viRight, AccessControlType eControlType, ref string rsErr, bool vbFlag) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Gives the user edit rights (4) on a shared-drive file or takes them back (0). Windows ACLs do not exist on
+        /// this platform: the path is checked and the rights are left to the file's attributes, which the callers set.
+        /// </summary>
+        public int ApplyWindowsSecurityToDirectory(string vsPath, int viRight, AccessControlType eControlType, ref string rsErr, bool vbFlag)
+        {
+            if (File.Exists(vsPath) || Directory.Exists(vsPath)) return 1;
+            rsErr = "The path " + vsPath + " does not exist.";
+            return -1;
+        }
 
         #endregion
 
