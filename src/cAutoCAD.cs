@@ -1049,11 +1049,11 @@ namespace GarraVo
             {
                 if (iDocId > 0)
                 {
-                    sFieldCriteria[0] = string.Format(@"*,SELECT DI.IDOC_ID, DI.COUT_COMMENT ,ORIGINAL_F_NAME,LINK_FILE_NAME,DILL.LINK_FILE_LOCATION, FI.VAULT_PATH
+                    sFieldCriteria[0] = string.Format(@"*,SELECT DI.IDOC_ID, FI.COUT_COMMENT ,ORIGINAL_F_NAME,LINK_FILE_NAME,DILL.LINK_FILE_LOCATION, FI.VAULT_PATH
                                                 FROM DOC_INFO DI
-                                                INNER JOIN DOC_INFO_LINKS_LOCATIONS DILL
-                                                ON DI.ORIGINAL_F_NAME = DILL.LINK_FILE_NAME
                                                 INNER JOIN FILE_INDEX FI ON DI.FILE_ID = FI.FILE_ID
+                                                INNER JOIN DOC_INFO_LINKS_LOCATIONS DILL
+                                                ON FI.ORIGINAL_F_NAME = DILL.LINK_FILE_NAME
                                                 WHERE DI.IDOC_ID IN (
                                                 SELECT X_IDOC_ID  FROM DOC_INFO_LINKS WHERE IDOC_ID = {0})", iDocId);
                     iResult = oTools.GetData(oTools.Native, sFieldCriteria, ref oDsXref, ref sErr);
@@ -3899,9 +3899,9 @@ namespace GarraVo
                         // by file name. A reference with no location row is left out.
                         sFieldCriteria[0] = string.Format(@"*,SELECT DI.IDOC_ID, ORIGINAL_F_NAME,LINK_FILE_NAME,DILL.LINK_FILE_LOCATION, FI.VAULT_PATH
                                                 FROM DOC_INFO DI
-                                                INNER JOIN DOC_INFO_LINKS_LOCATIONS DILL
-                                                ON DI.ORIGINAL_F_NAME = DILL.LINK_FILE_NAME
                                                 INNER JOIN FILE_INDEX FI ON DI.FILE_ID = FI.FILE_ID
+                                                INNER JOIN DOC_INFO_LINKS_LOCATIONS DILL
+                                                ON FI.ORIGINAL_F_NAME = DILL.LINK_FILE_NAME
                                                 WHERE DI.IDOC_ID IN (
                                                 SELECT X_IDOC_ID  FROM DOC_INFO_LINKS WHERE IDOC_ID = {0})", iDocId);
                         iResult = oTools.GetData(oTools.Native, sFieldCriteria, ref oDsXref, ref sErr);

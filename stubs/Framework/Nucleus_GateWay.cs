@@ -1,6 +1,8 @@
 // Replacement of the framework's Nucleus_GateWay namespace: the service gateway classes (cDocument, cFileManager,
 // CNucleusTools, cWorkBreakdownStructure) and the file-service proxy Nucleus_FileManager.FileManager
-// (the sign-in gateway cAccessControl is in AccessControl.cs). Only the members GarraVo calls; a later issue gives their work.
+// (the sign-in gateway cAccessControl is in AccessControl.cs). Only the members GarraVo calls. cDocument's
+// check-out, check-in and undo (in-place edits on the shared drive) work on the database and the vault
+// through Shared.Vault; the other members come with the issues that give their work.
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -25,7 +27,20 @@ namespace Nucleus_GateWay
         /// <summary>Empty input schema (table "INPUT_MAIN" first) for the operation.</summary>
         public NucleusEnumerators.ReturnCode_Nucleus GetSchema_Document(NucleusEnumerators.Document.Operations veOperation, ref DataSet roDs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // Empty INPUT_MAIN table with the columns the operation reads, one row per file.
+            string[] asCols;
+            switch (veOperation)
+            {
+                case NucleusEnumerators.Document.Operations.CheckOut: asCols = new[] { "PROCESS_ID", "FILE_ID", "MAC_ID", "COUT_PATH", "COUT_COMMENT" }; break;
+                case NucleusEnumerators.Document.Operations.CheckIn: asCols = new[] { "PROCESS_ID", "FILE_ID", "TEMP_FILE_URL", "COMMENTS", "SOURCE_LOCATION", "FILE_COMPOSITION",
+                    "ORIGINAL_F_NAME", "FILE_TYPE", "FILE_LAST_MODIFIED_ON", "IS_ENCRYPTED", "IS_PUBLISHED", "MANAGE_PRESERVED_FILE" }; break;
+                case NucleusEnumerators.Document.Operations.UndoCheckOut: asCols = new[] { "PROCESS_ID", "FILE_ID" }; break;
+                default: rsErr = "No schema for " + veOperation; return NucleusEnumerators.ReturnCode_Nucleus.Failed;
+            }
+            roDs = new DataSet();
+            DataTable oDt = roDs.Tables.Add("INPUT_MAIN");
+            foreach (string sCol in asCols) oDt.Columns.Add(sCol);
+            return NucleusEnumerators.ReturnCode_Nucleus.Success;
         }
 
         public NucleusEnumerators.ReturnCode_Nucleus GetSchemaAddAssoDocument(ref DataSet roDs, ref string rsErr)
@@ -42,17 +57,19 @@ namespace Nucleus_GateWay
         #region Operations
         public NucleusEnumerators.ReturnCode_Nucleus CheckOut(ref DataSet roDsInput, ref DataSet roDsResult, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // Records the check-out of each file at its COUT_PATH; the file is not copied (an in-place edit).
+            return Each(roDsInput, ref rsErr, (iDocID, oRow) => Vault.CheckOut(oTools, iDocID, oRow["COUT_PATH"].ToString(), oRow["COUT_COMMENT"].ToString(), false));
         }
 
         public NucleusEnumerators.ReturnCode_Nucleus CheckIn(ref DataSet roDsInput, bool vbFlag, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // Stores SOURCE_LOCATION as each file's next version and clears the check-out.
+            return Each(roDsInput, ref rsErr, (iDocID, oRow) => Vault.CheckIn(oTools, iDocID, oRow["SOURCE_LOCATION"].ToString(), oRow["COMMENTS"].ToString()));
         }
 
         public NucleusEnumerators.ReturnCode_Nucleus UndoCheckOut(ref DataSet roDsInput, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return Each(roDsInput, ref rsErr, (iDocID, oRow) => Vault.UndoCheckOut(oTools, iDocID));
         }
 
         public NucleusEnumerators.ReturnCode_Nucleus AddAssoDocument(ref DataSet roDsInput, ref string rsErr)
@@ -68,6 +85,26 @@ namespace Nucleus_GateWay
         public NucleusEnumerators.ReturnCode_Nucleus CopyDocument(ref DataSet roDsInput, ref string rsErr)
         {
             throw new NotImplementedException();
+        }
+
+        // Runs the operation for each INPUT_MAIN row's document (found by FILE_ID).
+        private NucleusEnumerators.ReturnCode_Nucleus Each(DataSet voDsInput, ref string rsErr, Action<int, DataRow> vOperation)
+        {
+            try
+            {
+                foreach (DataRow oRow in voDsInput.Tables["INPUT_MAIN"].Rows)
+                {
+                    DataTable oDt = Vault.Query(oTools, "SELECT IDOC_ID FROM DOC_INFO WHERE FILE_ID = @p0", Convert.ToInt32(oRow["FILE_ID"]));
+                    if (oDt.Rows.Count == 0) throw new ApplicationException("No document has the file " + oRow["FILE_ID"] + ".");
+                    vOperation(Convert.ToInt32(oDt.Rows[0][0]), oRow);
+                }
+                return NucleusEnumerators.ReturnCode_Nucleus.Success;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return NucleusEnumerators.ReturnCode_Nucleus.Failed;
+            }
         }
         #endregion
     }

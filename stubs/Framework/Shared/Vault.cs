@@ -110,7 +110,7 @@ namespace Shared
             if (oDoc["COUT_BY"] == DBNull.Value) throw new ApplicationException(string.Format("The document {0} is not checked out.", oDoc["DOC_NO"]));
             if (!string.Equals(oDoc["COUT_BY"].ToString(), oTools.LoginName, StringComparison.OrdinalIgnoreCase))
                 throw new ApplicationException(string.Format("'{0}' has checked out this file. Cannot proceed", oDoc["COUT_BY"]));
-            NewVersion(oTools, oDoc, vsSourcePath ?? oDoc["COUT_PATH"].ToString(), vsComment);
+            NewVersion(oTools, oDoc, vsSourcePath ?? oDoc["COUT_PATH"].ToString(), vsComment, true);
         }
 
         /// <summary>Clears the check-out; the checked-out copy is left where it is.</summary>
@@ -130,7 +130,7 @@ namespace Shared
             if (!File.Exists(vsFilePath)) throw new ApplicationException("The file " + vsFilePath + " does not exist.");
             if (oDoc["COUT_BY"] != DBNull.Value && !string.Equals(oDoc["COUT_BY"].ToString(), oTools.LoginName, StringComparison.OrdinalIgnoreCase))
                 throw new ApplicationException(string.Format("'{0}' has checked out this file. Cannot proceed", oDoc["COUT_BY"]));
-            NewVersion(oTools, oDoc, vsFilePath, "Replaced");
+            NewVersion(oTools, oDoc, vsFilePath, "Replaced", false);
         }
 
         /// <summary>Adds vsFilePath as an attachment (6) or comment (1) of the document; voDsRouting may name the workflow step.</summary>
@@ -164,8 +164,9 @@ namespace Shared
         }
 
         // The current content is kept as a version (its own FILE_ID, DOC_INFO_VER row), then the source becomes the
-        // vault file. A source that is the vault file itself (edited in place) is kept from its backup.
-        private static void NewVersion(Tools oTools, DataRow oDoc, string vsSourcePath, string vsComment)
+        // vault file; a check-in also clears the check-out. A source that is the vault file itself (edited in
+        // place) is kept from its backup.
+        private static void NewVersion(Tools oTools, DataRow oDoc, string vsSourcePath, string vsComment, bool vbCheckIn)
         {
             string sVault = oDoc["VAULT_PATH"].ToString();
             if (!File.Exists(vsSourcePath)) throw new ApplicationException("The file " + vsSourcePath + " does not exist.");
@@ -177,8 +178,11 @@ namespace Shared
                 Command(oCon, oTrn, @"INSERT INTO DOC_INFO_VER (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_STATUS, CREATED_BY, CREATED_ON, FILE_ID, SERVER_ID)
                     VALUES (@p0, @p1, @p2, @p3, @p4, @p5, LOCALTIMESTAMP, @p6, @p7)", oDoc["IDOC_ID"], oDoc["INT_REV_NO"], oDoc["VERSION_NO"],
                     oDoc["DOC_NO"], oDoc["DOC_STATUS"], oTools.LoginName, iVerFileID, oTools.ServerID).ExecuteNonQuery();
-                Command(oCon, oTrn, @"UPDATE FILE_INDEX SET COUT_BY = NULL, COUT_PATH = NULL, COUT_ON = NULL, COUT_MCID = NULL, COUT_COMMENT = NULL,
-                    CIN_COMMENT = @p1, LOGIN_NAME = @p2, FILE_LAST_MODIFIED_ON = LOCALTIMESTAMP WHERE FILE_ID = @p0", oDoc["FILE_ID"], vsComment, oTools.LoginName).ExecuteNonQuery();
+                Command(oCon, oTrn, @"UPDATE FILE_INDEX SET CIN_COMMENT = @p1, LOGIN_NAME = @p2, FILE_LAST_MODIFIED_ON = LOCALTIMESTAMP WHERE FILE_ID = @p0",
+                    oDoc["FILE_ID"], vsComment, oTools.LoginName).ExecuteNonQuery();
+                if (vbCheckIn)
+                    Command(oCon, oTrn, "UPDATE FILE_INDEX SET COUT_BY = NULL, COUT_PATH = NULL, COUT_ON = NULL, COUT_MCID = NULL, COUT_COMMENT = NULL WHERE FILE_ID = @p0",
+                        oDoc["FILE_ID"]).ExecuteNonQuery();
                 Command(oCon, oTrn, "UPDATE DOC_INFO SET VERSION_NO = VERSION_NO + 1, LAST_EDITED_BY = @p1, LAST_EDITED_ON = LOCALTIMESTAMP WHERE IDOC_ID = @p0",
                     oDoc["IDOC_ID"], oTools.LoginName).ExecuteNonQuery();
                 if (!Same(sVault, vsSourcePath))

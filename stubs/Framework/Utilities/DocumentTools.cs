@@ -1,8 +1,10 @@
 // Replacement of the framework's Utilities.DocumentTools (file add, copies of associated/referenced
-// documents, external links, viewer): the members GarraVo calls, with the call forms it uses. The bodies
-// come with the issues that give their behaviour.
+// documents, external links, viewer): the members GarraVo calls, with the call forms it uses. The external
+// links and the shared drive's check-out list (TEMP/Checkout.xml in the product drive) work on the database
+// and the drive; the other bodies come with the issues that give their behaviour.
 using System;
 using System.Data;
+using System.IO;
 using Shared;
 
 namespace Utilities
@@ -54,7 +56,24 @@ namespace Utilities
         public int Get_Published_ExternalLinks(int viDocID, int viRevNo, int viVerNo, ref DataSet roDsXrefFiles, ref DataSet roDsExternalLinks
             , ref DataSet roDsLinkedDocs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // roDsXrefFiles: the documents linked from viDocID at revision viRevNo (-1 = its current one), with their
+            // files; roDsExternalLinks: where their files are expected (DOC_INFO_LINKS_LOCATIONS); roDsLinkedDocs: their ids.
+            try
+            {
+                roDsXrefFiles = new DataSet();
+                roDsXrefFiles.Tables.Add(Vault.Query(oTools, @"SELECT DI.IDOC_ID, DI.DOC_NO, DI.INT_REV_NO, DI.VERSION_NO, FI.FILE_ID, FI.ORIGINAL_F_NAME,
+                    FI.FILE_TYPE, FI.VAULT_PATH, FI.SERVER_ID FROM DOC_INFO_LINKS DL INNER JOIN DOC_INFO DI ON DI.IDOC_ID = DL.X_IDOC_ID
+                    INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DL.IDOC_ID = @p0
+                    AND DL.INT_REV_NO = (CASE WHEN @p1 < 0 THEN (SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = @p0) ELSE @p1 END) ORDER BY DI.IDOC_ID", viDocID, viRevNo));
+                roDsExternalLinks = new DataSet();
+                roDsExternalLinks.Tables.Add(Vault.Query(oTools, @"SELECT DILL.LINK_FILE_NAME, DILL.LINK_FILE_LOCATION FROM DOC_INFO_LINKS_LOCATIONS DILL
+                    WHERE DILL.LINK_FILE_NAME IN (SELECT FI.ORIGINAL_F_NAME FROM DOC_INFO_LINKS DL INNER JOIN DOC_INFO DI ON DI.IDOC_ID = DL.X_IDOC_ID
+                    INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DL.IDOC_ID = @p0)", viDocID));
+                roDsLinkedDocs = new DataSet();
+                roDsLinkedDocs.Tables.Add(roDsXrefFiles.Tables[0].DefaultView.ToTable(true, "IDOC_ID"));
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int CheckObsoleteDocuments(DataSet voDsXrefFiles, ref string rsMsg)
@@ -88,12 +107,40 @@ namespace Utilities
 
         public int saveCheckOutDetToSharedXML(int viDocID, string vsFilePath, string vsLoginName)
         {
-            throw new NotImplementedException();
+            return SaveSharedCheckout(viDocID, vsFilePath, vsLoginName, true);
         }
 
         public int saveCheckInDetToSharedXML(int viDocID, string vsFilePath, string vsLoginName)
         {
-            throw new NotImplementedException();
+            return SaveSharedCheckout(viDocID, vsFilePath, vsLoginName, false);
+        }
+
+        // The product drive's list of files checked out for an in-place edit (the shell extension shows them
+        // with its overlay icon): one row per document, added at check-out and removed at check-in. 1 or -1.
+        private int SaveSharedCheckout(int viDocID, string vsFilePath, string vsLoginName, bool vbCheckedOut)
+        {
+            try
+            {
+                string sXml = Path.Combine(oTools.GetSharedDrivePath(), "TEMP", "Checkout.xml");
+                DataSet oDs = new DataSet("CHECKOUTS");
+                if (File.Exists(sXml)) oDs.ReadXml(sXml);
+                if (oDs.Tables.Count == 0)
+                {
+                    DataTable oNew = oDs.Tables.Add("CHECKOUT");
+                    foreach (string sCol in new[] { "IDOC_ID", "FILE_PATH", "LOGIN_NAME", "COUT_ON" }) oNew.Columns.Add(sCol);
+                }
+                DataTable oDt = oDs.Tables[0];
+                foreach (DataRow oRow in oDt.Select("IDOC_ID = '" + viDocID + "'")) oRow.Delete();
+                if (vbCheckedOut) oDt.Rows.Add(viDocID.ToString(), vsFilePath, vsLoginName, DateTime.Now.ToString("yyyy/MM/dd HH:mm"));
+                Directory.CreateDirectory(Path.GetDirectoryName(sXml));
+                oDs.WriteXml(sXml, XmlWriteMode.WriteSchema);
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                oTools.ErrorLog(eX.ToString(), eX.Message, "SaveSharedCheckout", "DocumentTools", "Utilities");
+                return -1;
+            }
         }
 
         #endregion

@@ -80,6 +80,7 @@ namespace Utilities
 
         public bool Cancelled { get; set; }
 
+        /// <summary>Stand-in: lists the referenced documents handed over; Cancelled unless the user presses OK.</summary>
         public frmReferenceHandler(ref Tools roTools, DataSet voDsReferences, int viDocID, int viIntRevNo, Enumerators.DocumentActions veDocumentAction)
         {
             oTools = roTools;
@@ -87,6 +88,18 @@ namespace Utilities
             iDocID = viDocID;
             iIntRevNo = viIntRevNo;
             eDocumentAction = veDocumentAction;
+            Cancelled = true;
+            Name = "frmReferenceHandler";
+            Text = "Referenced documents (" + veDocumentAction + ")";
+            ClientSize = new System.Drawing.Size(520, 260);
+            DataGridView dgvReferences = new DataGridView { Name = "dgvReferences", Left = 10, Top = 10, Width = 500, Height = 200, ReadOnly = true, AllowUserToAddRows = false };
+            if (voDsReferences != null && voDsReferences.Tables.Count > 0) dgvReferences.DataSource = voDsReferences.Tables[0];
+            Button btnOK = new Button { Name = "btnOK", Text = "OK", Left = 354, Top = 225 };
+            Button btnCancel = new Button { Name = "btnCancel", Text = "Cancel", Left = 435, Top = 225, DialogResult = DialogResult.Cancel };
+            btnOK.Click += (s, e) => { Cancelled = false; DialogResult = DialogResult.OK; Close(); };
+            Controls.AddRange(new Control[] { dgvReferences, btnOK, btnCancel });
+            AcceptButton = btnOK;
+            CancelButton = btnCancel;
         }
     }
 
