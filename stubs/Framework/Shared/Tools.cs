@@ -99,7 +99,20 @@ namespace Shared
 
         public int GetMachineNameAndIp(ref string rsMachineName, ref string rsIpAddress, ref string rsErr) { throw new NotImplementedException(); }
 
-        public int GetLogOnServerDetails(ref string rsMacID, ref string rsMacIP, ref string rsServerText, ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>This machine's physical address and first IPv4 address, and the log-on server's SERVER_DESC. 1 or -1.</summary>
+        public int GetLogOnServerDetails(ref string rsMacID, ref string rsMacIP, ref string rsServerText, ref string rsErr)
+        {
+            try
+            {
+                rsMacID = GetMAC_ID();
+                foreach (System.Net.IPAddress oIP in System.Net.Dns.GetHostAddresses(System.Net.Dns.GetHostName()))
+                    if (oIP.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) { rsMacIP = oIP.ToString(); break; }
+                DataTable oDt = Vault.Query(this, "SELECT SERVER_DESC FROM SERVER_MST WHERE SERVER_ID = @p0", LogOnServerID);
+                rsServerText = oDt.Rows.Count == 0 ? "" : oDt.Rows[0][0].ToString();
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
+        }
 
         #endregion
 

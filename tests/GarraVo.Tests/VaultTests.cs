@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace GarraVo.Tests
+{
+    /// <summary>Vault jobs of cAutoCAD (add, find, check out/in, undo, replace, in-place edit, xrefs) from the facade to the vault folder.</summary>
+    public class VaultTests
+    {
+        #region Helpers
+
+        internal static readonly string Work = Path.Combine(Path.GetTempPath(), "garravo-vault-tests");
+
+        /// <summary>A document registered straight in the database, its file in the vault: (IDOC_ID, file name, vault path).</summary>
+        internal static Tuple<int, string, string> Document(string vsExtension, string vsContent = "v0")
+        {
+            int iDoc = Convert.ToInt32(Server.Sql("UPDATE CONFIG_DOC SET NEXT_DOC_ID = NEXT_DOC_ID + 1 RETURNING NEXT_DOC_ID - 1"));
+            int iFile = Convert.ToInt32(Server.Sql("UPDATE CONFIG_DOC SET NEXT_FILE_ID = NEXT_FILE_ID + 1 RETURNING NEXT_FILE_ID - 1"));
+            string sName = "T" + Guid.NewGuid().ToString("N").Substring(0, 10) + vsExtension;
+            string sVault = Path.Combine(Server.Sql("SELECT SERVER_VAULT_PATH FROM SERVER_MST WHERE SERVER_ID = 1").ToString(), iFile + "_" + sName.ToUpperInvariant());
+            Directory.CreateDirectory(Path.GetDirectoryName(sVault));
+            File.WriteAllText(sVault, vsContent);
+            Server.Sql(string.Format("INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE) VALUES ({0}, '{1}', 1, '{2}', '{3}');" +
+                "INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, FILE_ID, GENO_KEY, CREATED_BY) VALUES ({4}, 'D-{4}', {0}, 3, 'admin')", iFile, sVault, sName, vsExtension.ToUpperInvariant(), iDoc));
+            return Tuple.Create(iDoc, sName, sVault);
+        }
+
+        internal static string Local(string vsName, string vsContent)
+        {
+            string sPath = Path.Combine(Work, Guid.NewGuid().ToString("N"), vsName);
+            Directory.CreateDirectory(Path.GetDirectoryName(sPath));
+            File.WriteAllText(sPath, vsContent);
+            return sPath;
+        }
+
+        internal static object Column(int viDoc, string vsColumn)
+        {
+            return Server.Sql("SELECT " + vsColumn + " FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + viDoc);
+        }
+
+        private static cAutoCAD Cad()
+        {
+            cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath };
+            string sName = "";
+            using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Login(ref sName));
+            return oCad;
+        }
+
+        private static string Login(cAutoCAD voCad) { return ((Shared.Tools)voCad.ToolsObject).LoginName; }
+
+        #endregion
+
+        [Fact]
+        public void AddNewDocumentRegistersTheFileAndCopiesItIntoTheVault()
+        {
+            cAutoCAD oCad = Cad();
+            string sFile = Local("Add" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg", "new drawing");
+            string sErr = "";
+            using (new Dialogs().Answer("frmAddDocument", f => ((Button)f.Controls["btnOK"]).PerformClick()))
+                Assert.Equal(CEnumerator.ReturnCode.Success, oCad.AddNewDocument(sFile, ref sErr));
+            object oVault = Server.Sql("SELECT FI.VAULT_PATH FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.DOC_NO = '" + Path.GetFileNameWithoutExtension(sFile) + "'");
+            Assert.Equal("new drawing", File.ReadAllText(oVault.ToString()));
+        }
+
+        [Fact]
+        public void CheckOutByPathThenCheckInStoresANewVersion()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = Document(".dwg");
+            DataSet oDs = new DataSet();
+            List<string> lErr = new List<string>();
+            Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Checkout(oDoc.Item3, ref oDs, CEnumerator.Application_Name.Autocad, ref lErr));
+            string sOut = Column(oDoc.Item1, "FI.COUT_PATH").ToString();
+            Assert.Equal(Login(oCad), Column(oDoc.Item1, "FI.COUT_BY").ToString());
+            File.WriteAllText(sOut, "v1");
+            Assert.Equal(CEnumerator.ReturnCode.Success, oCad.CheckIn(0, sOut, 0, CEnumerator.Application_Name.Autocad, ref lErr));
+            Assert.Equal(DBNull.Value, Column(oDoc.Item1, "FI.COUT_BY"));
+            Assert.Equal(1, Convert.ToInt32(Column(oDoc.Item1, "DI.VERSION_NO")));
+            Assert.Equal("v1", File.ReadAllText(oDoc.Item3));
+            object oKept = Server.Sql("SELECT FI.VAULT_PATH FROM DOC_INFO_VER V INNER JOIN FILE_INDEX FI ON FI.FILE_ID = V.FILE_ID WHERE V.IDOC_ID = " + oDoc.Item1);
+            Assert.Equal("v0", File.ReadAllText(oKept.ToString()));
+        }
+
+        [Fact]
+        public void CheckInRefusesADocumentCheckedOutBySomeoneElse()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = Document(".dwg");
+            Server.Sql("UPDATE FILE_INDEX SET COUT_BY = 'someone', COUT_PATH = '/tmp/x' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + oDoc.Item1 + ")");
+            List<string> lErr = new List<string>();
+            Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.CheckIn(0, "/tmp/" + oDoc.Item2, 0, CEnumerator.Application_Name.Autocad, ref lErr));
+            Assert.Equal("'someone' has checked out this file.Cannot proceed", Assert.Single(lErr));
+            string sErr = "";
+            using (Dialogs oDlg = new Dialogs())
+                Assert.Equal(-1, oCad.Checkout(oDoc.Item3, Login(oCad), 0, ref sErr));
+            Assert.Equal("someone", Column(oDoc.Item1, "FI.COUT_BY").ToString());
+        }
+
+        [Fact]
+        public void AFileNameWithNoDocumentIsRefused()
+        {
+            cAutoCAD oCad = Cad();
+            int iDoc = 0;
+            List<string> lErr = new List<string>();
+            Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.GetDocIdWithRefFileName("nothing" + Guid.NewGuid().ToString("N") + ".dwg", CEnumerator.OperationMode.Replace, ref iDoc, ref lErr));
+            Assert.Equal("No document exists in Wrench with this file name.", Assert.Single(lErr));
+        }
+
+        [Fact]
+        public void UndoCheckoutAsksAboutCheckedOutReferencesAndStopsOnCancel()
+        {
+            cAutoCAD oCad = Cad();
+            var oMain = Document(".dwg");
+            var oRef = Document(".dwg");
+            Server.Sql(string.Format("INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID) VALUES ({0}, 0, {1});" +
+                "UPDATE FILE_INDEX SET COUT_BY = 'someone' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1})", oMain.Item1, oRef.Item1));
+            DataSet oDs = new DataSet();
+            List<string> lErr = new List<string>();
+            Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Checkout(oMain.Item3, ref oDs, CEnumerator.Application_Name.Autocad, ref lErr));
+            string sOut = Column(oMain.Item1, "FI.COUT_PATH").ToString();
+            using (Dialogs oDlg = new Dialogs("frmReferenceHandler"))
+            {
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.UndoCheckout(0, sOut, ref lErr));
+                Assert.Equal(new[] { "Referenced documents (UndoCheckout)", "Operation Cancelled." }, oDlg.Texts);
+            }
+            using (Dialogs oDlg = new Dialogs().Answer("frmReferenceHandler", f => ((Button)f.Controls["btnOK"]).PerformClick()))
+            {
+                Assert.Equal(CEnumerator.ReturnCode.Success, oCad.UndoCheckout(0, sOut, ref lErr));
+                Assert.Equal("Checkout Cancelled Successfully", Assert.Single(oDlg.Texts));
+            }
+            Assert.Equal(DBNull.Value, Column(oMain.Item1, "FI.COUT_BY"));
+        }
+
+        [Fact]
+        public void ReplaceStoresTheGivenFileAsTheNextVersion()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = Document(".dwg");
+            List<string> lErr = new List<string>();
+            Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Replace(0, Local(oDoc.Item2, "replaced"), CEnumerator.Application_Name.Autocad, ref lErr));
+            Assert.Equal("replaced", File.ReadAllText(oDoc.Item3));
+            Assert.Equal(1, Convert.ToInt32(Column(oDoc.Item1, "DI.VERSION_NO")));
+        }
+
+        [Fact]
+        public void InPlaceEditChecksOutOnTheSharedDriveAndChecksInFromTheBackup()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = Document(".dwg");
+            string sDrive = @"W:\" + Path.GetFileName(oDoc.Item3), sErr = "";
+            Assert.Equal(1, oCad.ApplyWindowsSecurityRightsForInplaceEdit(sDrive, ref sErr));
+            Assert.Equal(1, oCad.CheckoutForInlnplaceEdit(sDrive, ref sErr));
+            Assert.Equal(oDoc.Item3, Column(oDoc.Item1, "FI.COUT_PATH").ToString());
+            File.WriteAllText(oDoc.Item3, "edited");
+            Assert.Equal(1, oCad.CheckInAfterInplaceEdit(sDrive, ref sErr));
+            Assert.Equal(DBNull.Value, Column(oDoc.Item1, "FI.COUT_BY"));
+            object oKept = Server.Sql("SELECT FI.VAULT_PATH FROM DOC_INFO_VER V INNER JOIN FILE_INDEX FI ON FI.FILE_ID = V.FILE_ID WHERE V.IDOC_ID = " + oDoc.Item1);
+            Assert.Equal("v0", File.ReadAllText(oKept.ToString()));
+            Assert.Equal(1, oCad.CheckoutForInlnplaceEdit(sDrive, ref sErr));
+            Assert.Equal(1, oCad.UndoCheckoutAfterInplaceEdit(sDrive, ref sErr));
+            Assert.Equal(DBNull.Value, Column(oDoc.Item1, "FI.COUT_BY"));
+        }
+
+        [Fact]
+        public void XrefDetailsListTheLinkedFilesInDriveLetterForm()
+        {
+            cAutoCAD oCad = Cad();
+            var oMain = Document(".dwg");
+            var oRef = Document(".dwg");
+            Server.Sql(string.Format("INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID) VALUES ({0}, 0, {1});" +
+                "INSERT INTO DOC_INFO_LINKS_LOCATIONS VALUES ('{2}', '/site')", oMain.Item1, oRef.Item1, oRef.Item2));
+            DataSet oDs = new DataSet();
+            string sErr = "";
+            Assert.Equal(1, oCad.GetXrefDetails(oMain.Item3, ref oDs, ref sErr));
+            Assert.Equal(@"W:\" + Path.GetFileName(oRef.Item3), oDs.Tables[0].Rows[0]["VAULT_PATH"]);
+            Assert.Equal(oRef.Item1.ToString(), oCad.GetXrefDetailsInternal(oMain.Item1, ref sErr));
+        }
+    }
+}
