@@ -226,12 +226,6 @@ namespace GarraVo
         {
             int iResult = -1;
             frmAddDocument ofrmAddDoc = null;
-            string sFilePath = string.Empty;
-
-            // The folder part is everything before the last backslash, so sFileName is expected to
-            // be a full path.
-            int index = sFileName.LastIndexOf("\\");
-            sFilePath = sFileName.Substring(0, index);
 
             try
             {

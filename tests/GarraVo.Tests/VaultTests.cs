@@ -15,7 +15,7 @@ namespace GarraVo.Tests
         internal static readonly string Work = Path.Combine(Path.GetTempPath(), "garravo-vault-tests");
 
         /// <summary>A document registered straight in the database, its file in the vault: (IDOC_ID, file name, vault path).</summary>
-        internal static Tuple<int, string, string> Document(string vsExtension, string vsContent = "v0")
+        internal static Tuple<int, string, string> NewDocument(string vsExtension, string vsContent = "v0")
         {
             int iDoc = Convert.ToInt32(Server.Sql("UPDATE CONFIG_DOC SET NEXT_DOC_ID = NEXT_DOC_ID + 1 RETURNING NEXT_DOC_ID - 1"));
             int iFile = Convert.ToInt32(Server.Sql("UPDATE CONFIG_DOC SET NEXT_FILE_ID = NEXT_FILE_ID + 1 RETURNING NEXT_FILE_ID - 1"));
@@ -69,7 +69,7 @@ namespace GarraVo.Tests
         public void CheckOutByPathThenCheckInStoresANewVersion()
         {
             cAutoCAD oCad = Cad();
-            var oDoc = Document(".dwg");
+            var oDoc = NewDocument(".dwg");
             DataSet oDs = new DataSet();
             List<string> lErr = new List<string>();
             Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Checkout(oDoc.Item3, ref oDs, CEnumerator.Application_Name.Autocad, ref lErr));
@@ -88,7 +88,7 @@ namespace GarraVo.Tests
         public void CheckInRefusesADocumentCheckedOutBySomeoneElse()
         {
             cAutoCAD oCad = Cad();
-            var oDoc = Document(".dwg");
+            var oDoc = NewDocument(".dwg");
             Server.Sql("UPDATE FILE_INDEX SET COUT_BY = 'someone', COUT_PATH = '/tmp/x' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + oDoc.Item1 + ")");
             List<string> lErr = new List<string>();
             Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.CheckIn(0, "/tmp/" + oDoc.Item2, 0, CEnumerator.Application_Name.Autocad, ref lErr));
@@ -113,8 +113,8 @@ namespace GarraVo.Tests
         public void UndoCheckoutAsksAboutCheckedOutReferencesAndStopsOnCancel()
         {
             cAutoCAD oCad = Cad();
-            var oMain = Document(".dwg");
-            var oRef = Document(".dwg");
+            var oMain = NewDocument(".dwg");
+            var oRef = NewDocument(".dwg");
             Server.Sql(string.Format("INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID) VALUES ({0}, 0, {1});" +
                 "UPDATE FILE_INDEX SET COUT_BY = 'someone' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1})", oMain.Item1, oRef.Item1));
             DataSet oDs = new DataSet();
@@ -138,7 +138,7 @@ namespace GarraVo.Tests
         public void ReplaceStoresTheGivenFileAsTheNextVersion()
         {
             cAutoCAD oCad = Cad();
-            var oDoc = Document(".dwg");
+            var oDoc = NewDocument(".dwg");
             List<string> lErr = new List<string>();
             Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Replace(0, Local(oDoc.Item2, "replaced"), CEnumerator.Application_Name.Autocad, ref lErr));
             Assert.Equal("replaced", File.ReadAllText(oDoc.Item3));
@@ -149,7 +149,7 @@ namespace GarraVo.Tests
         public void InPlaceEditChecksOutOnTheSharedDriveAndChecksInFromTheBackup()
         {
             cAutoCAD oCad = Cad();
-            var oDoc = Document(".dwg");
+            var oDoc = NewDocument(".dwg");
             string sDrive = @"W:\" + Path.GetFileName(oDoc.Item3), sErr = "";
             Assert.Equal(1, oCad.ApplyWindowsSecurityRightsForInplaceEdit(sDrive, ref sErr));
             Assert.Equal(1, oCad.CheckoutForInlnplaceEdit(sDrive, ref sErr));
@@ -168,8 +168,8 @@ namespace GarraVo.Tests
         public void XrefDetailsListTheLinkedFilesInDriveLetterForm()
         {
             cAutoCAD oCad = Cad();
-            var oMain = Document(".dwg");
-            var oRef = Document(".dwg");
+            var oMain = NewDocument(".dwg");
+            var oRef = NewDocument(".dwg");
             Server.Sql(string.Format("INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID) VALUES ({0}, 0, {1});" +
                 "INSERT INTO DOC_INFO_LINKS_LOCATIONS VALUES ('{2}', '/site')", oMain.Item1, oRef.Item1, oRef.Item2));
             DataSet oDs = new DataSet();

@@ -353,10 +353,18 @@ namespace Document
 
         public int Replace_Doc(int viDocID, ref DataSet roDs, ref string rsErr)
         {
-            // Stores SReplacePath as the document's next version.
+            // Stores SReplacePath as the document's next version; without one the user names the file (frmReplaceFile).
             try
             {
-                Vault.Replace(oTools, viDocID, SReplacePath);
+                string sPath = SReplacePath;
+                if (string.IsNullOrWhiteSpace(sPath))
+                    using (frmReplaceFile oFrm = new frmReplaceFile())
+                    {
+                        bReplaceCancelled = oFrm.ShowDialog() != DialogResult.OK;
+                        if (bReplaceCancelled) { rsErr = "Operation cancelled by the user"; return -1; }
+                        sPath = oFrm.FilePath;
+                    }
+                Vault.Replace(oTools, viDocID, sPath);
                 bReplaceCancelled = false;
                 return 1;
             }

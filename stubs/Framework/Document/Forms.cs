@@ -80,6 +80,31 @@ namespace Document
 
     #endregion
 
+    #region frmReplaceFile
+
+    /// <summary>Stand-in for the framework's replace screen: asks for the file that replaces the document's file.</summary>
+    public class frmReplaceFile : Form
+    {
+        private TextBox txtFilePath = new TextBox { Name = "txtFilePath", Left = 10, Top = 30, Width = 400 };
+
+        public string FilePath { get { return txtFilePath.Text.Trim(); } }
+
+        public frmReplaceFile()
+        {
+            Name = "frmReplaceFile";
+            Text = "Replace Document";
+            ClientSize = new System.Drawing.Size(420, 100);
+            Button btnOK = new Button { Name = "btnOK", Text = "OK", Left = 254, Top = 65, DialogResult = DialogResult.OK };
+            Button btnCancel = new Button { Name = "btnCancel", Text = "Cancel", Left = 335, Top = 65, DialogResult = DialogResult.Cancel };
+            Controls.Add(new Label { Text = "File that replaces the document's file:", Left = 10, Top = 8, Width = 400 });
+            Controls.AddRange(new Control[] { txtFilePath, btnOK, btnCancel });
+            AcceptButton = btnOK;
+            CancelButton = btnCancel;
+        }
+    }
+
+    #endregion
+
     #region frmDocDetails
 
     /// <summary>Document details screen; also used unshown for ShowFileSize and AddComment.</summary>
