@@ -446,7 +446,7 @@ CREATE TABLE DOC_INFO (
     IDOC_ID                   int PRIMARY KEY,
     DOC_NO                    citext NOT NULL,
     DOC_DESCRIPTION           citext,
-    SHEET_NO                  int,
+    SHEET_NO                  citext,
     NO_OF_SHEETS              int,
     SHEET_SIZE                citext,
     INT_REV_NO                int NOT NULL DEFAULT 0,

@@ -854,7 +854,7 @@ namespace GarraVo
                         oFileManager.replaceDriveLetterWithSharedPath(ref filePath, ref sErr);
 
                         oSQLCommand[0] = string.Format(@"*,SELECT FI.FILE_ID,IS_REVIT_CENTRALFILE,DI.IDOC_ID FROM FILE_INDEX FI LEFT JOIN
-                                        DOC_INFO DI ON FI.FILE_ID = DI.FILE_ID WHERE FI.FILE_ID = VAULT_PATH = N'{0}'"
+                                        DOC_INFO DI ON FI.FILE_ID = DI.FILE_ID WHERE VAULT_PATH = N'{0}'"
                                                                                         , oTools.CompileSQL(filePath.Trim()));
                         iRet = oTools.GetData(oTools.Native, oSQLCommand, ref oDsFileInfo, ref sErr);
                     }
@@ -1156,6 +1156,7 @@ namespace GarraVo
                                     CreateLocalCopyForCollaborate(iDocId, iFileId, filePath, userName);
 
                                 }
+                                iClean = 1;
 
                             }
 
@@ -1227,6 +1228,7 @@ namespace GarraVo
             oAcad = new cAutoCAD(ref oTools);
             try
             {
+                oAcad.ConnectionObject = ConnectionObject;
                 SaveFileDialog sfd = new SaveFileDialog();
                 sfd.InitialDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 sfd.Filter = "Revit files (*.RVT)|*.rvt|All Files (*.*)|*.*";
@@ -1323,7 +1325,7 @@ namespace GarraVo
 
                 // The dialog collects the target path and metadata. Its results are read back
                 // after it closes and before Dispose in the finally block.
-                oFrmAddCentralfile = new frmAddCentralFile(bCentralFile, sSharedPath, ref oTools, RevitLocalPath);
+                oFrmAddCentralfile = new frmAddCentralFile(bCentralFile, sSharedPath, ref oTools, RevitLocalPath, ConnectionObject);
                 oFrmAddCentralfile.RevitDocumentType = RDoc_Type;
                 oFrmAddCentralfile.ShowDialog();
                 iFileId = oFrmAddCentralfile.iFileId;
@@ -1420,7 +1422,7 @@ namespace GarraVo
                     , iNextId, oTools.CompileSQL(fileSavedPath), oTools.MainServerID, 0, 0, oTools.CompileSQL(sLoginName), ".RVT", oTools.CompileSQL(Path.GetFileName(fileSavedPath)));
                 }
                 else
-                    sqlCmd[0] = string.Format(@"INSERT INTO FILE_INDEX(FILE_ID,VAULT_PATH,SERVER_ID,IS_ENCRYPTED,PDF_CREATION_STATUS,LOGIN_NAME,IS_REVIT_CENTRALFILE) 
+                    sqlCmd[0] = string.Format(@"INSERT INTO FILE_INDEX(FILE_ID,VAULT_PATH,SERVER_ID,IS_ENCRYPTED,PDF_CREATION_STATUS,LOGIN_NAME,IS_REVIT_CENTRALFILE,FILE_TYPE,ORIGINAL_F_NAME) 
                                             VALUES({0},N'{1}',{2},{3},{4},N'{5}',1,N'{6}',N'{7}')"
                       , iNextId, oTools.CompileSQL(fileSavedPath), oTools.MainServerID, 0, 0, oTools.CompileSQL(sLoginName), ".RVT", oTools.CompileSQL(Path.GetFileName(fileSavedPath)));
 
@@ -2372,7 +2374,7 @@ namespace GarraVo
 
                 if (oTools.GetNextID("NEXT_REVIT_SYNC_ALERT_ID", "SYS_COUNTERS", ref iAlertID, ref sErr) < 1) throw new System.ApplicationException(sErr);
                 oSQLCommand[0] = string.Format(@"INSERT INTO REVIT_SYNCHRONIZATION_ALERT(ID,CENTRAL_IDOC_ID,CENTRAL_FILE_ID,CENTRAL_FILE_NAME,ALERT_FROM,ALERT_ON,ALERT_STATUS,LOCAL_FILE_NAME)
-                                         VALUES({0},{1},{2},N'{3}',N'{4}',0,N'{5}',N'{6}')"
+                                         VALUES({0},{1},{2},N'{3}',N'{4}',N'{5}',0,N'{6}')"
                     , iAlertID, centralFileiDocId, iCentralFileId, oTools.CompileSQL(centralFileName), oTools.CompileSQL(oTools.LoginName)
                     , sTempDate, oTools.CompileSQL(localFileName));
 
@@ -2681,7 +2683,7 @@ namespace GarraVo
                             else
                             {
                                 CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
-
+                                iRetVal = 1;
                             }
                         }
 
@@ -2716,7 +2718,7 @@ namespace GarraVo
 
             }
 
-            return iClean;
+            return iRetVal;
 
         }
 
@@ -3179,6 +3181,7 @@ namespace GarraVo
                 {
                     bOpenFromWrench = false;
                 }
+                iRet = CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
             {

@@ -533,7 +533,7 @@ namespace GarraVo
 
                 String[] sSQL = new string[1];
                 DataSet oDs = new DataSet();
-                sSQL[0] = "*,SELECT FILE_ID FROM REVIT_SERVER_FILES WHERE REVIT_SERVER_PATH=N'" + oTools.CompileSQL(filepath) + "'";
+                sSQL[0] = "*,SELECT FILE_ID FROM REVIT_SERVER_FILES WHERE REVIT_SERVER_PATH=N'" + oTools.CompileSQL(Path.GetFileName(filepath)) + "'";
                 int retVal = oTools.GetData(oTools.Native, sSQL, ref oDs, ref Error);
 
                 if (retVal == 1 &&
@@ -993,9 +993,6 @@ namespace GarraVo
 
                 if (string.IsNullOrWhiteSpace(filePath)) throw new Exception("File path is empty");
 
-                // Only the file name is kept, because RSN files are matched by name in
-                // REVIT_SERVER_FILES.
-                filePath = Path.GetFileName(filePath);
                 if (filePath.ToUpper().Contains(".RVT"))
                 {
                     if (oTools == null)
@@ -1047,6 +1044,7 @@ namespace GarraVo
                             else
                             {
                                 CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
+                                iRetStatus = 1;
                             }
 
                         }
@@ -1058,8 +1056,6 @@ namespace GarraVo
                     }
                     else
                     {
-                        // iRetVal is returned at the end and is never set to success, so all
-                        // non-exception paths return -1.
                         iRetVal = -1;
                     }
                 }
@@ -1080,7 +1076,7 @@ namespace GarraVo
                 oAcad = null;
             }
 
-            return iRetVal;
+            return iRetStatus;
         }
 
         /// <summary>
@@ -1981,11 +1977,11 @@ namespace GarraVo
 
 
 
-                // Alert IDs come from the shared counter. ALERT_STATUS is set to the check-in date
-                // string.
+                // Alert IDs come from the shared counter. ALERT_ON is the check-in date and
+                // ALERT_STATUS starts at 0.
                 if (oTools.GetNextID("NEXT_REVIT_SYNC_ALERT_ID", "SYS_COUNTERS", ref iSlNo, ref sErr) < 1) throw new ApplicationException(sErr);
 
-                sMilestone[0] = string.Format("INSERT INTO REVIT_SYNCHRONIZATION_ALERT(ID,CENTRAL_IDOC_ID,CENTRAL_FILE_ID,CENTRAL_FILE_NAME,ALERT_FROM,ALERT_ON,ALERT_STATUS,LOCAL_FILE_NAME)\r\n                                         VALUES({0},{1},{2},N'{3}',N'{4}',0,N'{5}',N'{6}')"
+                sMilestone[0] = string.Format("INSERT INTO REVIT_SYNCHRONIZATION_ALERT(ID,CENTRAL_IDOC_ID,CENTRAL_FILE_ID,CENTRAL_FILE_NAME,ALERT_FROM,ALERT_ON,ALERT_STATUS,LOCAL_FILE_NAME)\r\n                                         VALUES({0},{1},{2},N'{3}',N'{4}',N'{5}',0,N'{6}')"
                     , iSlNo, centralFileiDocId, iCentralFileId, oTools.CompileSQL(centralFileName), oTools.CompileSQL(oTools.LoginName), sCheckinDate, oTools.CompileSQL(localFileName));
 
                 ret = oTools.ExecuteSQL(oTools.Native, sMilestone, ref sSQLArr, ref sErr);

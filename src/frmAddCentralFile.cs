@@ -493,7 +493,7 @@ namespace GarraVo
                     // as NULL.
                     sSql[0] = string.Format(@"INSERT INTO DOC_INFO (IDOC_ID,INT_REV_NO,DOC_NO,REV_NO_VALUE,VERSION_NO,DOC_DESCRIPTION,SHEET_NO,SHEET_SIZE,NO_OF_SHEETS,
                                           DOC_STATUS,ORDER_ID,SRV_ID,CREATED_BY,CREATED_ON,LAST_EDITED_BY,LAST_EDITED_ON,REV_REQ,FILE_ID,REV_SERIES_ID,GENO_KEY,FILE_COMPOSITION)
-                                          VALUES({0},{1},N'{2}',N'{3}',{4},N'{5}',{6},NULL,{7},{8},{9},{10},N'{11}',N'{12}',N'{13}',N'{14}',{15},{16},{17},{18},{19})",
+                                          VALUES({0},{1},N'{2}',N'{3}',{4},N'{5}',N'{6}',NULL,{7},{8},{9},{10},N'{11}',N'{12}',N'{13}',N'{14}',{15},{16},{17},{18},{19})",
                                           iDocID, 0, oTools.CompileSQL(txtDocNo.Text), oTools.CompileSQL(sVersion), 0, oTools.CompileSQL(txtDocDescription.Text),
                                           oTools.CompileSQL(txtSheetNo.Text), iNoOfSheets, 0, orderID, oTools.LogOnServerID, oTools.CompileSQL(oTools.LoginName), dRevDate, oTools.CompileSQL(oTools.LoginName),
                                           dRevDate, 0, iNewFileID, iRevSeriesId,iSelectedGenId,0);

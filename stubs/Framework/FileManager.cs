@@ -1,6 +1,9 @@
 // Replacement of the framework's FileManager namespace: the vault file manager (class FileManager) that GarraVo
-// creates with the session's Tools. Only the members GarraVo calls; a later issue gives their work.
+// creates with the session's Tools, on the database and the vault folder. Only the members GarraVo calls; the
+// ones still throwing NotImplementedException get their work from a later issue.
 using System;
+using System.Data;
+using System.IO;
 
 namespace FileManager
 {
@@ -21,13 +24,44 @@ namespace FileManager
         /// <summary>Rewrites a shared-drive letter path ("W:\x") to the shared UNC path. 1 = ok, below 1 = failure.</summary>
         public int replaceDriveLetterWithSharedPath(ref string rsPath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            string sLetter = "", sShared = "";
+            if (!ReadSharedDrive(ref sLetter, ref sShared, ref rsErr)) return -1;
+            if (sLetter != "" && rsPath.StartsWith(sLetter + ":", StringComparison.OrdinalIgnoreCase))
+                rsPath = sShared + rsPath.Substring(sLetter.Length + 1);
+            return 1;
         }
 
         /// <summary>The reverse of replaceDriveLetterWithSharedPath.</summary>
         public int replaceSharedPathWithDriveLetter(ref string rsPath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            string sLetter = "", sShared = "";
+            if (!ReadSharedDrive(ref sLetter, ref sShared, ref rsErr)) return -1;
+            if (sShared != "" && rsPath.StartsWith(sShared, StringComparison.OrdinalIgnoreCase))
+                rsPath = sLetter + ":" + rsPath.Substring(sShared.Length);
+            return 1;
+        }
+
+        // This server's shared drive (SERVER_MST.DRIVE_LETTER and SHARED_PATH), kept on the session.
+        private bool ReadSharedDrive(ref string rsLetter, ref string rsShared, ref string rsErr)
+        {
+            try
+            {
+                if (oTools.sharedDriveLetter == "" || oTools.sharedPath == "")
+                {
+                    DataTable oDt = Shared.ServerSql.Table(oTools, "SELECT DRIVE_LETTER, SHARED_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", oTools.ServerID);
+                    if (oDt.Rows.Count == 0) throw new ApplicationException("Server " + oTools.ServerID + " is missing in SERVER_MST.");
+                    oTools.sharedDriveLetter = oDt.Rows[0]["DRIVE_LETTER"].ToString().Trim();
+                    oTools.sharedPath = oDt.Rows[0]["SHARED_PATH"].ToString().Trim();
+                }
+                rsLetter = oTools.sharedDriveLetter;
+                rsShared = oTools.sharedPath;
+                return true;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return false;
+            }
         }
 
         /// <summary>Backup copy of a shared-drive file taken before an in-place edit. 1 = ok.</summary>
@@ -59,7 +93,28 @@ namespace FileManager
         /// <summary>Copies the FILE_INDEX row (and the vault file) of viFileId to a new FILE_ID. Below 0 = failure.</summary>
         public int Clone(int viFileId, ref int riNewFileId, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataTable oDt = Shared.ServerSql.Table(oTools, "SELECT FI.VAULT_PATH, FI.ORIGINAL_F_NAME, SM.SERVER_VAULT_PATH FROM FILE_INDEX FI INNER JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID WHERE FI.FILE_ID = @p0", viFileId);
+                if (oDt.Rows.Count == 0) throw new ApplicationException("The file " + viFileId + " is not in the vault.");
+                int iNewId = 0;
+                if (oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iNewId, ref rsErr) != 1) return -1;
+                string sCopy = Path.Combine(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), iNewId + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
+                File.Copy(oDt.Rows[0]["VAULT_PATH"].ToString(), sCopy);
+                // The copy keeps the file's data but is no central model (IS_REVIT_CENTRALFILE 0): a model is found
+                // by name among the central ones (cRevit.CheckIsWorkSpace).
+                Shared.ServerSql.Execute(oTools, @"INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, VAULT_TYPE, UPLOAD_STATUS, IS_ENCRYPTED,
+                        PDF_CREATION_STATUS, LOGIN_NAME, FILE_LAST_MODIFIED_ON)
+                    SELECT @p1, @p2, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, VAULT_TYPE, UPLOAD_STATUS, IS_ENCRYPTED, PDF_CREATION_STATUS,
+                        LOGIN_NAME, FILE_LAST_MODIFIED_ON FROM FILE_INDEX WHERE FILE_ID = @p0", viFileId, iNewId, sCopy);
+                riNewFileId = iNewId;
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
         /// <summary>Raises a replication request for the file of a document. -1 = failure.</summary>

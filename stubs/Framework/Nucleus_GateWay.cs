@@ -1,9 +1,14 @@
 // Replacement of the framework's Nucleus_GateWay namespace: the service gateway classes (cDocument, cFileManager,
 // CNucleusTools, cWorkBreakdownStructure) and the file-service proxy Nucleus_FileManager.FileManager
-// (the sign-in gateway cAccessControl is in AccessControl.cs). Only the members GarraVo calls; a later issue gives their work.
+// (the sign-in gateway cAccessControl is in AccessControl.cs), on the database and the vault folder; the file
+// service keeps its TEMP folder in the vault folder of the signed-in session's server (SERVER_MST). Only the
+// members GarraVo calls; the ones still throwing NotImplementedException get their work from a later issue.
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Shared;
 
 namespace Nucleus_GateWay
@@ -25,7 +30,9 @@ namespace Nucleus_GateWay
         /// <summary>Empty input schema (table "INPUT_MAIN" first) for the operation.</summary>
         public NucleusEnumerators.ReturnCode_Nucleus GetSchema_Document(NucleusEnumerators.Document.Operations veOperation, ref DataSet roDs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            if (veOperation != NucleusEnumerators.Document.Operations.Get_Replica_Local) throw new NotImplementedException();
+            roDs = Schema("PROCESS_ID", "FILE_ID");
+            return NucleusEnumerators.ReturnCode_Nucleus.Success;
         }
 
         public NucleusEnumerators.ReturnCode_Nucleus GetSchemaAddAssoDocument(ref DataSet roDs, ref string rsErr)
@@ -35,7 +42,18 @@ namespace Nucleus_GateWay
 
         public NucleusEnumerators.ReturnCode_Nucleus GetSchemaCreateReplicationRequest(ref DataSet roDs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            roDs = Schema("PROCESS_ID", "FILE_ID", "SERVER_ID", "RAISED_FROM_MACHINE");
+            roDs.Tables[0].Columns["RAISED_FROM_MACHINE"].DataType = typeof(string);
+            return NucleusEnumerators.ReturnCode_Nucleus.Success;
+        }
+
+        // An input schema: table INPUT_MAIN with int columns.
+        private static DataSet Schema(params string[] vsColumns)
+        {
+            DataSet oDs = new DataSet();
+            DataTable oDt = oDs.Tables.Add("INPUT_MAIN");
+            foreach (string sCol in vsColumns) oDt.Columns.Add(sCol, typeof(int));
+            return oDs;
         }
         #endregion
 
@@ -60,14 +78,49 @@ namespace Nucleus_GateWay
             throw new NotImplementedException();
         }
 
+        /// <summary>Raises a replication of each row's file to its server: FILE_REPLICA STATUS 1 (to be copied).</summary>
         public NucleusEnumerators.ReturnCode_Nucleus CreateReplicationRequest(ref DataSet roDsInput, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                foreach (DataRow oRow in roDsInput.Tables["INPUT_MAIN"].Rows)
+                    ServerSql.Execute(oTools, @"INSERT INTO FILE_REPLICA (FILE_ID, SERVER_ID, VAULT_PATH, STATUS, PROCESSED_ON, REMARKS) VALUES (@p0, @p1, NULL, 1, NULL, @p2)
+                        ON CONFLICT (FILE_ID, SERVER_ID) DO UPDATE SET VAULT_PATH = NULL, STATUS = 1, PROCESSED_ON = NULL, REMARKS = EXCLUDED.REMARKS",
+                        oRow["FILE_ID"], oRow["SERVER_ID"], "Replication Raised from " + oRow["RAISED_FROM_MACHINE"]);
+                return NucleusEnumerators.ReturnCode_Nucleus.Success;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return NucleusEnumerators.ReturnCode_Nucleus.Failed;
+            }
         }
 
+        /// <summary>Get_Replica_Local: copies each row's file from the server holding it into this server's vault
+        /// (FILE_REPLICA STATUS 2); a file held here already needs nothing.</summary>
         public NucleusEnumerators.ReturnCode_Nucleus CopyDocument(ref DataSet roDsInput, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                foreach (DataRow oRow in roDsInput.Tables["INPUT_MAIN"].Rows)
+                {
+                    DataTable oDt = ServerSql.Table(oTools, @"SELECT FI.VAULT_PATH, FI.SERVER_ID, SM.SERVER_VAULT_PATH FROM FILE_INDEX FI CROSS JOIN SERVER_MST SM
+                        WHERE FI.FILE_ID = @p0 AND SM.SERVER_ID = @p1", oRow["FILE_ID"], oTools.ServerID);
+                    if (oDt.Rows.Count == 0) throw new ApplicationException("The file " + oRow["FILE_ID"] + " is not in the vault.");
+                    if (Convert.ToInt32(oDt.Rows[0]["SERVER_ID"]) == oTools.ServerID) continue;
+                    string sLocal = Path.Combine(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), oRow["FILE_ID"] + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
+                    File.Copy(oDt.Rows[0]["VAULT_PATH"].ToString(), sLocal, true);
+                    ServerSql.Execute(oTools, @"INSERT INTO FILE_REPLICA (FILE_ID, SERVER_ID, VAULT_PATH, STATUS, PROCESSED_ON, REMARKS) VALUES (@p0, @p1, @p2, 2, LOCALTIMESTAMP, 'Replica copied')
+                        ON CONFLICT (FILE_ID, SERVER_ID) DO UPDATE SET VAULT_PATH = EXCLUDED.VAULT_PATH, STATUS = 2, PROCESSED_ON = LOCALTIMESTAMP, REMARKS = EXCLUDED.REMARKS",
+                        oRow["FILE_ID"], oTools.ServerID, sLocal);
+                }
+                return NucleusEnumerators.ReturnCode_Nucleus.Success;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return NucleusEnumerators.ReturnCode_Nucleus.Failed;
+            }
         }
         #endregion
     }
@@ -107,22 +160,46 @@ namespace Nucleus_GateWay
         #endregion
 
         #region File transfer
-        /// <summary>Uploads a file to the server's TEMP folder; rsFileURL names it. 1 = ok.</summary>
+        /// <summary>Uploads a file to the server's TEMP folder (in one piece, not encrypted); rsFileURL names it. 1 = ok.</summary>
         public int UploadFile(string vsFilePath, ref string rsFileURL, ref int riEncrypted, ref string rsErr, int viGenoKey, BackgroundWorker oWorker)
         {
-            throw new NotImplementedException();
+            string sToken = oTools.sToken;
+            string[] asErr = null;
+            string sName = Path.GetRandomFileName() + ".txt";
+            string sTemp = Service().GetTempFilePath(ref sToken, ref asErr);
+            if (sTemp == "" || Service().PutFile(ref sToken, Path.Combine(sTemp, sName), File.ReadAllBytes(vsFilePath), true, new FileInfo(vsFilePath).Length, ref asErr) != 1)
+            {
+                rsErr = CNucleusTools.RemoveMessageTag(asErr);
+                return -1;
+            }
+            riEncrypted = 0;
+            rsFileURL = "TEMP/" + sName;
+            return 1;
         }
 
-        /// <summary>The server-side TEMP folder.</summary>
+        /// <summary>The server-side TEMP folder ("" when the session has ended).</summary>
         public string GetTempFilePath(ref string rsErr)
         {
-            throw new NotImplementedException();
+            string sToken = oTools.sToken;
+            string[] asErr = null;
+            string sTemp = Service().GetTempFilePath(ref sToken, ref asErr);
+            rsErr = CNucleusTools.RemoveMessageTag(asErr);
+            return sTemp;
         }
 
         /// <summary>Server-side copy. 1 = ok.</summary>
         public int CopyFile(string vsSourcePath, string vsTargetPath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            string sToken = oTools.sToken;
+            string[] asErr = null;
+            int iRet = Service().CopyFile(ref sToken, vsSourcePath, vsTargetPath, ref asErr);
+            rsErr = CNucleusTools.RemoveMessageTag(asErr);
+            return iRet;
+        }
+
+        private Nucleus_FileManager.FileManager Service()
+        {
+            return new Nucleus_FileManager.FileManager();
         }
         #endregion
     }
@@ -132,31 +209,74 @@ namespace Nucleus_GateWay
         /// <summary>Joins the service messages without their tags ("" for none).</summary>
         public static string RemoveMessageTag(string[] vsMessages)
         {
-            throw new NotImplementedException();
+            if (vsMessages == null) return "";
+            return string.Join(" ", vsMessages.Where(s => !string.IsNullOrEmpty(s)).Select(s => Regex.Replace(s, "<[^>]*>", "").Trim()));
         }
     }
 }
 
 namespace Nucleus_GateWay.Nucleus_FileManager
 {
-    /// <summary>Proxy of the file service (FileManager.asmx). Creating it does not connect.</summary>
+    /// <summary>Stand-in for the file service (FileManager.asmx) and its proxy. Creating it does not connect. The
+    /// service is the server itself: a call checks the session token (an ended session empties it, as the service
+    /// does) and works on the files of the session's server; its TEMP folder is the vault folder's TEMP.</summary>
     public class FileManager
     {
         public string Url { get; set; } = "";
 
         public string GetTempFilePath(ref string rsToken, ref string[] rsErrs)
         {
-            throw new NotImplementedException();
+            try
+            {
+                object oVault = Session(ref rsToken, "SELECT SM.SERVER_VAULT_PATH FROM USER_SESSION S INNER JOIN SERVER_MST SM ON SM.SERVER_ID = S.SERVER_ID WHERE S.TOKEN = @p0");
+                if (oVault == null) return "";
+                return Directory.CreateDirectory(Path.Combine(oVault.ToString(), "TEMP")).FullName;
+            }
+            catch (Exception eX)
+            {
+                rsErrs = new string[] { eX.Message };
+                return "";
+            }
         }
 
+        /// <summary>Appends a chunk to the target file (the first chunk creates it). 1 or -1.</summary>
         public int PutFile(ref string rsToken, string vsTargetPath, byte[] vbChunk, bool vbIsLastChunk, long vlTotalLength, ref string[] rsErrs)
         {
-            throw new NotImplementedException();
+            try
+            {
+                if (Session(ref rsToken, "SELECT 1 FROM USER_SESSION WHERE TOKEN = @p0") == null) return -1;
+                using (FileStream oFs = new FileStream(vsTargetPath, FileMode.Append)) oFs.Write(vbChunk, 0, vbChunk.Length);
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErrs = new string[] { eX.Message };
+                return -1;
+            }
         }
 
         public int CopyFile(ref string rsToken, string vsSourcePath, string vsTargetPath, ref string[] rsErrs)
         {
-            throw new NotImplementedException();
+            try
+            {
+                if (Session(ref rsToken, "SELECT 1 FROM USER_SESSION WHERE TOKEN = @p0") == null) return -1;
+                File.Copy(vsSourcePath, vsTargetPath, true);
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErrs = new string[] { eX.Message };
+                return -1;
+            }
+        }
+
+        // The query's value for the session's token; null with the token emptied when there is no such session.
+        private static object Session(ref string rsToken, string vsSql)
+        {
+            Tools oServer = new Tools { ServerURL = Tools.ServerDatabase };
+            object oVal = ServerSql.Scalar(oServer, vsSql, rsToken ?? "");
+            if (oVal == null) rsToken = "";
+            return oVal;
         }
     }
 }

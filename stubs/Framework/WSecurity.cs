@@ -1,5 +1,6 @@
 // Replacement of the framework's WSecurity namespace: object security checks (CSecurity) and level security
-// (LevelSecurity). Only the members GarraVo calls; a later issue gives their work.
+// (LevelSecurity), on the database's permission tables. Only the members GarraVo calls; the ones still throwing
+// NotImplementedException get their work from a later issue.
 using System;
 using System.Data;
 using Shared;
@@ -31,7 +32,21 @@ namespace WSecurity
         /// <summary>true = vsLoginName has veAccess on the object; false = denied, the reason in rsErr.</summary>
         public bool SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects veObject, int viObjectId, string vsLoginName, SecurityAccess veAccess, ref string rsErr)
         {
-            throw new NotImplementedException();
+            // Documents: the user's right on the document's genealogy level (SEC_GENEALOGY_USER, OBJECT_TYPE 0);
+            // viewing needs CAN_VIEW, every other access CAN_EDIT.
+            bool bView = veAccess == SecurityAccess.View || veAccess == SecurityAccess.eViewDoc;
+            try
+            {
+                object oRight = ServerSql.Scalar(oTools, @"SELECT CASE WHEN @p2 THEN S.CAN_VIEW ELSE S.CAN_EDIT END FROM DOC_INFO DI
+                    INNER JOIN SEC_GENEALOGY_USER S ON S.GENO_KEY = DI.GENO_KEY AND S.OBJECT_TYPE = 0 WHERE DI.IDOC_ID = @p0 AND S.LOGIN_NAME = @p1",
+                    viObjectId, vsLoginName, bView);
+                return oRight != null && Convert.ToInt32(oRight) > 0;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return false;
+            }
         }
 
         /// <summary>Checks every OBJECT_ID of table 0 and writes OBJECT_PERMISSION (1 = allowed) and SEC_MESSAGE

@@ -92,19 +92,47 @@ namespace Document
             throw new NotImplementedException();
         }
 
+        /// <summary>The revision numbers of series viSeriesId (DESCR, EXTERNAL_REV_NO, INTERNAL_REV_NO, REV_SERIES_ID). 1 or -1.</summary>
         public int GetRevisionSeriesDetailsForDocument(int viSeriesId, ref DataSet roDsRevision, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                roDsRevision = new DataSet();
+                roDsRevision.Tables.Add(ServerSql.Table(oTools, @"SELECT H.DESCR, D.EXTERNAL_REV_NO, D.INTERNAL_REV_NO, D.REV_SERIES_ID FROM REV_SERIES_HDR_MST H
+                    INNER JOIN REV_SERIES_DTL_MSTR D ON H.REV_SERIES_ID = D.REV_SERIES_ID WHERE H.REV_SERIES_ID = @p0 ORDER BY D.INTERNAL_REV_NO", viSeriesId));
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
+        /// <summary>The series set on the genealogy level (DP_LEVEL_DOC.REV_SERIES_ID) and its revision numbers. 1 or -1.</summary>
         public int GetGenealogyRevisionSeries(int viGenoKey, ref int riSeriesId, ref DataSet roDsRevision, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                object oSeries = ServerSql.Scalar(oTools, "SELECT REV_SERIES_ID FROM DP_LEVEL_DOC WHERE GENO_KEY = @p0", viGenoKey);
+                if (oSeries == null) { roDsRevision = new DataSet(); return 1; }
+                riSeriesId = Convert.ToInt32(oSeries);
+                return GetRevisionSeriesDetailsForDocument(riSeriesId, ref roDsRevision, ref rsErr);
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
+        /// <summary>The revision numbers of the server's first series. 1 or -1.</summary>
         public int DefaultRevisionSeries(ref DataSet roDsRevision)
         {
-            throw new NotImplementedException();
+            string sErr = "";
+            object oSeries = ServerSql.Scalar(oTools, "SELECT MIN(REV_SERIES_ID) FROM REV_SERIES_HDR_MST");
+            if (oSeries == null) return -1;
+            return GetRevisionSeriesDetailsForDocument(Convert.ToInt32(oSeries), ref roDsRevision, ref sErr);
         }
 
         #endregion
@@ -158,9 +186,21 @@ namespace Document
             throw new NotImplementedException();
         }
 
+        /// <summary>The DOC_INFO row of the document in table 0. 1, or -1 when it fails or there is no such document.</summary>
         public int Get_DocumentDetails(int viDocID, ref DataSet roDsDocDetails, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                roDsDocDetails = new DataSet();
+                roDsDocDetails.Tables.Add(ServerSql.Table(oTools, "SELECT * FROM DOC_INFO WHERE IDOC_ID = @p0", viDocID));
+                if (roDsDocDetails.Tables[0].Rows.Count > 0) return 1;
+                rsErr = "The document " + viDocID + " does not exist.";
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+            }
+            return -1;
         }
 
         public int IsDocumentExists(int viDocID, ref bool rbExists, ref string rsErr)
@@ -209,9 +249,12 @@ namespace Document
             throw new NotImplementedException();
         }
 
+        /// <summary>Keeps the newest DP_LEVEL_DOC.NUMBER_OF_VERSIONS versions of the document (DOC_INFO_VER) and drops the older ones.</summary>
         public void HandleVersions(int viDocID)
         {
-            throw new NotImplementedException();
+            ServerSql.Execute(oTools, @"DELETE FROM DOC_INFO_VER V USING DOC_INFO DI INNER JOIN DP_LEVEL_DOC DP ON DP.GENO_KEY = DI.GENO_KEY
+                WHERE DI.IDOC_ID = V.IDOC_ID AND V.IDOC_ID = @p0 AND DP.NUMBER_OF_VERSIONS > 0
+                AND V.VERSION_NO <= (SELECT MAX(VERSION_NO) FROM DOC_INFO_VER WHERE IDOC_ID = V.IDOC_ID) - DP.NUMBER_OF_VERSIONS", viDocID);
         }
 
         #endregion

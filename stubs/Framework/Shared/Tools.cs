@@ -22,6 +22,9 @@ namespace Shared
         /// <summary>Genealogy tree of the last connect, shared by every Tools of the process.</summary>
         public static DataSet oDsGenealogy;
 
+        /// <summary>The server's database of the last connect: where the file service stand-in finds the server.</summary>
+        internal static string ServerDatabase = "";
+
         public string ApplicationName { get; set; } = "";
         public string ApplicationPath { get; set; } = "";
         public string LocalUserAppDataPath { get; set; } = "";
@@ -66,6 +69,7 @@ namespace Shared
         public void Initilise()
         {
             using (OpenConnection()) { }
+            ServerDatabase = ServerURL;
             if (ServerID == 0) ServerID = LocalServerID;
             if (LogOnServerID == 0) LogOnServerID = ServerID;
             if (MainServerID == 0) MainServerID = ServerID;
@@ -97,7 +101,23 @@ namespace Shared
             return "";
         }
 
-        public int GetMachineNameAndIp(ref string rsMachineName, ref string rsIpAddress, ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>This machine's name and first IPv4 address. 1 or -1.</summary>
+        public int GetMachineNameAndIp(ref string rsMachineName, ref string rsIpAddress, ref string rsErr)
+        {
+            try
+            {
+                rsMachineName = Environment.MachineName;
+                rsIpAddress = "127.0.0.1";
+                foreach (System.Net.IPAddress oIp in System.Net.Dns.GetHostAddresses(System.Net.Dns.GetHostName()))
+                    if (oIp.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) { rsIpAddress = oIp.ToString(); break; }
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
+        }
 
         public int GetLogOnServerDetails(ref string rsMacID, ref string rsMacIP, ref string rsServerText, ref string rsErr) { throw new NotImplementedException(); }
 
@@ -175,7 +195,11 @@ namespace Shared
         public string checkoutPath { get; set; } = "";
         public int CheckoutToOriginal { get; set; }
 
-        public int ValidateCopyFileToLocalServer(int viFileID) { throw new NotImplementedException(); }
+        /// <summary>1 when the file is in the vault and may be copied to this server, -1 when it is not.</summary>
+        public int ValidateCopyFileToLocalServer(int viFileID)
+        {
+            return ServerSql.Scalar(this, "SELECT 1 FROM FILE_INDEX WHERE FILE_ID = @p0", viFileID) == null ? -1 : 1;
+        }
 
         public void Refresh_CheckOutStatus() { throw new NotImplementedException(); }
 
@@ -190,11 +214,31 @@ namespace Shared
 
         public string GetSharedDrivePath() { throw new NotImplementedException(); }
 
-        public bool IsFileSavedToSharedDrive(int viValue1, int viValue2, string vsFilePath) { throw new NotImplementedException(); }
+        /// <summary>true when the path (drive letter or shared form) lies on this server's shared drive.</summary>
+        public bool IsFileSavedToSharedDrive(int viValue1, int viValue2, string vsFilePath)
+        {
+            Tools oThis = this;
+            string sPath = vsFilePath, sErr = "";
+            if (new FileManager.FileManager(ref oThis).replaceDriveLetterWithSharedPath(ref sPath, ref sErr) != 1) throw new ApplicationException(sErr);
+            return sharedPath != "" && sPath.StartsWith(sharedPath, StringComparison.OrdinalIgnoreCase);
+        }
 
         public bool IsFilePathInSharedDrive(string vsFilePath) { throw new NotImplementedException(); }
 
-        public int ChangeFileAttributes(string vsFilePath, FileAttributes eAttributes, ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>Sets the attributes of a shared-drive file. 1 or -1.</summary>
+        public int ChangeFileAttributes(string vsFilePath, FileAttributes eAttributes, ref string rsErr)
+        {
+            try
+            {
+                File.SetAttributes(vsFilePath, eAttributes);
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
+        }
 
         public int ApplyWindowsSecurityToDirectory(string vsPath, int viRight, AccessControlType eControlType, ref string rsErr, bool vbFlag) { throw new NotImplementedException(); }
 
