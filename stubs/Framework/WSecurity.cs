@@ -32,15 +32,17 @@ namespace WSecurity
         /// <summary>true = vsLoginName has veAccess on the object; false = denied, the reason in rsErr.</summary>
         public bool SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects veObject, int viObjectId, string vsLoginName, SecurityAccess veAccess, ref string rsErr)
         {
-            // Documents: the user's right on the document's genealogy level (SEC_GENEALOGY_USER, OBJECT_TYPE 0);
-            // viewing needs CAN_VIEW, every other access CAN_EDIT.
+            // Documents: the user's row for the document's genealogy level (SEC_GENEALOGY_USER, OBJECT_TYPE 0) denies
+            // when its CAN_VIEW (viewing) or CAN_EDIT (every other access) is 0; no row denies nothing.
             bool bView = veAccess == SecurityAccess.View || veAccess == SecurityAccess.eViewDoc;
             try
             {
                 object oRight = ServerSql.Scalar(oTools, @"SELECT CASE WHEN @p2 THEN S.CAN_VIEW ELSE S.CAN_EDIT END FROM DOC_INFO DI
                     INNER JOIN SEC_GENEALOGY_USER S ON S.GENO_KEY = DI.GENO_KEY AND S.OBJECT_TYPE = 0 WHERE DI.IDOC_ID = @p0 AND S.LOGIN_NAME = @p1",
                     viObjectId, vsLoginName, bView);
-                return oRight != null && Convert.ToInt32(oRight) > 0;
+                if (oRight == null || Convert.ToInt32(oRight) > 0) return true;
+                rsErr = bView ? "You have no right to view this document." : "You have no right to check out this document.";
+                return false;
             }
             catch (Exception eX)
             {

@@ -1,0 +1,306 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GarraVo;
+using Xunit;
+
+namespace GarraVo.Tests
+{
+    /// <summary>
+    /// Revit jobs of cRevit and cRevitServer on model files made here. A model is a file holding "exit 0" with the
+    /// execute bit: Mono opens a file with Process.Start only when it can run it, so that stands for the shell
+    /// association that opens Revit. Users rvt_a (project resource with edit rights, BIM Admin) and rvt_b (view only) sign in.
+    /// </summary>
+    public class RevitTests
+    {
+        private static readonly Random oRandom = new Random();
+        private readonly int iFileId = 900000 + oRandom.Next(90000);
+        private readonly string sFolder;
+        private readonly string sCentral;
+
+        public RevitTests()
+        {
+            Server.Sql(@"INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, PASSWORD, USER_NAME, ENABLE_PROJ_SECURITY) VALUES (901, 'rvt_a', 'rvt', 'Revit A', 1), (902, 'rvt_b', 'rvt', 'Revit B', 1) ON CONFLICT DO NOTHING;
+                INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) SELECT 1, 'rvt_a' WHERE NOT EXISTS (SELECT 1 FROM ORDER_RESOURCES WHERE ORDER_ID = 1 AND LOGIN_NAME = 'rvt_a');
+                INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) SELECT 1, 'rvt_b' WHERE NOT EXISTS (SELECT 1 FROM ORDER_RESOURCES WHERE ORDER_ID = 1 AND LOGIN_NAME = 'rvt_b');
+                INSERT INTO SEC_GENEALOGY_USER (LOGIN_NAME, GENO_KEY, OBJECT_TYPE, CAN_VIEW, CAN_ADD, CAN_EDIT, CAN_COPY) VALUES ('rvt_a', 3, 0, 1, 1, 1, 1), ('rvt_b', 3, 0, 1, 0, 0, 0) ON CONFLICT DO NOTHING;
+                INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES ('BIMADMIN', 'rvt_a') ON CONFLICT DO NOTHING;");
+            // Upper-case names: the code upper-cases a model path when it maps the drive letter to the shared path
+            // (Windows names ignore case, Linux names do not).
+            sFolder = Path.Combine(Server.Root, "vault", "RVT" + iFileId);
+            sCentral = Model(Path.Combine(sFolder, "TOWER" + iFileId + ".RVT"));
+            Server.Sql(string.Format(@"INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, IS_REVIT_CENTRALFILE, LOGIN_NAME) VALUES ({0}, '{1}', 1, '{2}', '.RVT', 1, 'rvt_a');
+                INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, SHEET_NO, FILE_ID, GENO_KEY, ORDER_ID, CREATED_BY) VALUES ({0}, 'TWR-{0}', '1', {0}, 3, 1, 'rvt_a');
+                INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}, {0}, 'DOC');
+                INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, RUN_ID, SENT_BY, SENT_TO) VALUES ({0}, {0}, 'admin', 'rvt_a')", iFileId, sCentral, Path.GetFileName(sCentral)));
+            Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
+        }
+
+        private static string Model(string vsPath)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(vsPath));
+            File.WriteAllText(vsPath, "exit 0\n");
+            Process.Start("chmod", "+x " + vsPath).WaitForExit();
+            return vsPath;
+        }
+
+        private static cRevit Revit(Dialogs oDlg, string vsLogin = "rvt_a")
+        {
+            oDlg.SignIn(vsLogin, "rvt");
+            return new cRevit { CLientDllPath = Server.ConfigPath };
+        }
+
+        // Records a local copy of the central model for the user, as a check-out does.
+        private void Record(string vsLocal, string vsUser, int viAllow = 0)
+        {
+            Server.Sql(string.Format("INSERT INTO REVIT_LATEST_FILES (SL_NO, FILE_ID, CENTRAL_FILE_PATH, LOCAL_FILE_PATH, SAVED_ON, SAVED_BY, MACHINE_NAME, ALLOW_ACCESS) VALUES ((SELECT COALESCE(MAX(SL_NO), 0) + 100000 FROM REVIT_LATEST_FILES), {0}, '{1}', '{2}', LOCALTIMESTAMP, '{3}', '{4}', {5})",
+                iFileId, sCentral, vsLocal, vsUser, Environment.MachineName, viAllow));
+        }
+
+        // Answers a file dialog with the path.
+        private static Action<Form> SaveAs(string vsPath)
+        {
+            return f =>
+            {
+                List<Control> loAll = new List<Control>();
+                Action<Control> oWalk = null;
+                oWalk = c => { foreach (Control k in c.Controls) { loAll.Add(k); oWalk(k); } };
+                oWalk(f);
+                loAll.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = vsPath;
+                loAll.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open").PerformClick();
+            };
+        }
+
+        [Fact]
+        public void SharedDrivePathsAreTheVaultFolder()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                string sErr = "", sShared = "", sLetter = "", sRevitLetter = "", sLocal = "/tmp/tower.rvt";
+                Assert.Equal(1, oRevit.ReadSharedDriveDetail(ref sShared, ref sLetter, ref sErr, ref sRevitLetter));
+                Assert.Equal(Path.Combine(Server.Root, "vault"), sShared);
+                Assert.Equal("W", sLetter);
+                string sPath = sCentral;
+                Assert.True(oRevit.IsInlineFilePathIsInSharedDrvie(ref sPath, ref sErr));
+                Assert.False(oRevit.IsInlineFilePathIsInSharedDrvie(ref sLocal, ref sErr));
+            }
+        }
+
+        [Fact]
+        public void FileInfoOfACentralModel()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                int iCentral = 0, iDocId = 0, iFile = 0, iOrder = 0;
+                string sLocal = "", sCreatedBy = "", sErr = "";
+                Record("/tmp/local" + iFileId + ".rvt", "rvt_a");
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.GetRevitFileInfo(sCentral, ref iCentral, ref sLocal, ref iDocId, ref iFile, ref sCreatedBy, ref iOrder, ref sErr));
+                Assert.Equal(new object[] { 1, iFileId, iFileId, "rvt_a", 1, "/tmp/local" + iFileId + ".rvt" }, new object[] { iCentral, iDocId, iFile, sCreatedBy, iOrder, sLocal });
+                Assert.Equal(1, oRevit.isRevitCentralFile(sCentral, ref sErr));
+                Assert.Equal("rvt_a", oRevit.GetCreatorDetails(iFileId));
+            }
+        }
+
+        [Fact]
+        public void ModelCheckedOutByAnotherUserIsRefused()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg, "rvt_b");
+                string sErr = "";
+                Record(sCentral, "rvt_a");
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.CheckUndoCheckoutForWDFiles(sCentral, ref sErr));
+                Assert.Equal("The selected file has already been checked out by 'rvt_a'", sErr);
+                Record("/tmp/b" + iFileId + ".rvt", "rvt_b");
+                Assert.Equal(CEnumerator.UserAccess.Deny, oRevit.CheckUserAccess("rvt_b", iFileId, "rvt_a"));
+            }
+        }
+
+        [Fact]
+        public void SavingWithoutEditRightIsCancelled()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg, "rvt_b");
+                bool bFromVault = false, bCancel = false, bAllowed = false;
+                string sErr = "";
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.RevitDocumentSaving(sCentral, ref bFromVault, ref bCancel, ref sErr));
+                Assert.True(bFromVault && bCancel && sErr != "");
+                Assert.Equal(-1, oRevit.CheckProjectAndGenealogySecurity(ref bAllowed, 1, -1, iFileId, ref sErr));
+            }
+        }
+
+        [Fact]
+        public void SavingAModelOfTheVault()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                bool bFromVault = false, bCancel = false;
+                string sErr = "";
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.RevitDocumentSaving(sCentral, ref bFromVault, ref bCancel, ref sErr));
+                Assert.True(bFromVault);
+                Assert.False(bCancel);
+            }
+        }
+
+        [Fact]
+        public void UndoCheckoutOfAModelOpenedFromTheSharedDrive()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                string sErr = "";
+                Record(sCentral, "rvt_a");
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.CheckUndoCheckoutForWDFiles(sCentral, ref sErr));
+                Assert.Contains("Operation successfull", oDlg.Texts);
+                Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE FILE_ID = " + iFileId));
+                Assert.True(File.GetAttributes(sCentral).HasFlag(FileAttributes.ReadOnly));
+            }
+        }
+
+        [Fact]
+        public void SynchronizeWithCentralMakesAVersionAndAnAlert()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                bool bCancel = false, bFromVault = false, bIsSync = false;
+                string sErr = "", sLocal = Model("/tmp/w9sync" + iFileId + "/tower.rvt");
+                Record(sLocal, "rvt_a");
+                CEnumerator.ReturnCode eRet = oRevit.RevitDocumentSynchronizingWithCentral(sCentral, sLocal, ref bCancel, ref bFromVault, ref bIsSync, ref sErr);
+                Assert.True(eRet == CEnumerator.ReturnCode.Success, sErr);
+                Assert.True(bIsSync && !bCancel);
+                Assert.Equal(1, Server.Sql("SELECT VERSION_NO FROM DOC_INFO WHERE IDOC_ID = " + iFileId));
+                Assert.Equal(0, Server.Sql("SELECT VERSION_NO FROM DOC_INFO_VER WHERE IDOC_ID = " + iFileId));
+                Assert.Equal(0, Server.Sql("SELECT ALERT_STATUS FROM REVIT_SYNCHRONIZATION_ALERT WHERE ALERT_ON IS NOT NULL AND CENTRAL_FILE_ID = " + iFileId));
+                Assert.True(File.Exists((string)Server.Sql("SELECT FI.VAULT_PATH FROM DOC_INFO_VER V INNER JOIN FILE_INDEX FI ON FI.FILE_ID = V.FILE_ID WHERE V.IDOC_ID = " + iFileId)));
+            }
+        }
+
+        [Fact]
+        public void ReplicationRequestForTheProjectsServers()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                string sErr = "";
+                bool bAllowed = false;
+                Server.Sql("INSERT INTO SERVER_MST (SERVER_ID, SERVER_DESC, SERVER_URL, SERVER_VAULT_PATH) VALUES (2, 'Remote', 'http://10.0.0.2', '/tmp/remote') ON CONFLICT DO NOTHING; INSERT INTO ORDER_REPLICA_SERVER_CONFIG VALUES (1, 2) ON CONFLICT DO NOTHING");
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.IsCheckoutPermissionExists(sCentral, ref bAllowed, ref sErr));
+                Assert.Equal(1, oRevit.RaiseReplicationRequest(iFileId, ref sErr));
+                Assert.Equal(1, Server.Sql("SELECT STATUS FROM FILE_REPLICA WHERE SERVER_ID = 2 AND FILE_ID = " + iFileId));
+            }
+        }
+
+        [Fact]
+        public void CollaborateMakesANewLocalCopyForAMissingOne()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                string sErr = "", sCopy = "/tmp/w9collab" + iFileId + ".rvt";
+                oDlg.Answer("DialogForm", SaveAs(sCopy));
+                cRevit oRevit = Revit(oDlg);
+                Record("/tmp/gone" + iFileId + ".rvt", "rvt_a");
+                Assert.True(oRevit.Collaborate(sCentral, "rvt_a", ref sErr) == 1, sErr + string.Join("|", oDlg.Texts));
+                Assert.True(File.Exists(sCopy));
+                Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvt_a' AND FILE_ID = " + iFileId + " AND LOCAL_FILE_PATH = '" + sCopy + "'"));
+            }
+        }
+
+        [Fact]
+        public void SaveIntoTheVaultUploadsTheCentralModel()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                string sName = "NEW" + iFileId, sLocal = Model("/tmp/w9save" + iFileId + "/" + sName + ".rvt");
+                oDlg.Answer("frmAddCentralFile", f =>
+                {
+                    f.Controls.Find("txtDocNo", true)[0].Text = "DOC-" + iFileId;
+                    f.Controls.Find("txtGenealogy", true)[0].Text = "DOCUMENTS-->GENERAL";
+                    f.Controls.Find("txtNoOfSheets", true)[0].Text = "1";
+                    f.Controls.Find("txtSheetNo", true)[0].Text = "A1";
+                    f.GetType().GetField("iSelectedGenId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 3);
+                    f.GetType().GetField("orderID", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 1);
+                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    if (f.Visible) f.Close();
+                });
+                cRevit oRevit = Revit(oDlg);
+                int iFile = 0;
+                string sPath = "", sErr = "";
+                DataSet oDs = null;
+                bool bVaultDoc = false;
+                CEnumerator.ReturnCode eRet = oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, sLocal);
+                Assert.True(eRet == CEnumerator.ReturnCode.Success && oDlg.Texts.All(t => t == ""), sErr + string.Join("|", oDlg.Texts));
+                string sVault = Path.Combine(Server.Root, "vault", iFile + "_" + sName.ToUpper() + ".RVT");
+                Assert.True(File.Exists(sVault));
+                Assert.Equal(sVault, Server.Sql("SELECT VAULT_PATH FROM FILE_INDEX WHERE IS_REVIT_CENTRALFILE = 1 AND FILE_ID = " + iFile));
+                Assert.Equal("A1", Server.Sql("SELECT SHEET_NO FROM DOC_INFO WHERE FILE_ID = " + iFile).ToString());
+                Assert.Equal(CEnumerator.ReturnCode.Success, new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject }.GetRevitFileInforForRSN("RSN://srv/proj/" + sName + ".rvt", ref sErr));
+            }
+        }
+
+        [Fact]
+        public void UpdateFileInfoRecordsACentralModel()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                string sErr = "", sPath = Path.Combine(sFolder, "other.rvt");
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.UpdateFileInfo(iFileId, "rvt_a", sPath, true, ref sErr));
+                Assert.Equal("other.rvt", Server.Sql("SELECT FI.ORIGINAL_F_NAME FROM FILE_INDEX FI INNER JOIN DOC_INFO DI ON DI.FILE_ID = FI.FILE_ID WHERE FI.IS_REVIT_CENTRALFILE = 1 AND DI.IDOC_ID = " + iFileId).ToString());
+            }
+        }
+
+        [Fact]
+        public void LinksOutsideTheVaultAreListed()
+        {
+            using (Dialogs oDlg = new Dialogs("frmRevitExternalLinks"))
+            {
+                cRevit oRevit = Revit(oDlg);
+                string sErr = "";
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.ValidateExternalLinksRevitDocument(new List<string> { sCentral, "/tmp/nowhere.rvt" }, ref sErr));
+                Assert.Contains("External links", oDlg.Texts);
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.ValidateExternalLinksRevitDocument(new List<string> { sCentral }, ref sErr));
+            }
+        }
+
+        [Fact]
+        public void AccessListIsForBimAdminsOnly()
+        {
+            using (Dialogs oDlg = new Dialogs("frmUserAccessList"))
+            {
+                string sErr = "";
+                Assert.Equal(1, Revit(oDlg).ShowUserDetails(sCentral, ref sErr));
+                Assert.Contains("User access list", oDlg.Texts);
+            }
+            using (Dialogs oDlg = new Dialogs())
+            {
+                string sErr = "";
+                Assert.Equal(-1, Revit(oDlg, "rvt_b").ShowUserDetails(sCentral, ref sErr));
+                Assert.Equal("You are not authorized to view the details", sErr);
+            }
+        }
+
+        [Fact]
+        public void ServerCollaborateCopiesTheCentralModel()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                string sErr = "", sCopy = "/tmp/w9rsn" + iFileId + ".rvt";
+                oDlg.SignIn("rvt_a", "rvt").Answer("DialogForm", SaveAs(sCopy));
+                cRevitServer oServer = new cRevitServer { CLientDllPath = Server.ConfigPath };
+                Assert.Equal(1, oServer.CollaborateFromRevit(sCentral, "rvt_a", ref sErr));
+                Assert.True(File.Exists(sCopy));
+                Assert.Equal(sCopy, Server.Sql("SELECT LOCAL_FILE_PATH FROM REVIT_LATEST_FILES WHERE FILE_ID = " + iFileId));
+            }
+        }
+    }
+}
