@@ -115,6 +115,8 @@ CREATE FUNCTION fngetuserid(login citext) RETURNS int LANGUAGE sql STABLE AS $$
     SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = login
 $$;
 
+-- Group ADMIN is the framework's administrators (WSecurity.LevelSecurity.GetAdminAccess); 'BIM Admin' is
+-- cRevit's own group for central-file access lists.
 CREATE TABLE USER_GROUP_MSTR (
     GROUP_CODE   citext PRIMARY KEY,
     GROUP_DESC   citext
@@ -1271,6 +1273,18 @@ CREATE TABLE WRENCH_DRIVE_PATH_STATIC_DET (
     CHAR_VALUE  citext
 );
 
+-- Requests to (re)apply an object's security on the product drive for a user (WrenchDrive.CreateWrenchDriveSecurityFlag,
+-- cInterfaceImpl.cs:5284): the drive service applies and clears them. OBJECT_TYPE is NucleusEnumerators.Nucleus_Objects.
+CREATE TABLE WRENCH_DRIVE_SECURITY_FLAG (
+    OBJECT_ID    int NOT NULL,
+    OBJECT_TYPE  int NOT NULL,
+    ORDER_ID     int,
+    OPERATION    int NOT NULL,
+    LOGIN_NAME   citext NOT NULL,
+    REMARK       citext,
+    CREATED_ON   timestamp NOT NULL
+);
+
 -- =====================================================================================================
 -- Revit models
 -- =====================================================================================================
@@ -1345,6 +1359,8 @@ VALUES (1, 'admin', 'admin', 'Administrator', 'admin@localhost', NULL, 0, 0, NUL
 
 INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES ('BIMADMIN', 'BIM Admin');
 INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES ('BIMADMIN', 'admin');
+INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES ('ADMIN', 'Administrators');
+INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES ('ADMIN', 'admin');
 
 -- Genealogy: the top root, the documents root and one document level under it.
 INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, OBJECT_CATEGORY, LEVEL_CODE,

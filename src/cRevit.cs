@@ -3561,7 +3561,7 @@ namespace GarraVo
                 }
                 rsLoginName = oTools.LoginName.ToString();
                 sLoginId = oTools.sLogin_ID;
-                LoginName = rsLoginName;
+                sLoginName = rsLoginName;
                 oReturnCode = CEnumerator.ReturnCode.Success;
 
             }

@@ -125,7 +125,8 @@ namespace Shared
 
         #region "Sign-in"
 
-        /// <summary>Windows sign-in: 1 when the operating-system user is a user of USER_MSTR (rsLoginName set), -1 when not.</summary>
+        /// <summary>Windows sign-in: 1 when the operating-system user is a user of USER_MSTR (rsLoginName set), 0 when
+        /// it is not (the sign-in screen is shown), -1 when the check fails.</summary>
         public int ValidateAuthentication(ref string rsLoginName, ref string rsPassword, ref string rsDomain, ref string rsErr)
         {
             try
@@ -138,7 +139,7 @@ namespace Shared
                     if (oLogin == null)
                     {
                         rsErr = "The Windows user " + Environment.UserName + " is not a user of this server.";
-                        return -1;
+                        return 0;
                     }
                     rsLoginName = oLogin.ToString();
                     rsPassword = "";
@@ -167,7 +168,20 @@ namespace Shared
             Nucleus_GateWay.cAccessControl oAccess = new Nucleus_GateWay.cAccessControl(ref oThis);
             int iRet = oAccess.Logout(sToken, ref rsErr) == NucleusEnumerators.ReturnCode_Nucleus.SUCCESS ? 1 : -1;
             LoginName = sLogin_ID = sToken = UserName = Password = "";
+            miLoginSessionExpired = 0;
             return iRet;
+        }
+
+        /// <summary>Marks the session of sToken as used now (GetData calls it); when the session was closed or had
+        /// gone SYS_CONFIG.SESSION_TIMEOUT minutes without use, sets miLoginSessionExpired to 1 instead.</summary>
+        internal void KeepSessionAlive(Npgsql.NpgsqlConnection voCon)
+        {
+            if (sToken == "" || miLoginSessionExpired == 1) return;
+            using (Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("UPDATE USER_SESSION S SET LAST_ACCESS_ON = LOCALTIMESTAMP FROM SYS_CONFIG C WHERE S.TOKEN = @token AND S.LAST_ACCESS_ON + C.SESSION_TIMEOUT * INTERVAL '1 minute' > LOCALTIMESTAMP", voCon))
+            {
+                oCmd.Parameters.AddWithValue("token", sToken);
+                if (oCmd.ExecuteNonQuery() == 0) miLoginSessionExpired = 1;
+            }
         }
 
         #endregion
@@ -182,7 +196,23 @@ namespace Shared
         public int DocumentPublishing { get; set; }
         public bool bShowAttachments { get; set; }
 
-        public string GetCustomObjectTableName(int viObjectType, bool vbFlag) { throw new NotImplementedException(); }
+        /// <summary>The CUSTOM_*_CHAR_DETAILS table that holds the custom characteristics of an object type (Enumerators.Objects); "" for none.</summary>
+        public string GetCustomObjectTableName(int viObjectType, bool vbFlag)
+        {
+            switch ((Enumerators.Objects)viObjectType)
+            {
+                case Enumerators.Objects.Document: return "CUSTOM_DOC_CHAR_DETAILS";
+                case Enumerators.Objects.WBS: return "CUSTOM_TASK_CHAR_DETAILS";
+                case Enumerators.Objects.Part: return "CUSTOM_PART_CHAR_DETAILS";
+                case Enumerators.Objects.Project:
+                case Enumerators.Objects.ProjectIssue: return "CUSTOM_PROJECT_CHAR_DETAILS";
+                case Enumerators.Objects.ChangeRequest: return "CUSTOM_CHANGE_REQUEST_CHAR_DETAILS";
+                case Enumerators.Objects.ChangeNote: return "CUSTOM_CHANGE_NOTE_CHAR_DETAILS";
+                case Enumerators.Objects.ProductStructure: return "CUSTOM_PRODUCT_STRUCTURE_CHAR_DETAILS";
+                case Enumerators.Objects.Transmittal: return "CUSTOM_TRANSMITTAL_CHAR_DETAILS";
+                default: return "";
+            }
+        }
 
         public int GetDefaultCommentShareType(int viAssoType) { throw new NotImplementedException(); }
 
@@ -246,9 +276,25 @@ namespace Shared
 
         #region "Messages and logging"
 
-        public string GetMessage(string vsDefaultText, int viMessageNo, bool vbFlag) { throw new NotImplementedException(); }
+        /// <summary>The text of message viMessageNo in MESSAGE_CONTENT_MASTER, else the caller's default text.</summary>
+        public string GetMessage(string vsDefaultText, int viMessageNo, bool vbFlag)
+        {
+            try
+            {
+                using (Npgsql.NpgsqlConnection oCon = OpenConnection())
+                {
+                    Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT MESSAGE_CONTENT FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = @id", oCon);
+                    oCmd.Parameters.AddWithValue("id", viMessageNo);
+                    object oText = oCmd.ExecuteScalar();
+                    if (oText != null && oText != DBNull.Value) return oText.ToString();
+                }
+            }
+            catch (Exception) { }
+            return vsDefaultText;
+        }
 
-        public void Msg() { throw new NotImplementedException(); }
+        /// <summary>Lets the screen catch up (pending paints and events) before the caller goes on.</summary>
+        public void Msg() { System.Windows.Forms.Application.DoEvents(); }
 
         /// <summary>Appends the error to WA_DocLib_Log.txt in the session's temporary folder; never fails.</summary>
         public void ErrorLog(string vsDetails, string vsMessage, string vsFunction, string vsClass, string vsProject)

@@ -1,5 +1,6 @@
 // Stand-ins for the framework's utility screens (host program's screens): sign-in, reference handler,
 // help and message grids, copy summary and group customisation, with the members GarraVo sets and reads.
+// frmHelpGrid shows the values it was handed.
 using System;
 using System.Data;
 using System.Windows.Forms;
@@ -57,11 +58,8 @@ namespace Utilities
             bool bWindows = AutoLogin == 1 && string.Equals(vsLoginName, Environment.UserName, StringComparison.OrdinalIgnoreCase);
             if (new Nucleus_GateWay.cAccessControl(ref oTools).SignIn(oTools.ServerID, -1, vsLoginName, vsPassword, !bWindows, oTools.SloginID, Environment.MachineName, ref sToken, ref sLoginId, ref rsErr) != NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
                 return -1;
-            oTools.LoginName = vsLoginName;
-            oTools.UserName = vsLoginName;
+            oTools.UserName = oTools.LoginName;
             oTools.Password = vsPassword;
-            oTools.sLogin_ID = sLoginId;
-            oTools.sToken = sToken;
             return 1;
         }
     }
@@ -108,19 +106,11 @@ namespace Utilities
         }
     }
 
-    public class frmHelpGrid : Form
+    /// <summary>Message with the rows it concerns (stand-in: shows the message, the key column and the data it was handed).</summary>
+    public class frmHelpGrid : Transmittal.StandInForm
     {
-        private string sMessage;
-        private DataSet oDsData;
-        private string sKeyColumn;
-
         /// <summary>vsKeyColumn: "Document NumbeR" (cInterfaceImpl) or "IDOC_ID" (frmOpen).</summary>
-        public frmHelpGrid(string vsMessage, DataSet voDsData, string vsKeyColumn = "")
-        {
-            sMessage = vsMessage;
-            oDsData = voDsData;
-            sKeyColumn = vsKeyColumn;
-        }
+        public frmHelpGrid(string vsMessage, DataSet voDsData, string vsKeyColumn = "") : base(vsMessage, voDsData, vsKeyColumn) { }
     }
 
     #endregion
