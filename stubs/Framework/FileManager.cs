@@ -1,7 +1,7 @@
 // Replacement of the framework's FileManager namespace: the vault file manager (class FileManager) that GarraVo
-// creates with the session's Tools. Only the members GarraVo calls. The shared drive is the server's
-// DRIVE_LETTER (a letter, the code appends ":") mapped to SHARED_PATH (SERVER_MST); its backups are kept in
-// the vault's BACKUP folder. Copy and CheckAndRaiseReplicationRequest come with the issues that need them.
+// creates with the session's Tools, on the database and the vault folder. Only the members GarraVo calls. The
+// shared drive is the server's DRIVE_LETTER (a letter, the code appends ":") mapped to SHARED_PATH (SERVER_MST);
+// its backups are kept in the vault's BACKUP folder.
 using System;
 using System.Data;
 using System.IO;
@@ -105,7 +105,28 @@ namespace FileManager
         /// <summary>Copies the FILE_INDEX row (and the vault file) of viFileId to a new FILE_ID. Below 0 = failure.</summary>
         public int Clone(int viFileId, ref int riNewFileId, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataTable oDt = Shared.ServerSql.Table(oTools, "SELECT FI.VAULT_PATH, FI.ORIGINAL_F_NAME, SM.SERVER_VAULT_PATH FROM FILE_INDEX FI INNER JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID WHERE FI.FILE_ID = @p0", viFileId);
+                if (oDt.Rows.Count == 0) throw new ApplicationException("The file " + viFileId + " is not in the vault.");
+                int iNewId = 0;
+                if (oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iNewId, ref rsErr) != 1) return -1;
+                string sCopy = Path.Combine(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), iNewId + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
+                File.Copy(oDt.Rows[0]["VAULT_PATH"].ToString(), sCopy);
+                // The copy keeps the file's data but is no central model (IS_REVIT_CENTRALFILE 0): a model is found
+                // by name among the central ones (cRevit.CheckIsWorkSpace).
+                Shared.ServerSql.Execute(oTools, @"INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, VAULT_TYPE, UPLOAD_STATUS, IS_ENCRYPTED,
+                        PDF_CREATION_STATUS, LOGIN_NAME, FILE_LAST_MODIFIED_ON)
+                    SELECT @p1, @p2, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, VAULT_TYPE, UPLOAD_STATUS, IS_ENCRYPTED, PDF_CREATION_STATUS,
+                        LOGIN_NAME, FILE_LAST_MODIFIED_ON FROM FILE_INDEX WHERE FILE_ID = @p0", viFileId, iNewId, sCopy);
+                riNewFileId = iNewId;
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
         /// <summary>Raises a replication request for the file of a document. -1 = failure.</summary>
