@@ -26,13 +26,13 @@ namespace FileManager
         /// <summary>Rewrites a shared-drive letter path ("W:\x") to the shared UNC path. 1 = ok, below 1 = failure.</summary>
         public int replaceDriveLetterWithSharedPath(ref string rsPath, ref string rsErr)
         {
-            // "W:\P1\a.dwg" becomes SHARED_PATH + "/P1/a.dwg" (this platform's separator); other paths are kept.
+            // "W:\P1\a.dwg" becomes SHARED_PATH + "\P1\a.dwg"; other paths are kept.
             try
             {
                 DataRow oSrv = Server();
                 string sLetter = oSrv["DRIVE_LETTER"].ToString().Trim() + ":";
                 if (sLetter.Length > 1 && rsPath.StartsWith(sLetter, StringComparison.OrdinalIgnoreCase))
-                    rsPath = Path.Combine(oSrv["SHARED_PATH"].ToString(), rsPath.Substring(sLetter.Length).Replace('\\', Path.DirectorySeparatorChar).TrimStart(Path.DirectorySeparatorChar));
+                    rsPath = oSrv["SHARED_PATH"].ToString() + rsPath.Substring(sLetter.Length);
                 return 1;
             }
             catch (Exception eX) { rsErr = eX.Message; return -1; }
@@ -47,7 +47,7 @@ namespace FileManager
                 DataRow oSrv = Server();
                 string sShared = oSrv["SHARED_PATH"].ToString().TrimEnd('\\', '/');
                 if (sShared != "" && rsPath.StartsWith(sShared, StringComparison.OrdinalIgnoreCase))
-                    rsPath = oSrv["DRIVE_LETTER"].ToString().Trim() + ":" + rsPath.Substring(sShared.Length).Replace('/', '\\');
+                    rsPath = oSrv["DRIVE_LETTER"].ToString().Trim() + ":" + rsPath.Substring(sShared.Length);
                 return 1;
             }
             catch (Exception eX) { rsErr = eX.Message; return -1; }

@@ -193,7 +193,7 @@ namespace GarraVo.Tests
                 cRevit oRevit = Revit(oDlg);
                 string sErr = "";
                 bool bAllowed = false;
-                Server.Sql("INSERT INTO SERVER_MST (SERVER_ID, SERVER_DESC, SERVER_URL, SERVER_VAULT_PATH) VALUES (2, 'Remote', 'http://10.0.0.2', '/tmp/remote') ON CONFLICT DO NOTHING; INSERT INTO ORDER_REPLICA_SERVER_CONFIG VALUES (1, 2) ON CONFLICT DO NOTHING");
+                Server.Sql("INSERT INTO SERVER_MST (SERVER_ID, SERVER_DESC, SERVER_URL, SERVER_VAULT_PATH) VALUES (2, 'Remote', 'http://127.0.0.1:1', '/tmp/remote') ON CONFLICT DO NOTHING; INSERT INTO ORDER_REPLICA_SERVER_CONFIG VALUES (1, 2) ON CONFLICT DO NOTHING");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.IsCheckoutPermissionExists(sCentral, ref bAllowed, ref sErr));
                 Assert.Equal(1, oRevit.RaiseReplicationRequest(iFileId, ref sErr));
                 Assert.Equal(1, Server.Sql("SELECT STATUS FROM FILE_REPLICA WHERE SERVER_ID = 2 AND FILE_ID = " + iFileId));
