@@ -2499,8 +2499,8 @@ namespace GarraVo
                 oDocGenealogy.ShowDialog();
                 if (oDocGenealogy.DialogResult == DialogResult.OK)
                 {
-                    sGenoKey = oDocGenealogy.sGeno;
-                    sDocLevels = oDocGenealogy.sDocLevels;
+                    sGenoKey = oDocGenealogy.iGenoKey.ToString();
+                    sDocLevels = oDocGenealogy.sGeno;
                 }
                 else if (oDocGenealogy.DialogResult == DialogResult.Cancel && sGenoKey != string.Empty)
                 {

@@ -156,10 +156,10 @@ namespace GarraVo
         /// <category>Docs</category>
         private void CreateNodes()
         {
-            // Every row is passed at the top level, child rows included; RecurseRows decides which
-            // ones become roots.
-            DataRow[] genealogyRows = new DataRow[oDsGeno.Tables[0].Rows.Count];
-            oDsGeno.Tables[0].Rows.CopyTo(genealogyRows, 0);
+            // Only the rows whose parent is not in the result are roots, in LEVEL_CODE order; the
+            // others come under their parents.
+            HashSet<string> hsKeys = new HashSet<string>(oDsGeno.Tables[0].Rows.Cast<DataRow>().Select(r => r["GENO_KEy"].ToString()));
+            DataRow[] genealogyRows = oDsGeno.Tables[0].Select("", "LEVEL_CODE").Where(r => !hsKeys.Contains(r["PARENT_GENO_KEy"].ToString())).ToArray();
 
             tvGenealogy.BeginUpdate();
             // Clearing first keeps a second fill from adding the nodes twice.
@@ -201,10 +201,6 @@ namespace GarraVo
                     }
 
                     list.Add(ln);
-                    if (ln.Name == "4")
-                    {
-                        break;
-                    }
                 }
             }
 
@@ -266,6 +262,7 @@ namespace GarraVo
                     if (genoRows.Length == 0)
                     {
                         SelectGenealogy();
+                        DialogResult = DialogResult.OK;
                         Close();
                     }
                 }
@@ -295,6 +292,7 @@ namespace GarraVo
                     if (genoRows.Length == 0)
                     {
                         SelectGenealogy();
+                        DialogResult = DialogResult.OK;
                         Close();
                     }
                 }

@@ -1536,7 +1536,7 @@ namespace GarraVo
                     {
                         throw new Exception(sErr);
                     }
-                    if (!(txtTargetPath.Text.LastIndexOf("\\") != (txtTargetPath.Text.Length - 1)))
+                    if (txtTargetPath.Text.LastIndexOf("\\") != (txtTargetPath.Text.Length - 1))
                         sFile_Name = txtTargetPath.Text + "\\" + ((GridView)grdFiles.FocusedView).GetDataRow(iHandles[0])["ORIGINAL_F_NAME"].ToString();
                     else
                         sFile_Name = txtTargetPath.Text + ((GridView)grdFiles.FocusedView).GetDataRow(iHandles[0])["ORIGINAL_F_NAME"].ToString();
@@ -2135,6 +2135,7 @@ namespace GarraVo
                         if (iDocId <= 0)
                         {
                             MessageBox.Show("The selected document deoesnot exists.", ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            oDsDoc_Details.Tables.Clear();
                             return;
                         }
                     }
