@@ -28,10 +28,29 @@ namespace WSecurity
         #endregion
 
         #region Checks
-        /// <summary>true = vsLoginName has veAccess on the object; false = denied, the reason in rsErr.</summary>
+        /// <summary>true = vsLoginName has veAccess on the object; false = denied, the reason in rsErr.
+        /// Done so far for what frmOpen's Open needs (a document, eCheckOutFile and eCopy): the user's row for the
+        /// document's level in SEC_GENEALOGY_USER denies when its CAN_EDIT (check-out) or CAN_COPY (copy) is 0;
+        /// no row denies nothing. The other objects and rights come with the security issue.</summary>
         public bool SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects veObject, int viObjectId, string vsLoginName, SecurityAccess veAccess, ref string rsErr)
         {
-            throw new NotImplementedException();
+            if (veObject != NucleusEnumerators.Nucleus_Objects.DOC || (veAccess != SecurityAccess.eCheckOutFile && veAccess != SecurityAccess.eCopy))
+                throw new NotImplementedException();
+            string sRight = veAccess == SecurityAccess.eCopy ? "CAN_COPY" : "CAN_EDIT";
+            using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
+            {
+                Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT S." + sRight + " FROM DOC_INFO DI INNER JOIN SEC_GENEALOGY_USER S ON S.GENO_KEY = DI.GENO_KEY " +
+                    "AND S.OBJECT_TYPE = 0 AND S.LOGIN_NAME = @login WHERE DI.IDOC_ID = @id", oCon);
+                oCmd.Parameters.AddWithValue("login", vsLoginName);
+                oCmd.Parameters.AddWithValue("id", viObjectId);
+                object oRight = oCmd.ExecuteScalar();
+                if (oRight != null && Convert.ToInt32(oRight) == 0)
+                {
+                    rsErr = (veAccess == SecurityAccess.eCopy ? "You have no right to copy this document." : "You have no right to check out this document.");
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>Checks every OBJECT_ID of table 0 and writes OBJECT_PERMISSION (1 = allowed) and SEC_MESSAGE
