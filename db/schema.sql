@@ -1346,13 +1346,14 @@ VALUES (1, 'admin', 'admin', 'Administrator', 'admin@localhost', NULL, 0, 0, NUL
 INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES ('BIMADMIN', 'BIM Admin');
 INSERT INTO USERS_IN_GROUP (GROUP_CODE, LOGIN_NAME) VALUES ('BIMADMIN', 'admin');
 
--- Genealogy: the top root, the documents root and one document level under it.
+-- Genealogy: the top root, the documents root and one document level under it. The documents root has
+-- key 4: frmOpen.cs:162 hangs the top document levels under its fixed root key 4.
 INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, OBJECT_CATEGORY, LEVEL_CODE,
                        LEVEL_DESCRIPTION, IS_HIDDEN_IN_TREE, GENEALOGY_STRING, LVL_CODE_DISP_STRING,
                        GEN_STR_DISP_STYLE_DESCR)
 VALUES (1, 0, 0, -2, 0, 'ROOT', 'Root', 0, 'ROOT', 'ROOT', 'ROOT'),
-       (2, 1, 0, -1, 0, 'DOCUMENTS', 'Documents', 0, 'DOCUMENTS', 'DOCUMENTS', 'DOCUMENTS'),
-       (3, 2, 0, 0, 0, 'GENERAL', 'General documents', 0, 'DOCUMENTS-->GENERAL', 'GENERAL',
+       (4, 1, 0, -1, 0, 'DOCUMENTS', 'Documents', 0, 'DOCUMENTS', 'DOCUMENTS', 'DOCUMENTS'),
+       (3, 4, 0, 0, 0, 'GENERAL', 'General documents', 0, 'DOCUMENTS-->GENERAL', 'GENERAL',
         'DOCUMENTS-->GENERAL');
 
 INSERT INTO LEVEL_MASTER (OBJECT, LEVEL_NUMBER, LARGE_ICON_FILE_ID, SMALL_ICON_FILE_ID)
