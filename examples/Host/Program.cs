@@ -4,7 +4,7 @@
 //   Host <facade> <method> [arg ...] [: <method> [arg ...]] ...
 // A method "oIShowObj.<name>" is called on the framework's IShowObjects of the connected facade.
 // Arguments are ints, strings or enum names ("-" for an empty string); ref/out DataSet, DataTable and List
-// arguments are created. The result and every ref/out value are printed after the call.
+// arguments are created; a Shared.Tools argument is the facade's session. The result and every ref/out value are printed after the call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,6 +55,7 @@ namespace GarraVo.Host
             {
                 Type t = aoPar[i].ParameterType.IsByRef ? aoPar[i].ParameterType.GetElementType() : aoPar[i].ParameterType;
                 if (Created(aoPar[i])) aoVal[i] = Activator.CreateInstance(t);
+                else if (t.FullName == "Shared.Tools") aoVal[i] = oFacade.GetType().GetProperty("ToolsObject").GetValue(oFacade);
                 else if (k < asArgs.Length) aoVal[i] = Value(t, asArgs[k++]);
                 else aoVal[i] = aoPar[i].HasDefaultValue ? aoPar[i].DefaultValue : (t == typeof(string) ? "" : t.IsValueType ? Activator.CreateInstance(t) : null);
             }

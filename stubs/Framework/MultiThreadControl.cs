@@ -1,8 +1,11 @@
 // Replacement of the framework's MultiThreadControl namespace: the download/upload container that
-// frmDownloadManager embeds. It is a Form (the caller sets TopLevel and FormBorderStyle on it).
-// Only the members GarraVo calls; a later issue gives their work.
+// frmDownloadManager embeds. It is a Form (the caller sets TopLevel and FormBorderStyle on it) listing the
+// jobs; Start copies each job's file on a worker thread between the vault (FILE_INDEX.VAULT_PATH, in full or
+// under SERVER_MST.SERVER_VAULT_PATH) and CLIENT_FILE_PATH, and reports every finished job.
 using System;
 using System.Data;
+using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Shared;
 
@@ -12,27 +15,86 @@ namespace MultiThreadControl
     {
         #region Delegates and events
         /// <summary>One finished transfer; the row carries FILE_OPERATION_TYPE, TO_BE_WATCHED, CLIENT_FILE_PATH,
-        /// ORIGINAL_F_NAME and FILE_ID. May be raised on a worker thread.</summary>
+        /// ORIGINAL_F_NAME and FILE_ID. Raised on the worker thread.</summary>
         public delegate void JobCompleted(DataRow voDrJob);
         public event JobCompleted evtJobCompleted;
         #endregion
 
         #region Fields
         private Tools oTools;
+        private readonly ListView lvJobs = new ListView();
         #endregion
 
         #region Constructor
         public DownloadContainer(ref Tools roTools)
         {
             oTools = roTools;
+            lvJobs.Name = "lvJobs";
+            lvJobs.View = View.Details;
+            lvJobs.Dock = DockStyle.Fill;
+            lvJobs.Columns.Add("File", 200);
+            lvJobs.Columns.Add("Operation", 90);
+            lvJobs.Columns.Add("Status", 180);
+            Controls.Add(lvJobs);
         }
         #endregion
 
         #region Transfers
-        /// <summary>Starts the transfers listed in voDsJobs.</summary>
+        /// <summary>Lists the jobs of voDsJobs.Tables[0] and copies their files one after the other on a worker
+        /// thread: FILE_OPERATION_TYPE 1 (check-out) copies the vault file FILE_ID to CLIENT_FILE_PATH, 0 (add)
+        /// copies CLIENT_FILE_PATH into the vault file FILE_ID. Each job that succeeds raises evtJobCompleted.</summary>
         public void Start(DataSet voDsJobs)
         {
-            throw new NotImplementedException();
+            DataTable oDtJobs = voDsJobs.Tables[0];
+            foreach (DataRow oRow in oDtJobs.Rows)
+                lvJobs.Items.Add(new ListViewItem(new string[] { oRow["ORIGINAL_F_NAME"].ToString(),
+                    Convert.ToInt32(oRow["FILE_OPERATION_TYPE"]) == 1 ? "Download" : "Upload", "Waiting" }));
+            Thread oWorker = new Thread(() =>
+            {
+                for (int i = 0; i < oDtJobs.Rows.Count; i++)
+                {
+                    string sStatus = "Done";
+                    try
+                    {
+                        string sVault = VaultPath(Convert.ToInt32(oDtJobs.Rows[i]["FILE_ID"]));
+                        string sClient = oDtJobs.Rows[i]["CLIENT_FILE_PATH"].ToString();
+                        if (Convert.ToInt32(oDtJobs.Rows[i]["FILE_OPERATION_TYPE"]) == 1)
+                        {
+                            Directory.CreateDirectory(Path.GetDirectoryName(sClient));
+                            File.Copy(sVault, sClient, true);
+                        }
+                        else
+                            File.Copy(sClient, sVault, true);
+                    }
+                    catch (Exception eX)
+                    {
+                        sStatus = "Failed: " + eX.Message;
+                        oTools.ErrorLog(eX.ToString(), eX.Message, "Start", "DownloadContainer", "MultiThreadControl");
+                    }
+                    int iItem = i;
+                    if (IsHandleCreated) BeginInvoke((MethodInvoker)delegate { lvJobs.Items[iItem].SubItems[2].Text = sStatus; });
+                    if (sStatus == "Done" && evtJobCompleted != null) evtJobCompleted(oDtJobs.Rows[i]);
+                }
+            });
+            oWorker.IsBackground = true;
+            oWorker.Start();
+        }
+
+        /// <summary>The full path of a vault file.</summary>
+        private string VaultPath(int viFileId)
+        {
+            using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
+            {
+                Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT FI.VAULT_PATH, SM.SERVER_VAULT_PATH FROM FILE_INDEX FI " +
+                    "LEFT JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID WHERE FI.FILE_ID = @id", oCon);
+                oCmd.Parameters.AddWithValue("id", viFileId);
+                using (Npgsql.NpgsqlDataReader oRdr = oCmd.ExecuteReader())
+                {
+                    if (!oRdr.Read()) throw new ApplicationException("The file " + viFileId + " is not in the vault.");
+                    string sVault = oRdr[0].ToString();
+                    return Path.IsPathRooted(sVault) ? sVault : Path.Combine(oRdr[1].ToString(), sVault);
+                }
+            }
         }
         #endregion
     }
