@@ -56,24 +56,38 @@ namespace Utilities
         public int Get_Published_ExternalLinks(int viDocID, int viRevNo, int viVerNo, ref DataSet roDsXrefFiles, ref DataSet roDsExternalLinks
             , ref DataSet roDsLinkedDocs, ref string rsErr)
         {
-            // roDsXrefFiles: the documents linked from viDocID at revision viRevNo (-1 = its current one), with their
-            // files; roDsExternalLinks: where their files are expected (DOC_INFO_LINKS_LOCATIONS); roDsLinkedDocs: their ids.
+            // The documents that viDocID (at viRevNo, -1 = its current revision)
+            // links in DOC_INFO_LINKS; the published ones are the xref files, the others the linked documents
+            // still unpublished, and the external links are all of them.
             try
             {
-                roDsXrefFiles = new DataSet();
-                roDsXrefFiles.Tables.Add(Vault.Query(oTools, @"SELECT DI.IDOC_ID, DI.DOC_NO, DI.INT_REV_NO, DI.VERSION_NO, FI.FILE_ID, FI.ORIGINAL_F_NAME,
-                    FI.FILE_TYPE, FI.VAULT_PATH, FI.SERVER_ID FROM DOC_INFO_LINKS DL INNER JOIN DOC_INFO DI ON DI.IDOC_ID = DL.X_IDOC_ID
-                    INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DL.IDOC_ID = @p0
-                    AND DL.INT_REV_NO = (CASE WHEN @p1 < 0 THEN (SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = @p0) ELSE @p1 END) ORDER BY DI.IDOC_ID", viDocID, viRevNo));
-                roDsExternalLinks = new DataSet();
-                roDsExternalLinks.Tables.Add(Vault.Query(oTools, @"SELECT DILL.LINK_FILE_NAME, DILL.LINK_FILE_LOCATION FROM DOC_INFO_LINKS_LOCATIONS DILL
-                    WHERE DILL.LINK_FILE_NAME IN (SELECT FI.ORIGINAL_F_NAME FROM DOC_INFO_LINKS DL INNER JOIN DOC_INFO DI ON DI.IDOC_ID = DL.X_IDOC_ID
-                    INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DL.IDOC_ID = @p0)", viDocID));
-                roDsLinkedDocs = new DataSet();
-                roDsLinkedDocs.Tables.Add(roDsXrefFiles.Tables[0].DefaultView.ToTable(true, "IDOC_ID"));
+                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
+                {
+                    Npgsql.NpgsqlDataAdapter oDa = new Npgsql.NpgsqlDataAdapter("SELECT X.IDOC_ID, X.DOC_NO, G.GENEALOGY_STRING, X.FILE_ID, FI.ORIGINAL_F_NAME, " +
+                        "X.INT_REV_NO, X.IS_PUBLISHED FROM DOC_INFO D INNER JOIN DOC_INFO_LINKS L ON L.IDOC_ID = D.IDOC_ID " +
+                        "AND L.INT_REV_NO = (CASE WHEN @rev < 0 THEN D.INT_REV_NO ELSE @rev END) INNER JOIN DOC_INFO X ON X.IDOC_ID = L.X_IDOC_ID " +
+                        "LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = X.FILE_ID LEFT JOIN GENEALOGY G ON G.GENO_KEY = X.GENO_KEY WHERE D.IDOC_ID = @id", oCon);
+                    oDa.SelectCommand.Parameters.AddWithValue("id", viDocID);
+                    oDa.SelectCommand.Parameters.AddWithValue("rev", viRevNo);
+                    DataTable oDt = new DataTable();
+                    oDa.Fill(oDt);
+                    foreach (DataColumn oCol in oDt.Columns) oCol.ColumnName = oCol.ColumnName.ToUpperInvariant();
+                    roDsExternalLinks = new DataSet();
+                    roDsExternalLinks.Tables.Add(oDt);
+                    roDsXrefFiles = new DataSet();
+                    roDsXrefFiles.Tables.Add(oDt.Clone());
+                    roDsLinkedDocs = new DataSet();
+                    roDsLinkedDocs.Tables.Add(oDt.Clone());
+                    foreach (DataRow oRow in oDt.Rows)
+                        (Convert.ToInt32(oRow["IS_PUBLISHED"]) == 1 ? roDsXrefFiles : roDsLinkedDocs).Tables[0].ImportRow(oRow);
+                }
                 return 1;
             }
-            catch (Exception eX) { rsErr = eX.Message; return -1; }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
         public int CheckObsoleteDocuments(DataSet voDsXrefFiles, ref string rsMsg)
