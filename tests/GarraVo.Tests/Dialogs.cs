@@ -10,7 +10,11 @@ namespace GarraVo.Tests
 {
     /// <summary>
     /// Records and closes the message boxes (and the dialogs named) that the code under test opens, so that a
-    /// run under Xvfb does not block. Mono shows a message box as a Form of type MessageBoxForm.
+    /// run under Xvfb does not block. Mono shows a message box as a Form of type MessageBoxForm. On Dispose it
+    /// disposes every form it saw or that is still open: Mono makes the active form the owner of a dialog and
+    /// keeps it after the dialog closes, and neither the code nor Mono's MessageBox disposes its dialogs, so
+    /// the finalizer would detach a dialog from an owner whose font is already finalized (GDI+ InvalidParameter
+    /// on the finalizer thread, which ends the test run).
     /// </summary>
     internal sealed class Dialogs : IDisposable
     {
@@ -19,6 +23,7 @@ namespace GarraVo.Tests
         private readonly string[] asNames;
         private readonly Dictionary<string, Action<Form>> oAnswers = new Dictionary<string, Action<Form>>();
         private bool bYes;
+        private readonly HashSet<Form> oSeen = new HashSet<Form>();
 
         public Dialogs(params string[] vasFormNames)
         {
@@ -57,6 +62,7 @@ namespace GarraVo.Tests
         {
             foreach (Form oForm in Application.OpenForms.Cast<Form>().ToList())
             {
+                oSeen.Add(oForm);
                 if (oForm.GetType().Name == "MessageBoxForm")
                 {
                     FieldInfo oField = oForm.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -80,6 +86,7 @@ namespace GarraVo.Tests
         {
             oTimer.Stop();
             oTimer.Dispose();
+            foreach (Form oForm in oSeen.Concat(Application.OpenForms.Cast<Form>()).ToList()) oForm.Dispose();
         }
     }
 }
