@@ -37,9 +37,9 @@ namespace GarraVo.Tests
             Assert.Equal(-1, oTools.GetData(oTools.Native, new[] { "*,SELECT * FROM NO_SUCH_TABLE" }, ref oDs, ref sErr));
             Assert.Contains("no_such_table", sErr);
             // One transaction: the first insert is undone when the second fails.
-            Assert.Equal(-1, oTools.ExecuteSQL(oTools.Native, new[] { "INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME) VALUES (901, N'tx_user')", "INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME) VALUES (901, N'tx_user2')" }, ref asOut, ref sErr));
+            Assert.Equal(-1, oTools.ExecuteSQL(oTools.Native, new[] { "INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME) VALUES (991, N'tx_user')", "INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME) VALUES (991, N'tx_user2')" }, ref asOut, ref sErr));
             Assert.Equal("Violation of UNIQUE KEY constraint 'USER_MSTR_USER_ID_KEY'. Cannot insert duplicate key in object 'dbo.USER_MSTR'.The statement has been terminated.", sErr);
-            Assert.Null(Server.Sql("SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID = 901"));
+            Assert.Null(Server.Sql("SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID = 991"));
         }
 
         [Fact]

@@ -22,7 +22,7 @@ namespace GarraVo.Tests
         private static void Drop(int viKey)
         {
             Server.Sql($"DELETE FROM DOC_INFO WHERE IDOC_ID = {viKey}; DELETE FROM FILE_INDEX WHERE FILE_ID = {viKey}; " +
-                $"DELETE FROM DP_LEVEL_DOC WHERE GENO_KEY = {viKey}; DELETE FROM GENEALOGY WHERE GENO_KEY = {viKey};");
+                $"DELETE FROM DP_LEVEL_DOC WHERE GENO_KEY = {viKey}; DELETE FROM SEC_GENEALOGY_USER WHERE GENO_KEY = {viKey}; DELETE FROM GENEALOGY WHERE GENO_KEY = {viKey};");
         }
 
         #region Helpers
@@ -34,13 +34,14 @@ namespace GarraVo.Tests
             return oCad;
         }
 
-        /// <summary>A document level under GENERAL (key 3) holding one document whose file is in the vault.</summary>
+        /// <summary>A document level (admin has every right on it) holding one document whose file is in the vault.</summary>
         private void Level(int viKey, string vsCode, int viParent, string vsFileName)
         {
             Drop(viKey);
             lKeys.Add(viKey);
             Server.Sql($"INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({viKey}, {viParent}, 0, 1, '{vsCode}', '{vsCode}'); " +
-                $"INSERT INTO DP_LEVEL_DOC (GENO_KEY) VALUES ({viKey});");
+                $"INSERT INTO DP_LEVEL_DOC (GENO_KEY) VALUES ({viKey}); " +
+                $"INSERT INTO SEC_GENEALOGY_USER (LOGIN_NAME, GENO_KEY, OBJECT_TYPE, CAN_VIEW, CAN_ADD, CAN_EDIT, CAN_COPY) VALUES ('admin', {viKey}, 0, 1, 1, 1, 1);");
             if (vsFileName == null) return;
             string sVault = Path.Combine(Server.Root, "vault", vsFileName);
             Directory.CreateDirectory(Path.GetDirectoryName(sVault));
