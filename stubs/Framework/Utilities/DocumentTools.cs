@@ -56,31 +56,22 @@ namespace Utilities
         public int Get_Published_ExternalLinks(int viDocID, int viRevNo, int viVerNo, ref DataSet roDsXrefFiles, ref DataSet roDsExternalLinks
             , ref DataSet roDsLinkedDocs, ref string rsErr)
         {
-            // The documents that viDocID (at viRevNo, -1 = its current revision)
-            // links in DOC_INFO_LINKS; the published ones are the xref files, the others the linked documents
-            // still unpublished, and the external links are all of them.
+            // The documents that viDocID (at viRevNo, -1 = its current revision) links in DOC_INFO_LINKS: the xref
+            // files and the external links are all of them (an undo check-out asks about every checked-out one, an
+            // open copies them); the linked documents are those still unpublished (the open screen lists them).
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
-                {
-                    Npgsql.NpgsqlDataAdapter oDa = new Npgsql.NpgsqlDataAdapter("SELECT X.IDOC_ID, X.DOC_NO, G.GENEALOGY_STRING, X.FILE_ID, FI.ORIGINAL_F_NAME, " +
-                        "X.INT_REV_NO, X.IS_PUBLISHED FROM DOC_INFO D INNER JOIN DOC_INFO_LINKS L ON L.IDOC_ID = D.IDOC_ID " +
-                        "AND L.INT_REV_NO = (CASE WHEN @rev < 0 THEN D.INT_REV_NO ELSE @rev END) INNER JOIN DOC_INFO X ON X.IDOC_ID = L.X_IDOC_ID " +
-                        "LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = X.FILE_ID LEFT JOIN GENEALOGY G ON G.GENO_KEY = X.GENO_KEY WHERE D.IDOC_ID = @id", oCon);
-                    oDa.SelectCommand.Parameters.AddWithValue("id", viDocID);
-                    oDa.SelectCommand.Parameters.AddWithValue("rev", viRevNo);
-                    DataTable oDt = new DataTable();
-                    oDa.Fill(oDt);
-                    foreach (DataColumn oCol in oDt.Columns) oCol.ColumnName = oCol.ColumnName.ToUpperInvariant();
-                    roDsExternalLinks = new DataSet();
-                    roDsExternalLinks.Tables.Add(oDt);
-                    roDsXrefFiles = new DataSet();
-                    roDsXrefFiles.Tables.Add(oDt.Clone());
-                    roDsLinkedDocs = new DataSet();
-                    roDsLinkedDocs.Tables.Add(oDt.Clone());
-                    foreach (DataRow oRow in oDt.Rows)
-                        (Convert.ToInt32(oRow["IS_PUBLISHED"]) == 1 ? roDsXrefFiles : roDsLinkedDocs).Tables[0].ImportRow(oRow);
-                }
+                DataTable oDt = ServerSql.Table(oTools, "SELECT X.IDOC_ID, X.DOC_NO, G.GENEALOGY_STRING, X.FILE_ID, FI.ORIGINAL_F_NAME, " +
+                    "X.INT_REV_NO, X.IS_PUBLISHED FROM DOC_INFO D INNER JOIN DOC_INFO_LINKS L ON L.IDOC_ID = D.IDOC_ID " +
+                    "AND L.INT_REV_NO = (CASE WHEN @p1 < 0 THEN D.INT_REV_NO ELSE @p1 END) INNER JOIN DOC_INFO X ON X.IDOC_ID = L.X_IDOC_ID " +
+                    "LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = X.FILE_ID LEFT JOIN GENEALOGY G ON G.GENO_KEY = X.GENO_KEY WHERE D.IDOC_ID = @p0", viDocID, viRevNo);
+                roDsExternalLinks = new DataSet();
+                roDsExternalLinks.Tables.Add(oDt);
+                roDsXrefFiles = new DataSet();
+                roDsXrefFiles.Tables.Add(oDt.Copy());
+                roDsLinkedDocs = new DataSet();
+                roDsLinkedDocs.Tables.Add(oDt.Clone());
+                foreach (DataRow oRow in oDt.Select("IS_PUBLISHED <> 1")) roDsLinkedDocs.Tables[0].ImportRow(oRow);
                 return 1;
             }
             catch (Exception eX)
