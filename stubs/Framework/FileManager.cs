@@ -41,13 +41,12 @@ namespace FileManager
         /// <summary>The reverse of replaceDriveLetterWithSharedPath.</summary>
         public int replaceSharedPathWithDriveLetter(ref string rsPath, ref string rsErr)
         {
-            // A path under SHARED_PATH becomes "W:\..."; other paths are kept.
+            // A path under SHARED_PATH becomes "W:" + the rest ("W:\..."); other paths are kept.
             try
             {
                 DataRow oSrv = Server();
-                string sShared = oSrv["SHARED_PATH"].ToString().TrimEnd('\\', '/');
-                if (sShared != "" && rsPath.StartsWith(sShared, StringComparison.OrdinalIgnoreCase))
-                    rsPath = oSrv["DRIVE_LETTER"].ToString().Trim() + ":" + rsPath.Substring(sShared.Length);
+                string sRest = Tools.SharedRest(rsPath, oSrv["SHARED_PATH"].ToString());
+                if (sRest != null) rsPath = oSrv["DRIVE_LETTER"].ToString().Trim() + ":" + sRest;
                 return 1;
             }
             catch (Exception eX) { rsErr = eX.Message; return -1; }
@@ -137,7 +136,7 @@ namespace FileManager
                 if (oDt.Rows.Count == 0) throw new ApplicationException("The file " + viFileId + " is not in the vault.");
                 int iNewId = 0;
                 if (oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iNewId, ref rsErr) != 1) return -1;
-                string sCopy = Path.Combine(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), iNewId + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
+                string sCopy = Vault.PathIn(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), iNewId + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
                 File.Copy(oDt.Rows[0]["VAULT_PATH"].ToString(), sCopy);
                 // The copy keeps the file's data but is no central model (IS_REVIT_CENTRALFILE 0): a model is found
                 // by name among the central ones (cRevit.CheckIsWorkSpace).

@@ -20,7 +20,7 @@ namespace GarraVo.Tests
             int iDoc = Convert.ToInt32(Server.Sql("UPDATE CONFIG_DOC SET NEXT_DOC_ID = NEXT_DOC_ID + 1 RETURNING NEXT_DOC_ID - 1"));
             int iFile = Convert.ToInt32(Server.Sql("UPDATE CONFIG_DOC SET NEXT_FILE_ID = NEXT_FILE_ID + 1 RETURNING NEXT_FILE_ID - 1"));
             string sName = "T" + Guid.NewGuid().ToString("N").Substring(0, 10) + vsExtension;
-            string sVault = Path.Combine(Server.Sql("SELECT SERVER_VAULT_PATH FROM SERVER_MST WHERE SERVER_ID = 1").ToString(), iFile + "_" + sName.ToUpperInvariant());
+            string sVault = Server.Sql("SELECT SERVER_VAULT_PATH FROM SERVER_MST WHERE SERVER_ID = 1") + "\\" + iFile + "_" + sName.ToUpperInvariant();
             Directory.CreateDirectory(Path.GetDirectoryName(sVault));
             File.WriteAllText(sVault, vsContent);
             Server.Sql(string.Format("INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE) VALUES ({0}, '{1}', 1, '{2}', '{3}');" +

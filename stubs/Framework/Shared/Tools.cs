@@ -266,16 +266,22 @@ namespace Shared
         public bool IsFileSavedToSharedDrive(int viValue1, int viValue2, string vsFilePath)
         {
             if (string.IsNullOrWhiteSpace(vsFilePath)) return false;
-            DataTable oDt = Vault.Query(this, "SELECT DRIVE_LETTER, SHARED_PATH, WRENCH_DRIVE_SHARED_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", ServerID);
+            DataTable oDt = ServerSql.Table(this, "SELECT DRIVE_LETTER, SHARED_PATH, WRENCH_DRIVE_SHARED_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", ServerID);
             if (oDt.Rows.Count == 0) return false;
             if (oDt.Rows[0][0].ToString().Trim() != "" && vsFilePath.StartsWith(oDt.Rows[0][0].ToString().Trim() + ":", StringComparison.OrdinalIgnoreCase)) return true;
-            for (int i = 1; i < 3; i++)
-            {
-                string sRoot = oDt.Rows[0][i].ToString().TrimEnd('\\', '/');
-                if (sRoot != "" && vsFilePath.StartsWith(sRoot, StringComparison.OrdinalIgnoreCase)
-                    && (vsFilePath.Length == sRoot.Length || vsFilePath[sRoot.Length] == '\\' || vsFilePath[sRoot.Length] == '/')) return true;
-            }
-            return false;
+            return SharedRest(vsFilePath, oDt.Rows[0][1].ToString()) != null || SharedRest(vsFilePath, oDt.Rows[0][2].ToString()) != null;
+        }
+
+        /// <summary>
+        /// What follows the shared root in vsPath, null when vsPath is not below it. The code maps "W:\x" to the
+        /// root + "\x" by plain concatenation, so the rest is taken as it stands and "W:" + rest gives the
+        /// drive-letter form back exactly.
+        /// </summary>
+        internal static string SharedRest(string vsPath, string vsRoot)
+        {
+            if (vsRoot == "" || !vsPath.StartsWith(vsRoot, StringComparison.OrdinalIgnoreCase)) return null;
+            string sRest = vsPath.Substring(vsRoot.Length);
+            return sRest == "" || sRest[0] == '\\' || sRest[0] == '/' || vsRoot.EndsWith("\\") || vsRoot.EndsWith("/") ? sRest : null;
         }
 
         public bool IsFilePathInSharedDrive(string vsFilePath) { return IsFileSavedToSharedDrive(0, 0, vsFilePath); }

@@ -1,7 +1,8 @@
 // Replacement of the framework's vault work on the server (its file service and document store): the
 // vault folder is SERVER_MST.SERVER_VAULT_PATH of the session's server; a vault file is named
-// "<FILE_ID>_<ORIGINAL_F_NAME>" there and recorded in FILE_INDEX. Document.DocumentTools, frmAddDocument,
-// Nucleus_GateWay.cDocument and FileManager.FileManager do their document work through this class.
+// "<FILE_ID>_<ORIGINAL_F_NAME>" there (folder and name joined with "\", see PathIn) and recorded in
+// FILE_INDEX. Document.DocumentTools, frmAddDocument, Nucleus_GateWay.cDocument and FileManager.FileManager
+// do their document work through this class.
 using System;
 using System.Data;
 using System.IO;
@@ -40,6 +41,15 @@ namespace Shared
             DataTable oDt = Query(oTools, "SELECT SERVER_VAULT_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", oTools.ServerID);
             if (oDt.Rows.Count == 0 || oDt.Rows[0][0] == DBNull.Value) throw new ApplicationException("The vault path of server " + oTools.ServerID + " is not set.");
             return oDt.Rows[0][0].ToString();
+        }
+
+        /// <summary>
+        /// The path of a vault file: folder and name joined with "\" as on Windows. The vault folder is the shared
+        /// drive (SHARED_PATH), whose "W:\x" the code maps to SHARED_PATH + "\x": so the paths match.
+        /// </summary>
+        public static string PathIn(string vsFolder, string vsName)
+        {
+            return vsFolder + "\\" + vsName;
         }
 
         /// <summary>Where CreateBackupFileInSharedDrive keeps the copy of a shared-drive file.</summary>
@@ -199,7 +209,7 @@ namespace Shared
         private static int AddFile(Tools oTools, NpgsqlConnection oCon, NpgsqlTransaction oTrn, string vsSourcePath, string vsName, int viVaultType)
         {
             int iFileID = NextID(oCon, oTrn, "NEXT_FILE_ID");
-            string sTarget = Path.Combine(Folder(oTools), iFileID + "_" + vsName.ToUpperInvariant());
+            string sTarget = PathIn(Folder(oTools), iFileID + "_" + vsName.ToUpperInvariant());
             Directory.CreateDirectory(Path.GetDirectoryName(sTarget));
             File.Copy(vsSourcePath, sTarget, true);
             Command(oCon, oTrn, @"INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, VAULT_TYPE, LOGIN_NAME, FILE_LAST_MODIFIED_ON)
