@@ -80,7 +80,7 @@ namespace FileManager
         }
         private DataRow Server()
         {
-            DataTable oDt = Vault.Query(oTools, "SELECT SHARED_PATH, DRIVE_LETTER FROM SERVER_MST WHERE SERVER_ID = @p0", oTools.ServerID);
+            DataTable oDt = ServerSql.Table(oTools, "SELECT SHARED_PATH, DRIVE_LETTER FROM SERVER_MST WHERE SERVER_ID = @p0", oTools.ServerID);
             if (oDt.Rows.Count == 0) throw new ApplicationException("Server " + oTools.ServerID + " is not in SERVER_MST.");
             return oDt.Rows[0];
         }
@@ -98,26 +98,9 @@ namespace FileManager
         /// <summary>Copies the vault file viFileId to vsDestination. 1 = ok, below 1 = failure.</summary>
         public int Copy(int viFileId, string vsDestination, ref string rsErr, int viMode)
         {
-            // Done so far for frmOpen's Open: VAULT_PATH names the vault file, in full or under SERVER_VAULT_PATH.
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
-                {
-                    Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT FI.VAULT_PATH, SM.SERVER_VAULT_PATH FROM FILE_INDEX FI " +
-                        "LEFT JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID WHERE FI.FILE_ID = @id", oCon);
-                    oCmd.Parameters.AddWithValue("id", viFileId);
-                    using (Npgsql.NpgsqlDataReader oRdr = oCmd.ExecuteReader())
-                    {
-                        if (!oRdr.Read())
-                        {
-                            rsErr = "The file " + viFileId + " is not in the vault.";
-                            return -1;
-                        }
-                        string sVault = oRdr[0].ToString();
-                        if (!System.IO.Path.IsPathRooted(sVault)) sVault = System.IO.Path.Combine(oRdr[1].ToString(), sVault);
-                        System.IO.File.Copy(sVault, vsDestination, true);
-                    }
-                }
+                File.Copy(Vault.FilePath(oTools, viFileId), vsDestination, true);
                 return 1;
             }
             catch (Exception eX)

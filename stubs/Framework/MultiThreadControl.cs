@@ -56,7 +56,7 @@ namespace MultiThreadControl
                     string sStatus = "Done";
                     try
                     {
-                        string sVault = VaultPath(Convert.ToInt32(oDtJobs.Rows[i]["FILE_ID"]));
+                        string sVault = Vault.FilePath(oTools, Convert.ToInt32(oDtJobs.Rows[i]["FILE_ID"]));
                         string sClient = oDtJobs.Rows[i]["CLIENT_FILE_PATH"].ToString();
                         if (Convert.ToInt32(oDtJobs.Rows[i]["FILE_OPERATION_TYPE"]) == 1)
                         {
@@ -80,22 +80,6 @@ namespace MultiThreadControl
             oWorker.Start();
         }
 
-        /// <summary>The full path of a vault file.</summary>
-        private string VaultPath(int viFileId)
-        {
-            using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
-            {
-                Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT FI.VAULT_PATH, SM.SERVER_VAULT_PATH FROM FILE_INDEX FI " +
-                    "LEFT JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID WHERE FI.FILE_ID = @id", oCon);
-                oCmd.Parameters.AddWithValue("id", viFileId);
-                using (Npgsql.NpgsqlDataReader oRdr = oCmd.ExecuteReader())
-                {
-                    if (!oRdr.Read()) throw new ApplicationException("The file " + viFileId + " is not in the vault.");
-                    string sVault = oRdr[0].ToString();
-                    return Path.IsPathRooted(sVault) ? sVault : Path.Combine(oRdr[1].ToString(), sVault);
-                }
-            }
-        }
         #endregion
     }
 }

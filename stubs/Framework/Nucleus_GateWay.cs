@@ -145,7 +145,7 @@ namespace Nucleus_GateWay
             {
                 foreach (DataRow oRow in voDsInput.Tables["INPUT_MAIN"].Rows)
                 {
-                    DataTable oDt = Vault.Query(oTools, "SELECT IDOC_ID FROM DOC_INFO WHERE FILE_ID = @p0", Convert.ToInt32(oRow["FILE_ID"]));
+                    DataTable oDt = ServerSql.Table(oTools, "SELECT IDOC_ID FROM DOC_INFO WHERE FILE_ID = @p0", Convert.ToInt32(oRow["FILE_ID"]));
                     if (oDt.Rows.Count == 0) throw new ApplicationException("No document has the file " + oRow["FILE_ID"] + ".");
                     vOperation(Convert.ToInt32(oDt.Rows[0][0]), oRow);
                 }

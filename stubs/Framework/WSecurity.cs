@@ -107,7 +107,7 @@ namespace WSecurity
                 sObject = "document";
                 sSql = "SELECT DOC_NO AS OBJECT_NO, GENO_KEY FROM DOC_INFO WHERE IDOC_ID = @p0";
             }
-            DataTable oDt = WfSql.Rows(oTools, "SELECT O.OBJECT_NO, S." + sRight + " AS GRANTED FROM (" + sSql + ") O LEFT JOIN GENEALOGY G ON G.GENO_KEY = O.GENO_KEY " +
+            DataTable oDt = ServerSql.Table(oTools, "SELECT O.OBJECT_NO, S." + sRight + " AS GRANTED FROM (" + sSql + ") O LEFT JOIN GENEALOGY G ON G.GENO_KEY = O.GENO_KEY " +
                 "LEFT JOIN SEC_GENEALOGY_USER S ON S.GENO_KEY = O.GENO_KEY AND S.OBJECT_TYPE = G.OBJECT AND S.LOGIN_NAME = @p1", viObjectId, vsLoginName ?? "");
             if (oDt.Rows.Count == 0) return string.Format("The {0} (id {1}) does not exist.", sObject, viObjectId);
             if (WfSql.Int(oDt.Rows[0], "GRANTED") == 1) return null;

@@ -13,27 +13,10 @@ using Shared;
 
 namespace Workflow
 {
-    /// <summary>Parameterised SQL for the workflow and security replacements: @p0, @p1 ... are the arguments.</summary>
+    /// <summary>Values read by the workflow and security replacements (their SQL runs through Shared.ServerSql).</summary>
     internal static class WfSql
     {
-        internal static NpgsqlCommand Command(NpgsqlConnection voCon, NpgsqlTransaction voTrn, string vsSql, object[] vaoArgs)
-        {
-            NpgsqlCommand oCmd = new NpgsqlCommand(vsSql, voCon, voTrn);
-            for (int i = 0; i < vaoArgs.Length; i++) oCmd.Parameters.AddWithValue("p" + i, vaoArgs[i] ?? DBNull.Value);
-            return oCmd;
-        }
-
-        /// <summary>The rows of the query, column names in upper case.</summary>
-        internal static DataTable Rows(Tools voTools, string vsSql, params object[] vaoArgs)
-        {
-            DataTable oDt = new DataTable();
-            using (NpgsqlConnection oCon = voTools.OpenConnection())
-            using (NpgsqlDataAdapter oDa = new NpgsqlDataAdapter(Command(oCon, null, vsSql, vaoArgs)))
-                oDa.Fill(oDt);
-            foreach (DataColumn oCol in oDt.Columns) oCol.ColumnName = oCol.ColumnName.ToUpperInvariant();
-            return oDt;
-        }
-
+        /// <summary>The column's value as an int, -1 when it is NULL.</summary>
         internal static int Int(DataRow voRow, string vsColumn)
         {
             return voRow[vsColumn] == DBNull.Value ? -1 : Convert.ToInt32(voRow[vsColumn]);
@@ -62,7 +45,7 @@ namespace Workflow
         /// <summary>The object's active run (WF_RUN STATUS 0), or null.</summary>
         internal static DataRow ActiveRun(Tools voTools, int viObjectId, string vsObjectType)
         {
-            DataTable oDt = WfSql.Rows(voTools, "SELECT RUN_ID, WF_TEAM_ID, GUIDED_UNGUIDED FROM WF_RUN WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = @p1 AND STATUS = 0 ORDER BY RUN_ID DESC LIMIT 1", viObjectId, vsObjectType);
+            DataTable oDt = ServerSql.Table(voTools, "SELECT RUN_ID, WF_TEAM_ID, GUIDED_UNGUIDED FROM WF_RUN WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = @p1 AND STATUS = 0 ORDER BY RUN_ID DESC LIMIT 1", viObjectId, vsObjectType);
             return oDt.Rows.Count > 0 ? oDt.Rows[0] : null;
         }
 
@@ -111,7 +94,7 @@ namespace Workflow
                 riStageId = -1;
                 if (oRun != null)
                 {
-                    DataTable oDt = WfSql.Rows(oTools, "SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = @p0 AND STATUS = 0 ORDER BY STAGE_ID LIMIT 1", WfSql.Int(oRun, "RUN_ID"));
+                    DataTable oDt = ServerSql.Table(oTools, "SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = @p0 AND STATUS = 0 ORDER BY STAGE_ID LIMIT 1", WfSql.Int(oRun, "RUN_ID"));
                     if (oDt.Rows.Count > 0) riStageId = WfSql.Int(oDt.Rows[0], "STAGE_ID");
                 }
                 return 1;
@@ -131,7 +114,7 @@ namespace Workflow
             {
                 DataRow oRun = ActiveRun(oTools, viObjectId, vsObjectType);
                 if (oRun == null) throw new Exception("The object has no active workflow.");
-                DataTable oDt = WfSql.Rows(oTools, "SELECT ROUTING_ID, ROUTING_SUB_ID FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = @p0 AND STATUS = 0 ORDER BY (SENT_TO = @p1) DESC, ROUTING_ID DESC, ROUTING_SUB_ID LIMIT 1", WfSql.Int(oRun, "RUN_ID"), oTools.LoginName ?? "");
+                DataTable oDt = ServerSql.Table(oTools, "SELECT ROUTING_ID, ROUTING_SUB_ID FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = @p0 AND STATUS = 0 ORDER BY (SENT_TO = @p1) DESC, ROUTING_ID DESC, ROUTING_SUB_ID LIMIT 1", WfSql.Int(oRun, "RUN_ID"), oTools.LoginName ?? "");
                 if (oDt.Rows.Count == 0) throw new Exception("The workflow of the object has no open routing.");
                 riRunId = WfSql.Int(oRun, "RUN_ID");
                 riRoutingId = WfSql.Int(oDt.Rows[0], "ROUTING_ID");
@@ -151,7 +134,7 @@ namespace Workflow
         {
             try
             {
-                rbInActiveStage = WfSql.Rows(oTools, @"SELECT 1 FROM WF_RUN WR WHERE WR.OBJECT_ID = @p0 AND WR.OBJECT_TYPE = @p1 AND WR.STATUS = 0
+                rbInActiveStage = ServerSql.Table(oTools, @"SELECT 1 FROM WF_RUN WR WHERE WR.OBJECT_ID = @p0 AND WR.OBJECT_TYPE = @p1 AND WR.STATUS = 0
                     AND (EXISTS (SELECT 1 FROM WF_RUN_STAGE_STATUS SS INNER JOIN WF_RUN_STAGE_RES_LIST RL ON RL.RUN_ID = SS.RUN_ID AND RL.STAGE_ID = SS.STAGE_ID
                                  WHERE SS.RUN_ID = WR.RUN_ID AND SS.STATUS = 0 AND RL.LOGIN_NAME = @p2)
                       OR EXISTS (SELECT 1 FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.RUN_ID = WR.RUN_ID AND RH.STATUS = 0 AND RH.SENT_TO = @p2))",
@@ -197,7 +180,7 @@ namespace Workflow
                 riWfTeamId = oRun == null ? -1 : WfSql.Int(oRun, "WF_TEAM_ID");
                 if (riWfTeamId < 1 && (vsObjectType == "DOC" || vsObjectType == "TSK"))
                 {
-                    DataTable oDt = WfSql.Rows(oTools, vsObjectType == "DOC" ? "SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = @p0" : "SELECT WF_TEAM_ID FROM WBS_DETAILS WHERE TASK_ID = @p0", viObjectId);
+                    DataTable oDt = ServerSql.Table(oTools, vsObjectType == "DOC" ? "SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = @p0" : "SELECT WF_TEAM_ID FROM WBS_DETAILS WHERE TASK_ID = @p0", viObjectId);
                     if (oDt.Rows.Count > 0) riWfTeamId = WfSql.Int(oDt.Rows[0], oDt.Columns[0].ColumnName);
                 }
                 if (riWfTeamId < 1) throw new Exception("The object has no workflow team.");
@@ -228,28 +211,28 @@ namespace Workflow
             try
             {
                 if (ActiveRun(voTools, viObjectId, vsObjectType) != null) throw new Exception("The object already has a workflow.");
-                DataTable oDtStage = WfSql.Rows(voTools, "SELECT STAGE_ID FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = @p0 ORDER BY STAGE_ID LIMIT 1", viWfTeamId);
+                DataTable oDtStage = ServerSql.Table(voTools, "SELECT STAGE_ID FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = @p0 ORDER BY STAGE_ID LIMIT 1", viWfTeamId);
                 if (oDtStage.Rows.Count == 0) throw new Exception("The workflow team has no stages.");
                 int iStageId = WfSql.Int(oDtStage.Rows[0], "STAGE_ID");
-                DataTable oDtRes = WfSql.Rows(voTools, "SELECT LOGIN_NAME FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = @p0 AND STAGE_ID = @p1 ORDER BY LOGIN_NAME", viWfTeamId, iStageId);
+                DataTable oDtRes = ServerSql.Table(voTools, "SELECT LOGIN_NAME FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = @p0 AND STAGE_ID = @p1 ORDER BY LOGIN_NAME", viWfTeamId, iStageId);
                 if (oDtRes.Rows.Count == 0) throw new Exception("The first stage of the workflow team has no resources.");
                 using (NpgsqlConnection oCon = voTools.OpenConnection())
                 using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
                 {
-                    int iRunId = Convert.ToInt32(WfSql.Command(oCon, oTrn, "INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, GUIDED_UNGUIDED, STATUS) SELECT COALESCE(MAX(RUN_ID), 0) + 1, @p0, @p1, @p2, 1, 0 FROM WF_RUN RETURNING RUN_ID", new object[] { viObjectId, vsObjectType, viWfTeamId }).ExecuteScalar());
-                    int iRoutingId = Convert.ToInt32(WfSql.Command(oCon, oTrn, "SELECT COALESCE(MAX(ROUTING_ID), 0) + 1 FROM WF_RUN_ROUTING_HISTORY", new object[0]).ExecuteScalar());
-                    WfSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, @p1, @p2, 0)", new object[] { iRunId, iStageId, iRoutingId }).ExecuteNonQuery();
+                    int iRunId = Convert.ToInt32(ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, GUIDED_UNGUIDED, STATUS) SELECT COALESCE(MAX(RUN_ID), 0) + 1, @p0, @p1, @p2, 1, 0 FROM WF_RUN RETURNING RUN_ID", new object[] { viObjectId, vsObjectType, viWfTeamId }).ExecuteScalar());
+                    int iRoutingId = Convert.ToInt32(ServerSql.Command(oCon, oTrn, "SELECT COALESCE(MAX(ROUTING_ID), 0) + 1 FROM WF_RUN_ROUTING_HISTORY", new object[0]).ExecuteScalar());
+                    ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, @p1, @p2, 0)", new object[] { iRunId, iStageId, iRoutingId }).ExecuteNonQuery();
                     for (int i = 0; i < oDtRes.Rows.Count; i++)
                     {
                         string sLogin = oDtRes.Rows[i]["LOGIN_NAME"].ToString();
-                        WfSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, @p1, @p2)", new object[] { iRunId, iStageId, sLogin }).ExecuteNonQuery();
-                        WfSql.Command(oCon, oTrn, @"INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, SEQUENCE, GUIDED_UNGUIDED, ROUTE_SUB_TYPE, SENT_TO_STAGE_ID, SENT_BY, SENT_TO, SENT_DATE, STATUS, ROUTE_STATUS)
+                        ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, @p1, @p2)", new object[] { iRunId, iStageId, sLogin }).ExecuteNonQuery();
+                        ServerSql.Command(oCon, oTrn, @"INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, SEQUENCE, GUIDED_UNGUIDED, ROUTE_SUB_TYPE, SENT_TO_STAGE_ID, SENT_BY, SENT_TO, SENT_DATE, STATUS, ROUTE_STATUS)
                             VALUES (@p0, @p1, @p2, 1, 1, 2, @p3, @p4, @p5, LOCALTIMESTAMP, 0, 0)", new object[] { iRoutingId, i, iRunId, iStageId, voTools.LoginName ?? "", sLogin }).ExecuteNonQuery();
                     }
                     if (vsObjectType == "DOC")
-                        WfSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET DOC_WF_TEAM_ID = @p1 WHERE IDOC_ID = @p0", new object[] { viObjectId, viWfTeamId }).ExecuteNonQuery();
+                        ServerSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET DOC_WF_TEAM_ID = @p1 WHERE IDOC_ID = @p0", new object[] { viObjectId, viWfTeamId }).ExecuteNonQuery();
                     else if (vsObjectType == "TSK")
-                        WfSql.Command(oCon, oTrn, "UPDATE WBS_DETAILS SET WF_TEAM_ID = @p1 WHERE TASK_ID = @p0", new object[] { viObjectId, viWfTeamId }).ExecuteNonQuery();
+                        ServerSql.Command(oCon, oTrn, "UPDATE WBS_DETAILS SET WF_TEAM_ID = @p1 WHERE TASK_ID = @p0", new object[] { viObjectId, viWfTeamId }).ExecuteNonQuery();
                     oTrn.Commit();
                 }
                 return 1;
@@ -323,7 +306,7 @@ namespace Workflow
         internal static DataTable Teams(Tools voTools, string vsIds, string vsName)
         {
             int[] aiIds = (vsIds ?? "").Split(',').Select(s => { int i; return int.TryParse(s.Trim(), out i) ? i : 0; }).Where(i => i > 0).ToArray();
-            return WfSql.Rows(voTools, "SELECT WF_TEAM_ID, WF_TEAM_NAME, WF_ID FROM WF_TEAM_MST WHERE (cardinality(@p0) = 0 OR WF_TEAM_ID = ANY(@p0)) AND WF_TEAM_NAME LIKE @p1 ORDER BY WF_TEAM_NAME",
+            return ServerSql.Table(voTools, "SELECT WF_TEAM_ID, WF_TEAM_NAME, WF_ID FROM WF_TEAM_MST WHERE (cardinality(@p0) = 0 OR WF_TEAM_ID = ANY(@p0)) AND WF_TEAM_NAME LIKE @p1 ORDER BY WF_TEAM_NAME",
                 aiIds, "%" + (vsName ?? "").Replace("\\", "\\\\").Replace("%", "\\%").Replace("_", "\\_") + "%");
         }
     }
@@ -391,7 +374,7 @@ namespace Workflow
         {
             try
             {
-                DataTable oDt = WfSql.Rows(oTools, @"SELECT WR.RUN_ID, WTM.WF_TEAM_NAME, WTSD.STAGE_NAME, RH.ROUTING_ID, RH.ROUTING_SUB_ID, RH.SENT_BY, RH.SENT_TO,
+                DataTable oDt = ServerSql.Table(oTools, @"SELECT WR.RUN_ID, WTM.WF_TEAM_NAME, WTSD.STAGE_NAME, RH.ROUTING_ID, RH.ROUTING_SUB_ID, RH.SENT_BY, RH.SENT_TO,
                         RH.SENT_DATE, RH.REQUEST, RH.STATUS
                     FROM WF_RUN WR LEFT JOIN WF_TEAM_MST WTM ON WTM.WF_TEAM_ID = WR.WF_TEAM_ID
                     LEFT JOIN WF_RUN_ROUTING_HISTORY RH ON RH.RUN_ID = WR.RUN_ID

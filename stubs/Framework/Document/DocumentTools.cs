@@ -88,7 +88,7 @@ namespace Document
             // 1 when the user may add documents (CAN_ADD) on some document level, 0 when not, -1 on failure.
             try
             {
-                if (Vault.Query(oTools, "SELECT 1 FROM SEC_GENEALOGY_USER WHERE LOGIN_NAME = @p0 AND OBJECT_TYPE = 0 AND CAN_ADD = 1", vsLoginName).Rows.Count > 0) return 1;
+                if (ServerSql.Table(oTools, "SELECT 1 FROM SEC_GENEALOGY_USER WHERE LOGIN_NAME = @p0 AND OBJECT_TYPE = 0 AND CAN_ADD = 1", vsLoginName).Rows.Count > 0) return 1;
                 rsErr = "You have no permission to add documents in any genealogy.";
                 return 0;
             }
@@ -199,7 +199,7 @@ namespace Document
                 if (voDsInput != null && voDsInput.Tables.Count > 0)
                     foreach (DataRow oRow in voDsInput.Tables[0].Rows) lIDs.Add(Convert.ToInt32(oRow["IDOC_ID"]));
                 roDsDocDetails = new DataSet();
-                roDsDocDetails.Tables.Add(Vault.Query(oTools, @"SELECT DI.IDOC_ID, DI.DOC_NO, DI.DOC_DESCRIPTION, DI.INT_REV_NO, DI.VERSION_NO, DI.DOC_STATUS,
+                roDsDocDetails.Tables.Add(ServerSql.Table(oTools, @"SELECT DI.IDOC_ID, DI.DOC_NO, DI.DOC_DESCRIPTION, DI.INT_REV_NO, DI.VERSION_NO, DI.DOC_STATUS,
                     FI.ORIGINAL_F_NAME, FI.FILE_TYPE, FI.COUT_BY, FI.COUT_PATH, FI.COUT_ON FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID
                     WHERE DI.IDOC_ID = ANY(@p0) ORDER BY DI.IDOC_ID", lIDs.ToArray()));
                 return 1;
@@ -228,7 +228,7 @@ namespace Document
         {
             try
             {
-                rbExists = Vault.Query(oTools, "SELECT 1 FROM DOC_INFO WHERE IDOC_ID = @p0", viDocID).Rows.Count > 0;
+                rbExists = ServerSql.Table(oTools, "SELECT 1 FROM DOC_INFO WHERE IDOC_ID = @p0", viDocID).Rows.Count > 0;
                 return 1;
             }
             catch (Exception eX) { rsErr = eX.Message; return -1; }
@@ -261,7 +261,7 @@ namespace Document
         public bool IsLinkingEnabled(string vsExtension, int viFlag)
         {
             // True when documents of the file type keep external links (CONFIG_LINK_FILE_TYPES); viFlag is not used.
-            return Vault.Query(oTools, "SELECT 1 FROM CONFIG_LINK_FILE_TYPES WHERE UPPER(FILE_TYPE) = UPPER(@p0)", vsExtension ?? "").Rows.Count > 0;
+            return ServerSql.Table(oTools, "SELECT 1 FROM CONFIG_LINK_FILE_TYPES WHERE UPPER(FILE_TYPE) = UPPER(@p0)", vsExtension ?? "").Rows.Count > 0;
         }
 
         public int GetDocumentWorkspaceData(int viDocID, ref DataSet roDsWorkspace, ref string rsErr)
@@ -377,7 +377,7 @@ namespace Document
                 }
                 else
                 {
-                    DataTable oUser = Vault.Query(oTools, "SELECT DEFAULT_CHECK_OUT_PATH FROM USER_MSTR WHERE LOGIN_NAME = @p0", oTools.LoginName);
+                    DataTable oUser = ServerSql.Table(oTools, "SELECT DEFAULT_CHECK_OUT_PATH FROM USER_MSTR WHERE LOGIN_NAME = @p0", oTools.LoginName);
                     string sFolder = oUser.Rows.Count > 0 && oUser.Rows[0][0].ToString().Trim() != "" ? oUser.Rows[0][0].ToString()
                         : System.IO.Path.Combine(oTools.LocalUserAppDataPath == "" ? System.IO.Path.GetTempPath() : oTools.LocalUserAppDataPath, "CheckOut");
                     sTarget = System.IO.Path.Combine(sFolder, oDoc["ORIGINAL_F_NAME"].ToString());
@@ -615,14 +615,7 @@ namespace Document
         {
             try
             {
-                DataTable oDt = new DataTable();
-                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
-                using (Npgsql.NpgsqlDataAdapter oDa = new Npgsql.NpgsqlDataAdapter(vsSql, oCon))
-                {
-                    for (int i = 0; i < voValues.Length; i++) oDa.SelectCommand.Parameters.AddWithValue("p" + i, voValues[i]);
-                    oDa.Fill(oDt);
-                }
-                return oDt;
+                return ServerSql.Table(oTools, vsSql, voValues);
             }
             catch (Exception eX)
             {

@@ -50,9 +50,9 @@ namespace Document
             txtDocNo.Text = System.IO.Path.GetFileNameWithoutExtension(vsFileName);
             cboGenealogy.DisplayMember = "GENEALOGY_STRING";
             cboGenealogy.ValueMember = "GENO_KEY";
-            cboGenealogy.DataSource = Vault.Query(oTools, @"SELECT G.GENO_KEY, G.GENEALOGY_STRING FROM GENEALOGY G INNER JOIN SEC_GENEALOGY_USER S
+            cboGenealogy.DataSource = ServerSql.Table(oTools, @"SELECT G.GENO_KEY, G.GENEALOGY_STRING FROM GENEALOGY G INNER JOIN SEC_GENEALOGY_USER S
                 ON S.GENO_KEY = G.GENO_KEY AND S.OBJECT_TYPE = 0 AND S.CAN_ADD = 1 WHERE S.LOGIN_NAME = @p0 ORDER BY G.GENEALOGY_STRING", oTools.LoginName);
-            DataTable oProjects = Vault.Query(oTools, "SELECT ORDER_ID, ORDER_NO FROM ORDER_MASTER ORDER BY ORDER_NO");
+            DataTable oProjects = ServerSql.Table(oTools, "SELECT ORDER_ID, ORDER_NO FROM ORDER_MASTER ORDER BY ORDER_NO");
             oProjects.Rows.InsertAt(oProjects.NewRow(), 0);
             cboProject.DisplayMember = "ORDER_NO";
             cboProject.ValueMember = "ORDER_ID";

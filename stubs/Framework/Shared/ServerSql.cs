@@ -1,5 +1,6 @@
 // Part of the replacement of the framework's data access: SQL written for the replacements themselves (not the
-// code's T-SQL), run on the server's database with its values as parameters @p0, @p1, ... in order.
+// code's T-SQL), run on the server's database with its values as parameters @p0, @p1, ... in order. Every
+// replacement runs its own SQL through this class.
 using System;
 using System.Data;
 using Npgsql;
@@ -13,7 +14,7 @@ namespace Shared
         {
             DataTable oDt = new DataTable();
             using (NpgsqlConnection oCon = oTools.OpenConnection())
-            using (NpgsqlDataAdapter oDa = new NpgsqlDataAdapter(Command(oCon, vsSql, voValues)))
+            using (NpgsqlDataAdapter oDa = new NpgsqlDataAdapter(Command(oCon, null, vsSql, voValues)))
                 oDa.Fill(oDt);
             foreach (DataColumn oCol in oDt.Columns) oCol.ColumnName = oCol.ColumnName.ToUpperInvariant();
             return oDt;
@@ -24,7 +25,7 @@ namespace Shared
         {
             using (NpgsqlConnection oCon = oTools.OpenConnection())
             {
-                object oVal = Command(oCon, vsSql, voValues).ExecuteScalar();
+                object oVal = Command(oCon, null, vsSql, voValues).ExecuteScalar();
                 return oVal == DBNull.Value ? null : oVal;
             }
         }
@@ -33,12 +34,13 @@ namespace Shared
         internal static int Execute(Tools oTools, string vsSql, params object[] voValues)
         {
             using (NpgsqlConnection oCon = oTools.OpenConnection())
-                return Command(oCon, vsSql, voValues).ExecuteNonQuery();
+                return Command(oCon, null, vsSql, voValues).ExecuteNonQuery();
         }
 
-        private static NpgsqlCommand Command(NpgsqlConnection oCon, string vsSql, object[] voValues)
+        /// <summary>The statement on an open connection, in oTrn when given (several statements in one transaction).</summary>
+        internal static NpgsqlCommand Command(NpgsqlConnection oCon, NpgsqlTransaction oTrn, string vsSql, params object[] voValues)
         {
-            NpgsqlCommand oCmd = new NpgsqlCommand(vsSql, oCon);
+            NpgsqlCommand oCmd = new NpgsqlCommand(vsSql, oCon, oTrn);
             for (int i = 0; i < voValues.Length; i++) oCmd.Parameters.AddWithValue("p" + i, voValues[i] ?? DBNull.Value);
             return oCmd;
         }

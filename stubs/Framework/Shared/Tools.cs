@@ -127,7 +127,7 @@ namespace Shared
                 rsMacID = GetMAC_ID();
                 foreach (System.Net.IPAddress oIP in System.Net.Dns.GetHostAddresses(System.Net.Dns.GetHostName()))
                     if (oIP.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) { rsMacIP = oIP.ToString(); break; }
-                DataTable oDt = Vault.Query(this, "SELECT SERVER_DESC FROM SERVER_MST WHERE SERVER_ID = @p0", LogOnServerID);
+                DataTable oDt = ServerSql.Table(this, "SELECT SERVER_DESC FROM SERVER_MST WHERE SERVER_ID = @p0", LogOnServerID);
                 rsServerText = oDt.Rows.Count == 0 ? "" : oDt.Rows[0][0].ToString();
                 return 1;
             }
@@ -258,7 +258,7 @@ namespace Shared
         /// <summary>The product drive's folder (SERVER_MST.WRENCH_DRIVE_SHARED_PATH of the session's server).</summary>
         public string GetSharedDrivePath()
         {
-            DataTable oDt = Vault.Query(this, "SELECT WRENCH_DRIVE_SHARED_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", ServerID);
+            DataTable oDt = ServerSql.Table(this, "SELECT WRENCH_DRIVE_SHARED_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", ServerID);
             return oDt.Rows.Count == 0 ? "" : oDt.Rows[0][0].ToString();
         }
 

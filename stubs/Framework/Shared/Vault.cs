@@ -1,8 +1,8 @@
 // Replacement of the framework's vault work on the server (its file service and document store): the
 // vault folder is SERVER_MST.SERVER_VAULT_PATH of the session's server; a vault file is named
 // "<FILE_ID>_<ORIGINAL_F_NAME>" there (folder and name joined with "\", see PathIn) and recorded in
-// FILE_INDEX. Document.DocumentTools, frmAddDocument, Nucleus_GateWay.cDocument and FileManager.FileManager
-// do their document work through this class.
+// FILE_INDEX. Document.DocumentTools, frmAddDocument, Nucleus_GateWay.cDocument, FileManager.FileManager and
+// MultiThreadControl do their document work through this class.
 using System;
 using System.Data;
 using System.IO;
@@ -17,28 +17,26 @@ namespace Shared
         /// <summary>The document's row joined with its current file; null when there is no such document.</summary>
         public static DataRow Document(Tools oTools, int viDocID)
         {
-            DataTable oDt = Query(oTools, @"SELECT DI.IDOC_ID, DI.DOC_NO, DI.DOC_DESCRIPTION, DI.INT_REV_NO, DI.VERSION_NO, DI.DOC_STATUS,
+            DataTable oDt = ServerSql.Table(oTools, @"SELECT DI.IDOC_ID, DI.DOC_NO, DI.DOC_DESCRIPTION, DI.INT_REV_NO, DI.VERSION_NO, DI.DOC_STATUS,
                 DI.FILE_ID, DI.GENO_KEY, DI.ORDER_ID, FI.VAULT_PATH, FI.SERVER_ID, FI.ORIGINAL_F_NAME, FI.FILE_TYPE, FI.DOC_TYPE,
                 FI.COUT_BY, FI.COUT_PATH, FI.COUT_ON, FI.COUT_COMMENT, FI.CIN_COMMENT
                 FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = @p0", viDocID);
             return oDt.Rows.Count == 0 ? null : oDt.Rows[0];
         }
 
-        /// <summary>Runs a parameterised query (@p0, @p1, ...) and returns its rows, columns upper-cased.</summary>
-        public static DataTable Query(Tools oTools, string vsSql, params object[] voValues)
+        /// <summary>The full path of the vault file viFileID: its VAULT_PATH, under its server's SERVER_VAULT_PATH when not rooted.</summary>
+        public static string FilePath(Tools oTools, int viFileID)
         {
-            DataTable oDt = new DataTable();
-            using (NpgsqlConnection oCon = oTools.OpenConnection())
-            using (NpgsqlDataAdapter oDa = new NpgsqlDataAdapter(Command(oCon, null, vsSql, voValues)))
-                oDa.Fill(oDt);
-            foreach (DataColumn oCol in oDt.Columns) oCol.ColumnName = oCol.ColumnName.ToUpperInvariant();
-            return oDt;
+            DataTable oDt = ServerSql.Table(oTools, "SELECT FI.VAULT_PATH, SM.SERVER_VAULT_PATH FROM FILE_INDEX FI LEFT JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID WHERE FI.FILE_ID = @p0", viFileID);
+            if (oDt.Rows.Count == 0) throw new ApplicationException("The file " + viFileID + " is not in the vault.");
+            string sVault = oDt.Rows[0][0].ToString();
+            return Path.IsPathRooted(sVault) ? sVault : Path.Combine(oDt.Rows[0][1].ToString(), sVault);
         }
 
         /// <summary>The vault folder of the session's server.</summary>
         public static string Folder(Tools oTools)
         {
-            DataTable oDt = Query(oTools, "SELECT SERVER_VAULT_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", oTools.ServerID);
+            DataTable oDt = ServerSql.Table(oTools, "SELECT SERVER_VAULT_PATH FROM SERVER_MST WHERE SERVER_ID = @p0", oTools.ServerID);
             if (oDt.Rows.Count == 0 || oDt.Rows[0][0] == DBNull.Value) throw new ApplicationException("The vault path of server " + oTools.ServerID + " is not set.");
             return oDt.Rows[0][0].ToString();
         }
@@ -66,16 +64,16 @@ namespace Shared
         public static void AddDocument(Tools oTools, string vsFilePath, string vsDocNo, string vsDescription, int viGenoKey, object voOrderID, ref int riDocID)
         {
             if (!File.Exists(vsFilePath)) throw new ApplicationException("The file " + vsFilePath + " does not exist.");
-            if (Query(oTools, "SELECT 1 FROM DOC_INFO WHERE DOC_NO = @p0", vsDocNo).Rows.Count > 0)
+            if (ServerSql.Table(oTools, "SELECT 1 FROM DOC_INFO WHERE DOC_NO = @p0", vsDocNo).Rows.Count > 0)
                 throw new ApplicationException("The document number " + vsDocNo + " already exists.");
-            DataTable oRev = Query(oTools, @"SELECT RD.EXTERNAL_REV_NO, DL.REV_SERIES_ID FROM DP_LEVEL_DOC DL
+            DataTable oRev = ServerSql.Table(oTools, @"SELECT RD.EXTERNAL_REV_NO, DL.REV_SERIES_ID FROM DP_LEVEL_DOC DL
                 LEFT JOIN REV_SERIES_DTL_MSTR RD ON RD.REV_SERIES_ID = DL.REV_SERIES_ID AND RD.INTERNAL_REV_NO = 0 WHERE DL.GENO_KEY = @p0", viGenoKey);
             using (NpgsqlConnection oCon = oTools.OpenConnection())
             using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
             {
                 int iFileID = AddFile(oTools, oCon, oTrn, vsFilePath, Path.GetFileName(vsFilePath), 1);
                 riDocID = NextID(oCon, oTrn, "NEXT_DOC_ID");
-                Command(oCon, oTrn, @"INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, DOC_DESCRIPTION, INT_REV_NO, REV_NO_VALUE, REV_SERIES_ID, VERSION_NO,
+                ServerSql.Command(oCon, oTrn, @"INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, DOC_DESCRIPTION, INT_REV_NO, REV_NO_VALUE, REV_SERIES_ID, VERSION_NO,
                     FILE_ID, FILE_COMPOSITION, GENO_KEY, ORDER_ID, SRV_ID, DOC_STATUS, CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON)
                     VALUES (@p0, @p1, @p2, 0, @p3, @p4, 0, @p5, 0, @p6, @p7, @p8, 0, @p9, LOCALTIMESTAMP, @p9, LOCALTIMESTAMP)",
                     riDocID, vsDocNo, vsDescription, oRev.Rows.Count > 0 ? oRev.Rows[0][0] : "0", oRev.Rows.Count > 0 ? oRev.Rows[0][1] : DBNull.Value,
@@ -109,7 +107,7 @@ namespace Shared
                     File.Copy(sVault, vsTargetPath, true);
                 }
             }
-            Execute(oTools, @"UPDATE FILE_INDEX SET COUT_BY = @p1, COUT_PATH = @p2, COUT_ON = LOCALTIMESTAMP, COUT_MCID = @p3, COUT_COMMENT = @p4
+            ServerSql.Execute(oTools, @"UPDATE FILE_INDEX SET COUT_BY = @p1, COUT_PATH = @p2, COUT_ON = LOCALTIMESTAMP, COUT_MCID = @p3, COUT_COMMENT = @p4
                 WHERE FILE_ID = @p0 AND COUT_BY IS NULL", oDoc["FILE_ID"], oTools.LoginName, vsTargetPath, oTools.GetMAC_ID(), vsComment);
         }
 
@@ -130,7 +128,7 @@ namespace Shared
             if (oDoc["COUT_BY"] == DBNull.Value) throw new ApplicationException(string.Format("The document {0} is not checked out.", oDoc["DOC_NO"]));
             if (!string.Equals(oDoc["COUT_BY"].ToString(), oTools.LoginName, StringComparison.OrdinalIgnoreCase))
                 throw new ApplicationException(string.Format("'{0}' has checked out this file. Cannot proceed", oDoc["COUT_BY"]));
-            Execute(oTools, "UPDATE FILE_INDEX SET COUT_BY = NULL, COUT_PATH = NULL, COUT_ON = NULL, COUT_MCID = NULL, COUT_COMMENT = NULL WHERE FILE_ID = @p0", oDoc["FILE_ID"]);
+            ServerSql.Execute(oTools, "UPDATE FILE_INDEX SET COUT_BY = NULL, COUT_PATH = NULL, COUT_ON = NULL, COUT_MCID = NULL, COUT_COMMENT = NULL WHERE FILE_ID = @p0", oDoc["FILE_ID"]);
         }
 
         /// <summary>Replaces the document's file with vsFilePath as its next version (refused while another user has it checked out).</summary>
@@ -153,11 +151,11 @@ namespace Shared
             using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
             {
                 int iFileID = AddFile(oTools, oCon, oTrn, vsFilePath, Path.GetFileName(vsFilePath), 1);
-                Command(oCon, oTrn, @"INSERT INTO DOC_ASSOCIATED_FILES (IDOC_ID, INT_REV_NO, ASSO_TYPE, FILE_ID, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, CREATED_BY, CREATED_ON)
+                ServerSql.Command(oCon, oTrn, @"INSERT INTO DOC_ASSOCIATED_FILES (IDOC_ID, INT_REV_NO, ASSO_TYPE, FILE_ID, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, CREATED_BY, CREATED_ON)
                     VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, LOCALTIMESTAMP)", viDocID, oDoc["INT_REV_NO"], viAssoType, iFileID,
                     oRoute == null ? DBNull.Value : oRoute["RUN_ID"], oRoute == null ? DBNull.Value : oRoute["ROUTING_ID"],
                     oRoute == null ? DBNull.Value : oRoute["ROUTING_SUB_ID"], oTools.LoginName).ExecuteNonQuery();
-                Command(oCon, oTrn, "UPDATE DOC_INFO SET ASSOCIATION_STATUS = ASSOCIATION_STATUS + 1 WHERE IDOC_ID = @p0", viDocID).ExecuteNonQuery();
+                ServerSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET ASSOCIATION_STATUS = ASSOCIATION_STATUS + 1 WHERE IDOC_ID = @p0", viDocID).ExecuteNonQuery();
                 oTrn.Commit();
             }
         }
@@ -185,15 +183,15 @@ namespace Shared
             using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
             {
                 int iVerFileID = AddFile(oTools, oCon, oTrn, sKept, oDoc["ORIGINAL_F_NAME"].ToString(), 0);
-                Command(oCon, oTrn, @"INSERT INTO DOC_INFO_VER (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_STATUS, CREATED_BY, CREATED_ON, FILE_ID, SERVER_ID)
+                ServerSql.Command(oCon, oTrn, @"INSERT INTO DOC_INFO_VER (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO, DOC_STATUS, CREATED_BY, CREATED_ON, FILE_ID, SERVER_ID)
                     VALUES (@p0, @p1, @p2, @p3, @p4, @p5, LOCALTIMESTAMP, @p6, @p7)", oDoc["IDOC_ID"], oDoc["INT_REV_NO"], oDoc["VERSION_NO"],
                     oDoc["DOC_NO"], oDoc["DOC_STATUS"], oTools.LoginName, iVerFileID, oTools.ServerID).ExecuteNonQuery();
-                Command(oCon, oTrn, @"UPDATE FILE_INDEX SET CIN_COMMENT = @p1, LOGIN_NAME = @p2, FILE_LAST_MODIFIED_ON = LOCALTIMESTAMP WHERE FILE_ID = @p0",
+                ServerSql.Command(oCon, oTrn, @"UPDATE FILE_INDEX SET CIN_COMMENT = @p1, LOGIN_NAME = @p2, FILE_LAST_MODIFIED_ON = LOCALTIMESTAMP WHERE FILE_ID = @p0",
                     oDoc["FILE_ID"], vsComment, oTools.LoginName).ExecuteNonQuery();
                 if (vbCheckIn)
-                    Command(oCon, oTrn, "UPDATE FILE_INDEX SET COUT_BY = NULL, COUT_PATH = NULL, COUT_ON = NULL, COUT_MCID = NULL, COUT_COMMENT = NULL WHERE FILE_ID = @p0",
+                    ServerSql.Command(oCon, oTrn, "UPDATE FILE_INDEX SET COUT_BY = NULL, COUT_PATH = NULL, COUT_ON = NULL, COUT_MCID = NULL, COUT_COMMENT = NULL WHERE FILE_ID = @p0",
                         oDoc["FILE_ID"]).ExecuteNonQuery();
-                Command(oCon, oTrn, "UPDATE DOC_INFO SET VERSION_NO = VERSION_NO + 1, LAST_EDITED_BY = @p1, LAST_EDITED_ON = LOCALTIMESTAMP WHERE IDOC_ID = @p0",
+                ServerSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET VERSION_NO = VERSION_NO + 1, LAST_EDITED_BY = @p1, LAST_EDITED_ON = LOCALTIMESTAMP WHERE IDOC_ID = @p0",
                     oDoc["IDOC_ID"], oTools.LoginName).ExecuteNonQuery();
                 if (!Same(sVault, vsSourcePath))
                 {
@@ -212,7 +210,7 @@ namespace Shared
             string sTarget = PathIn(Folder(oTools), iFileID + "_" + vsName.ToUpperInvariant());
             Directory.CreateDirectory(Path.GetDirectoryName(sTarget));
             File.Copy(vsSourcePath, sTarget, true);
-            Command(oCon, oTrn, @"INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, VAULT_TYPE, LOGIN_NAME, FILE_LAST_MODIFIED_ON)
+            ServerSql.Command(oCon, oTrn, @"INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, VAULT_TYPE, LOGIN_NAME, FILE_LAST_MODIFIED_ON)
                 VALUES (@p0, @p1, @p2, @p3, @p4, 1, @p5, @p6, LOCALTIMESTAMP)", iFileID, sTarget, oTools.ServerID, vsName,
                 Path.GetExtension(vsName).ToUpperInvariant(), viVaultType, oTools.LoginName).ExecuteNonQuery();
             return iFileID;
@@ -220,20 +218,7 @@ namespace Shared
 
         private static int NextID(NpgsqlConnection oCon, NpgsqlTransaction oTrn, string vsField)
         {
-            return Convert.ToInt32(Command(oCon, oTrn, string.Format("UPDATE CONFIG_DOC SET {0} = {0} + 1 RETURNING {0} - 1", vsField)).ExecuteScalar());
-        }
-
-        private static void Execute(Tools oTools, string vsSql, params object[] voValues)
-        {
-            using (NpgsqlConnection oCon = oTools.OpenConnection())
-                Command(oCon, null, vsSql, voValues).ExecuteNonQuery();
-        }
-
-        private static NpgsqlCommand Command(NpgsqlConnection oCon, NpgsqlTransaction oTrn, string vsSql, params object[] voValues)
-        {
-            NpgsqlCommand oCmd = new NpgsqlCommand(vsSql, oCon, oTrn);
-            for (int i = 0; i < voValues.Length; i++) oCmd.Parameters.AddWithValue("p" + i, voValues[i] ?? DBNull.Value);
-            return oCmd;
+            return Convert.ToInt32(ServerSql.Command(oCon, oTrn, string.Format("UPDATE CONFIG_DOC SET {0} = {0} + 1 RETURNING {0} - 1", vsField)).ExecuteScalar());
         }
 
         private static bool Same(string vsPath1, string vsPath2)
