@@ -876,6 +876,7 @@ namespace GarraVo
                     {
                         if (AddAssociatedDoc(isFileSavedToSharedDrive, iDocID, sFilePath, iAssoType, ref rlError, CEnumerator.Application_Name.MSWord) == ReturnCode.Success)
                         {
+                            ReturnValue = CEnumerator.ReturnCode.Success;
                             if (eArgument == CEnumerator.Argument.AddAsAttachment)
                                 MessageBox.Show("Document successfully added as related file.", "GarraVo", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             else
@@ -889,6 +890,7 @@ namespace GarraVo
                 {
                     if (AddAssociatedDoc(iDocID, sFilePath, iAssoType, ref rlError, CEnumerator.Application_Name.MSWord) == CEnumerator.ReturnCode.Success)
                     {
+                        ReturnValue = CEnumerator.ReturnCode.Success;
                         if (eArgument == CEnumerator.Argument.AddAsAttachment)
                             MessageBox.Show("Document successfully added as related file.", "GarraVo", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         else
