@@ -19,19 +19,6 @@ namespace GarraVo.Tests
             return oXl;
         }
 
-        // The user picks document viDoc in the open screen.
-        private static Dialogs Pick(int viDoc)
-        {
-            return new Dialogs().Answer("frmOpen", f =>
-            {
-                DataSet oDs = new DataSet();
-                oDs.Tables.Add().Columns.Add("IDOC_ID");
-                oDs.Tables[0].Rows.Add(viDoc.ToString());
-                ((frmOpen)f).oDsDocuDetails = oDs;
-                f.Close();
-            });
-        }
-
         [Fact]
         public void AddDocRegistersTheWorkbook()
         {
@@ -79,6 +66,16 @@ namespace GarraVo.Tests
                 Assert.Equal(CEnumerator.ReturnCode.Success, oXl.Replace(0, sNew, CEnumerator.Application_Name.MSWord, ref lErr));
             Assert.Equal("replaced", File.ReadAllText(oTwin.Item3));
             Assert.Equal("v0", File.ReadAllText(oDoc.Item3));
+        }
+
+        [Fact]
+        public void AddAssociatedDocAddsACommentToThePickedDocument()
+        {
+            cMsExcelWord oXl = Excel();
+            var oDoc = NewDocument(".docx");
+            List<string> lErr = new List<string>();
+            using (Pick(oDoc.Item1)) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.AddAssociatedDoc(0, Local("Remark.docx", "remark"), 1, ref lErr));
+            Assert.Equal("remark", File.ReadAllText(Associated(oDoc.Item1, 1)));
         }
     }
 }

@@ -41,6 +41,25 @@ namespace GarraVo.Tests
             return Server.Sql("SELECT " + vsColumn + " FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + viDoc);
         }
 
+        /// <summary>The vault file added to the document as an attachment (6) or comment (1).</summary>
+        internal static string Associated(int viDoc, int viAssoType)
+        {
+            return Server.Sql("SELECT FI.VAULT_PATH FROM DOC_ASSOCIATED_FILES A INNER JOIN FILE_INDEX FI ON FI.FILE_ID = A.FILE_ID WHERE A.IDOC_ID = " + viDoc + " AND A.ASSO_TYPE = " + viAssoType).ToString();
+        }
+
+        /// <summary>The user picks document viDoc in the open screen.</summary>
+        internal static Dialogs Pick(int viDoc)
+        {
+            return new Dialogs().Answer("frmOpen", f =>
+            {
+                DataSet oDs = new DataSet();
+                oDs.Tables.Add().Columns.Add("IDOC_ID");
+                oDs.Tables[0].Rows.Add(viDoc.ToString());
+                ((frmOpen)f).oDsDocuDetails = oDs;
+                f.Close();
+            });
+        }
+
         private static cAutoCAD Cad()
         {
             cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath };
@@ -177,6 +196,42 @@ namespace GarraVo.Tests
             Assert.Equal(1, oCad.GetXrefDetails(oMain.Item3, ref oDs, ref sErr));
             Assert.Equal(@"W:\" + Path.GetFileName(oRef.Item3), oDs.Tables[0].Rows[0]["VAULT_PATH"]);
             Assert.Equal(oRef.Item1.ToString(), oCad.GetXrefDetailsInternal(oMain.Item1, ref sErr));
+        }
+
+        [Fact]
+        public void AddAssociatedDocAttachesTheFileToThePickedDocument()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = NewDocument(".dwg");
+            List<string> lErr = new List<string>();
+            using (Pick(oDoc.Item1)) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.AddAssociatedDoc(0, Local("Note.pdf", "note"), 6, ref lErr));
+            Assert.Equal("note", File.ReadAllText(Associated(oDoc.Item1, 6)));
+        }
+
+        [Fact]
+        public void AddAssociatedDocFromAutocadAddsADrawingOfTheSharedDriveToItsDocument()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = NewDocument(".dwg", "drawing");
+            List<string> lErr = new List<string>();
+            using (Dialogs oDlg = new Dialogs())
+            {
+                Assert.Equal(CEnumerator.ReturnCode.Success, oCad.AddAssociatedDocFromAutocad(@"W:\" + Path.GetFileName(oDoc.Item3), CEnumerator.Argument.AddAsComment, ref lErr));
+                Assert.Equal("Document successfully added as comment.", Assert.Single(oDlg.Texts));
+            }
+            Assert.Equal("drawing", File.ReadAllText(Associated(oDoc.Item1, 1)));
+        }
+
+        [Fact]
+        public void IsEligibleForInplaceEditOnlyWhileNobodyHasTheDocumentCheckedOut()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = NewDocument(".dwg");
+            string sDrive = @"W:\" + Path.GetFileName(oDoc.Item3), sErr = "";
+            Assert.Equal(1, oCad.IsEligibleForInplaceEdit(sDrive, ref sErr));
+            Server.Sql("UPDATE FILE_INDEX SET COUT_BY = 'someone' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + oDoc.Item1 + ")");
+            Assert.Equal(-1, oCad.IsEligibleForInplaceEdit(sDrive, ref sErr));
+            Assert.Equal("someone has checked out this file.Cannot proceed", sErr);
         }
     }
 }
