@@ -41,13 +41,12 @@ namespace FileManager
         /// <summary>The reverse of replaceDriveLetterWithSharedPath.</summary>
         public int replaceSharedPathWithDriveLetter(ref string rsPath, ref string rsErr)
         {
-            // A path under SHARED_PATH becomes "W:\..."; other paths are kept.
+            // A path under SHARED_PATH becomes "W:" + the rest ("W:\..."); other paths are kept.
             try
             {
                 DataRow oSrv = Server();
-                string sShared = oSrv["SHARED_PATH"].ToString().TrimEnd('\\', '/');
-                if (sShared != "" && rsPath.StartsWith(sShared, StringComparison.OrdinalIgnoreCase))
-                    rsPath = oSrv["DRIVE_LETTER"].ToString().Trim() + ":" + rsPath.Substring(sShared.Length);
+                string sRest = Tools.SharedRest(rsPath, oSrv["SHARED_PATH"].ToString());
+                if (sRest != null) rsPath = oSrv["DRIVE_LETTER"].ToString().Trim() + ":" + sRest;
                 return 1;
             }
             catch (Exception eX) { rsErr = eX.Message; return -1; }
@@ -81,7 +80,7 @@ namespace FileManager
         }
         private DataRow Server()
         {
-            DataTable oDt = Vault.Query(oTools, "SELECT SHARED_PATH, DRIVE_LETTER FROM SERVER_MST WHERE SERVER_ID = @p0", oTools.ServerID);
+            DataTable oDt = ServerSql.Table(oTools, "SELECT SHARED_PATH, DRIVE_LETTER FROM SERVER_MST WHERE SERVER_ID = @p0", oTools.ServerID);
             if (oDt.Rows.Count == 0) throw new ApplicationException("Server " + oTools.ServerID + " is not in SERVER_MST.");
             return oDt.Rows[0];
         }
@@ -99,26 +98,9 @@ namespace FileManager
         /// <summary>Copies the vault file viFileId to vsDestination. 1 = ok, below 1 = failure.</summary>
         public int Copy(int viFileId, string vsDestination, ref string rsErr, int viMode)
         {
-            // Done so far for frmOpen's Open: VAULT_PATH names the vault file, in full or under SERVER_VAULT_PATH.
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
-                {
-                    Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT FI.VAULT_PATH, SM.SERVER_VAULT_PATH FROM FILE_INDEX FI " +
-                        "LEFT JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID WHERE FI.FILE_ID = @id", oCon);
-                    oCmd.Parameters.AddWithValue("id", viFileId);
-                    using (Npgsql.NpgsqlDataReader oRdr = oCmd.ExecuteReader())
-                    {
-                        if (!oRdr.Read())
-                        {
-                            rsErr = "The file " + viFileId + " is not in the vault.";
-                            return -1;
-                        }
-                        string sVault = oRdr[0].ToString();
-                        if (!System.IO.Path.IsPathRooted(sVault)) sVault = System.IO.Path.Combine(oRdr[1].ToString(), sVault);
-                        System.IO.File.Copy(sVault, vsDestination, true);
-                    }
-                }
+                File.Copy(Vault.FilePath(oTools, viFileId), vsDestination, true);
                 return 1;
             }
             catch (Exception eX)
@@ -137,7 +119,7 @@ namespace FileManager
                 if (oDt.Rows.Count == 0) throw new ApplicationException("The file " + viFileId + " is not in the vault.");
                 int iNewId = 0;
                 if (oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iNewId, ref rsErr) != 1) return -1;
-                string sCopy = Path.Combine(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), iNewId + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
+                string sCopy = Vault.PathIn(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), iNewId + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
                 File.Copy(oDt.Rows[0]["VAULT_PATH"].ToString(), sCopy);
                 // The copy keeps the file's data but is no central model (IS_REVIT_CENTRALFILE 0): a model is found
                 // by name among the central ones (cRevit.CheckIsWorkSpace).
