@@ -21,7 +21,7 @@ namespace GarraVo.Tests
 
         private static void Drop(int viKey)
         {
-            Server.Sql($"DELETE FROM DOC_INFO WHERE IDOC_ID = {viKey}; DELETE FROM FILE_INDEX WHERE FILE_ID = {viKey}; " +
+            Server.Sql($"DELETE FROM DOC_INFO_LINKS WHERE IDOC_ID = {viKey}; DELETE FROM DOC_INFO WHERE IDOC_ID = {viKey}; DELETE FROM FILE_INDEX WHERE FILE_ID = {viKey}; " +
                 $"DELETE FROM DP_LEVEL_DOC WHERE GENO_KEY = {viKey}; DELETE FROM SEC_GENEALOGY_USER WHERE GENO_KEY = {viKey}; DELETE FROM GENEALOGY WHERE GENO_KEY = {viKey};");
         }
 
@@ -102,6 +102,27 @@ namespace GarraVo.Tests
             Assert.Equal(9701, iDoc);
             Assert.Equal(Path.Combine(Path.GetTempPath(), "WRENCHTEMP", "T-9701.dwg"), sFile.Replace('\\', '/'));
             Assert.Equal("file 9701", File.ReadAllText(sFile));
+        }
+
+        [Fact]
+        public void OpenCopiesTheLinkedFilesBesideTheDocumentAndNamesTheObsoleteOnes()
+        {
+            Level(9710, "T9710", 3, "T-9710.dwg");
+            Level(9711, "T9711", 3, "X-9711.dwg");
+            Level(9712, "T9712", 3, "X-9712.dwg");
+            Server.Sql("UPDATE DOC_INFO SET DOC_STATUS = 4 WHERE IDOC_ID = 9712; INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID) VALUES (9710, 0, 9711), (9710, 0, 9712);");
+            cAutoCAD oCad = SignedIn();
+            string sFile = "";
+            int iDoc = 0;
+            DataSet oDs = null;
+            using (Dialogs oDlg = Once(new Dialogs(), "frmOpen", f => { ClickLevel(f, 9710); ((Button)f.Controls["btnOpen"]).PerformClick(); }))
+            {
+                oCad.OpenFile(ref sFile, ref iDoc, CEnumerator.Application_Name.Autocad, CEnumerator.OperationMode.View, CEnumerator.ButtonOption.Open, ref oDs);
+                // AutoCAD, which clears the xref paths in the copy, is reached through COM: Mono has none.
+                Assert.Equal(new[] { "The following linked documents are obsolete:" + Environment.NewLine + "D-9712", "Failed to reset the path" }, oDlg.Texts);
+            }
+            string sFolder = Path.Combine(Path.GetTempPath(), "WRENCHTEMP");
+            Assert.Equal(new[] { "file 9710", "file 9711", "file 9712" }, new[] { "T-9710.dwg", "X-9711.dwg", "X-9712.dwg" }.Select(s => File.ReadAllText(Path.Combine(sFolder, s))));
         }
 
         [Fact]

@@ -1,10 +1,13 @@
 // Replacement of the framework's Utilities.DocumentTools (file add, copies of associated/referenced
 // documents, external links, viewer): the members GarraVo calls, with the call forms it uses. The external
-// links and the shared drive's check-out list (TEMP/Checkout.xml in the product drive) work on the database
-// and the drive; the other bodies come with the issues that give their behaviour.
+// links (list, obsolete check, copy beside the main file) and the shared drive's check-out list (TEMP/Checkout.xml
+// in the product drive) work on the database, the vault and the drive; ClearXrefPath drives AutoCAD through COM
+// (Windows only: under Mono it fails); the other bodies come with the issues that give their behaviour.
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Reflection;
 using Shared;
 
 namespace Utilities
@@ -81,29 +84,85 @@ namespace Utilities
             }
         }
 
+        /// <summary>1; rsMsg names the linked documents (IDOC_ID of the table) that are obsolete (DOC_STATUS 4), "" when none. -1 on failure.</summary>
         public int CheckObsoleteDocuments(DataSet voDsXrefFiles, ref string rsMsg)
         {
-            throw new NotImplementedException();
+            try
+            {
+                List<int> lIDs = new List<int>();
+                foreach (DataRow oRow in voDsXrefFiles.Tables[0].Rows) lIDs.Add(Convert.ToInt32(oRow["IDOC_ID"]));
+                DataTable oDt = ServerSql.Table(oTools, "SELECT DOC_NO FROM DOC_INFO WHERE DOC_STATUS = 4 AND IDOC_ID = ANY(@p0) ORDER BY DOC_NO", lIDs.ToArray());
+                rsMsg = "";
+                foreach (DataRow oRow in oDt.Rows) rsMsg += Environment.NewLine + oRow["DOC_NO"];
+                if (rsMsg != "") rsMsg = "The following linked documents are obsolete:" + rsMsg;
+                return 1;
+            }
+            catch (Exception eX) { rsMsg = eX.Message; return -1; }
         }
 
+        /// <summary>Gives every linked file (row) its TARGET_PATH: vsTargetFolder followed by its ORIGINAL_F_NAME. 1 or -1.</summary>
         public int SetTargetPathTocopy(ref DataTable roDtFiles, string vsTargetFolder, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                if (!roDtFiles.Columns.Contains("TARGET_PATH")) roDtFiles.Columns.Add("TARGET_PATH", typeof(string));
+                foreach (DataRow oRow in roDtFiles.Rows) oRow["TARGET_PATH"] = vsTargetFolder + oRow["ORIGINAL_F_NAME"];
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
+        /// <summary>Copies the vault file (FILE_ID) of every row to its TARGET_PATH. 1, or -1 with the reason.</summary>
         public int DownloadFile(DataTable voDtFiles, ref string rsErr)
         {
-            throw new NotImplementedException();
+            FileManager.FileManager oFileManager = new FileManager.FileManager(ref oTools);
+            foreach (DataRow oRow in voDtFiles.Rows)
+                if (oFileManager.Copy(Convert.ToInt32(oRow["FILE_ID"]), oRow["TARGET_PATH"].ToString(), ref rsErr, 0) < 1) return -1;
+            return 1;
         }
 
+        /// <summary>1 when every linked file whose path the main file is to lose is at its TARGET_PATH; -1 names one that is not.</summary>
         public int GetListofXrefsToClearPath(DataTable voDtFiles, ref string rsErr)
         {
-            throw new NotImplementedException();
+            foreach (DataRow oRow in voDtFiles.Rows)
+                if (!File.Exists(oRow["TARGET_PATH"].ToString())) { rsErr = "The linked file " + oRow["TARGET_PATH"] + " is not there."; return -1; }
+            return 1;
         }
 
+        /// <summary>
+        /// Makes the drawing vsLocalFile find its external references beside it: AutoCAD (reached through COM) opens
+        /// it, every xref block keeps only its file name as its path, and the drawing is saved. 1, or -1 (Mono has no COM).
+        /// Other files keep no xref paths: 1.
+        /// </summary>
         public int ClearXrefPath(string vsLocalFile, int viDocID)
         {
-            throw new NotImplementedException();
+            object oApp = null;
+            if (!string.Equals(Path.GetExtension(vsLocalFile), ".DWG", StringComparison.OrdinalIgnoreCase)) return 1;
+            try
+            {
+                oApp = Activator.CreateInstance(Type.GetTypeFromProgID("AutoCAD.Application"));
+                object oDocs = Get(oApp, "Documents");
+                object oDoc = oDocs.GetType().InvokeMember("Open", BindingFlags.InvokeMethod, null, oDocs, new object[] { vsLocalFile });
+                foreach (object oBlock in (System.Collections.IEnumerable)Get(oDoc, "Blocks"))
+                    if ((bool)Get(oBlock, "IsXRef"))
+                        oBlock.GetType().InvokeMember("Path", BindingFlags.SetProperty, null, oBlock, new object[] { Path.GetFileName(Get(oBlock, "Path").ToString()) });
+                oDoc.GetType().InvokeMember("Close", BindingFlags.InvokeMethod, null, oDoc, new object[] { true });
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                oTools.ErrorLog(eX.ToString(), eX.Message, "ClearXrefPath", "DocumentTools", "Utilities");
+                return -1;
+            }
+            finally
+            {
+                try { if (oApp != null) oApp.GetType().InvokeMember("Quit", BindingFlags.InvokeMethod, null, oApp, null); } catch { }
+            }
+        }
+
+        private static object Get(object voCom, string vsProperty)
+        {
+            return voCom.GetType().InvokeMember(vsProperty, BindingFlags.GetProperty, null, voCom, null);
         }
 
         #endregion
