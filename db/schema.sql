@@ -416,6 +416,30 @@ CREATE TABLE MESSAGE_CONTENT_MASTER (
     MESSAGE_CONTENT     citext
 );
 
+-- The framework's message catalogue (WMsg.MsgManager): texts by id, those the code shows.
+CREATE TABLE MSG_CATALOGUE (
+    MSG_ID    citext PRIMARY KEY,
+    MSG_TEXT  citext
+);
+
+INSERT INTO MSG_CATALOGUE (MSG_ID, MSG_TEXT) VALUES
+    ('M_825',  'The workflow has been assigned to the document.'),
+    ('M_1523', 'No workflow details were found for the selected documents.'),
+    ('M_1653', 'The document has been deleted.'),
+    ('M_4048', 'The document has no workflow.'),
+    ('M_4398', 'The document is not waiting for you in any workflow.'),
+    ('M_4811', 'You do not have the rights to view this BOM.'),
+    ('M_4813', 'You do not have the rights to view the details of this BOM.'),
+    ('M_4816', 'You do not have the rights to view the part of this BOM ('),
+    ('M_6064', 'The part of this BOM could not be found.'),
+    ('M_6192', 'Failed to assign the workflow.'),
+    ('M_6607', 'No workflow was assigned.'),
+    ('M_6609', 'No workflow was assigned to the document.'),
+    ('M_7810', 'Some documents could not be routed. Do you want to see them?'),
+    ('M_8091', 'None of the selected documents has a workflow.'),
+    ('M_8092', 'Some documents are waiting for you in both a document and a task workflow; route them one at a time.'),
+    ('M_8094', 'None of the selected documents is waiting for you; the others have no workflow.');
+
 -- =====================================================================================================
 -- Documents and files
 -- =====================================================================================================

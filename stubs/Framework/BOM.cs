@@ -1,6 +1,6 @@
 // Stand-in for the framework's BOM module (host program's screens and helpers): the forms GarraVo
-// opens show the values they were handed; the helpers' framework work is not written
-// (NotImplementedException).
+// opens, the BOM explorer among them, show the values they were handed; the release helpers' framework
+// work is not written (NotImplementedException).
 using System;
 using System.Data;
 using Shared;
@@ -13,9 +13,16 @@ namespace BOM
 
     public class BOMUtilities
     {
-        public BOMUtilities(ref Tools roTools) { }
+        private Tools oTools;
 
-        public void ShowBOMExplorer(int viBOMId, CEnum.BOMCategory veBOMCategory, int viBOMRevNo, ref string rsMsg) { throw new NotImplementedException(); }
+        public BOMUtilities(ref Tools roTools) { oTools = roTools; }
+
+        /// <summary>Opens the BOM explorer on the BOM; viGenoKey is its genealogy level (the key
+        /// CBom.GetBOMCategoryGenoKey gives).</summary>
+        public void ShowBOMExplorer(int viBOMId, CEnum.BOMCategory veBOMCategory, int viGenoKey, ref string rsMsg)
+        {
+            using (frmBOMExplorer oExplorer = new frmBOMExplorer(ref oTools, viBOMId, veBOMCategory, viGenoKey)) oExplorer.ShowDialog();
+        }
 
         public int CompleteBOMOnTaskRelease(int viBOMId, bool vbCompleteSingle, ref string rsBOMStatus, ref string rsErr) { throw new NotImplementedException(); }
 
@@ -35,6 +42,11 @@ namespace BOM
         public int GenoKey { get; set; }
         public int BOM_ID { get; set; }
         public int WS_CalledFromWorkspace { get; set; }
+    }
+
+    public class frmBOMExplorer : StandInForm
+    {
+        public frmBOMExplorer(ref Tools roTools, int viBOMId, CEnum.BOMCategory veBOMCategory, int viGenoKey) : base(roTools, viBOMId, veBOMCategory, viGenoKey) { }
     }
 
     /// <summary>BOM search; coDs is the selection (BOM_ID, PART_NO), empty until a BOM is picked.</summary>

@@ -95,6 +95,47 @@ namespace GarraVo.Tests
         }
 
         [Fact]
+        public void CheckInCheckOutTogglesTheCheckOut()
+        {
+            Tuple<int, string, string> oDoc = VaultTests.NewDocument(".txt", "plan v0");
+            string sFolder = Path.Combine(VaultTests.Work, "w11co");
+            Server.Sql("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = '" + sFolder + "' WHERE LOGIN_NAME = 'admin'");
+            DataSet oDs = null;
+            string sErr = "";
+            try
+            {
+                Assert.Equal(1, Show().CheckIn_CheckOut(oDoc.Item1, ref oDs, ref sErr));
+                Assert.Equal("admin", Server.Sql("SELECT FI.COUT_BY FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + oDoc.Item1));
+                File.WriteAllText(Path.Combine(sFolder, oDoc.Item2), "plan v1");
+                Assert.Equal(1, Show().CheckIn_CheckOut(oDoc.Item1, ref oDs, ref sErr));
+                Assert.Equal(DBNull.Value, Server.Sql("SELECT FI.COUT_BY FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + oDoc.Item1));
+                Assert.Equal("plan v1", File.ReadAllText(Server.Sql("SELECT FI.VAULT_PATH FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + oDoc.Item1).ToString()));
+            }
+            finally { Server.Sql("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = NULL WHERE LOGIN_NAME = 'admin'"); }
+        }
+
+        [Fact]
+        public void BomDetailsShowCategoryAndGenealogyOrAreRefused()
+        {
+            Server.Sql(@"DELETE FROM BOM_HDR WHERE BOM_ID IN (1110, 1111); DELETE FROM PART_MASTER WHERE PART_ID IN (1110, 1111);
+                DELETE FROM GENEALOGY WHERE GENO_KEY IN (1110, 1111); DELETE FROM SEC_GENEALOGY_USER WHERE GENO_KEY IN (1110, 1111);
+                INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE) VALUES (1110, 1, 2, 0, 'PUMPS'), (1111, 1, 2, 0, 'VALVES');
+                INSERT INTO SEC_GENEALOGY_USER (LOGIN_NAME, GENO_KEY, OBJECT_TYPE, CAN_VIEW) VALUES ('admin', 1110, 2, 1);
+                INSERT INTO PART_MASTER (PART_ID, PART_NO, GENO_KEY) VALUES (1110, 'P-1110', 1110), (1111, 'P-1111', 1111);
+                INSERT INTO BOM_HDR (BOM_ID, PARENT_PART_ID, BOM_CATEGORY_ID) VALUES (1110, 1110, 1), (1111, 1111, 0)");
+            string sShown = Screen("frmBOMPropertyValues", () => Show().ShowBOMDetails(1110, "P-1110"));
+            Assert.StartsWith("BOM-P-1110", sShown);
+            Assert.Contains("BOMCategory = EXECUTION", sShown);
+            Assert.Contains("GenoKey = 1110", sShown);
+            using (Dialogs oDlg = new Dialogs())
+            {
+                Show().ShowBOMDetails(1111, "P-1111");
+                Assert.Contains(oDlg.Texts, t => t.Contains("rights to view the details of this BOM"));
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "BOM-P-1111");
+            }
+        }
+
+        [Fact]
         public void RemoveReferenceDeletesOnlyThatReference()
         {
             Server.Sql("DELETE FROM DOC_REF_DOC WHERE IDOC_ID = 1101; INSERT INTO DOC_REF_DOC VALUES (1101, 0, 1100, 0), (1101, 0, 1102, 0)");
