@@ -1,5 +1,5 @@
 // Replacement of the framework's Workflow namespace on the database's workflow tables (WF_TEAM_*, WF_RUN*):
-// workflow state (cWorkFlow), starting a run (frmAssignWF), and plain stand-ins for the host program's
+// workflow state (cWorkFlow), starting a run (frmAssignWF), routing a workspace on (CommonSearch.BulkRoute), and plain stand-ins for the host program's
 // workflow screens: the workflow window (CommonSearch.ShowWorkFlow shows the object's workflow rows), the
 // team search (Get_WFTeam) and the design picker (frmSelWorkFlow). Only the members GarraVo calls.
 using System;
@@ -419,10 +419,78 @@ namespace Workflow
                 return oFrm.ShowDialog() == DialogResult.OK;
         }
 
-        /// <summary>2 = sent; -3 = some objects failed (roDsErrors table 0, OBJECT_ID); -2/-1 = error.</summary>
+        /// <summary>
+        /// Sends on (accepts) each open routing of the workspace rows (table 0: RUN_ID, ROUTING_ID, ROUTING_SUB_ID)
+        /// that is the current user's: the routing closes; when its stage has no open routing left, the run goes
+        /// to the stage the team's stage names for ACCEPTED (its resources get a routing each), or completes when
+        /// there is none. 2 = all sent; -3 = some objects failed (roDsErrors table 0, OBJECT_ID, with the
+        /// reason in rsMsg); -1 = error or nothing to send.
+        /// </summary>
         public int BulkRoute(ref DataSet roDsWorkspace, string vsObjectType, ref DataSet roDsErrors, ref string rsMsg)
         {
-            throw new NotImplementedException();
+            try
+            {
+                if (roDsWorkspace == null || roDsWorkspace.Tables.Count == 0 || roDsWorkspace.Tables[0].Rows.Count == 0) throw new Exception("Nothing to send.");
+                DataTable oDtErrors = new DataTable();
+                oDtErrors.Columns.Add("OBJECT_ID", typeof(int));
+                foreach (DataRow oRow in roDsWorkspace.Tables[0].Rows)
+                {
+                    DataTable oDt = ServerSql.Table(oTools, @"SELECT WR.OBJECT_ID, WR.WF_TEAM_ID, RH.SENT_TO_STAGE_ID, RH.SENT_TO, RH.STATUS, RH.SEQUENCE FROM WF_RUN_ROUTING_HISTORY RH
+                        INNER JOIN WF_RUN WR ON WR.RUN_ID = RH.RUN_ID WHERE RH.RUN_ID = @p0 AND RH.ROUTING_ID = @p1 AND RH.ROUTING_SUB_ID = @p2",
+                        Convert.ToInt32(oRow["RUN_ID"]), Convert.ToInt32(oRow["ROUTING_ID"]), Convert.ToInt32(oRow["ROUTING_SUB_ID"]));
+                    if (oDt.Rows.Count == 0) continue;
+                    DataRow oRh = oDt.Rows[0];
+                    if (WfSql.Int(oRh, "STATUS") != 0 || !string.Equals(oRh["SENT_TO"].ToString(), oTools.LoginName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        oDtErrors.Rows.Add(WfSql.Int(oRh, "OBJECT_ID"));
+                        rsMsg = "The routing is not open for you.";
+                        continue;
+                    }
+                    Route(Convert.ToInt32(oRow["RUN_ID"]), Convert.ToInt32(oRow["ROUTING_ID"]), Convert.ToInt32(oRow["ROUTING_SUB_ID"]), oRh);
+                }
+                if (oDtErrors.Rows.Count == 0) return 2;
+                roDsErrors = new DataSet();
+                roDsErrors.Tables.Add(oDtErrors);
+                return -3;
+            }
+            catch (Exception eX)
+            {
+                rsMsg = eX.Message;
+                return -1;
+            }
+        }
+
+        /// <summary>Closes one routing and, when it was the last open one of its stage, moves the run on.</summary>
+        private void Route(int viRunId, int viRoutingId, int viRoutingSubId, DataRow voRh)
+        {
+            int iStageId = WfSql.Int(voRh, "SENT_TO_STAGE_ID"), iTeamId = WfSql.Int(voRh, "WF_TEAM_ID");
+            DataTable oDtNext = ServerSql.Table(oTools, "SELECT COALESCE(ACCEPTED, 0) AS ACCEPTED FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = @p0 AND STAGE_ID = @p1", iTeamId, iStageId);
+            int iNext = oDtNext.Rows.Count == 0 ? 0 : WfSql.Int(oDtNext.Rows[0], "ACCEPTED");
+            DataTable oDtRes = ServerSql.Table(oTools, "SELECT LOGIN_NAME FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = @p0 AND STAGE_ID = @p1 ORDER BY LOGIN_NAME", iTeamId, iNext);
+            using (NpgsqlConnection oCon = oTools.OpenConnection())
+            using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
+            {
+                ServerSql.Command(oCon, oTrn, "UPDATE WF_RUN_ROUTING_HISTORY SET STATUS = 1, ROUTE_STATUS = 1 WHERE RUN_ID = @p0 AND ROUTING_ID = @p1 AND ROUTING_SUB_ID = @p2", viRunId, viRoutingId, viRoutingSubId).ExecuteNonQuery();
+                if (Convert.ToInt32(ServerSql.Command(oCon, oTrn, "SELECT COUNT(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = @p0 AND SENT_TO_STAGE_ID = @p1 AND STATUS = 0", viRunId, iStageId).ExecuteScalar()) == 0)
+                {
+                    ServerSql.Command(oCon, oTrn, "UPDATE WF_RUN_STAGE_STATUS SET STATUS = 1 WHERE RUN_ID = @p0 AND STAGE_ID = @p1", viRunId, iStageId).ExecuteNonQuery();
+                    if (iNext < 1 || oDtRes.Rows.Count == 0)
+                        ServerSql.Command(oCon, oTrn, "UPDATE WF_RUN SET STATUS = 1 WHERE RUN_ID = @p0", viRunId).ExecuteNonQuery();
+                    else
+                    {
+                        int iRoutingId = Convert.ToInt32(ServerSql.Command(oCon, oTrn, "SELECT COALESCE(MAX(ROUTING_ID), 0) + 1 FROM WF_RUN_ROUTING_HISTORY").ExecuteScalar());
+                        ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, @p1, @p2, 0)", viRunId, iNext, iRoutingId).ExecuteNonQuery();
+                        for (int i = 0; i < oDtRes.Rows.Count; i++)
+                        {
+                            string sLogin = oDtRes.Rows[i]["LOGIN_NAME"].ToString();
+                            ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, @p1, @p2)", viRunId, iNext, sLogin).ExecuteNonQuery();
+                            ServerSql.Command(oCon, oTrn, @"INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, SEQUENCE, GUIDED_UNGUIDED, ROUTE_SUB_TYPE, FROM_STAGE_ID, SENT_TO_STAGE_ID, SENT_BY, SENT_TO, SENT_DATE, STATUS, ROUTE_STATUS)
+                                VALUES (@p0, @p1, @p2, @p3, 1, 2, @p4, @p5, @p6, @p7, LOCALTIMESTAMP, 0, 0)", iRoutingId, i, viRunId, Math.Max(WfSql.Int(voRh, "SEQUENCE"), 0) + 1, iStageId, iNext, oTools.LoginName ?? "", sLogin).ExecuteNonQuery();
+                        }
+                    }
+                }
+                oTrn.Commit();
+            }
         }
         #endregion
     }

@@ -136,6 +136,30 @@ namespace GarraVo.Tests
         }
 
         [Fact]
+        public void BulkRouteSendsTheDocumentToTheNextStage()
+        {
+            Server.Sql(@"DELETE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 1130; DELETE FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = 1130; DELETE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = 1130;
+                DELETE FROM WF_RUN WHERE RUN_ID = 1130; DELETE FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1130; DELETE FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = 1130;
+                DELETE FROM DOC_INFO WHERE IDOC_ID = 1130; DELETE FROM FILE_INDEX WHERE FILE_ID = 1130;
+                INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE) VALUES (1130, 'A-1130.txt', 1, 'A-1130.txt', '.TXT');
+                INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, SHEET_NO, FILE_ID, GENO_KEY) VALUES (1130, 'A-1130', 1, 1130, 3);
+                INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, ACCEPTED) VALUES (1130, 1, 'Check', 2), (1130, 2, 'Approve', NULL);
+                INSERT INTO WF_TEAM_STAGE_RES VALUES (1130, 1, 'admin'), (1130, 2, 'w11b');
+                INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, GUIDED_UNGUIDED) VALUES (1130, 1130, 'DOC', 1130, 1);
+                INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID) VALUES (1130, 1, 1130);
+                INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, RUN_ID, SEQUENCE, ROUTE_SUB_TYPE, SENT_TO_STAGE_ID, SENT_TO) VALUES (1130, 1130, 1, 2, 1, 'admin')");
+            DataSet oDsSel = new DataSet(), oDsErrors = null;
+            oDsSel.Tables.Add().Columns.Add("IDOC_ID", typeof(int));
+            oDsSel.Tables[0].Rows.Add(1130);
+            bool bSent = false;
+            string sErr = "";
+            Assert.Equal(2, Show().BulkRoute(Shared.Enumerators.Objects.Document, oDsSel, "IDOC_ID", false, false, false, ref bSent, ref sErr, ref oDsErrors));
+            Assert.True(bSent, sErr);
+            Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 1130 AND STATUS = 0 AND SENT_TO = 'w11b' AND SENT_TO_STAGE_ID = 2"));
+            Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 1130 AND STATUS = 0 AND SENT_TO = 'admin'"));
+        }
+
+        [Fact]
         public void RemoveReferenceDeletesOnlyThatReference()
         {
             Server.Sql("DELETE FROM DOC_REF_DOC WHERE IDOC_ID = 1101; INSERT INTO DOC_REF_DOC VALUES (1101, 0, 1100, 0), (1101, 0, 1102, 0)");

@@ -269,10 +269,19 @@ namespace Document
             throw new NotImplementedException();
         }
 
+        /// <summary>The current user's workspace rows of documents: each open routing of a document's run sent to
+        /// the user (OBJECT_ID, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID, DOC_NO), narrowed by the
+        /// caller's condition on those columns (rsCondition, e.g. " AND OBJECT_ID IN(1,2)"). 1, or -1 with the reason.</summary>
         public int GetDocumentWorkspaceData(ref DataSet roDsWorkspace, ref string rsErr, ref string rsFieldList, ref string rsJoin, int viFlag
             , bool vbFlag, ref string rsCondition, ref string[] rsSQL, string vsExtra)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"SELECT * FROM (SELECT WAR.OBJECT_ID, WAR.OBJECT_TYPE, WAR.RUN_ID, WAR.ROUTING_ID, WAR.ROUTING_SUB_ID, WAR.SENT_TO_STAGE_ID, DI.DOC_NO
+                FROM WF_ACTIVE_ROUTING_HISTORY WAR INNER JOIN DOC_INFO DI ON DI.IDOC_ID = WAR.OBJECT_ID
+                WHERE WAR.OBJECT_TYPE = 'DOC' AND WAR.SENT_TO = @p0) WS WHERE 1 = 1 " + rsCondition + " ORDER BY OBJECT_ID, ROUTING_ID, ROUTING_SUB_ID", ref rsErr, oTools.LoginName ?? "");
+            if (oDt == null) return -1;
+            roDsWorkspace = new DataSet();
+            roDsWorkspace.Tables.Add(oDt);
+            return 1;
         }
 
         public int HandlePrevFileTransportStatus(int viDocID, DataSet voDsDocDetails, Enumerators.FileOperationType eFileOperationType, ref string rsErr)

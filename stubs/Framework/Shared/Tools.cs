@@ -246,7 +246,13 @@ namespace Shared
 
         public void Refresh_CheckOutStatus() { throw new NotImplementedException(); }
 
-        public void RefreshWorkspace_Event(RefreshWS eRefresh, int viValue1, int viValue2, int viValue3, bool vbFlag) { throw new NotImplementedException(); }
+        /// <summary>Raised by RefreshWorkspace_Event for the host's workspace window (none is open in a plug-in session).</summary>
+        public event Action<RefreshWS, int, int, int, bool> WorkspaceRefresh;
+
+        public void RefreshWorkspace_Event(RefreshWS eRefresh, int viValue1, int viValue2, int viValue3, bool vbFlag)
+        {
+            WorkspaceRefresh?.Invoke(eRefresh, viValue1, viValue2, viValue3, vbFlag);
+        }
 
         #endregion
 
