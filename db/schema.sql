@@ -416,6 +416,15 @@ CREATE TABLE MESSAGE_CONTENT_MASTER (
     MESSAGE_CONTENT     citext
 );
 
+-- File types a mail may attach a document's file as (CacheManager key MAIL_FILEATTACHTYPE), by extension.
+CREATE TABLE MAIL_FILE_ATTACH_TYPE (
+    FILETYPE_ID  int PRIMARY KEY,
+    FILETYPE     citext
+);
+
+INSERT INTO MAIL_FILE_ATTACH_TYPE (FILETYPE_ID, FILETYPE) VALUES
+    (1, '.PDF'), (2, '.DWG'), (3, '.DOCX'), (4, '.XLSX'), (5, '.TXT');
+
 -- The framework's message catalogue (WMsg.MsgManager): texts by id, those the code shows.
 CREATE TABLE MSG_CATALOGUE (
     MSG_ID    citext PRIMARY KEY,

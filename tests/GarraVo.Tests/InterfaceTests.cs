@@ -185,6 +185,11 @@ namespace GarraVo.Tests
             Assert.StartsWith("Project-PRJ-001", Screen("frmOrder", () => oShow.ShowProjectDetails(1, "PRJ-001", ref sErr)));
             Shared.Tools oSession = oTools;
             Assert.Contains("sCurrentLoginName = \"admin\"", Screen("frmExternalMailConfigure", () => oShow.ConfigureMail(ref oSession, 1, 1, 0)));
+            Document();
+            DataSet oDsMail = new DataSet();
+            oDsMail.Tables.Add("ATTACHMENTS").Columns.Add("IDOC_ID", typeof(int));
+            oDsMail.Tables[0].Rows.Add(1100);
+            Assert.Contains("DataSet [DataTable Table (1 rows)], \"Plans\"", Screen("frmNewMail", () => oShow.SendDocsByMail(oDsMail, "Plans", "see")));
             Assert.Contains("Failed to send", Screen("frmHelpGrid", () => oShow.ShowErrorGrid(new DataSet(), "Failed to send")));
         }
 

@@ -1,7 +1,8 @@
 // Stand-ins for the framework's smaller Shared types that GarraVo uses: event arguments, result and
-// settings types, the open-form registry, the cache, the download thread and the re-login screen
+// settings types, the open-form registry, the cache (lookup lists read from the database), the download thread and the re-login screen
 // (host program's screen).
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 
@@ -72,13 +73,36 @@ namespace Shared
         public static void ExplorerViewOperations(ExpViewOprTypes eOperation) { throw new NotImplementedException(); }
     }
 
+    /// <summary>The framework's client cache of lookup lists: each key is read from its table once per session.</summary>
     public class CacheManager
     {
         private Tools oTools;
+        private static readonly Dictionary<string, DataTable> oCache = new Dictionary<string, DataTable>();
 
         public CacheManager(ref Tools roTools) { oTools = roTools; }
 
-        public int GetFromCache(string vsKey, ref DataSet roDs, ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>The list of vsKey in table 0 ("MAIL_FILEATTACHTYPE": FILETYPE, FILETYPE_ID of MAIL_FILE_ATTACH_TYPE). 1, or -1 with the reason.</summary>
+        public int GetFromCache(string vsKey, ref DataSet roDs, ref string rsErr)
+        {
+            try
+            {
+                DataTable oDt;
+                lock (oCache)
+                    if (!oCache.TryGetValue(vsKey, out oDt))
+                    {
+                        if (vsKey != "MAIL_FILEATTACHTYPE") throw new ArgumentException("No cached list " + vsKey + ".");
+                        oCache[vsKey] = oDt = ServerSql.Table(oTools, "SELECT FILETYPE, FILETYPE_ID FROM MAIL_FILE_ATTACH_TYPE ORDER BY FILETYPE_ID");
+                    }
+                roDs = new DataSet();
+                roDs.Tables.Add(oDt.Copy());
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
+        }
     }
 
     /// <summary>Runs a download described by a DataSet (started on its own thread by the caller).</summary>
