@@ -5038,7 +5038,7 @@ namespace GarraVo
                     oDsTemplate.Tables[0].Rows[0]["GENO_KEY"] = iGenokeyRet1;
                 }
 
-                oDsTemplate.Tables[0].Rows[0]["ORDER_ID"] = iOrderIDRet;
+                oDsTemplate.Tables[0].Rows[0]["ORDER_ID"] = iOrderID;
                 oDsTemplate.Tables[0].Rows[0]["ORDER_NO"] = sOrderNo;
                 if (oDsPassedDetails.Tables[0].Columns.Contains("CLIENT_REF"))
                     oDsTemplate.Tables[0].Rows[0]["CLIENT_REF_NO"] = oDsPassedDetails.Tables[0].Rows[0]["CLIENT_REF"].ToString();
