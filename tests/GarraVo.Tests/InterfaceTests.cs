@@ -95,6 +95,71 @@ namespace GarraVo.Tests
         }
 
         [Fact]
+        public void CheckInCheckOutTogglesTheCheckOut()
+        {
+            Tuple<int, string, string> oDoc = VaultTests.NewDocument(".txt", "plan v0");
+            string sFolder = Path.Combine(VaultTests.Work, "w11co");
+            Server.Sql("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = '" + sFolder + "' WHERE LOGIN_NAME = 'admin'");
+            DataSet oDs = null;
+            string sErr = "";
+            try
+            {
+                Assert.Equal(1, Show().CheckIn_CheckOut(oDoc.Item1, ref oDs, ref sErr));
+                Assert.Equal("admin", Server.Sql("SELECT FI.COUT_BY FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + oDoc.Item1));
+                File.WriteAllText(Path.Combine(sFolder, oDoc.Item2), "plan v1");
+                Assert.Equal(1, Show().CheckIn_CheckOut(oDoc.Item1, ref oDs, ref sErr));
+                Assert.Equal(DBNull.Value, Server.Sql("SELECT FI.COUT_BY FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + oDoc.Item1));
+                Assert.Equal("plan v1", File.ReadAllText(Server.Sql("SELECT FI.VAULT_PATH FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + oDoc.Item1).ToString()));
+            }
+            finally { Server.Sql("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = NULL WHERE LOGIN_NAME = 'admin'"); }
+        }
+
+        [Fact]
+        public void BomDetailsShowCategoryAndGenealogyOrAreRefused()
+        {
+            Server.Sql(@"DELETE FROM BOM_HDR WHERE BOM_ID IN (1110, 1111); DELETE FROM PART_MASTER WHERE PART_ID IN (1110, 1111);
+                DELETE FROM GENEALOGY WHERE GENO_KEY IN (1110, 1111); DELETE FROM SEC_GENEALOGY_USER WHERE GENO_KEY IN (1110, 1111);
+                INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE) VALUES (1110, 1, 2, 0, 'PUMPS'), (1111, 1, 2, 0, 'VALVES');
+                INSERT INTO SEC_GENEALOGY_USER (LOGIN_NAME, GENO_KEY, OBJECT_TYPE, CAN_VIEW) VALUES ('admin', 1110, 2, 1);
+                INSERT INTO PART_MASTER (PART_ID, PART_NO, GENO_KEY) VALUES (1110, 'P-1110', 1110), (1111, 'P-1111', 1111);
+                INSERT INTO BOM_HDR (BOM_ID, PARENT_PART_ID, BOM_CATEGORY_ID) VALUES (1110, 1110, 1), (1111, 1111, 0)");
+            string sShown = Screen("frmBOMPropertyValues", () => Show().ShowBOMDetails(1110, "P-1110"));
+            Assert.StartsWith("BOM-P-1110", sShown);
+            Assert.Contains("BOMCategory = EXECUTION", sShown);
+            Assert.Contains("GenoKey = 1110", sShown);
+            using (Dialogs oDlg = new Dialogs())
+            {
+                Show().ShowBOMDetails(1111, "P-1111");
+                Assert.Contains(oDlg.Texts, t => t.Contains("rights to view the details of this BOM"));
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "BOM-P-1111");
+            }
+        }
+
+        [Fact]
+        public void BulkRouteSendsTheDocumentToTheNextStage()
+        {
+            Server.Sql(@"DELETE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 1130; DELETE FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = 1130; DELETE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = 1130;
+                DELETE FROM WF_RUN WHERE RUN_ID = 1130; DELETE FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1130; DELETE FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = 1130;
+                DELETE FROM DOC_INFO WHERE IDOC_ID = 1130; DELETE FROM FILE_INDEX WHERE FILE_ID = 1130;
+                INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE) VALUES (1130, 'A-1130.txt', 1, 'A-1130.txt', '.TXT');
+                INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, SHEET_NO, FILE_ID, GENO_KEY) VALUES (1130, 'A-1130', 1, 1130, 3);
+                INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, ACCEPTED) VALUES (1130, 1, 'Check', 2), (1130, 2, 'Approve', NULL);
+                INSERT INTO WF_TEAM_STAGE_RES VALUES (1130, 1, 'admin'), (1130, 2, 'w11b');
+                INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, GUIDED_UNGUIDED) VALUES (1130, 1130, 'DOC', 1130, 1);
+                INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID) VALUES (1130, 1, 1130);
+                INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, RUN_ID, SEQUENCE, ROUTE_SUB_TYPE, SENT_TO_STAGE_ID, SENT_TO) VALUES (1130, 1130, 1, 2, 1, 'admin')");
+            DataSet oDsSel = new DataSet(), oDsErrors = null;
+            oDsSel.Tables.Add().Columns.Add("IDOC_ID", typeof(int));
+            oDsSel.Tables[0].Rows.Add(1130);
+            bool bSent = false;
+            string sErr = "";
+            Assert.Equal(2, Show().BulkRoute(Shared.Enumerators.Objects.Document, oDsSel, "IDOC_ID", false, false, false, ref bSent, ref sErr, ref oDsErrors));
+            Assert.True(bSent, sErr);
+            Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 1130 AND STATUS = 0 AND SENT_TO = 'w11b' AND SENT_TO_STAGE_ID = 2"));
+            Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 1130 AND STATUS = 0 AND SENT_TO = 'admin'"));
+        }
+
+        [Fact]
         public void RemoveReferenceDeletesOnlyThatReference()
         {
             Server.Sql("DELETE FROM DOC_REF_DOC WHERE IDOC_ID = 1101; INSERT INTO DOC_REF_DOC VALUES (1101, 0, 1100, 0), (1101, 0, 1102, 0)");
@@ -120,6 +185,11 @@ namespace GarraVo.Tests
             Assert.StartsWith("Project-PRJ-001", Screen("frmOrder", () => oShow.ShowProjectDetails(1, "PRJ-001", ref sErr)));
             Shared.Tools oSession = oTools;
             Assert.Contains("sCurrentLoginName = \"admin\"", Screen("frmExternalMailConfigure", () => oShow.ConfigureMail(ref oSession, 1, 1, 0)));
+            Document();
+            DataSet oDsMail = new DataSet();
+            oDsMail.Tables.Add("ATTACHMENTS").Columns.Add("IDOC_ID", typeof(int));
+            oDsMail.Tables[0].Rows.Add(1100);
+            Assert.Contains("DataSet [DataTable Table (1 rows)], \"Plans\"", Screen("frmNewMail", () => oShow.SendDocsByMail(oDsMail, "Plans", "see")));
             Assert.Contains("Failed to send", Screen("frmHelpGrid", () => oShow.ShowErrorGrid(new DataSet(), "Failed to send")));
         }
 
