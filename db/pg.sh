@@ -3,6 +3,8 @@
 # config/WrenchConfig.xml's connection (55432), and the database "garravo" with db/schema.sql loaded.
 # With --reset the database is dropped and loaded anew (CI and tests); without it an existing one is kept.
 # GARRAVO_DB names another database than "garravo" (a second copy on the same server).
+# The vault folder (vault/ in the checkout) is also the product drive: the server's installation puts the
+# drive's overlay icon in its TEMP folder (read by cWrenchDrive.GetIconPath); a blank one stands in.
 set -euo pipefail
 root="$(cd "$(dirname "$0")/.." && pwd)"
 port=55432
@@ -24,3 +26,5 @@ if [ -z "$(psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname='$db'"
   psql -d $db -c "CREATE EXTENSION IF NOT EXISTS citext"
   sed "s#@VAULT@#$root/vault#g" "$root/db/schema.sql" | psql -d $db
 fi
+mkdir -p "$root/vault/TEMP"
+[ -f "$root/vault/TEMP/overlay.ico" ] || cp "$root/db/overlay.ico" "$root/vault/TEMP/overlay.ico"

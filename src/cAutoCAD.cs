@@ -510,7 +510,6 @@ namespace GarraVo
                 string sOriginalFileName = string.Empty;
                 bool isPluginCancelled = false;
                 Document.DocumentTools oTool = null;
-                oTool = new Document.DocumentTools(ref oTools);
                 if (!InitialiseTools(ref sErrString))
                  {
                 rlError.Add(sErrString);
@@ -522,6 +521,7 @@ namespace GarraVo
 
                     return ReturnValue;
                 }
+                oTool = new Document.DocumentTools(ref oTools);
 
                 // An ID of 0 makes the document be found from the file name, and the lookup
                 // requires that it is checked out.
@@ -3163,8 +3163,6 @@ namespace GarraVo
             string nucErr = string.Empty;
             try
             {
-                oDocTools = new Utilities.DocumentTools(ref oTools);
-                oFileManager = new FileManager.FileManager(ref oTools);
                 if (!InitialiseTools(ref sErr))
                 {
                     return -1;
@@ -3174,6 +3172,8 @@ namespace GarraVo
                 {
                     return -1;
                 }
+                oDocTools = new Utilities.DocumentTools(ref oTools);
+                oFileManager = new FileManager.FileManager(ref oTools);
 
                 GetDocInfoFromFilePath(ref filePath, ref oDsDocInfo, ref sErr);
                 if (oDsDocInfo != null && oDsDocInfo.Tables.Count > 0 && oDsDocInfo.Tables[0].Rows.Count > 0)

@@ -777,7 +777,6 @@ namespace GarraVo
 
             CEnumerator.ReturnCode retVal = CEnumerator.ReturnCode.Failure;
             Document.DocumentTools dt = null;
-            dt = new Document.DocumentTools(ref oTools);
             System.Collections.Generic.List<string> rlMsg = new System.Collections.Generic.List<string>();
             System.Data.DataSet rDsDocDetails = new System.Data.DataSet();
             string sErr = string.Empty;
@@ -797,6 +796,7 @@ namespace GarraVo
                     rlError.Add(sErr);
                     return retVal;
                 }
+                dt = new Document.DocumentTools(ref oTools);
 
                 if (eApplication_Name == CEnumerator.Application_Name.Autocad)
                     sFile_Type = "'.DWG'";
@@ -1095,9 +1095,9 @@ namespace GarraVo
             bool bDocExists = false;
             int iSelNo = -1;
             CEnumerator.ReturnCode retVal = CEnumerator.ReturnCode.Failure;
-            Workflow.cWorkFlow wf = new Workflow.cWorkFlow(ref oTools);
-            Document.DocumentTools objdocu = new Document.DocumentTools(ref oTools);
-            CSecurity objSecure = new CSecurity(ref oTools);
+            Workflow.cWorkFlow wf = null;
+            Document.DocumentTools objdocu = null;
+            CSecurity objSecure = null;
             System.Data.DataSet odataset = new System.Data.DataSet();
             System.Data.DataRow orow = null;
             string sErr = string.Empty;
@@ -1128,6 +1128,9 @@ namespace GarraVo
                     return CEnumerator.ReturnCode.Failure;
                 }
                 frm.Close();
+                wf = new Workflow.cWorkFlow(ref oTools);
+                objdocu = new Document.DocumentTools(ref oTools);
+                objSecure = new CSecurity(ref oTools);
 
                 // End here
 

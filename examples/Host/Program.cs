@@ -3,9 +3,11 @@
 // the public methods named on the command line, in one session:
 //   Host <facade> <method> [arg ...] [: <method> [arg ...]] ...
 // A method "oIShowObj.<name>" is called on the framework's IShowObjects of the connected facade.
-// Arguments are ints, strings, one-item string arrays or enum names ("-" for an empty string); DataSet,
-// DataTable and ref/out List arguments are created (empty) and a Tools argument is the session's Tools. The
-// result and every ref/out value are printed after the call.
+// Arguments are ints, strings, one-item string arrays or lists or enum names ("-" for an empty string);
+// DataSet, DataTable and ref/out List arguments are created (empty) and a Tools argument is the session's
+// Tools. The result and every ref/out value (or the exception thrown) are printed after the call. Of
+// overloads, the one taking as many arguments as given, then the one the values convert to
+// ("CheckIn 0 path 0 Autocad" / "CheckIn path 0 Autocad -").
 // The object parameter of cMsExcelWord.Import/Export gets the Excel stand-in (stubs/Hosts), printed after the
 // call: no argument = no workbook open, "-" = an unsaved workbook, a path = a workbook saved at that path.
 using System;
@@ -49,7 +51,7 @@ namespace GarraVo.Host
                 sMethod = sMethod.Substring("oIShowObj.".Length);
             }
             MethodInfo oMethod = oTarget.GetType().GetMethods().Where(m => m.Name == sMethod)
-                .OrderBy(m => Math.Abs(m.GetParameters().Count(p => !Created(p)) - asArgs.Length)).FirstOrDefault();
+                .OrderBy(m => Math.Abs(m.GetParameters().Count(p => !Created(p)) - asArgs.Length)).ThenBy(m => Fits(m, asArgs) ? 0 : 1).FirstOrDefault();
             if (oMethod == null) { Console.WriteLine(sMethod + ": no such public method"); return false; }
             ParameterInfo[] aoPar = oMethod.GetParameters();
             object[] aoVal = new object[aoPar.Length];
@@ -64,7 +66,9 @@ namespace GarraVo.Host
                 else aoVal[i] = aoPar[i].HasDefaultValue ? aoPar[i].DefaultValue : (t == typeof(string) ? "" : t.IsValueType ? Activator.CreateInstance(t) : null);
             }
             Console.WriteLine("== " + oMethod);
-            object oRet = oMethod.Invoke(oTarget, aoVal);
+            object oRet;
+            try { oRet = oMethod.Invoke(oTarget, aoVal); }
+            catch (TargetInvocationException eX) { Console.WriteLine("exception: " + eX.InnerException.Message); return false; }
             if (oMethod.ReturnType != typeof(void)) Print("result", oRet);
             for (int i = 0; i < aoPar.Length; i++)
                 if (aoPar[i].ParameterType.IsByRef || aoVal[i] is Hosts.ExcelApplication) Print(aoPar[i].Name, aoVal[i]);
@@ -77,12 +81,21 @@ namespace GarraVo.Host
             return t == typeof(DataSet) || t == typeof(DataTable) || t.FullName == "Shared.Tools" || (p.ParameterType.IsByRef && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>));
         }
 
+        // Of overloads taking as many arguments, the one whose leading arguments the given values convert to.
+        private static bool Fits(MethodInfo m, string[] asArgs)
+        {
+            ParameterInfo[] aoPar = m.GetParameters().Where(p => !Created(p)).ToArray();
+            try { for (int i = 0; i < asArgs.Length && i < aoPar.Length; i++) Value(aoPar[i].ParameterType.IsByRef ? aoPar[i].ParameterType.GetElementType() : aoPar[i].ParameterType, asArgs[i]); return true; }
+            catch (Exception) { return false; }
+        }
+
         private static object Value(Type t, string s)
         {
             if (s == "-") s = "";
             if (t.IsEnum) return Enum.Parse(t, s);
             if (t == typeof(string) || t == typeof(object)) return s;
             if (t == typeof(string[])) return new[] { s };
+            if (t == typeof(List<string>)) return new List<string> { s };
             return Convert.ChangeType(s, t);
         }
 
