@@ -69,12 +69,12 @@ namespace GarraVo.Tests
         }
 
         [Fact]
-        public void AddAssociatedDocAddsACommentToThePickedDocument()
+        public void AddAssociatedDocAsTheSessionsFirstCallAddsACommentToThePickedDocument()
         {
-            cMsExcelWord oXl = Excel();
+            cMsExcelWord oXl = new cMsExcelWord { CLientDllPath = Server.ConfigPath };
             var oDoc = NewDocument(".docx");
             List<string> lErr = new List<string>();
-            using (Pick(oDoc.Item1)) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.AddAssociatedDoc(0, Local("Remark.docx", "remark"), 1, ref lErr));
+            using (Pick(oDoc.Item1).SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.AddAssociatedDoc(0, Local("Remark.docx", "remark"), 1, ref lErr));
             Assert.Equal("remark", File.ReadAllText(Associated(oDoc.Item1, 1)));
         }
     }

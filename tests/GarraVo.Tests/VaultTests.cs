@@ -233,5 +233,114 @@ namespace GarraVo.Tests
             Assert.Equal(-1, oCad.IsEligibleForInplaceEdit(sDrive, ref sErr));
             Assert.Equal("someone has checked out this file.Cannot proceed", sErr);
         }
+
+        [Fact]
+        public void CheckoutFromAutocadOfALocalDrawingPicksTheDocumentAndCheckInFromAutocadStoresIt()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = NewDocument(".dwg");
+            DataSet oDs = new DataSet();
+            List<string> lErr = new List<string>();
+            using (Pick(oDoc.Item1)) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.CheckoutFromAutocad(Local(oDoc.Item2, "local"), CEnumerator.Application_Name.Autocad, ref oDs, ref lErr));
+            string sOut = Column(oDoc.Item1, "FI.COUT_PATH").ToString();
+            File.WriteAllText(sOut, "v1");
+            Assert.Equal(CEnumerator.ReturnCode.Success, oCad.CheckInFromAutocad(0, sOut, 0, CEnumerator.Application_Name.Autocad, ref lErr));
+            Assert.Equal(DBNull.Value, Column(oDoc.Item1, "FI.COUT_BY"));
+            Assert.Equal("v1", File.ReadAllText(oDoc.Item3));
+        }
+
+        [Fact]
+        public void CheckoutToTheOriginalPathThenCheckInByThatPath()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = NewDocument(".dwg");
+            string sDrive = @"W:\" + Path.GetFileName(oDoc.Item3), sErr = "";
+            Assert.Equal(1, oCad.Checkout(sDrive, Login(oCad), 1, ref sErr));
+            Assert.Equal(oDoc.Item3, Column(oDoc.Item1, "FI.COUT_PATH").ToString());
+            Assert.Equal(1, oCad.CheckIn(sDrive, 0, CEnumerator.Application_Name.Autocad, ref sErr));
+            Assert.Equal(DBNull.Value, Column(oDoc.Item1, "FI.COUT_BY"));
+            Assert.Equal(1, Convert.ToInt32(Column(oDoc.Item1, "DI.VERSION_NO")));
+        }
+
+        [Fact]
+        public void UndoCheckoutAsTheSessionsFirstCallSignsInFirst()
+        {
+            var oDoc = NewDocument(".dwg");
+            Server.Sql("UPDATE FILE_INDEX SET COUT_BY = 'admin' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + oDoc.Item1 + ")");
+            List<string> lErr = new List<string>();
+            using (Dialogs oDlg = new Dialogs().SignIn())
+            {
+                Assert.Equal(CEnumerator.ReturnCode.Success, new cAutoCAD { CLientDllPath = Server.ConfigPath }.UndoCheckout(0, "/tmp/" + oDoc.Item2, ref lErr));
+                Assert.Equal("Checkout Cancelled Successfully", Assert.Single(oDlg.Texts));
+            }
+            Assert.Equal(DBNull.Value, Column(oDoc.Item1, "FI.COUT_BY"));
+        }
+
+        [Fact]
+        public void GetDocListAndIsCheckedOutShowWhoHoldsADocument()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = NewDocument(".dwg");
+            var oFree = NewDocument(".dwg");
+            Server.Sql("UPDATE FILE_INDEX SET COUT_BY = 'someone' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + oDoc.Item1 + ")");
+            DataSet oDs = new DataSet();
+            List<string> lMsg = new List<string>();
+            Assert.Equal(CEnumerator.ReturnCode.Success, oCad.GetDocList(oDoc.Item2, ref oDs, ref lMsg));
+            Assert.Equal("someone", oDs.Tables[0].Rows[0]["COUT_BY"]);
+            Assert.True(oCad.IsCheckedOut(oFree.Item1 + ", x," + oDoc.Item1));
+            Assert.False(oCad.IsCheckedOut(oFree.Item1.ToString()));
+        }
+
+        [Fact]
+        public void SharedDrivePathsMapBetweenTheDriveLetterAndTheShare()
+        {
+            cAutoCAD oCad = Cad();
+            string sShare = Server.Sql("SELECT SHARED_PATH FROM SERVER_MST WHERE SERVER_ID = 1").ToString();
+            string sPath = @"W:\P1\a.dwg", sLocal = "/tmp/a.dwg", sLetter = "", sShared = "", sErr = "";
+            Assert.Equal(1, oCad.replaceDriveLetterWithSharedPath(ref sPath, ref sErr));
+            Assert.Equal(sShare + @"\P1\a.dwg", sPath);
+            Assert.True(oCad.IsFileSavedToSharedDrive(ref sPath, ref sErr));
+            Assert.False(oCad.IsFileSavedToSharedDrive(ref sLocal, ref sErr));
+            Assert.Equal(1, oCad.ReplaceSharedPathWithDriveLetter(ref sPath, ref sLetter, ref sShared, ref sErr));
+            Assert.Equal(@"W:\P1\a.dwg", sPath);
+            sLetter = sShared = "";
+            Assert.Equal(1, oCad.ReadSharedDriveDetails(ref sShared, ref sLetter, ref sErr));
+            Assert.Equal(new[] { sShare, "W" }, new[] { sShared, sLetter });
+            var oDoc = NewDocument(".dwg");
+            Server.Sql(string.Format("UPDATE DOC_INFO SET ORDER_ID = -{0} WHERE IDOC_ID = {0}; INSERT INTO CONFIG_WRENCH_DRIVE (ORDER_ID, ROOT_PATH) VALUES (-{0}, '/drive/P{0}')", oDoc.Item1));
+            DataSet oDs = new DataSet();
+            Assert.Equal(1, oCad.ReadWrenchDriveDetails(oDoc.Item1, ref oDs, ref sErr));
+            Assert.Equal("/drive/P" + oDoc.Item1, oDs.Tables[0].Rows[0]["ROOT_PATH"]);
+        }
+
+        [Fact]
+        public void CheckForAlertReportsAPendingChangeOfTheCentralFileOnce()
+        {
+            cAutoCAD oCad = Cad();
+            var oDoc = NewDocument(".rvt");
+            string sCentral = @"W:\" + oDoc.Item2, sLocal = Local(oDoc.Item2, "local"), sMsg = "", sErr = "";
+            Server.Sql(string.Format("WITH N AS (UPDATE SYS_COUNTERS SET NEXT_REVIT_SYNC_ALERT_ID = NEXT_REVIT_SYNC_ALERT_ID + 1 RETURNING NEXT_REVIT_SYNC_ALERT_ID - 1 AS ID) " +
+                "INSERT INTO REVIT_SYNCHRONIZATION_ALERT (ID, CENTRAL_IDOC_ID, CENTRAL_FILE_NAME, ALERT_FROM, ALERT_STATUS) SELECT ID, {0}, '{1}', 'someone', 0 FROM N", oDoc.Item1, sCentral));
+            Assert.Equal(1, oCad.CheckForAlert(sLocal, sCentral, ref sMsg, ref sErr));
+            Assert.Equal(string.Format("D-{0} ({1}) is modified by someone", oDoc.Item1, oDoc.Item2), sMsg);
+            sMsg = "";
+            Assert.Equal(1, oCad.CheckForAlert(sLocal, sCentral, ref sMsg, ref sErr));
+            Assert.Equal("", sMsg);
+        }
+
+        [Fact]
+        public void LinkLocationsAreUpdatedAndTheXrefPathResetsStopAtTheCadApplication()
+        {
+            cAutoCAD oCad = Cad();
+            var oRef = NewDocument(".dwg");
+            Server.Sql("INSERT INTO DOC_INFO_LINKS_LOCATIONS VALUES ('" + oRef.Item2 + "', '/old')");
+            string sErr = "";
+            Assert.Equal(1, oCad.UpdateLinkFileLocation(new List<string> { "UPDATE DOC_INFO_LINKS_LOCATIONS SET LINK_FILE_LOCATION = N'/site' WHERE LINK_FILE_NAME = N'" + oRef.Item2 + "'" }, ref sErr));
+            Assert.Equal("/site", Server.Sql("SELECT LINK_FILE_LOCATION FROM DOC_INFO_LINKS_LOCATIONS WHERE LINK_FILE_NAME = '" + oRef.Item2 + "'"));
+            List<string> lErr = new List<string>();
+            Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.ClearXrefPath(oRef.Item3, ref lErr));
+            Assert.Equal("This operation requires the drawing to be opened in the native application. Wrench could not initialize the native application.", Assert.Single(lErr));
+            Assert.Equal(-1, oCad.SetXrefPath(oRef.Item3, oRef.Item3, 1));
+        }
     }
 }

@@ -65,8 +65,6 @@ namespace GarraVo.Tests
             var oDoc = NewDocument(".dwg");
             using (new Dialogs().SignIn()) Assert.Equal(1, oDrive.ShowDocumentDetails(oDoc.Item3, "admin", ""));
             string sTemp = Path.Combine(Path.GetDirectoryName(oDoc.Item3), "TEMP");
-            Directory.CreateDirectory(sTemp);
-            File.WriteAllBytes(Path.Combine(sTemp, "overlay.ico"), new byte[] { 0, 0, 1, 0 });
             Assert.Equal(Path.Combine(sTemp, "overlay.ico"), oDrive.GetIconPath());
             Assert.Equal(Path.Combine(sTemp, "Checkout.xml"), oDrive.GetOverlayXMLPath());
         }
