@@ -1,5 +1,5 @@
 // Replacement of the framework's LevelManager namespace: the genealogy-level tools (LevelTools).
-// Only the members GarraVo calls; a later issue gives their work.
+// Only the members GarraVo calls; those no job reaches throw NotImplementedException.
 using System;
 using Shared;
 

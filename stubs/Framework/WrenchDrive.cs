@@ -1,5 +1,6 @@
 // Replacement of the framework's WrenchDrive namespace: the shared-drive integration class (WrenchDrive) and
-// the result object it returns (FunctionReturn). Only the members GarraVo calls; a later issue gives their work.
+// the result object it returns (FunctionReturn). Only the members GarraVo calls; those no job
+// reaches throw NotImplementedException.
 using System;
 using Shared;
 

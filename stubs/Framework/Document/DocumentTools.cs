@@ -1,7 +1,7 @@
 // Replacement of the framework's Document.DocumentTools (document add, check-in/out, replace, copy,
 // associations and references on the database and the vault): the members GarraVo calls, with the
 // call forms it uses. The vault members (check-out, check-in, undo, replace, associations, details) work
-// on the database and the vault folder through Shared.Vault; the others come with the issues that give their behaviour.
+// on the database and the vault folder through Shared.Vault; the bodies no job reaches throw NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

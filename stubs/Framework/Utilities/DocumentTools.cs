@@ -2,7 +2,7 @@
 // documents, external links, viewer): the members GarraVo calls, with the call forms it uses. The external
 // links (list, obsolete check, copy beside the main file) and the shared drive's check-out list (TEMP/Checkout.xml
 // in the product drive) work on the database, the vault and the drive; ClearXrefPath drives AutoCAD through COM
-// (Windows only: under Mono it fails); the other bodies come with the issues that give their behaviour.
+// (Windows only: under Mono it fails); the bodies no job reaches throw NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Data;
