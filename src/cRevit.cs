@@ -985,6 +985,7 @@ namespace GarraVo
 
                         if (Directory.Exists(backupDirectory))
                         {
+                            iRet = ApplyWindowsSecurityToDirectory(backupDirectory, 0, System.Security.AccessControl.AccessControlType.Allow, ref sErr);
                             if (iRet < 0)
                             {
                                 throw new System.Exception(sErr);
@@ -2841,7 +2842,7 @@ namespace GarraVo
         }
         /// <summary>
         /// A Save As to the shared drive is refused. A Save As elsewhere from a shared original is
-        /// recorded as that file's local copy. Note that the success path leaves iRet at Failure.
+        /// recorded as that file's local copy.
         /// </summary>
         public CEnumerator.ReturnCode RevitDocumentSavedAs(string sSavedpath, string sOriginalPath, ref string sErr)
         {
@@ -2874,6 +2875,7 @@ namespace GarraVo
                         else
                             return CEnumerator.ReturnCode.Failure;
                     }
+                    iRet = CEnumerator.ReturnCode.Success;
                 }
                 else
                 {

@@ -1168,9 +1168,8 @@ namespace GarraVo
 
                         if (Directory.Exists(sPath))
                         {
-                            // iRetVal is still -1 here, so the existence of a _backup folder
-                            // beside the file always throws. The error message at that point is
-                            // whatever sErr held when the method was called.
+                            // The backup folder's rights are taken back, as for the file below.
+                            iRetVal = oTools.ApplyWindowsSecurityToDirectory(sPath, 0, System.Security.AccessControl.AccessControlType.Allow, ref sErr, true);
                             if (iRetVal < 0)
                             {
                                 throw new Exception(sErr);
@@ -1418,7 +1417,7 @@ namespace GarraVo
 
                 if (!string.IsNullOrWhiteSpace(filePath))
                 {
-
+                    rCentralFilePath = filePath;
 
                     lenReturnVal = GetRevitFileInfo(filePath, ref isCentralFile, ref localFilePath, ref iDocId, ref iFileId, ref sCreatdeBy, ref iorderId, ref sErr);
                     if (lenReturnVal == CEnumerator.ReturnCode.Success)
@@ -1626,7 +1625,7 @@ namespace GarraVo
                             // example, file 42 with local path C:\a\Tower.rvt becomes
                             // 42_Tower.RVT.
                             sTargetFileName = iFileId + "_" + Path.GetFileNameWithoutExtension(sFilePath) + ".RVT";
-                            sTargetPath = Path.Combine(sServerPath, sTargetFileName);
+                            sTargetPath = sServerPath + "\\" + sTargetFileName;
 
                             // The server-side copy must succeed before the version and alert are
                             // created. The results of CreateVersion and CreateSynchAlert are not
@@ -2083,9 +2082,9 @@ namespace GarraVo
                 if (GetRevitFileInfo(filePath, ref isCentralFile, ref sLastPath, ref iDocId, ref iFileId, ref sCreatdeBy, ref iorderId, ref sErr) == CEnumerator.ReturnCode.Success)
                 {
                     // A save registers the saved path as the local copy under the original central
-                    // path. lenReturnVal is never set to success, so the method returns Failure
-                    // even when it succeeds.
+                    // path.
                     if (UpdateRevitRecentFileInfo(iFileId, filePath, sSavedpath) == CEnumerator.ReturnCode.Failure) return CEnumerator.ReturnCode.Failure;
+                    lenReturnVal = CEnumerator.ReturnCode.Success;
                 }
                 else return CEnumerator.ReturnCode.Failure;
             }

@@ -404,7 +404,7 @@ namespace GarraVo
                             // example, ID 1042 and "Tower A " give "1042_TOWER A.RVT" inside
                             // SERVER_VAULT_PATH.
                             sFilePathSaveNew = iNewFileID + "_" + txtFileName.Text.ToUpper().Trim() + ".RVT";
-                            sServerPath = System.IO.Path.Combine(sServerPath, sFilePathSaveNew);
+                            sServerPath = sServerPath + "\\" + sFilePathSaveNew;
                             sFileName1 = txtFileName.Text.ToUpper().Trim() + ".RVT";
                             //Add the document to revit server
                             cFileManager oNucl = new cFileManager(ref oTools);

@@ -119,15 +119,16 @@ namespace Nucleus_GateWay
             {
                 foreach (DataRow oRow in roDsInput.Tables["INPUT_MAIN"].Rows)
                 {
+                    int iFileID = Convert.ToInt32(oRow["FILE_ID"]);
                     DataTable oDt = ServerSql.Table(oTools, @"SELECT FI.VAULT_PATH, FI.SERVER_ID, SM.SERVER_VAULT_PATH FROM FILE_INDEX FI CROSS JOIN SERVER_MST SM
-                        WHERE FI.FILE_ID = @p0 AND SM.SERVER_ID = @p1", oRow["FILE_ID"], oTools.ServerID);
+                        WHERE FI.FILE_ID = @p0 AND SM.SERVER_ID = @p1", iFileID, oTools.ServerID);
                     if (oDt.Rows.Count == 0) throw new ApplicationException("The file " + oRow["FILE_ID"] + " is not in the vault.");
                     if (Convert.ToInt32(oDt.Rows[0]["SERVER_ID"]) == oTools.ServerID) continue;
-                    string sLocal = Path.Combine(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), oRow["FILE_ID"] + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
+                    string sLocal = Vault.PathIn(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), iFileID + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
                     File.Copy(oDt.Rows[0]["VAULT_PATH"].ToString(), sLocal, true);
                     ServerSql.Execute(oTools, @"INSERT INTO FILE_REPLICA (FILE_ID, SERVER_ID, VAULT_PATH, STATUS, PROCESSED_ON, REMARKS) VALUES (@p0, @p1, @p2, 2, LOCALTIMESTAMP, 'Replica copied')
                         ON CONFLICT (FILE_ID, SERVER_ID) DO UPDATE SET VAULT_PATH = EXCLUDED.VAULT_PATH, STATUS = 2, PROCESSED_ON = LOCALTIMESTAMP, REMARKS = EXCLUDED.REMARKS",
-                        oRow["FILE_ID"], oTools.ServerID, sLocal);
+                        iFileID, oTools.ServerID, sLocal);
                 }
                 return NucleusEnumerators.ReturnCode_Nucleus.Success;
             }

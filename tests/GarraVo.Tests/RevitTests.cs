@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using GarraVo;
+using Microsoft.Win32;
 using Xunit;
 
 namespace GarraVo.Tests
@@ -65,15 +66,33 @@ namespace GarraVo.Tests
         // Answers a file dialog with the path.
         private static Action<Form> SaveAs(string vsPath)
         {
+            return Pick(() => vsPath, vsPath);
+        }
+
+        // Answers an Open dialog with the path vOpen gives then, a Save dialog with vsSave.
+        private static Action<Form> Pick(Func<string> vOpen, string vsSave)
+        {
             return f =>
             {
                 List<Control> loAll = new List<Control>();
                 Action<Control> oWalk = null;
                 oWalk = c => { foreach (Control k in c.Controls) { loAll.Add(k); oWalk(k); } };
                 oWalk(f);
-                loAll.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = vsPath;
-                loAll.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open").PerformClick();
+                Button oButton = loAll.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open");
+                loAll.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = oButton.Text.Replace("&", "") == "Open" ? vOpen() : vsSave;
+                oButton.PerformClick();
             };
+        }
+
+        // A second model of the vault (FILE_ID and IDOC_ID iFileId + 1) routed to rvt_a.
+        private string PlainModel(int viCentral)
+        {
+            string sPath = Model(Path.Combine(sFolder, "PLAIN" + iFileId + ".RVT"));
+            Server.Sql(string.Format(@"INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, IS_REVIT_CENTRALFILE, LOGIN_NAME) VALUES ({0}, '{1}', 1, '{2}', '.RVT', {3}, 'rvt_a');
+                INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, SHEET_NO, FILE_ID, GENO_KEY, ORDER_ID, CREATED_BY) VALUES ({0}, 'PLN-{0}', '1', {0}, 3, 1, 'rvt_a');
+                INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}, {0}, 'DOC');
+                INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, RUN_ID, SENT_BY, SENT_TO) VALUES ({0}, {0}, 'admin', 'rvt_a')", iFileId + 1, sPath, Path.GetFileName(sPath), viCentral));
+            return sPath;
         }
 
         [Fact]
@@ -89,6 +108,29 @@ namespace GarraVo.Tests
                 string sPath = sCentral;
                 Assert.True(oRevit.IsInlineFilePathIsInSharedDrvie(ref sPath, ref sErr));
                 Assert.False(oRevit.IsInlineFilePathIsInSharedDrvie(ref sLocal, ref sErr));
+                string sShared2 = "", sLetter2 = "", sName = "";
+                Assert.Equal(1, oRevit.ReadSharedDriveDetails(ref sShared2, ref sLetter2, ref sErr));
+                Assert.Equal(sShared + sLetter, sShared2 + sLetter2);
+                // The plug-in's folder (registry HKLM\Software\ElviNor\PlugInPath, value Path) holds SharedDrive.xml. Mono
+                // keeps the registry in files: in a folder of the test's own when it is the first to use it.
+                string sPlugIn = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "f9plugin" + iFileId)).FullName;
+                DataSet oDs = new DataSet();
+                oDs.Tables.Add("SharedDrive").Columns.AddRange(new[] { new DataColumn("SharedPath"), new DataColumn("DriveLetter"), new DataColumn("DriveName") });
+                oDs.Tables[0].Rows.Add(sShared, "W", "Vault");
+                oDs.WriteXml(Path.Combine(sPlugIn, "SharedDrive.xml"));
+                if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null) Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "garravo-registry"));
+                using (RegistryKey oKey = Registry.LocalMachine.CreateSubKey(@"Software\ElviNor\PlugInPath")) oKey.SetValue("Path", sPlugIn);
+                try
+                {
+                    Assert.Equal(sPlugIn, cRevit.ReadRegistry("Path"));
+                    sShared2 = sLetter2 = "";
+                    Assert.Equal(1, cRevit.ReadSharedDriveDetailsFromXML(ref sShared2, ref sLetter2, ref sName, ref sErr));
+                    Assert.Equal(new[] { sShared, "W", "Vault" }, new[] { sShared2, sLetter2, sName });
+                }
+                finally
+                {
+                    Registry.LocalMachine.DeleteSubKeyTree(@"Software\ElviNor");
+                }
             }
         }
 
@@ -118,8 +160,14 @@ namespace GarraVo.Tests
                 Record(sCentral, "rvt_a");
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.CheckUndoCheckoutForWDFiles(sCentral, ref sErr));
                 Assert.Equal("The selected file has already been checked out by 'rvt_a'", sErr);
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.CheckUndoCheckoutForNonWDFiles(sCentral, sCentral, ref sErr));
+                Assert.Equal("The central file " + sCentral + " has already been checked out by 'rvt_a'", sErr);
                 Record("/tmp/b" + iFileId + ".rvt", "rvt_b");
                 Assert.Equal(CEnumerator.UserAccess.Deny, oRevit.CheckUserAccess("rvt_b", iFileId, "rvt_a"));
+                bool bCancel = false, bFromVault = false, bIsSync = false;
+                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oServer.RevitDocumentSynchronizingWithCentral(sCentral, "/tmp/b" + iFileId + ".rvt", ref bCancel, ref bFromVault, ref bIsSync, ref sErr));
+                Assert.True(bCancel && sErr == "You are not authorized to perform this operation", sErr);
             }
         }
 
@@ -134,6 +182,12 @@ namespace GarraVo.Tests
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.RevitDocumentSaving(sCentral, ref bFromVault, ref bCancel, ref sErr));
                 Assert.True(bFromVault && bCancel && sErr != "");
                 Assert.Equal(-1, oRevit.CheckProjectAndGenealogySecurity(ref bAllowed, 1, -1, iFileId, ref sErr));
+                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                sErr = "";
+                Assert.Equal(-1, oServer.CheckProjectAndGenealogySecurity(ref bAllowed, 1, -1, iFileId, ref sErr));
+                Assert.False(bAllowed);
+                Assert.Equal(CEnumerator.ReturnCode.Success, oServer.IsCheckoutPermissionExists(sCentral, ref bAllowed, ref sErr));
+                Assert.False(bAllowed);
             }
         }
 
@@ -157,12 +211,20 @@ namespace GarraVo.Tests
             using (Dialogs oDlg = new Dialogs())
             {
                 cRevit oRevit = Revit(oDlg);
-                string sErr = "";
+                string sErr = "", sLocal = Model("/tmp/f9undo" + iFileId + ".rvt");
+                Directory.CreateDirectory(Path.Combine(sFolder, "TOWER" + iFileId + "_backup"));
                 Record(sCentral, "rvt_a");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.CheckUndoCheckoutForWDFiles(sCentral, ref sErr));
                 Assert.Contains("Operation successfull", oDlg.Texts);
                 Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE FILE_ID = " + iFileId));
                 Assert.True(File.GetAttributes(sCentral).HasFlag(FileAttributes.ReadOnly));
+                Record(sCentral, "rvt_a");
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.CheckUndoCheckoutForNonWDFiles(sLocal, sCentral, ref sErr));
+                Record(sLocal, "rvt_a");
+                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                Assert.Equal(CEnumerator.ReturnCode.Success, oServer.UndoCheckout("rvt_a", iFileId, sLocal, Environment.MachineName, ref sErr));
+                Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE FILE_ID = " + iFileId));
+                Assert.True(File.GetAttributes(sLocal).HasFlag(FileAttributes.ReadOnly));
             }
         }
 
@@ -197,6 +259,20 @@ namespace GarraVo.Tests
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.IsCheckoutPermissionExists(sCentral, ref bAllowed, ref sErr));
                 Assert.Equal(1, oRevit.RaiseReplicationRequest(iFileId, ref sErr));
                 Assert.Equal(1, Server.Sql("SELECT STATUS FROM FILE_REPLICA WHERE SERVER_ID = 2 AND FILE_ID = " + iFileId));
+                List<int> liServers = new List<int>();
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.GetRemoteServerDetails(sCentral, ref sErr, ref liServers));
+                Assert.Equal(new[] { 2 }, liServers);
+                string sPath = sCentral;
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.CheckTheFileIsForGlobalSync(ref sPath, ref sErr));
+                Server.Sql("INSERT INTO REVIT_FILES_QUEQE (FILE_ID, LOCKED_SERVER) VALUES (" + iFileId + ", 2)");
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.CheckTheFileIsForGlobalSync(ref sPath, ref sErr));
+                Assert.Equal("The file is locked in another server", sErr);
+                // The model is now held by server 2: its latest version is copied into this server's vault.
+                Server.Sql("UPDATE FILE_INDEX SET SERVER_ID = 2 WHERE FILE_ID = " + iFileId);
+                Record("/tmp/f9latest" + iFileId + ".rvt", "rvt_a");
+                sErr = "";
+                Assert.True(oRevit.GetFileLatestVersion(sCentral, ref sErr) == 1, sErr);
+                Assert.True(File.Exists((string)Server.Sql("SELECT VAULT_PATH FROM FILE_REPLICA WHERE STATUS = 2 AND SERVER_ID = 1 AND FILE_ID = " + iFileId)));
             }
         }
 
@@ -220,10 +296,10 @@ namespace GarraVo.Tests
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sName = "NEW" + iFileId, sLocal = Model("/tmp/w9save" + iFileId + "/" + sName + ".rvt");
+                string sName = "NEW" + iFileId, sLocal = Model("/tmp/w9save" + iFileId + "/" + sName + ".rvt"), sDocNo = "DOC-" + iFileId;
                 oDlg.Answer("frmAddCentralFile", f =>
                 {
-                    f.Controls.Find("txtDocNo", true)[0].Text = "DOC-" + iFileId;
+                    f.Controls.Find("txtDocNo", true)[0].Text = sDocNo;
                     f.Controls.Find("txtGenealogy", true)[0].Text = "DOCUMENTS-->GENERAL";
                     f.Controls.Find("txtNoOfSheets", true)[0].Text = "1";
                     f.Controls.Find("txtSheetNo", true)[0].Text = "A1";
@@ -239,11 +315,20 @@ namespace GarraVo.Tests
                 bool bVaultDoc = false;
                 CEnumerator.ReturnCode eRet = oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, sLocal);
                 Assert.True(eRet == CEnumerator.ReturnCode.Success && oDlg.Texts.All(t => t == ""), sErr + string.Join("|", oDlg.Texts));
-                string sVault = Path.Combine(Server.Root, "vault", iFile + "_" + sName.ToUpper() + ".RVT");
+                // Vault files are the vault folder + "\" + name, as on Windows: W:\<name> finds the model.
+                string sVault = Path.Combine(Server.Root, "vault") + "\\" + iFile + "_" + sName.ToUpper() + ".RVT";
                 Assert.True(File.Exists(sVault));
+                Assert.Equal(1, oRevit.isRevitCentralFile("W:\\" + iFile + "_" + sName.ToUpper() + ".RVT", ref sErr));
                 Assert.Equal(sVault, Server.Sql("SELECT VAULT_PATH FROM FILE_INDEX WHERE IS_REVIT_CENTRALFILE = 1 AND FILE_ID = " + iFile));
                 Assert.Equal("A1", Server.Sql("SELECT SHEET_NO FROM DOC_INFO WHERE FILE_ID = " + iFile).ToString());
-                Assert.Equal(CEnumerator.ReturnCode.Success, new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject }.GetRevitFileInforForRSN("RSN://srv/proj/" + sName + ".rvt", ref sErr));
+                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                Assert.Equal(CEnumerator.ReturnCode.Success, oServer.GetRevitFileInforForRSN("RSN://srv/proj/" + sName + ".rvt", ref sErr));
+                // The server's save of another model.
+                sDocNo = "DOC2-" + iFileId;
+                sLocal = Model("/tmp/w9save" + iFileId + "/S" + sName + ".rvt");
+                Assert.Equal(CEnumerator.ReturnCode.Success, oServer.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, sLocal));
+                Assert.Equal(iFile, Server.Sql("SELECT FILE_ID FROM REVIT_SERVER_FILES WHERE REVIT_SERVER_PATH = 'S" + sName.ToUpper() + ".RVT'"));
+                Assert.True(File.Exists(Path.Combine(Server.Root, "vault", iFile + "_S" + sName.ToUpper() + ".RVT")));
             }
         }
 
@@ -269,6 +354,9 @@ namespace GarraVo.Tests
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.ValidateExternalLinksRevitDocument(new List<string> { sCentral, "/tmp/nowhere.rvt" }, ref sErr));
                 Assert.Contains("External links", oDlg.Texts);
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.ValidateExternalLinksRevitDocument(new List<string> { sCentral }, ref sErr));
+                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oServer.ValidateExternalLinksRevitDocument(new List<string> { "/tmp/nowhere.rvt" }, ref sErr));
+                Assert.Equal(2, oDlg.Texts.Count(t => t == "External links"));
             }
         }
 
@@ -300,6 +388,95 @@ namespace GarraVo.Tests
                 Assert.Equal(1, oServer.CollaborateFromRevit(sCentral, "rvt_a", ref sErr));
                 Assert.True(File.Exists(sCopy));
                 Assert.Equal(sCopy, Server.Sql("SELECT LOCAL_FILE_PATH FROM REVIT_LATEST_FILES WHERE FILE_ID = " + iFileId));
+            }
+        }
+
+        [Fact]
+        public void OpeningModelsFromTheVault()
+        {
+            string sLocal = "/tmp/f9open" + iFileId + ".rvt";
+            using (Dialogs oDlg = new Dialogs().Yes())
+            {
+                oDlg.Answer("DialogForm", Pick(() => sCentral, sLocal));
+                cRevit oRevit = Revit(oDlg);
+                string sErr = "", sPath = "", sCentralOut = "", sLocalOut = "";
+                // A central model is opened to a local copy: the copy is recorded, the host then saves its model there.
+                Assert.True(oRevit.OpenFromRevit("", sFolder, ref sErr) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.Equal(sCentral, Server.Sql("SELECT CENTRAL_FILE_PATH FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvt_a' AND FILE_ID = " + iFileId + " AND LOCAL_FILE_PATH = '" + sLocal + "'").ToString());
+                // The host made that local copy: the check-out replaces it with a new one.
+                Model(sLocal);
+                Assert.True(oRevit.OpenCheckoutFromRevit(ref sPath, sFolder, ref sCentralOut, ref sLocalOut, ref sErr) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.Equal(new[] { sLocal, sCentral, sLocal }, new[] { sPath, sCentralOut, sLocalOut });
+                Assert.Contains("There is a local file [" + sLocal + "] available and it may be newer. Do you want to replace the existing file?", oDlg.Texts);
+                Assert.Equal(2L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE FILE_ID = " + iFileId + " AND LOCAL_FILE_PATH = '" + sLocal + "'"));
+                // The server's open starts a model that is not central as it is.
+                sPath = PlainModel(0);
+                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                Assert.True(oServer.OpenCheckoutFromRevit(ref sPath, "", ref sCentralOut, ref sLocalOut, ref sErr) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.Equal(Path.Combine(sFolder, "PLAIN" + iFileId + ".RVT"), sCentralOut);
+            }
+        }
+
+        [Fact]
+        public void CollaborateFromRevitReopensTheLocalCopy()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                string sErr = "", sLocal = Model("/tmp/f9reopen" + iFileId + ".rvt");
+                Record(sLocal, "rvt_a");
+                Directory.CreateDirectory(Path.Combine(sFolder, "TOWER" + iFileId + "_backup"));
+                File.SetAttributes(sCentral, FileAttributes.ReadOnly);
+                Assert.True(oRevit.CollaborateFromRevit(sCentral, "rvt_a", ref sErr) == 1, sErr + string.Join("|", oDlg.Texts));
+                Assert.False(File.GetAttributes(sCentral).HasFlag(FileAttributes.ReadOnly));
+            }
+        }
+
+        [Fact]
+        public void SavingAsRecordsTheLocalCopy()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                string sErr = "", sPath = sCentral;
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.RevitDocumentSavedAs("/tmp/f9as" + iFileId + ".rvt", sCentral, ref sErr));
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.RevitDocumentSavedAs(Path.Combine(sFolder, "copy.rvt"), sCentral, ref sErr));
+                Assert.Equal("File cannot be saved to Wrench Drive", sErr);
+                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                Assert.Equal(CEnumerator.ReturnCode.Success, oServer.RevitDocumentSavedAs("/tmp/f9as2" + iFileId + ".rvt", sCentral, ref sErr));
+                Assert.Equal(2L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvt_a' AND LOCAL_FILE_PATH LIKE '/tmp/f9as%' AND FILE_ID = " + iFileId));
+                // Saving the model in place opens it up; after the synchronise its backup folder holds the status file.
+                File.SetAttributes(sCentral, FileAttributes.ReadOnly);
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.SaveRevitFile(ref sPath, ref sErr));
+                Assert.False(File.GetAttributes(sCentral).HasFlag(FileAttributes.ReadOnly));
+                string sBackup = Directory.CreateDirectory(Path.Combine(sFolder, "TOWER" + iFileId + "_backup")).FullName;
+                Assert.Equal(1, oRevit.RevitDocumentSynchronizedWithCentral(sCentral, ref sErr));
+                Assert.True(File.Exists(Path.Combine(sBackup, "WrenchRevitStatus.txt")));
+            }
+        }
+
+        [Fact]
+        public void ServerSynchronizeUploadsAVersion()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                string sErr = "", sRsn = "RSN://srv/proj/TOWER" + iFileId + ".RVT", sLocal = Model("/tmp/f9rsn" + iFileId + "/Tower.rvt");
+                Server.Sql(string.Format("INSERT INTO REVIT_SERVER_FILES (FILE_ID, REVIT_SERVER_PATH) VALUES ({0}, 'TOWER{0}.RVT')", iFileId));
+                oDlg.SignIn("rvt_a", "rvt");
+                cRevitServer oServer = new cRevitServer { CLientDllPath = Server.ConfigPath };
+                bool bCancel = false, bFromVault = false, bIsSync = false;
+                Assert.True(oServer.RevitDocumentSynchronizingWithCentral(sRsn, sLocal, ref bCancel, ref bFromVault, ref bIsSync, ref sErr) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.False(bCancel);
+                // After the synchronise the host versions the model on a worker thread.
+                oServer.CreateAsyncVersion(new VersionDetails { CentralFilePath = sRsn, FilePath = sLocal, LocalFilePath = sLocal, FileId = iFileId, DocumentId = iFileId });
+                Assert.Equal(1, Server.Sql("SELECT VERSION_NO FROM DOC_INFO WHERE IDOC_ID = " + iFileId));
+                Assert.Equal(Path.Combine(Server.Root, "vault") + "\\" + iFileId + "_Tower.RVT", Server.Sql("SELECT VAULT_PATH FROM FILE_INDEX WHERE FILE_ID = " + iFileId).ToString());
+                Assert.True(File.Exists(Path.Combine(Server.Root, "vault", iFileId + "_Tower.RVT")));
+                Assert.Equal(0, Server.Sql("SELECT ALERT_STATUS FROM REVIT_SYNCHRONIZATION_ALERT WHERE ALERT_ON IS NOT NULL AND LOCAL_FILE_NAME = '" + sLocal + "' AND CENTRAL_FILE_ID = " + iFileId));
+                // The session has ended: the server's copy signs the user in again.
+                Server.Sql("DELETE FROM USER_SESSION WHERE TOKEN = '" + ((Shared.Tools)oServer.ToolsObject).sToken + "'");
+                Assert.Equal(1, oServer.CopyFile(sLocal, sLocal + ".copy", ref sErr));
+                Assert.True(File.Exists(sLocal + ".copy"));
             }
         }
     }

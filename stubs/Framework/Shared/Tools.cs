@@ -167,7 +167,15 @@ namespace Shared
             }
         }
 
-        public int Relogin(ref string rsToken) { throw new NotImplementedException(); }
+        /// <summary>Signs the session's user in again after the session ended, with the password of the sign-in (the
+        /// operating-system user of a Windows sign-in has none): 1 with the new token, -1 when that fails.</summary>
+        public int Relogin(ref string rsToken)
+        {
+            Tools oThis = this;
+            string sLoginId = "", sErr = "";
+            bool bWindows = Password == "" && string.Equals(LoginName, Environment.UserName, StringComparison.OrdinalIgnoreCase);
+            return new Nucleus_GateWay.cAccessControl(ref oThis).SignIn(ServerID, -1, LoginName, Password, !bWindows, SloginID, Environment.MachineName, ref rsToken, ref sLoginId, ref sErr) == NucleusEnumerators.ReturnCode_Nucleus.SUCCESS ? 1 : -1;
+        }
 
         /// <summary>Closes the session: 1 when a user was signed in, -1 when none was.</summary>
         public int LogOut(ref string rsErr)
