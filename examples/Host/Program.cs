@@ -3,9 +3,9 @@
 // the public methods named on the command line, in one session:
 //   Host <facade> <method> [arg ...] [: <method> [arg ...]] ...
 // A method "oIShowObj.<name>" is called on the framework's IShowObjects of the connected facade.
-// Arguments are ints, strings, one-item string arrays or enum names ("-" for an empty string); DataSet,
-// DataTable and ref/out List arguments are created (empty) and a Tools argument is the session's Tools. The
-// result and every ref/out value are printed after the call.
+// Arguments are ints, strings, one-item string arrays, string lists (items separated by ";") or enum names
+// ("-" for an empty string); DataSet, DataTable and ref/out List arguments are created (empty) and a Tools
+// argument is the session's Tools. The result and every ref/out value are printed after the call.
 // The object parameter of cMsExcelWord.Import/Export gets the Excel stand-in (stubs/Hosts), printed after the
 // call: no argument = no workbook open, "-" = an unsaved workbook, a path = a workbook saved at that path.
 using System;
@@ -83,6 +83,7 @@ namespace GarraVo.Host
             if (t.IsEnum) return Enum.Parse(t, s);
             if (t == typeof(string) || t == typeof(object)) return s;
             if (t == typeof(string[])) return new[] { s };
+            if (t == typeof(List<string>)) return s.Split(';').ToList();
             return Convert.ChangeType(s, t);
         }
 
