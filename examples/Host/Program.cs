@@ -3,7 +3,7 @@
 // the public methods named on the command line, in one session:
 //   Host <facade> <method> [arg ...] [: <method> [arg ...]] ...
 // A method "oIShowObj.<name>" is called on the framework's IShowObjects of the connected facade.
-// Arguments are ints, strings, one-item string arrays or lists or enum names ("-" for an empty string);
+// Arguments are ints, strings, one-item string arrays, string lists (items separated by ";") or enum names ("-" for an empty string);
 // DataSet, DataTable and ref/out List arguments are created (empty) and a Tools argument is the session's
 // Tools. The result and every ref/out value (or the exception thrown) are printed after the call. Of
 // overloads, the one taking as many arguments as given, then the one the values convert to
@@ -95,7 +95,7 @@ namespace GarraVo.Host
             if (t.IsEnum) return Enum.Parse(t, s);
             if (t == typeof(string) || t == typeof(object)) return s;
             if (t == typeof(string[])) return new[] { s };
-            if (t == typeof(List<string>)) return new List<string> { s };
+            if (t == typeof(List<string>)) return s.Split(';').ToList();
             return Convert.ChangeType(s, t);
         }
 
