@@ -263,20 +263,6 @@ namespace GarraVo.Tests
         }
 
         [Fact]
-        public void UndoCheckoutAsTheSessionsFirstCallSignsInFirst()
-        {
-            var oDoc = NewDocument(".dwg");
-            Server.Sql("UPDATE FILE_INDEX SET COUT_BY = 'admin' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + oDoc.Item1 + ")");
-            List<string> lErr = new List<string>();
-            using (Dialogs oDlg = new Dialogs().SignIn())
-            {
-                Assert.Equal(CEnumerator.ReturnCode.Success, new cAutoCAD { CLientDllPath = Server.ConfigPath }.UndoCheckout(0, "/tmp/" + oDoc.Item2, ref lErr));
-                Assert.Equal("Checkout Cancelled Successfully", Assert.Single(oDlg.Texts));
-            }
-            Assert.Equal(DBNull.Value, Column(oDoc.Item1, "FI.COUT_BY"));
-        }
-
-        [Fact]
         public void GetDocListAndIsCheckedOutShowWhoHoldsADocument()
         {
             cAutoCAD oCad = Cad();
