@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Data;
 using Xunit;
 
@@ -14,15 +13,6 @@ namespace GarraVo.Tests
             string sName = "";
             using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Login(ref sName));
             return oCad;
-        }
-
-        [Fact]
-        public void ConnectReadsSettingsAndLoadsGenealogy()
-        {
-            cAutoCAD oCad = SignedIn();
-            Shared.Tools oTools = (Shared.Tools)oCad.ToolsObject;
-            Assert.Equal(1, oTools.ServerID);
-            Assert.Contains(Shared.Tools.oDsGenealogy.Tables[0].Rows.Cast<DataRow>(), r => r["GENO_KEY"].ToString() == "3");
         }
 
         [Fact]

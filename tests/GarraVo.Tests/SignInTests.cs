@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Shared;
 using Xunit;
 
@@ -52,9 +53,11 @@ namespace GarraVo.Tests
         #region cAutoCAD
 
         [Fact]
-        public void AutoCADLoginOpensASession()
+        public void AutoCADLoginConnectsAndOpensASession()
         {
             cAutoCAD oCad = SignedIn<cAutoCAD>();
+            Assert.Equal(1, ToolsOf(oCad).ServerID);
+            Assert.Contains(Tools.oDsGenealogy.Tables[0].Rows.Cast<System.Data.DataRow>(), r => r["GENO_KEY"].ToString() == "3");
             Assert.Equal("admin", ToolsOf(oCad).LoginName);
             Assert.Equal("1", oCad.sLoginId);
             Assert.NotNull(LastAccess(oCad.sToken));
