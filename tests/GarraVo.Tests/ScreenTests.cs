@@ -90,22 +90,7 @@ namespace GarraVo.Tests
         #endregion
 
         [Fact]
-        public void OpenCopiesTheDocumentOfALevelToTheTargetFolder()
-        {
-            Level(9701, "T9701", 3, "T-9701.dwg");
-            cAutoCAD oCad = SignedIn();
-            string sFile = "";
-            int iDoc = 0;
-            DataSet oDs = null;
-            using (Once(new Dialogs(), "frmOpen", f => { ClickLevel(f, 9701); ((Button)f.Controls["btnOpen"]).PerformClick(); }))
-                oCad.OpenFile(ref sFile, ref iDoc, CEnumerator.Application_Name.Autocad, CEnumerator.OperationMode.View, CEnumerator.ButtonOption.Open, ref oDs);
-            Assert.Equal(9701, iDoc);
-            Assert.Equal(Path.Combine(Path.GetTempPath(), "WRENCHTEMP", "T-9701.dwg"), sFile.Replace('\\', '/'));
-            Assert.Equal("file 9701", File.ReadAllText(sFile));
-        }
-
-        [Fact]
-        public void OpenCopiesTheLinkedFilesBesideTheDocumentAndNamesTheObsoleteOnes()
+        public void OpenCopiesTheDocumentOfALevelAndItsLinkedFilesAndNamesTheObsoleteOnes()
         {
             Level(9710, "T9710", 3, "T-9710.dwg");
             Level(9711, "T9711", 3, "X-9711.dwg");
@@ -121,7 +106,9 @@ namespace GarraVo.Tests
                 // AutoCAD, which clears the xref paths in the copy, is reached through COM: Mono has none.
                 Assert.Equal(new[] { "The following linked documents are obsolete:" + Environment.NewLine + "D-9712", "Failed to reset the path" }, oDlg.Texts);
             }
+            Assert.Equal(9710, iDoc);
             string sFolder = Path.Combine(Path.GetTempPath(), "WRENCHTEMP");
+            Assert.Equal(Path.Combine(sFolder, "T-9710.dwg"), sFile.Replace('\\', '/'));
             Assert.Equal(new[] { "file 9710", "file 9711", "file 9712" }, new[] { "T-9710.dwg", "X-9711.dwg", "X-9712.dwg" }.Select(s => File.ReadAllText(Path.Combine(sFolder, s))));
         }
 
