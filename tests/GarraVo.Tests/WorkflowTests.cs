@@ -106,12 +106,12 @@ namespace GarraVo.Tests
                 "INSERT INTO SEC_GENEALOGY_USER (LOGIN_NAME, GENO_KEY, OBJECT_TYPE, CAN_VIEW, CAN_EDIT) VALUES ('admin', 8300, 0, 1, 0)");
             Doc(8301, "w8r.dwg", null, 8300);
             cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath };
-            string sName = "", sErr = "";
+            string sName = "";
             using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Login(ref sName));
-            Shared.Tools oTools = (Shared.Tools)oCad.ToolsObject;
             DataSet oDs = new DataSet();
-            Assert.Equal(-1, new Document.DocumentTools(ref oTools).Checkout(8301, ref oDs, ref sErr));
-            Assert.Equal("You do not have the rights to check out the document 'W8-8301'.", sErr);
+            List<string> lErr = new List<string>();
+            Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Checkout("/v/w8r.dwg", ref oDs, CEnumerator.Application_Name.Autocad, ref lErr));
+            Assert.Equal("You do not have the rights to check out the document 'W8-8301'.", Assert.Single(lErr));
             Assert.Equal(System.DBNull.Value, Server.Sql("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = 8301"));
         }
     }
