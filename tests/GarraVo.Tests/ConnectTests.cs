@@ -1,20 +1,13 @@
 using System.Collections.Generic;
 using System.Data;
 using Xunit;
+using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
     /// <summary>Connect (settings file, database, genealogy) and cAutoCAD's data providers on the seeded database.</summary>
     public class ConnectTests
     {
-        private static cAutoCAD SignedIn()
-        {
-            cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath };
-            string sName = "";
-            using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Login(ref sName));
-            return oCad;
-        }
-
         [Fact]
         public void ConnectWithoutSettingsFileFails()
         {
@@ -30,7 +23,7 @@ namespace GarraVo.Tests
         [Fact]
         public void DataProvidersReturnSeededRows()
         {
-            cAutoCAD oCad = SignedIn();
+            cAutoCAD oCad = SignedIn<cAutoCAD>();
             List<string> lMsg = new List<string>();
             DataSet oDs = null;
             Assert.Equal(1, oCad.GetGeneologyList(1, 0, ref oDs, ref lMsg));

@@ -46,6 +46,12 @@ namespace GarraVo.Tests
             return this;
         }
 
+        /// <summary>Clicks OK on the dialog of that type name, once shown.</summary>
+        public Dialogs OK(string vsFormName)
+        {
+            return Answer(vsFormName, f => ((Button)f.Controls["btnOK"]).PerformClick());
+        }
+
         /// <summary>Signs in as admin on the sign-in screen.</summary>
         public Dialogs SignIn(string vsLogin = "admin", string vsPassword = "admin")
         {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
@@ -15,13 +16,7 @@ namespace GarraVo.Tests
         /// <summary>The session's Tools of a signed-in facade (its oIShowObj is cInterfaceImpl).</summary>
         private static Shared.IShowObjects Show()
         {
-            if (oTools == null)
-            {
-                cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath };
-                string sName = "";
-                using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Login(ref sName));
-                oTools = (Shared.Tools)oCad.ToolsObject;
-            }
+            if (oTools == null) oTools = ToolsOf(SignedIn<cAutoCAD>());
             return oTools.oIShowObj;
         }
 
@@ -97,19 +92,19 @@ namespace GarraVo.Tests
         [Fact]
         public void CheckInCheckOutTogglesTheCheckOut()
         {
-            Tuple<int, string, string> oDoc = VaultTests.NewDocument(".txt", "plan v0");
-            string sFolder = Path.Combine(VaultTests.Work, "w11co");
+            Doc oDoc = NewDocument(".txt", "plan v0");
+            string sFolder = Path.Combine(Work, "w11co");
             Server.Sql("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = '" + sFolder + "' WHERE LOGIN_NAME = 'admin'");
             DataSet oDs = null;
             string sErr = "";
             try
             {
-                Assert.Equal(1, Show().CheckIn_CheckOut(oDoc.Item1, ref oDs, ref sErr));
-                Assert.Equal("admin", Server.Sql("SELECT FI.COUT_BY FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + oDoc.Item1));
-                File.WriteAllText(Path.Combine(sFolder, oDoc.Item2), "plan v1");
-                Assert.Equal(1, Show().CheckIn_CheckOut(oDoc.Item1, ref oDs, ref sErr));
-                Assert.Equal(DBNull.Value, Server.Sql("SELECT FI.COUT_BY FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + oDoc.Item1));
-                Assert.Equal("plan v1", File.ReadAllText(Server.Sql("SELECT FI.VAULT_PATH FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = " + oDoc.Item1).ToString()));
+                Assert.Equal(1, Show().CheckIn_CheckOut(oDoc.Id, ref oDs, ref sErr));
+                Assert.Equal("admin", Column(oDoc.Id, "FI.COUT_BY"));
+                File.WriteAllText(Path.Combine(sFolder, oDoc.Name), "plan v1");
+                Assert.Equal(1, Show().CheckIn_CheckOut(oDoc.Id, ref oDs, ref sErr));
+                Assert.Equal(DBNull.Value, Column(oDoc.Id, "FI.COUT_BY"));
+                Assert.Equal("plan v1", File.ReadAllText(Column(oDoc.Id, "FI.VAULT_PATH").ToString()));
             }
             finally { Server.Sql("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = NULL WHERE LOGIN_NAME = 'admin'"); }
         }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
@@ -26,14 +27,6 @@ namespace GarraVo.Tests
         }
 
         #region Helpers
-        private static cAutoCAD SignedIn()
-        {
-            cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath };
-            string sName = "";
-            using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Login(ref sName));
-            return oCad;
-        }
-
         /// <summary>A document level (admin has every right on it) holding one document whose file is in the vault.</summary>
         private void Level(int viKey, string vsCode, int viParent, string vsFileName)
         {
@@ -96,7 +89,7 @@ namespace GarraVo.Tests
             Level(9711, "T9711", 3, "X-9711.dwg");
             Level(9712, "T9712", 3, "X-9712.dwg");
             Server.Sql("UPDATE DOC_INFO SET DOC_STATUS = 4 WHERE IDOC_ID = 9712; INSERT INTO DOC_INFO_LINKS (IDOC_ID, INT_REV_NO, X_IDOC_ID) VALUES (9710, 0, 9711), (9710, 0, 9712);");
-            cAutoCAD oCad = SignedIn();
+            cAutoCAD oCad = SignedIn<cAutoCAD>();
             string sFile = "";
             int iDoc = 0;
             DataSet oDs = null;
@@ -140,7 +133,7 @@ namespace GarraVo.Tests
         public void ShowDocGenoKeysReturnsThePickedLevel()
         {
             Level(9704, "T9704", 3, null);
-            Shared.Tools oTools = (Shared.Tools)SignedIn().ToolsObject;
+            Shared.Tools oTools = ToolsOf(SignedIn<cAutoCAD>());
             string sKey = "", sLevels = "";
             using (Once(new Dialogs(), "frmDocGenealogy", f =>
             {
@@ -160,7 +153,7 @@ namespace GarraVo.Tests
             Level(9705, "Z9705", 3, null);
             Level(9706, "A9706", 9705, null);
             Level(9707, "T9707", 3, null);
-            Shared.Tools oTools = (Shared.Tools)SignedIn().ToolsObject;
+            Shared.Tools oTools = ToolsOf(SignedIn<cAutoCAD>());
             frmAddCentralFile oForm = new frmAddCentralFile(false, "", ref oTools);
             string[] asKeys = null;
             using (Once(new Dialogs(), "frmDocGenealogy", f =>
@@ -205,7 +198,7 @@ namespace GarraVo.Tests
         public void DownloadManagerCopiesTheJobsAndWatchesTheCheckedOutFile()
         {
             Level(9708, "T9708", 3, "T-9708.dwg");
-            Shared.Tools oTools = (Shared.Tools)SignedIn().ToolsObject;
+            Shared.Tools oTools = ToolsOf(SignedIn<cAutoCAD>());
             oTools.LocalUserAppDataPath = Path.Combine(Path.GetTempPath(), "garravo-dm-" + Guid.NewGuid().ToString("N"));
             string sClient = Path.Combine(oTools.LocalUserAppDataPath, "out", "T-9708.dwg");
             Directory.CreateDirectory(oTools.LocalUserAppDataPath);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Shared;
 using Xunit;
+using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
@@ -10,21 +11,6 @@ namespace GarraVo.Tests
     public class SignInTests
     {
         #region Helpers
-
-        /// <summary>A facade signed in as admin through the sign-in screen.</summary>
-        private static T SignedIn<T>() where T : new()
-        {
-            T oFacade = new T();
-            typeof(T).GetProperty("CLientDllPath").SetValue(oFacade, Server.ConfigPath);
-            using (new Dialogs().SignIn())
-                Assert.Equal("Success", typeof(T).GetMethod("Login").Invoke(oFacade, new object[] { "" }).ToString());
-            return oFacade;
-        }
-
-        private static Tools ToolsOf(object voFacade)
-        {
-            return (Tools)voFacade.GetType().GetProperty("ToolsObject").GetValue(voFacade);
-        }
 
         /// <summary>LAST_ACCESS_ON of the session, null when it is closed.</summary>
         private static object LastAccess(string vsToken)

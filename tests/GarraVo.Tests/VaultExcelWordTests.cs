@@ -4,28 +4,20 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using Xunit;
-using static GarraVo.Tests.VaultTests;
+using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
     /// <summary>Vault jobs of cMsExcelWord: add, find, check out (picked in the open screen), check in, undo, replace.</summary>
     public class VaultExcelWordTests
     {
-        private static cMsExcelWord Excel()
-        {
-            cMsExcelWord oXl = new cMsExcelWord { CLientDllPath = Server.ConfigPath };
-            string sName = "";
-            using (new Dialogs().SignIn()) oXl.Login(ref sName);
-            return oXl;
-        }
-
         [Fact]
         public void AddDocRegistersTheWorkbook()
         {
-            cMsExcelWord oXl = Excel();
+            cMsExcelWord oXl = SignedIn<cMsExcelWord>();
             string sFile = Local("Book" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".xlsx", "cells");
             string sErr = "";
-            using (new Dialogs().Answer("frmAddDocument", f => ((Button)f.Controls["btnOK"]).PerformClick()))
+            using (new Dialogs().OK("frmAddDocument"))
                 Assert.Equal(1, oXl.AddDoc(sFile, ref sErr));
             DataSet oDs = new DataSet();
             List<string> lMsg = new List<string>();
@@ -36,36 +28,36 @@ namespace GarraVo.Tests
         [Fact]
         public void CheckoutCheckInAndUndoCheckout()
         {
-            cMsExcelWord oXl = Excel();
+            cMsExcelWord oXl = SignedIn<cMsExcelWord>();
             var oDoc = NewDocument(".xlsx");
             DataSet oDs = new DataSet();
             List<string> lErr = new List<string>();
-            using (Pick(oDoc.Item1)) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.Checkout(ref oDs, CEnumerator.Application_Name.MSExcel, ref lErr));
-            string sOut = Column(oDoc.Item1, "FI.COUT_PATH").ToString();
+            using (Pick(oDoc.Id)) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.Checkout(ref oDs, CEnumerator.Application_Name.MSExcel, ref lErr));
+            string sOut = Column(oDoc.Id, "FI.COUT_PATH").ToString();
             File.WriteAllText(sOut, "v1");
             Assert.Equal(CEnumerator.ReturnCode.Success, oXl.CheckIn(0, sOut, 0, CEnumerator.Application_Name.MSExcel, ref lErr));
-            Assert.Equal("v1", File.ReadAllText(oDoc.Item3));
-            using (Pick(oDoc.Item1)) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.Checkout(ref oDs, CEnumerator.Application_Name.MSExcel, ref lErr));
+            Assert.Equal("v1", File.ReadAllText(oDoc.Vault));
+            using (Pick(oDoc.Id)) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.Checkout(ref oDs, CEnumerator.Application_Name.MSExcel, ref lErr));
             using (new Dialogs()) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.UndoCheckout(0, sOut, ref lErr));
-            Assert.Equal(DBNull.Value, Column(oDoc.Item1, "FI.COUT_BY"));
-            Assert.Equal(1, Convert.ToInt32(Column(oDoc.Item1, "DI.VERSION_NO")));
+            Assert.Equal(DBNull.Value, Column(oDoc.Id, "FI.COUT_BY"));
+            Assert.Equal(1, Convert.ToInt32(Column(oDoc.Id, "DI.VERSION_NO")));
         }
 
         [Fact]
         public void ReplaceAsksForTheFileAndPicksAmongDocumentsOfOneName()
         {
-            cMsExcelWord oXl = Excel();
+            cMsExcelWord oXl = SignedIn<cMsExcelWord>();
             var oDoc = NewDocument(".docx");
             var oTwin = NewDocument(".docx");
-            Server.Sql(string.Format("UPDATE FILE_INDEX SET ORIGINAL_F_NAME = '{0}' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1})", oDoc.Item2, oTwin.Item1));
-            string sNew = Local(oDoc.Item2, "replaced");
+            Server.Sql(string.Format("UPDATE FILE_INDEX SET ORIGINAL_F_NAME = '{0}' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1})", oDoc.Name, oTwin.Id));
+            string sNew = Local(oDoc.Name, "replaced");
             List<string> lErr = new List<string>();
             using (new Dialogs()
                 .Answer("frmListofDocuments", f => { DataGridView g = (DataGridView)f.Controls["dgvDocuments"]; g.CurrentCell = g.Rows[1].Cells[0]; ((Button)f.Controls["btnOK"]).PerformClick(); })
                 .Answer("frmReplaceFile", f => { f.Controls["txtFilePath"].Text = sNew; ((Button)f.Controls["btnOK"]).PerformClick(); }))
                 Assert.Equal(CEnumerator.ReturnCode.Success, oXl.Replace(0, sNew, CEnumerator.Application_Name.MSWord, ref lErr));
-            Assert.Equal("replaced", File.ReadAllText(oTwin.Item3));
-            Assert.Equal("v0", File.ReadAllText(oDoc.Item3));
+            Assert.Equal("replaced", File.ReadAllText(oTwin.Vault));
+            Assert.Equal("v0", File.ReadAllText(oDoc.Vault));
         }
 
         [Fact]
@@ -74,8 +66,8 @@ namespace GarraVo.Tests
             cMsExcelWord oXl = new cMsExcelWord { CLientDllPath = Server.ConfigPath };
             var oDoc = NewDocument(".docx");
             List<string> lErr = new List<string>();
-            using (Pick(oDoc.Item1).SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.AddAssociatedDoc(0, Local("Remark.docx", "remark"), 1, ref lErr));
-            Assert.Equal("remark", File.ReadAllText(Associated(oDoc.Item1, 1)));
+            using (Pick(oDoc.Id).SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oXl.AddAssociatedDoc(0, Local("Remark.docx", "remark"), 1, ref lErr));
+            Assert.Equal("remark", File.ReadAllText(Associated(oDoc.Id, 1)));
         }
     }
 }

@@ -1,8 +1,7 @@
 using System;
 using System.IO;
-using System.Windows.Forms;
 using Xunit;
-using static GarraVo.Tests.VaultTests;
+using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
@@ -22,7 +21,7 @@ namespace GarraVo.Tests
             cWrenchDrive oDrive = Drive();
             string sFile = Local("Pump" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg", "pump");
             string sErr = "";
-            using (new Dialogs().SignIn().Answer("frmAddDocument", f => ((Button)f.Controls["btnOK"]).PerformClick()))
+            using (new Dialogs().SignIn().OK("frmAddDocument"))
                 Assert.Equal(1, oDrive.AddToWrench(sFile, ref sErr));
             Assert.Equal(1L, Convert.ToInt64(Server.Sql("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = '" + Path.GetFileNameWithoutExtension(sFile) + "'")));
         }
@@ -32,15 +31,14 @@ namespace GarraVo.Tests
         {
             cWrenchDrive oDrive = Drive();
             var oDoc = NewDocument(".dwg");
-            string sDrive = @"W:\" + Path.GetFileName(oDoc.Item3), sErr = "";
+            string sDrive = oDoc.Drive, sErr = "";
             using (new Dialogs().SignIn()) Assert.Equal(1, oDrive.Checkout(sDrive, "admin", 1, ref sErr));
-            Assert.Equal(oDoc.Item3, Column(oDoc.Item1, "FI.COUT_PATH").ToString());
-            File.WriteAllText(oDoc.Item3, "edited on the drive");
+            Assert.Equal(oDoc.Vault, Column(oDoc.Id, "FI.COUT_PATH").ToString());
+            File.WriteAllText(oDoc.Vault, "edited on the drive");
             using (new Dialogs().SignIn()) Assert.Equal(1, oDrive.CheckIn(sDrive, 0, CEnumerator.Application_Name.Autocad, ref sErr));
-            Assert.Equal(DBNull.Value, Column(oDoc.Item1, "FI.COUT_BY"));
-            object oKept = Server.Sql("SELECT FI.VAULT_PATH FROM DOC_INFO_VER V INNER JOIN FILE_INDEX FI ON FI.FILE_ID = V.FILE_ID WHERE V.IDOC_ID = " + oDoc.Item1);
-            Assert.Equal("v0", File.ReadAllText(oKept.ToString()));
-            Assert.Equal("edited on the drive", File.ReadAllText(oDoc.Item3));
+            Assert.Equal(DBNull.Value, Column(oDoc.Id, "FI.COUT_BY"));
+            Assert.Equal("v0", File.ReadAllText(Kept(oDoc.Id)));
+            Assert.Equal("edited on the drive", File.ReadAllText(oDoc.Vault));
         }
 
         [Fact]
@@ -48,11 +46,11 @@ namespace GarraVo.Tests
         {
             cWrenchDrive oDrive = Drive();
             var oDoc = NewDocument(".dwg");
-            Server.Sql("UPDATE FILE_INDEX SET COUT_BY = 'someone' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + oDoc.Item1 + ")");
+            CheckedOutBy(oDoc.Id, "someone");
             string sErr = "";
             using (Dialogs oDlg = new Dialogs().SignIn())
             {
-                Assert.Equal(-1, oDrive.Checkout(@"W:\" + Path.GetFileName(oDoc.Item3), "admin", 0, ref sErr));
+                Assert.Equal(-1, oDrive.Checkout(oDoc.Drive, "admin", 0, ref sErr));
                 Assert.Empty(oDlg.Texts);
             }
             Assert.Contains("already checked out by someone", sErr);
@@ -63,8 +61,8 @@ namespace GarraVo.Tests
         {
             cWrenchDrive oDrive = Drive();
             var oDoc = NewDocument(".dwg");
-            using (new Dialogs().SignIn()) Assert.Equal(1, oDrive.ShowDocumentDetails(oDoc.Item3, "admin", ""));
-            string sTemp = Path.Combine(Path.GetDirectoryName(oDoc.Item3), "TEMP");
+            using (new Dialogs().SignIn()) Assert.Equal(1, oDrive.ShowDocumentDetails(oDoc.Vault, "admin", ""));
+            string sTemp = Path.Combine(Path.GetDirectoryName(oDoc.Vault), "TEMP");
             Assert.Equal(Path.Combine(sTemp, "overlay.ico"), oDrive.GetIconPath());
             Assert.Equal(Path.Combine(sTemp, "Checkout.xml"), oDrive.GetOverlayXMLPath());
         }

@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
@@ -50,10 +51,8 @@ namespace GarraVo.Tests
             Doc(8101, "w8s1.dwg");
             Doc(8102, "w8s2.dwg", "someone");
             Server.Sql("INSERT INTO WBS_DETAILS (TASK_ID, TASK_NAME) VALUES (8101, 'Task'); INSERT INTO WBS_OBJECTS (TASK_ID, OBJECT_ID) VALUES (8101, 8101)");
-            cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath };
-            string sName = "";
+            cAutoCAD oCad = SignedIn<cAutoCAD>();
             List<string> lErr = new List<string>();
-            using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Login(ref sName));
 
             Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Send(0, "w8s2.dwg", CEnumerator.Application_Name.Autocad, ref lErr));
             Assert.Contains("Failed to send, either the main or reference file is checked out for editing.", lErr);
@@ -83,17 +82,15 @@ namespace GarraVo.Tests
             Doc(8203, "w8e3.docx");
             Server.Sql("INSERT INTO DOC_INFO_LINKS (IDOC_ID, X_IDOC_ID) VALUES (8201, 8202); DELETE FROM DOC_INFO_LINKS_LOCATIONS WHERE LINK_FILE_NAME = 'w8e2.docx';" +
                 "INSERT INTO DOC_INFO_LINKS_LOCATIONS VALUES ('w8e2.docx', 'C:\\x')");
-            cMsExcelWord oWord = new cMsExcelWord { CLientDllPath = Server.ConfigPath };
-            string sName = "";
+            cMsExcelWord oWord = SignedIn<cMsExcelWord>();
             List<string> lErr = new List<string>();
-            using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oWord.Login(ref sName));
 
             Assert.Equal(CEnumerator.ReturnCode.Failure, oWord.Send(0, "w8e1.docx", CEnumerator.Application_Name.MSWord, ref lErr));
             Assert.Contains("Failed to send, either the main or reference file is checked out for editing.", lErr);
             using (new Dialogs().Yes().Answer("frmAssignWF", f => AssignTeam(f, 8200, true)))
                 Assert.Equal(CEnumerator.ReturnCode.Success, oWord.Send(0, "w8e3.docx", CEnumerator.Application_Name.MSWord, ref lErr));
             Assert.True(Routed(8203));
-            using (new Dialogs().Answer("frmWorkFlow", f => ((Button)f.Controls["btnOK"]).PerformClick()))
+            using (new Dialogs().OK("frmWorkFlow"))
                 Assert.Equal(CEnumerator.ReturnCode.Success, oWord.Send(0, "w8e3.docx", CEnumerator.Application_Name.MSWord, ref lErr));
         }
 
@@ -105,9 +102,7 @@ namespace GarraVo.Tests
             Server.Sql("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE) VALUES (8300, 2, 0, 0, 'W8');" +
                 "INSERT INTO SEC_GENEALOGY_USER (LOGIN_NAME, GENO_KEY, OBJECT_TYPE, CAN_VIEW, CAN_EDIT) VALUES ('admin', 8300, 0, 1, 0)");
             Doc(8301, "w8r.dwg", null, 8300);
-            cAutoCAD oCad = new cAutoCAD { CLientDllPath = Server.ConfigPath };
-            string sName = "";
-            using (new Dialogs().SignIn()) Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Login(ref sName));
+            cAutoCAD oCad = SignedIn<cAutoCAD>();
             DataSet oDs = new DataSet();
             List<string> lErr = new List<string>();
             Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Checkout("/v/w8r.dwg", ref oDs, CEnumerator.Application_Name.Autocad, ref lErr));
