@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -12,7 +13,7 @@ namespace GarraVo.Tests
     /// <summary>The screens' jobs, driven through their handlers: frmOpen, frmDocGenealogy, frmDocumentList, frmDownloadManager.</summary>
     public class ScreenTests : IDisposable
     {
-        private readonly System.Collections.Generic.List<int> lKeys = new System.Collections.Generic.List<int>();
+        private readonly List<int> lKeys = new List<int>();
 
         /// <summary>Removes the levels and documents the test made.</summary>
         public void Dispose()
@@ -53,15 +54,14 @@ namespace GarraVo.Tests
             return (T)voTarget.GetType().GetField(vsField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(voTarget);
         }
 
-        private static TreeNode Find(TreeNodeCollection voNodes, Func<TreeNode, bool> vMatch)
+        /// <summary>Every node of the tree, parents before their children.</summary>
+        private static IEnumerable<TreeNode> Nodes(TreeNodeCollection voNodes)
         {
             foreach (TreeNode oNode in voNodes)
             {
-                if (vMatch(oNode)) return oNode;
-                TreeNode oFound = Find(oNode.Nodes, vMatch);
-                if (oFound != null) return oFound;
+                yield return oNode;
+                foreach (TreeNode oChild in Nodes(oNode.Nodes)) yield return oChild;
             }
-            return null;
         }
 
         /// <summary>Clicks the level viKey in frmOpen's tree.</summary>
@@ -69,7 +69,7 @@ namespace GarraVo.Tests
         {
             object oTree = Field<object>(voOpen, "xtlDirectories");
             TreeView oTv = Field<TreeView>(oTree, "oTv");
-            oTv.SelectedNode = Find(oTv.Nodes, n => ((DevExpress.XtraTreeList.Nodes.TreeListNode)n.Tag)["GENO_KEy"].ToString() == viKey.ToString());
+            oTv.SelectedNode = Nodes(oTv.Nodes).FirstOrDefault(n => ((DevExpress.XtraTreeList.Nodes.TreeListNode)n.Tag)["GENO_KEy"].ToString() == viKey.ToString());
             Call(voOpen, "xtlDirectories_MouseClick", oTree, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
         }
 
@@ -138,8 +138,8 @@ namespace GarraVo.Tests
             using (Once(new Dialogs(), "frmDocGenealogy", f =>
             {
                 TreeView oTv = Field<TreeView>(f, "tvGenealogy");
-                oTv.SelectedNode = Find(oTv.Nodes, n => n.Name == "9704");
-                ((Button)Field<Button>(f, "btnOK")).PerformClick();
+                oTv.SelectedNode = Nodes(oTv.Nodes).FirstOrDefault(n => n.Name == "9704");
+                Field<Button>(f, "btnOK").PerformClick();
             }))
                 oTools.oIShowObj.ShowDocGenoKeys(ref oTools, ref sKey, ref sLevels);
             Assert.Equal("9704", sKey);
@@ -159,23 +159,14 @@ namespace GarraVo.Tests
             using (Once(new Dialogs(), "frmDocGenealogy", f =>
             {
                 TreeView oTv = Field<TreeView>(f, "tvGenealogy");
-                asKeys = Names(oTv.Nodes).ToArray();
-                oTv.SelectedNode = Find(oTv.Nodes, n => n.Name == "9706");
+                asKeys = Nodes(oTv.Nodes).Select(n => n.Name).ToArray();
+                oTv.SelectedNode = Nodes(oTv.Nodes).FirstOrDefault(n => n.Name == "9706");
                 Call(f, "tvGenealogy_DoubleClick", null, EventArgs.Empty);
             }))
                 Call(oForm, "btnGenealogy_Click", null, EventArgs.Empty);
             Assert.Single(asKeys, "9706");
             Assert.Contains("9707", asKeys);
             Assert.Equal("GENERAL-->Z9705-->A9706", Field<TextBox>(oForm, "txtGenealogy").Text);
-        }
-
-        private static System.Collections.Generic.IEnumerable<string> Names(TreeNodeCollection voNodes)
-        {
-            foreach (TreeNode oNode in voNodes)
-            {
-                yield return oNode.Name;
-                foreach (string s in Names(oNode.Nodes)) yield return s;
-            }
         }
 
         [Fact]
