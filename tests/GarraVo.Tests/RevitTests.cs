@@ -56,6 +56,12 @@ namespace GarraVo.Tests
             return new cRevit { CLientDllPath = Server.ConfigPath };
         }
 
+        // A cRevitServer on the session of voRevit.
+        private static cRevitServer ServerOf(cRevit voRevit)
+        {
+            return new cRevitServer { ToolsObject = voRevit.ToolsObject, ConnectionObject = voRevit.ConnectionObject };
+        }
+
         // Records a local copy of the central model for the user, as a check-out does.
         private void Record(string vsLocal, string vsUser, int viAllow = 0)
         {
@@ -165,7 +171,7 @@ namespace GarraVo.Tests
                 Record("/tmp/b" + iFileId + ".rvt", "rvt_b");
                 Assert.Equal(CEnumerator.UserAccess.Deny, oRevit.CheckUserAccess("rvt_b", iFileId, "rvt_a"));
                 bool bCancel = false, bFromVault = false, bIsSync = false;
-                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                cRevitServer oServer = ServerOf(oRevit);
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oServer.RevitDocumentSynchronizingWithCentral(sCentral, "/tmp/b" + iFileId + ".rvt", ref bCancel, ref bFromVault, ref bIsSync, ref sErr));
                 Assert.True(bCancel && sErr == "You are not authorized to perform this operation", sErr);
             }
@@ -182,7 +188,7 @@ namespace GarraVo.Tests
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.RevitDocumentSaving(sCentral, ref bFromVault, ref bCancel, ref sErr));
                 Assert.True(bFromVault && bCancel && sErr != "");
                 Assert.Equal(-1, oRevit.CheckProjectAndGenealogySecurity(ref bAllowed, 1, -1, iFileId, ref sErr));
-                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                cRevitServer oServer = ServerOf(oRevit);
                 sErr = "";
                 Assert.Equal(-1, oServer.CheckProjectAndGenealogySecurity(ref bAllowed, 1, -1, iFileId, ref sErr));
                 Assert.False(bAllowed);
@@ -221,7 +227,7 @@ namespace GarraVo.Tests
                 Record(sCentral, "rvt_a");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.CheckUndoCheckoutForNonWDFiles(sLocal, sCentral, ref sErr));
                 Record(sLocal, "rvt_a");
-                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                cRevitServer oServer = ServerOf(oRevit);
                 Assert.Equal(CEnumerator.ReturnCode.Success, oServer.UndoCheckout("rvt_a", iFileId, sLocal, Environment.MachineName, ref sErr));
                 Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE FILE_ID = " + iFileId));
                 Assert.True(File.GetAttributes(sLocal).HasFlag(FileAttributes.ReadOnly));
@@ -321,7 +327,7 @@ namespace GarraVo.Tests
                 Assert.Equal(1, oRevit.isRevitCentralFile("W:\\" + iFile + "_" + sName.ToUpper() + ".RVT", ref sErr));
                 Assert.Equal(sVault, Server.Sql("SELECT VAULT_PATH FROM FILE_INDEX WHERE IS_REVIT_CENTRALFILE = 1 AND FILE_ID = " + iFile));
                 Assert.Equal("A1", Server.Sql("SELECT SHEET_NO FROM DOC_INFO WHERE FILE_ID = " + iFile).ToString());
-                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                cRevitServer oServer = ServerOf(oRevit);
                 Assert.Equal(CEnumerator.ReturnCode.Success, oServer.GetRevitFileInforForRSN("RSN://srv/proj/" + sName + ".rvt", ref sErr));
                 // The server's save of another model.
                 sDocNo = "DOC2-" + iFileId;
@@ -354,7 +360,7 @@ namespace GarraVo.Tests
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.ValidateExternalLinksRevitDocument(new List<string> { sCentral, "/tmp/nowhere.rvt" }, ref sErr));
                 Assert.Contains("External links", oDlg.Texts);
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.ValidateExternalLinksRevitDocument(new List<string> { sCentral }, ref sErr));
-                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                cRevitServer oServer = ServerOf(oRevit);
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oServer.ValidateExternalLinksRevitDocument(new List<string> { "/tmp/nowhere.rvt" }, ref sErr));
                 Assert.Equal(2, oDlg.Texts.Count(t => t == "External links"));
             }
@@ -411,7 +417,7 @@ namespace GarraVo.Tests
                 Assert.Equal(2L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE FILE_ID = " + iFileId + " AND LOCAL_FILE_PATH = '" + sLocal + "'"));
                 // The server's open starts a model that is not central as it is.
                 sPath = PlainModel(0);
-                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                cRevitServer oServer = ServerOf(oRevit);
                 Assert.True(oServer.OpenCheckoutFromRevit(ref sPath, "", ref sCentralOut, ref sLocalOut, ref sErr) == CEnumerator.ReturnCode.Success, sErr);
                 Assert.Equal(Path.Combine(sFolder, "PLAIN" + iFileId + ".RVT"), sCentralOut);
             }
@@ -442,7 +448,7 @@ namespace GarraVo.Tests
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.RevitDocumentSavedAs("/tmp/f9as" + iFileId + ".rvt", sCentral, ref sErr));
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.RevitDocumentSavedAs(Path.Combine(sFolder, "copy.rvt"), sCentral, ref sErr));
                 Assert.Equal("File cannot be saved to Wrench Drive", sErr);
-                cRevitServer oServer = new cRevitServer { ToolsObject = oRevit.ToolsObject, ConnectionObject = oRevit.ConnectionObject };
+                cRevitServer oServer = ServerOf(oRevit);
                 Assert.Equal(CEnumerator.ReturnCode.Success, oServer.RevitDocumentSavedAs("/tmp/f9as2" + iFileId + ".rvt", sCentral, ref sErr));
                 Assert.Equal(2L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvt_a' AND LOCAL_FILE_PATH LIKE '/tmp/f9as%' AND FILE_ID = " + iFileId));
                 // Saving the model in place opens it up; after the synchronise its backup folder holds the status file.
