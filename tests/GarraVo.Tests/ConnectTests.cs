@@ -5,7 +5,7 @@ using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
-    /// <summary>Connect (settings file, database, genealogy) and cAutoCAD's data providers on the seeded database.</summary>
+    /// <summary>Connect without its settings file, and cAutoCAD's data providers on the seeded database (the connect itself: SignInTests.AutoCADLoginConnectsAndOpensASession).</summary>
     public class ConnectTests
     {
         [Fact]

@@ -50,7 +50,7 @@ namespace GarraVo.Tests
             Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.CheckIn(0, "/tmp/" + oDoc.Name, 0, CEnumerator.Application_Name.Autocad, ref lErr));
             Assert.Equal("'someone' has checked out this file.Cannot proceed", Assert.Single(lErr));
             string sErr = "";
-            using (Dialogs oDlg = new Dialogs())
+            using (new Dialogs())
                 Assert.Equal(-1, oCad.Checkout(oDoc.Vault, ToolsOf(oCad).LoginName, 0, ref sErr));
             Assert.Equal("someone", Column(oDoc.Id, "FI.COUT_BY").ToString());
         }
