@@ -3,7 +3,6 @@
 // members GarraVo calls.
 using System;
 using System.Data;
-using Npgsql;
 using Shared;
 using Workflow;
 
@@ -146,12 +145,7 @@ namespace WSecurity
         {
             try
             {
-                using (NpgsqlConnection oCon = oTools.OpenConnection())
-                {
-                    NpgsqlCommand oCmd = new NpgsqlCommand("SELECT COUNT(*) FROM USERS_IN_GROUP WHERE GROUP_CODE = 'ADMIN' AND LOGIN_NAME = @login", oCon);
-                    oCmd.Parameters.AddWithValue("login", vsLoginName ?? "");
-                    return Convert.ToInt32(oCmd.ExecuteScalar()) > 0 ? 1 : 0;
-                }
+                return Convert.ToInt32(ServerSql.Scalar(oTools, "SELECT COUNT(*) FROM USERS_IN_GROUP WHERE GROUP_CODE = 'ADMIN' AND LOGIN_NAME = @p0", vsLoginName ?? "")) > 0 ? 1 : 0;
             }
             catch (Exception eX)
             {

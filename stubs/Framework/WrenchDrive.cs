@@ -34,21 +34,12 @@ namespace WrenchDrive
             FunctionReturn oReturn = new FunctionReturn { FunctionResult = FunctionReturn.Result.Success };
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
-                using (Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand(@"INSERT INTO WRENCH_DRIVE_SECURITY_FLAG (OBJECT_ID, OBJECT_TYPE, ORDER_ID, OPERATION, LOGIN_NAME, REMARK, CREATED_ON)
-                    SELECT @id, @type, @order, @op, LOGIN_NAME, @remark, LOCALTIMESTAMP FROM USER_MSTR WHERE LOGIN_NAME = @login", oCon))
+                if (ServerSql.Execute(oTools, @"INSERT INTO WRENCH_DRIVE_SECURITY_FLAG (OBJECT_ID, OBJECT_TYPE, ORDER_ID, OPERATION, LOGIN_NAME, REMARK, CREATED_ON)
+                    SELECT @p0, @p1, @p2, @p3, LOGIN_NAME, @p4, LOCALTIMESTAMP FROM USER_MSTR WHERE LOGIN_NAME = @p5",
+                    viObjectId, (int)veObjectType, viOrderId, (int)veOperation, vsRemark ?? "", vsLoginName ?? "") == 0)
                 {
-                    oCmd.Parameters.AddWithValue("id", viObjectId);
-                    oCmd.Parameters.AddWithValue("type", (int)veObjectType);
-                    oCmd.Parameters.AddWithValue("order", viOrderId);
-                    oCmd.Parameters.AddWithValue("op", (int)veOperation);
-                    oCmd.Parameters.AddWithValue("remark", vsRemark ?? "");
-                    oCmd.Parameters.AddWithValue("login", vsLoginName ?? "");
-                    if (oCmd.ExecuteNonQuery() == 0)
-                    {
-                        oReturn.FunctionResult = FunctionReturn.Result.Invalid;
-                        oReturn.Message = "The user " + vsLoginName + " is not a user of this server.";
-                    }
+                    oReturn.FunctionResult = FunctionReturn.Result.Invalid;
+                    oReturn.Message = "The user " + vsLoginName + " is not a user of this server.";
                 }
             }
             catch (Exception eX)

@@ -591,15 +591,8 @@ namespace Document
         {
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
-                using (Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("DELETE FROM DOC_REF_DOC WHERE IDOC_ID = @doc AND DOC_INT_REV_NO = @docrev AND REF_IDOC_ID = @ref AND REF_INT_REV_NO = @refrev", oCon))
-                {
-                    oCmd.Parameters.AddWithValue("doc", viDocID);
-                    oCmd.Parameters.AddWithValue("docrev", viDocRevNo);
-                    oCmd.Parameters.AddWithValue("ref", viReferencedDocID);
-                    oCmd.Parameters.AddWithValue("refrev", viReferencedDocRevNo);
-                    if (oCmd.ExecuteNonQuery() > 0) return 1;
-                }
+                if (ServerSql.Execute(oTools, "DELETE FROM DOC_REF_DOC WHERE IDOC_ID = @p0 AND DOC_INT_REV_NO = @p1 AND REF_IDOC_ID = @p2 AND REF_INT_REV_NO = @p3",
+                    viDocID, viDocRevNo, viReferencedDocID, viReferencedDocRevNo) > 0) return 1;
                 rsErr = "The document " + viDocID + " does not refer to document " + viReferencedDocID + " at that revision.";
                 return -1;
             }

@@ -4,7 +4,7 @@
 // stand-in has no OTP service; the OTP overload without a password takes the user's password as the one-time
 // password, the one with a password checks the password.
 using System;
-using Npgsql;
+using System.Data;
 using Shared;
 
 namespace Nucleus_GateWay
@@ -46,40 +46,23 @@ namespace Nucleus_GateWay
         {
             try
             {
-                using (NpgsqlConnection oCon = oTools.OpenConnection())
+                DataTable oDt = ServerSql.Table(oTools, "SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0 AND (NOT @p2 OR PASSWORD = @p1) AND (@p3 < 0 OR USER_ID = @p3)",
+                    vsLoginName ?? "", vsPassword ?? "", vbCheckPassword, viUserId);
+                if (oDt.Rows.Count == 0)
                 {
-                    NpgsqlCommand oCmd = new NpgsqlCommand("SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = @login AND (NOT @check OR PASSWORD = @pwd) AND (@id < 0 OR USER_ID = @id)", oCon);
-                    oCmd.Parameters.AddWithValue("login", vsLoginName ?? "");
-                    oCmd.Parameters.AddWithValue("pwd", vsPassword ?? "");
-                    oCmd.Parameters.AddWithValue("check", vbCheckPassword);
-                    oCmd.Parameters.AddWithValue("id", viUserId);
-                    int iUserId;
-                    string sLoginName;
-                    using (NpgsqlDataReader oRdr = oCmd.ExecuteReader())
-                    {
-                        if (!oRdr.Read())
-                        {
-                            rsErr = "Invalid login name or password.";
-                            return NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
-                        }
-                        iUserId = oRdr.GetInt32(0);
-                        sLoginName = oRdr.GetString(1);
-                    }
-                    string sToken = Guid.NewGuid().ToString("N");
-                    oCmd = new NpgsqlCommand("INSERT INTO USER_SESSION (TOKEN, USER_ID, LOGIN_NAME, SERVER_ID, WORKSTATION_ID, WORKSTATION_NAME, LOGIN_ON, LAST_ACCESS_ON) VALUES (@token, @id, @login, @server, @wsid, @wsname, LOCALTIMESTAMP, LOCALTIMESTAMP)", oCon);
-                    oCmd.Parameters.AddWithValue("token", sToken);
-                    oCmd.Parameters.AddWithValue("id", iUserId);
-                    oCmd.Parameters.AddWithValue("login", sLoginName);
-                    oCmd.Parameters.AddWithValue("server", viServerId);
-                    oCmd.Parameters.AddWithValue("wsid", vsWorkStationId ?? "");
-                    oCmd.Parameters.AddWithValue("wsname", vsWorkStationName ?? "");
-                    oCmd.ExecuteNonQuery();
-                    rsToken = oTools.sToken = sToken;
-                    rsLoginId = oTools.sLogin_ID = iUserId.ToString();
-                    oTools.LoginName = sLoginName;
-                    oTools.miLoginSessionExpired = 0;
-                    return NucleusEnumerators.ReturnCode_Nucleus.SUCCESS;
+                    rsErr = "Invalid login name or password.";
+                    return NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
                 }
+                int iUserId = Convert.ToInt32(oDt.Rows[0]["USER_ID"]);
+                string sLoginName = oDt.Rows[0]["LOGIN_NAME"].ToString();
+                string sToken = Guid.NewGuid().ToString("N");
+                ServerSql.Execute(oTools, "INSERT INTO USER_SESSION (TOKEN, USER_ID, LOGIN_NAME, SERVER_ID, WORKSTATION_ID, WORKSTATION_NAME, LOGIN_ON, LAST_ACCESS_ON) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, LOCALTIMESTAMP, LOCALTIMESTAMP)",
+                    sToken, iUserId, sLoginName, viServerId, vsWorkStationId ?? "", vsWorkStationName ?? "");
+                rsToken = oTools.sToken = sToken;
+                rsLoginId = oTools.sLogin_ID = iUserId.ToString();
+                oTools.LoginName = sLoginName;
+                oTools.miLoginSessionExpired = 0;
+                return NucleusEnumerators.ReturnCode_Nucleus.SUCCESS;
             }
             catch (Exception eX)
             {
@@ -92,15 +75,10 @@ namespace Nucleus_GateWay
         {
             try
             {
-                using (NpgsqlConnection oCon = oTools.OpenConnection())
+                if (ServerSql.Execute(oTools, "DELETE FROM USER_SESSION WHERE TOKEN = @p0", vsToken ?? "") == 0)
                 {
-                    NpgsqlCommand oCmd = new NpgsqlCommand("DELETE FROM USER_SESSION WHERE TOKEN = @token", oCon);
-                    oCmd.Parameters.AddWithValue("token", vsToken ?? "");
-                    if (oCmd.ExecuteNonQuery() == 0)
-                    {
-                        rsErr = "No session is open with this token.";
-                        return NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
-                    }
+                    rsErr = "No session is open with this token.";
+                    return NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
                 }
                 // The session of oTools itself is closed: nobody is signed in on it any more.
                 if (vsToken == oTools.sToken) oTools.LoginName = oTools.sLogin_ID = oTools.sToken = "";
@@ -118,18 +96,13 @@ namespace Nucleus_GateWay
         {
             try
             {
-                using (NpgsqlConnection oCon = oTools.OpenConnection())
+                object oVal = ServerSql.Scalar(oTools, "SELECT S.LAST_ACCESS_ON + C.SESSION_TIMEOUT * INTERVAL '1 minute' FROM USER_SESSION S CROSS JOIN SYS_CONFIG C WHERE S.TOKEN = @p0", oTools.sToken ?? "");
+                if (oVal == null)
                 {
-                    NpgsqlCommand oCmd = new NpgsqlCommand("SELECT S.LAST_ACCESS_ON + C.SESSION_TIMEOUT * INTERVAL '1 minute' FROM USER_SESSION S CROSS JOIN SYS_CONFIG C WHERE S.TOKEN = @token", oCon);
-                    oCmd.Parameters.AddWithValue("token", oTools.sToken ?? "");
-                    object oVal = oCmd.ExecuteScalar();
-                    if (oVal == null)
-                    {
-                        rsErr = "No session is open with this token.";
-                        return NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
-                    }
-                    rdExpiryTime = (DateTime)oVal;
+                    rsErr = "No session is open with this token.";
+                    return NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
                 }
+                rdExpiryTime = (DateTime)oVal;
                 return NucleusEnumerators.ReturnCode_Nucleus.SUCCESS;
             }
             catch (Exception eX)

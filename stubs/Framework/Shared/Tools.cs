@@ -144,20 +144,15 @@ namespace Shared
         {
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = OpenConnection())
+                object oLogin = ServerSql.Scalar(this, "SELECT LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0", Environment.UserName);
+                if (oLogin == null)
                 {
-                    Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = @login", oCon);
-                    oCmd.Parameters.AddWithValue("login", Environment.UserName);
-                    object oLogin = oCmd.ExecuteScalar();
-                    if (oLogin == null)
-                    {
-                        rsErr = "The Windows user " + Environment.UserName + " is not a user of this server.";
-                        return 0;
-                    }
-                    rsLoginName = oLogin.ToString();
-                    rsPassword = "";
-                    rsDomain = Environment.UserDomainName;
+                    rsErr = "The Windows user " + Environment.UserName + " is not a user of this server.";
+                    return 0;
                 }
+                rsLoginName = oLogin.ToString();
+                rsPassword = "";
+                rsDomain = Environment.UserDomainName;
                 return 1;
             }
             catch (Exception eX)
@@ -198,11 +193,8 @@ namespace Shared
         internal void KeepSessionAlive(Npgsql.NpgsqlConnection voCon)
         {
             if (sToken == "" || miLoginSessionExpired == 1) return;
-            using (Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("UPDATE USER_SESSION S SET LAST_ACCESS_ON = LOCALTIMESTAMP FROM SYS_CONFIG C WHERE S.TOKEN = @token AND S.LAST_ACCESS_ON + C.SESSION_TIMEOUT * INTERVAL '1 minute' > LOCALTIMESTAMP", voCon))
-            {
-                oCmd.Parameters.AddWithValue("token", sToken);
-                if (oCmd.ExecuteNonQuery() == 0) miLoginSessionExpired = 1;
-            }
+            if (ServerSql.Command(voCon, null, "UPDATE USER_SESSION S SET LAST_ACCESS_ON = LOCALTIMESTAMP FROM SYS_CONFIG C WHERE S.TOKEN = @p0 AND S.LAST_ACCESS_ON + C.SESSION_TIMEOUT * INTERVAL '1 minute' > LOCALTIMESTAMP", sToken).ExecuteNonQuery() == 0)
+                miLoginSessionExpired = 1;
         }
 
         #endregion
@@ -327,13 +319,8 @@ namespace Shared
         {
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = OpenConnection())
-                {
-                    Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT MESSAGE_CONTENT FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = @id", oCon);
-                    oCmd.Parameters.AddWithValue("id", viMessageNo);
-                    object oText = oCmd.ExecuteScalar();
-                    if (oText != null && oText != DBNull.Value) return oText.ToString();
-                }
+                object oText = ServerSql.Scalar(this, "SELECT MESSAGE_CONTENT FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = @p0", viMessageNo);
+                if (oText != null) return oText.ToString();
             }
             catch (Exception) { }
             return vsDefaultText;
