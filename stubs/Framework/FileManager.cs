@@ -1,5 +1,6 @@
 // Replacement of the framework's FileManager namespace: the vault file manager (class FileManager) that GarraVo
-// creates with the session's Tools, on the database and the vault folder. Only the members GarraVo calls. The
+// creates with the session's Tools, on the database and the vault folder. Only the members GarraVo calls;
+// CheckAndRaiseReplicationRequest, which no job reaches, throws NotImplementedException. The
 // shared drive is the server's DRIVE_LETTER (a letter, the code appends ":") mapped to SHARED_PATH (SERVER_MST);
 // its backups are kept in the vault's BACKUP folder.
 using System;

@@ -3,7 +3,8 @@
 // (the sign-in gateway cAccessControl is in AccessControl.cs), on the database and the vault folder. cDocument's
 // check-out, check-in and undo (in-place edits on the shared drive) work through Shared.Vault; the file service
 // keeps its TEMP folder in the vault folder of the signed-in session's server (SERVER_MST). Only the members
-// GarraVo calls.
+// GarraVo calls; those no job reaches (cDocument.GetSchemaAddAssoDocument/AddAssoDocument,
+// cWorkBreakdownStructure.GetTaskWorkspace) throw NotImplementedException.
 using System;
 using System.ComponentModel;
 using System.Data;

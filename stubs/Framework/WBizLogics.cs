@@ -1,5 +1,6 @@
 // Replacement of the framework's business-logic gateway (WBizLogics): the access gateway, its enumerations and
-// the BOM lookups that GarraVo calls (on the database, through the gateway's session).
+// the BOM lookups that GarraVo calls (on the database, through the gateway's session). The gateway's search
+// cache (Get_SearchValueFromCache, Save_SearchValueToCache), which no job reaches, throws NotImplementedException.
 using System;
 using System.Collections;
 using System.Data;

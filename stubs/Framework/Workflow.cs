@@ -1,7 +1,8 @@
 // Replacement of the framework's Workflow namespace on the database's workflow tables (WF_TEAM_*, WF_RUN*):
 // workflow state (cWorkFlow), starting a run (frmAssignWF), routing a workspace on (CommonSearch.BulkRoute), and plain stand-ins for the host program's
 // workflow screens: the workflow window (CommonSearch.ShowWorkFlow shows the object's workflow rows), the
-// team search (Get_WFTeam) and the design picker (frmSelWorkFlow). Only the members GarraVo calls.
+// team search (Get_WFTeam) and the design picker (frmSelWorkFlow). Only the members GarraVo calls;
+// cWorkFlow.SendClientCommNotification, which no job reaches, throws NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,5 @@
-// Replacement of the framework's WrenchDrive namespace: the shared-drive integration class (WrenchDrive) and
-// the result object it returns (FunctionReturn). Only the members GarraVo calls; those no job
+// Replacement of the framework's WrenchDrive namespace: the shared-drive integration class (WrenchDrive); the
+// result object it returns (FunctionReturn) is in Shared/Shared.cs. Only the members GarraVo calls; those no job
 // reaches throw NotImplementedException.
 using System;
 using Shared;

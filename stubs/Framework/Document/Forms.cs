@@ -1,6 +1,7 @@
 // Stand-ins for the framework's document screens (host program's screens): the forms GarraVo opens from
 // namespace Document, with the members it sets and reads; frmDocDetails and the viewer show the values they were
-// handed; frmAddDocument is a working replacement (plain).
+// handed; frmAddDocument is a working replacement (plain). frmDocDetails.ShowFileSize/AddComment, the check-in and
+// check-out comment screens' members and frmBulkDocumentHandling.ShowWindow throw NotImplementedException.
 using System;
 using System.Data;
 using System.IO;

@@ -1,6 +1,7 @@
 // Stand-ins for the framework's smaller Shared types that GarraVo uses: event arguments, result and
 // settings types, the open-form registry, the cache (lookup lists read from the database), the download thread and the re-login screen
-// (host program's screen).
+// (host program's screen). UIOperations.ExplorerViewOperations and InterFaceThread.StartThread, which no job
+// reaches, throw NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Data;

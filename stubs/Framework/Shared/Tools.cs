@@ -1,5 +1,6 @@
 // Replacement of the framework's session object (Shared.Tools): settings, sign-in, logging and shared-drive
-// members that GarraVo calls. Data access is in Tools.Data.cs.
+// members that GarraVo calls. Data access is in Tools.Data.cs. GetDefaultCommentShareType and
+// Refresh_CheckOutStatus, which no job reaches, throw NotImplementedException.
 using System;
 using System.Data;
 using System.IO;

@@ -1,5 +1,6 @@
 // Replacement of the framework's Utilities.WBSPublicTools (the task a document is linked to, from WBS_OBJECTS)
-// and stand-in for Utilities.MailTools (external mail): the members GarraVo calls.
+// and stand-in for Utilities.MailTools (external mail): the members GarraVo calls. MailTools.SendExternalMail,
+// which no job reaches, throws NotImplementedException.
 using System;
 using System.Data;
 using Shared;
