@@ -7,15 +7,8 @@ namespace LevelManager
 {
     public class LevelTools
     {
-        #region Fields
-        private Tools oTools;
-        #endregion
-
         #region Constructor
-        public LevelTools(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public LevelTools(ref Tools roTools) { }
         #endregion
 
         #region Cache

@@ -164,15 +164,8 @@ namespace Nucleus_GateWay
 
     public class cWorkBreakdownStructure
     {
-        #region Fields
-        private Tools oTools;
-        #endregion
-
         #region Constructor
-        public cWorkBreakdownStructure(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public cWorkBreakdownStructure(ref Tools roTools) { }
         #endregion
 
         #region Workspace

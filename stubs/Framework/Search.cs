@@ -10,15 +10,8 @@ namespace Search
 {
     public class CommomSearch
     {
-        #region Fields
-        private Tools oTools;
-        #endregion
-
         #region Constructor
-        public CommomSearch(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public CommomSearch(ref Tools roTools) { }
         #endregion
 
         #region Origin lookups
@@ -47,32 +40,22 @@ namespace Search
     /// <summary>Project picker: after ShowDialog, ProjectNo and iOrderID hold the chosen project.</summary>
     public class frmSelectProject : Form
     {
-        private Tools oTools;
-
         public string ProjectNo { get; set; } = "";
         public int iOrderID { get; set; } = -1;
 
-        public frmSelectProject(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public frmSelectProject(ref Tools roTools) { }
     }
 
     /// <summary>Stand-in for the host program's document search; coDs holds the chosen documents.</summary>
     public class frmAdvancedSearch : Form
     {
-        private Tools oTools;
-
         public int MDI_ChildMode { get; set; }
         public int iCalledForSerachAndSelect { get; set; }
         public int CallFromCorrespondence { get; set; }
         public bool bIsMultiple { get; set; }
         public DataSet coDs { get; set; }
 
-        public frmAdvancedSearch(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public frmAdvancedSearch(ref Tools roTools) { }
     }
 
 }

@@ -527,14 +527,12 @@ namespace Workflow
     public class frmSelWorkFlow : frmWFPickList
     {
         private Tools oTools;
-        private int iMode;
 
         public bool bNonTransWF { get; set; }
         public DataSet oDsRes { get; set; }
 
         public frmSelWorkFlow(int viMode, ref Tools roTools)
         {
-            iMode = viMode;
             oTools = roTools;
             Text = "Select workflow";
             SetRows(Teams(oTools, "", ""), "WF_TEAM_NAME", false, -1);
@@ -559,7 +557,6 @@ namespace Workflow
         #region Fields
         private Tools oTools;
         private DataTable oDtObjects;
-        private int iGenoKey = -1;
         #endregion
 
         #region Properties
@@ -595,7 +592,6 @@ namespace Workflow
         public frmAssignWF(int viOrderId, int viGenoKey, ref Tools roTools)
         {
             iOrderID = viOrderId;
-            iGenoKey = viGenoKey;
             oTools = roTools;
             Init();
         }
@@ -633,34 +629,20 @@ namespace Workflow
     /// <summary>Stand-in for the host program's reason dialog (request, reject, revise).</summary>
     public class frmReqRejRes : Form
     {
-        private Tools oTools;
-        private string sMode;
-
         public string RejectReason { get; set; } = "";
 
-        public frmReqRejRes(ref Tools roTools, string vsMode)
-        {
-            oTools = roTools;
-            sMode = vsMode;
-        }
+        public frmReqRejRes(ref Tools roTools, string vsMode) { }
     }
 
     /// <summary>Stand-in for the host program's comment dialog shown when a workflow activity ends.</summary>
     public class frmHoldingComment : Form
     {
-        private Tools oTools;
-        private string sMode;
-
         public bool bFromCP { get; set; }
         public bool bRemarks { get; set; }
         /// <summary>true when the user confirmed with OK.</summary>
         public bool btnoK { get; set; }
         public string sComment { get; set; } = "";
 
-        public frmHoldingComment(string vsMode, ref Tools roTools)
-        {
-            sMode = vsMode;
-            oTools = roTools;
-        }
+        public frmHoldingComment(string vsMode, ref Tools roTools) { }
     }
 }

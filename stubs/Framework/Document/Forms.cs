@@ -21,7 +21,6 @@ namespace Document
     {
         private Tools oTools;
         private string sFileName;
-        private Enumerators.AddFileType eAddFileType;
         private TextBox txtDocNo = new TextBox { Name = "txtDocNo", Left = 110, Top = 40, Width = 300 };
         private TextBox txtDescription = new TextBox { Name = "txtDescription", Left = 110, Top = 70, Width = 300 };
         private ComboBox cboGenealogy = new ComboBox { Name = "cboGenealogy", Left = 110, Top = 100, Width = 300, DropDownStyle = ComboBoxStyle.DropDownList };
@@ -36,7 +35,6 @@ namespace Document
         {
             oTools = roTools;
             sFileName = vsFileName;
-            eAddFileType = veAddFileType;
             oTools.DOC_OPERATION = "";
             Text = "Add Document";
             Name = "frmAddDocument";
@@ -159,10 +157,6 @@ namespace Document
 
     public class frmCheckInComments : Form
     {
-        private Tools oTools;
-        private DataSet oDs;
-        private int iDocID;
-
         public DataSet oDsXrefsSet { get; set; }
         public DataSet NucleusDocDetails { get; set; }
         public int OrderId { get; set; }
@@ -172,12 +166,7 @@ namespace Document
         public DataSet coDs { get; set; }
         public bool bReplaceCancelled { get; set; }
 
-        public frmCheckInComments(ref Tools roTools, ref DataSet roDs, int viDocID)
-        {
-            oTools = roTools;
-            oDs = roDs;
-            iDocID = viDocID;
-        }
+        public frmCheckInComments(ref Tools roTools, ref DataSet roDs, int viDocID) { }
 
         public void CheckinCommentLoad_Main()
         {
@@ -192,18 +181,9 @@ namespace Document
 
     public class frmCheckOutComments : Form
     {
-        private Tools oTools;
-        private DataSet oDs;
-        private int iDocID;
-
         public DataSet coDs { get; set; }
 
-        public frmCheckOutComments(ref Tools roTools, ref DataSet roDs, int viDocID)
-        {
-            oTools = roTools;
-            oDs = roDs;
-            iDocID = viDocID;
-        }
+        public frmCheckOutComments(ref Tools roTools, ref DataSet roDs, int viDocID) { }
 
         public int CheckOutComments_Load_Main(ref string rsErr)
         {
@@ -222,36 +202,12 @@ namespace Document
 
     public class frmAddAssoicated : Form
     {
-        private Tools oTools;
-        private int iLnkObjId;
-        private int iAssoDocID;
-        private string sLCSRevNo;
-        private string sUsrRevNo;
-        private int iAssoVerNo;
-        private bool bReplace;
-
-        public frmAddAssoicated(int viLnkObjId, int viAssoDocID, string vsLCSRevNo, string vsUsrRevNo, int viAssoVerNo, bool vbReplace, ref Tools roTools)
-        {
-            iLnkObjId = viLnkObjId;
-            iAssoDocID = viAssoDocID;
-            sLCSRevNo = vsLCSRevNo;
-            sUsrRevNo = vsUsrRevNo;
-            iAssoVerNo = viAssoVerNo;
-            bReplace = vbReplace;
-            oTools = roTools;
-        }
+        public frmAddAssoicated(int viLnkObjId, int viAssoDocID, string vsLCSRevNo, string vsUsrRevNo, int viAssoVerNo, bool vbReplace, ref Tools roTools) { }
     }
 
     public class frmAssoVersionHistory : Form
     {
-        private Tools oTools;
-        private int iDocID;
-
-        public frmAssoVersionHistory(int viDocID, ref Tools roTools)
-        {
-            iDocID = viDocID;
-            oTools = roTools;
-        }
+        public frmAssoVersionHistory(int viDocID, ref Tools roTools) { }
     }
 
     #endregion
@@ -260,21 +216,14 @@ namespace Document
 
     public class frmConsolidatedComment : Form
     {
-        private Tools oTools;
-
         public int DocID { get; set; }
         public int iDocRevNo { get; set; }
 
-        public frmConsolidatedComment(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public frmConsolidatedComment(ref Tools roTools) { }
     }
 
     public class frmSelectSpecterForSignature : Form
     {
-        private Tools oTools;
-
         public int IDOC_ID { get; set; }
         public DataSet GridData { get; set; }
         public bool IsOKclicked { get; set; }
@@ -282,10 +231,7 @@ namespace Document
         public int SelectedSpecterFileID { get; set; }
         public string SelectedFilename { get; set; } = "";
 
-        public frmSelectSpecterForSignature(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public frmSelectSpecterForSignature(ref Tools roTools) { }
     }
 
     #endregion
@@ -294,22 +240,13 @@ namespace Document
 
     public class frmDocumentNumberGeneration : Form
     {
-        private Tools oTools;
-        private DataSet oDsNumOpt;
-
         public bool bIsFromDefaultproperties { get; set; }
 
-        public frmDocumentNumberGeneration(ref Tools roTools, ref DataSet roDsNumOpt)
-        {
-            oTools = roTools;
-            oDsNumOpt = roDsNumOpt;
-        }
+        public frmDocumentNumberGeneration(ref Tools roTools, ref DataSet roDsNumOpt) { }
     }
 
     public class frmBulkDocumentHandling : Form
     {
-        private Tools oTools;
-
         public DataSet OutlookMailData { get; set; }
         public int IsFromTaskDetails { get; set; }
         public Enumerators.AddFileType EAddFileType { get; set; }
@@ -319,10 +256,7 @@ namespace Document
         public int IGenoKey { get; set; }
         public int IAttcah { get; set; }
 
-        public frmBulkDocumentHandling(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public frmBulkDocumentHandling(ref Tools roTools) { }
 
         public int ShowWindow(ref DataSet roDsTask, int viFlag1, string vsFlag1, int viFlag2, string vsFlag2, ref string rsErr, ref bool rbHasMultipleDocs)
         {

@@ -2,7 +2,6 @@
 // constants (CConstants). Settings live in an XML file: <root><SECTION><KEY>value</KEY></SECTION></root>.
 // Encrypted values are Base64 of a 16-byte IV followed by AES-256-CBC (PKCS7) cipher text.
 using System;
-using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml;

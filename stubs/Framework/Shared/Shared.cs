@@ -109,9 +109,7 @@ namespace Shared
     /// <summary>Runs a download described by a DataSet (started on its own thread by the caller).</summary>
     public class InterFaceThread
     {
-        private Tools oTools;
-
-        public InterFaceThread(ref Tools roTools) { oTools = roTools; }
+        public InterFaceThread(ref Tools roTools) { }
 
         public void StartThread(DataSet voDsInfo) { throw new NotImplementedException(); }
     }

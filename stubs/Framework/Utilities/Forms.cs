@@ -70,22 +70,11 @@ namespace Utilities
 
     public class frmReferenceHandler : Form
     {
-        private Tools oTools;
-        private DataSet oDsReferences;
-        private int iDocID;
-        private int iIntRevNo;
-        private Enumerators.DocumentActions eDocumentAction;
-
         public bool Cancelled { get; set; }
 
         /// <summary>Stand-in: lists the referenced documents handed over; Cancelled unless the user presses OK.</summary>
         public frmReferenceHandler(ref Tools roTools, DataSet voDsReferences, int viDocID, int viIntRevNo, Enumerators.DocumentActions veDocumentAction)
         {
-            oTools = roTools;
-            oDsReferences = voDsReferences;
-            iDocID = viDocID;
-            iIntRevNo = viIntRevNo;
-            eDocumentAction = veDocumentAction;
             Cancelled = true;
             Name = "frmReferenceHandler";
             Text = "Referenced documents (" + veDocumentAction + ")";
@@ -107,16 +96,9 @@ namespace Utilities
 
     public class frmHelpContext : Form
     {
-        private Tools oTools;
-        private DataSet oDsHelp;
-
         public string Help_id { get; set; } = "";
 
-        public frmHelpContext(ref Tools roTools, DataSet voDsHelp)
-        {
-            oTools = roTools;
-            oDsHelp = voDsHelp;
-        }
+        public frmHelpContext(ref Tools roTools, DataSet voDsHelp) { }
     }
 
     /// <summary>Message with the rows it concerns (stand-in: shows the message, the key column and the data it was handed).</summary>
@@ -132,9 +114,6 @@ namespace Utilities
 
     public class frmMessageDetails : Form
     {
-        private Tools oTools;
-        private MessageBoxIcon eIcon;
-
         public string sShowMessage { get; set; } = "";
         public string sDetailedMsg { get; set; } = "";
         public string UIFrom { get; set; } = "";
@@ -146,28 +125,17 @@ namespace Utilities
         /// <summary>The answer as text ("OK", ...); hides Form.DialogResult (cInterfaceImpl.cs:3550, 4249).</summary>
         public new string DialogResult { get; set; } = "";
 
-        public frmMessageDetails(MessageBoxIcon veIcon, ref Tools roTools)
-        {
-            eIcon = veIcon;
-            oTools = roTools;
-        }
+        public frmMessageDetails(MessageBoxIcon veIcon, ref Tools roTools) { }
     }
 
     public class frmMessageBoxDetails : Form
     {
-        private Tools oTools;
-        private MessageBoxIcon eIcon;
-
         /// <summary>The answer as text ("Details >>", ...); hides Form.DialogResult (frmOpen.cs:1905).</summary>
         public new string DialogResult { get; set; } = "";
         /// <summary>true when the user asked not to be shown the message again.</summary>
         public bool isShowMessage { get; set; }
 
-        public frmMessageBoxDetails(MessageBoxIcon veIcon, ref Tools roTools)
-        {
-            eIcon = veIcon;
-            oTools = roTools;
-        }
+        public frmMessageBoxDetails(MessageBoxIcon veIcon, ref Tools roTools) { }
     }
 
     #endregion
@@ -176,43 +144,22 @@ namespace Utilities
 
     public class frmCopyComplete : Form
     {
-        private Tools oTools;
-        private int iCopyOut;
-        private DataSet oDsBulkCopyOut;
-        private string sTargetPath;
-
         public bool bCalledForGenerateTemplate { get; set; }
 
-        public frmCopyComplete(ref Tools roTools, int viCopyOut, DataSet voDsBulkCopyOut, string vsTargetPath)
-        {
-            oTools = roTools;
-            iCopyOut = viCopyOut;
-            oDsBulkCopyOut = voDsBulkCopyOut;
-            sTargetPath = vsTargetPath;
-        }
+        public frmCopyComplete(ref Tools roTools, int viCopyOut, DataSet voDsBulkCopyOut, string vsTargetPath) { }
 
-        public frmCopyComplete(ref Tools roTools, int viCopyOut, string vsTargetPath)
-        {
-            oTools = roTools;
-            iCopyOut = viCopyOut;
-            sTargetPath = vsTargetPath;
-        }
+        public frmCopyComplete(ref Tools roTools, int viCopyOut, string vsTargetPath) { }
     }
 
     public class frmCustomizedGroup : Form
     {
-        private Tools oTools;
-
         public DataSet oDsGroupDetails { get; set; }
         public int ObjectType { get; set; }
         public int iGroupUpdated { get; set; }
         public string sDeletedGroups { get; set; } = "";
         public string sRenamedGroups { get; set; } = "";
 
-        public frmCustomizedGroup(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public frmCustomizedGroup(ref Tools roTools) { }
     }
 
     #endregion

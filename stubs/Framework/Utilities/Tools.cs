@@ -46,12 +46,7 @@ namespace Utilities
 
     public class MailTools
     {
-        private Tools oTools;
-
-        public MailTools(ref Tools roTools)
-        {
-            oTools = roTools;
-        }
+        public MailTools(ref Tools roTools) { }
 
         public int SendExternalMail(int viMailID, ref string rsErr)
         {
