@@ -221,15 +221,7 @@ namespace Workflow
                 using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
                 {
                     int iRunId = Convert.ToInt32(ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, GUIDED_UNGUIDED, STATUS) SELECT COALESCE(MAX(RUN_ID), 0) + 1, @p0, @p1, @p2, 1, 0 FROM WF_RUN RETURNING RUN_ID", new object[] { viObjectId, vsObjectType, viWfTeamId }).ExecuteScalar());
-                    int iRoutingId = Convert.ToInt32(ServerSql.Command(oCon, oTrn, "SELECT COALESCE(MAX(ROUTING_ID), 0) + 1 FROM WF_RUN_ROUTING_HISTORY", new object[0]).ExecuteScalar());
-                    ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, @p1, @p2, 0)", new object[] { iRunId, iStageId, iRoutingId }).ExecuteNonQuery();
-                    for (int i = 0; i < oDtRes.Rows.Count; i++)
-                    {
-                        string sLogin = oDtRes.Rows[i]["LOGIN_NAME"].ToString();
-                        ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, @p1, @p2)", new object[] { iRunId, iStageId, sLogin }).ExecuteNonQuery();
-                        ServerSql.Command(oCon, oTrn, @"INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, SEQUENCE, GUIDED_UNGUIDED, ROUTE_SUB_TYPE, SENT_TO_STAGE_ID, SENT_BY, SENT_TO, SENT_DATE, STATUS, ROUTE_STATUS)
-                            VALUES (@p0, @p1, @p2, 1, 1, 2, @p3, @p4, @p5, LOCALTIMESTAMP, 0, 0)", new object[] { iRoutingId, i, iRunId, iStageId, voTools.LoginName ?? "", sLogin }).ExecuteNonQuery();
-                    }
+                    SendToStage(oCon, oTrn, iRunId, iStageId, oDtRes, 1, null, voTools.LoginName ?? "");
                     if (vsObjectType == "DOC")
                         ServerSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET DOC_WF_TEAM_ID = @p1 WHERE IDOC_ID = @p0", new object[] { viObjectId, viWfTeamId }).ExecuteNonQuery();
                     else if (vsObjectType == "TSK")
@@ -242,6 +234,21 @@ namespace Workflow
             {
                 rsErr = eX.Message;
                 return -1;
+            }
+        }
+
+        /// <summary>Makes viStageId a current stage of the run (under a new ROUTING_ID) and sends one open routing
+        /// to each of its resources (voDtRes, LOGIN_NAME), from voFromStageId (null for none), in the caller's transaction.</summary>
+        internal static void SendToStage(NpgsqlConnection voCon, NpgsqlTransaction voTrn, int viRunId, int viStageId, DataTable voDtRes, int viSequence, object voFromStageId, string vsSentBy)
+        {
+            int iRoutingId = Convert.ToInt32(ServerSql.Command(voCon, voTrn, "SELECT COALESCE(MAX(ROUTING_ID), 0) + 1 FROM WF_RUN_ROUTING_HISTORY").ExecuteScalar());
+            ServerSql.Command(voCon, voTrn, "INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, @p1, @p2, 0)", viRunId, viStageId, iRoutingId).ExecuteNonQuery();
+            for (int i = 0; i < voDtRes.Rows.Count; i++)
+            {
+                string sLogin = voDtRes.Rows[i]["LOGIN_NAME"].ToString();
+                ServerSql.Command(voCon, voTrn, "INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, @p1, @p2)", viRunId, viStageId, sLogin).ExecuteNonQuery();
+                ServerSql.Command(voCon, voTrn, @"INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, SEQUENCE, GUIDED_UNGUIDED, ROUTE_SUB_TYPE, FROM_STAGE_ID, SENT_TO_STAGE_ID, SENT_BY, SENT_TO, SENT_DATE, STATUS, ROUTE_STATUS)
+                    VALUES (@p0, @p1, @p2, @p3, 1, 2, @p4, @p5, @p6, @p7, LOCALTIMESTAMP, 0, 0)", iRoutingId, i, viRunId, viSequence, voFromStageId, viStageId, vsSentBy, sLogin).ExecuteNonQuery();
             }
         }
         #endregion
@@ -478,17 +485,7 @@ namespace Workflow
                     if (iNext < 1 || oDtRes.Rows.Count == 0)
                         ServerSql.Command(oCon, oTrn, "UPDATE WF_RUN SET STATUS = 1 WHERE RUN_ID = @p0", viRunId).ExecuteNonQuery();
                     else
-                    {
-                        int iRoutingId = Convert.ToInt32(ServerSql.Command(oCon, oTrn, "SELECT COALESCE(MAX(ROUTING_ID), 0) + 1 FROM WF_RUN_ROUTING_HISTORY").ExecuteScalar());
-                        ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, @p1, @p2, 0)", viRunId, iNext, iRoutingId).ExecuteNonQuery();
-                        for (int i = 0; i < oDtRes.Rows.Count; i++)
-                        {
-                            string sLogin = oDtRes.Rows[i]["LOGIN_NAME"].ToString();
-                            ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, @p1, @p2)", viRunId, iNext, sLogin).ExecuteNonQuery();
-                            ServerSql.Command(oCon, oTrn, @"INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, SEQUENCE, GUIDED_UNGUIDED, ROUTE_SUB_TYPE, FROM_STAGE_ID, SENT_TO_STAGE_ID, SENT_BY, SENT_TO, SENT_DATE, STATUS, ROUTE_STATUS)
-                                VALUES (@p0, @p1, @p2, @p3, 1, 2, @p4, @p5, @p6, @p7, LOCALTIMESTAMP, 0, 0)", iRoutingId, i, viRunId, Math.Max(WfSql.Int(voRh, "SEQUENCE"), 0) + 1, iStageId, iNext, oTools.LoginName ?? "", sLogin).ExecuteNonQuery();
-                        }
-                    }
+                        cWorkFlow.SendToStage(oCon, oTrn, viRunId, iNext, oDtRes, Math.Max(WfSql.Int(voRh, "SEQUENCE"), 0) + 1, iStageId, oTools.LoginName ?? "");
                 }
                 oTrn.Commit();
             }
