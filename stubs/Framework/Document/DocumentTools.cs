@@ -627,22 +627,20 @@ namespace Document
         }
 
         /// <summary>Copies the vault file of the document at revision viRevNo (-1 = current) into vsFolder under its original
-        /// name; rsLocal is the copy. VAULT_PATH is taken relative to the server's SERVER_VAULT_PATH unless it is rooted.</summary>
+        /// name; rsLocal is the copy.</summary>
         private int CopyFile(int viDocID, int viRevNo, string vsFolder, bool vbReadOnly, ref string rsLocal, ref string rsErr)
         {
-            DataTable oDt = Query(@"SELECT FI.VAULT_PATH, FI.ORIGINAL_F_NAME, COALESCE(SM.SERVER_VAULT_PATH, '') AS SERVER_VAULT_PATH
+            DataTable oDt = Query(@"SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME
                 FROM DOC_INFO DI
                 LEFT JOIN DOC_INFO_REV DIR ON DIR.IDOC_ID = DI.IDOC_ID AND DIR.INT_REV_NO = @p1 AND DI.INT_REV_NO <> @p1
                 INNER JOIN FILE_INDEX FI ON FI.FILE_ID = COALESCE(DIR.FILE_ID, DI.FILE_ID)
-                LEFT JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID
                 WHERE DI.IDOC_ID = @p0", ref rsErr, viDocID, viRevNo);
             if (oDt == null) return -1;
             if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " has no file in the vault."; return -1; }
             try
             {
                 DataRow oRow = oDt.Rows[0];
-                string sVault = oRow["VAULT_PATH"].ToString().Replace('\\', Path.DirectorySeparatorChar);
-                if (!Path.IsPathRooted(sVault)) sVault = Path.Combine(oRow["SERVER_VAULT_PATH"].ToString(), sVault);
+                string sVault = Vault.FilePath(oTools, Convert.ToInt32(oRow["FILE_ID"]));
                 Directory.CreateDirectory(vsFolder);
                 rsLocal = Path.Combine(vsFolder, oRow["ORIGINAL_F_NAME"].ToString());
                 if (File.Exists(rsLocal)) File.SetAttributes(rsLocal, FileAttributes.Normal);
