@@ -19,18 +19,7 @@ namespace Document
         /// <summary>Revision numbering handed to Add_InWBS (cInterfaceImpl.cs:1380).</summary>
         public struct DocumentTaskRevsionData
         {
-            public int iRevisionNo { get; }
-            public int iMajorNumber { get; }
-            public int iMinorNumber { get; }
-            public string sUserRevisionNumber { get; }
-
-            public DocumentTaskRevsionData(int viRevisionNo, int viMajorNumber, int viMinorNumber, string vsUserRevisionNumber)
-            {
-                iRevisionNo = viRevisionNo;
-                iMajorNumber = viMajorNumber;
-                iMinorNumber = viMinorNumber;
-                sUserRevisionNumber = vsUserRevisionNumber;
-            }
+            public DocumentTaskRevsionData(int viRevisionNo, int viMajorNumber, int viMinorNumber, string vsUserRevisionNumber) { }
         }
 
         /// <summary>Kind of reference AddReference makes; cInterfaceImpl.cs:4471 casts it from an int.</summary>
