@@ -1,6 +1,6 @@
 // Stand-in for the framework's Search namespace: the host program's lookups (CommomSearch) and its search
-// screens (frmSelectProject, frmAdvancedSearch, frmOrderSearch). Only the members GarraVo calls; those no job
-// reaches throw NotImplementedException.
+// screens (frmSelectProject, frmAdvancedSearch; the order search frmOrderSearch is in WorkOrder.cs). Only the
+// members GarraVo calls; the lookups, which no job reaches, throw NotImplementedException.
 using System;
 using System.Data;
 using System.Windows.Forms;
