@@ -79,11 +79,9 @@ namespace Shared
         /// <summary>Takes the server's settings (SYS_CONFIG) into the session.</summary>
         public void ReadAndPopulateControlData()
         {
-            DataSet oDs = null;
-            string sErr = "";
-            if (GetData(Native, new string[] { "*,SELECT * FROM SYS_CONFIG" }, ref oDs, ref sErr) != 1) throw new ApplicationException(sErr);
-            if (oDs.Tables[0].Rows.Count == 0) return;
-            DataRow oRow = oDs.Tables[0].Rows[0];
+            DataTable oDt = ServerSql.Table(this, "SELECT * FROM SYS_CONFIG");
+            if (oDt.Rows.Count == 0) return;
+            DataRow oRow = oDt.Rows[0];
             AuthenticationType = Convert.ToInt32(oRow["AUTHENTICATION_TYPE"]);
             ProjectSecurity = Convert.ToInt32(oRow["PROJECT_SECURITY"]);
             ShowProjIndependentDocs = Convert.ToInt32(oRow["SHOW_PROJ_INDEPENDENT_DOCS"]);
