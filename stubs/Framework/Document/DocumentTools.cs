@@ -365,8 +365,7 @@ namespace Document
             // session's temporary folder). roDsFileInfo gets the document's row after the check-out.
             try
             {
-                DataRow oDoc = Vault.Document(oTools, viDocID);
-                if (oDoc == null) throw new ApplicationException("The document " + viDocID + " does not exist.");
+                DataRow oDoc = Vault.Required(oTools, viDocID);
                 string sTarget = oTools.checkoutPath;
                 if (oTools.CheckoutToOriginal == 1 && sTarget != "")
                 {

@@ -164,7 +164,8 @@ namespace Shared
 
         #region "Helpers"
 
-        private static DataRow Required(Tools oTools, int viDocID)
+        /// <summary>The document's row as Document gives it; throws when there is no such document.</summary>
+        public static DataRow Required(Tools oTools, int viDocID)
         {
             DataRow oDoc = Document(oTools, viDocID);
             if (oDoc == null) throw new ApplicationException("The document " + viDocID + " does not exist.");
