@@ -1,7 +1,8 @@
 // Replacement of the framework's Workflow namespace on the database's workflow tables (WF_TEAM_*, WF_RUN*):
 // workflow state (cWorkFlow), starting a run (frmAssignWF), routing a workspace on (CommonSearch.BulkRoute), and plain stand-ins for the host program's
 // workflow screens: the workflow window (CommonSearch.ShowWorkFlow shows the object's workflow rows), the
-// team search (Get_WFTeam) and the design picker (frmSelWorkFlow). Only the members GarraVo calls.
+// team search (Get_WFTeam) and the design picker (frmSelWorkFlow). Only the members GarraVo calls;
+// cWorkFlow.SendClientCommNotification, which no job reaches, throws NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -220,15 +221,7 @@ namespace Workflow
                 using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
                 {
                     int iRunId = Convert.ToInt32(ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, GUIDED_UNGUIDED, STATUS) SELECT COALESCE(MAX(RUN_ID), 0) + 1, @p0, @p1, @p2, 1, 0 FROM WF_RUN RETURNING RUN_ID", new object[] { viObjectId, vsObjectType, viWfTeamId }).ExecuteScalar());
-                    int iRoutingId = Convert.ToInt32(ServerSql.Command(oCon, oTrn, "SELECT COALESCE(MAX(ROUTING_ID), 0) + 1 FROM WF_RUN_ROUTING_HISTORY", new object[0]).ExecuteScalar());
-                    ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, @p1, @p2, 0)", new object[] { iRunId, iStageId, iRoutingId }).ExecuteNonQuery();
-                    for (int i = 0; i < oDtRes.Rows.Count; i++)
-                    {
-                        string sLogin = oDtRes.Rows[i]["LOGIN_NAME"].ToString();
-                        ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, @p1, @p2)", new object[] { iRunId, iStageId, sLogin }).ExecuteNonQuery();
-                        ServerSql.Command(oCon, oTrn, @"INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, SEQUENCE, GUIDED_UNGUIDED, ROUTE_SUB_TYPE, SENT_TO_STAGE_ID, SENT_BY, SENT_TO, SENT_DATE, STATUS, ROUTE_STATUS)
-                            VALUES (@p0, @p1, @p2, 1, 1, 2, @p3, @p4, @p5, LOCALTIMESTAMP, 0, 0)", new object[] { iRoutingId, i, iRunId, iStageId, voTools.LoginName ?? "", sLogin }).ExecuteNonQuery();
-                    }
+                    SendToStage(oCon, oTrn, iRunId, iStageId, oDtRes, 1, null, voTools.LoginName ?? "");
                     if (vsObjectType == "DOC")
                         ServerSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET DOC_WF_TEAM_ID = @p1 WHERE IDOC_ID = @p0", new object[] { viObjectId, viWfTeamId }).ExecuteNonQuery();
                     else if (vsObjectType == "TSK")
@@ -241,6 +234,21 @@ namespace Workflow
             {
                 rsErr = eX.Message;
                 return -1;
+            }
+        }
+
+        /// <summary>Makes viStageId a current stage of the run (under a new ROUTING_ID) and sends one open routing
+        /// to each of its resources (voDtRes, LOGIN_NAME), from voFromStageId (null for none), in the caller's transaction.</summary>
+        internal static void SendToStage(NpgsqlConnection voCon, NpgsqlTransaction voTrn, int viRunId, int viStageId, DataTable voDtRes, int viSequence, object voFromStageId, string vsSentBy)
+        {
+            int iRoutingId = Convert.ToInt32(ServerSql.Command(voCon, voTrn, "SELECT COALESCE(MAX(ROUTING_ID), 0) + 1 FROM WF_RUN_ROUTING_HISTORY").ExecuteScalar());
+            ServerSql.Command(voCon, voTrn, "INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, @p1, @p2, 0)", viRunId, viStageId, iRoutingId).ExecuteNonQuery();
+            for (int i = 0; i < voDtRes.Rows.Count; i++)
+            {
+                string sLogin = voDtRes.Rows[i]["LOGIN_NAME"].ToString();
+                ServerSql.Command(voCon, voTrn, "INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, @p1, @p2)", viRunId, viStageId, sLogin).ExecuteNonQuery();
+                ServerSql.Command(voCon, voTrn, @"INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, SEQUENCE, GUIDED_UNGUIDED, ROUTE_SUB_TYPE, FROM_STAGE_ID, SENT_TO_STAGE_ID, SENT_BY, SENT_TO, SENT_DATE, STATUS, ROUTE_STATUS)
+                    VALUES (@p0, @p1, @p2, @p3, 1, 2, @p4, @p5, @p6, @p7, LOCALTIMESTAMP, 0, 0)", iRoutingId, i, viRunId, viSequence, voFromStageId, viStageId, vsSentBy, sLogin).ExecuteNonQuery();
             }
         }
         #endregion
@@ -477,17 +485,7 @@ namespace Workflow
                     if (iNext < 1 || oDtRes.Rows.Count == 0)
                         ServerSql.Command(oCon, oTrn, "UPDATE WF_RUN SET STATUS = 1 WHERE RUN_ID = @p0", viRunId).ExecuteNonQuery();
                     else
-                    {
-                        int iRoutingId = Convert.ToInt32(ServerSql.Command(oCon, oTrn, "SELECT COALESCE(MAX(ROUTING_ID), 0) + 1 FROM WF_RUN_ROUTING_HISTORY").ExecuteScalar());
-                        ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID, STATUS) VALUES (@p0, @p1, @p2, 0)", viRunId, iNext, iRoutingId).ExecuteNonQuery();
-                        for (int i = 0; i < oDtRes.Rows.Count; i++)
-                        {
-                            string sLogin = oDtRes.Rows[i]["LOGIN_NAME"].ToString();
-                            ServerSql.Command(oCon, oTrn, "INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME) VALUES (@p0, @p1, @p2)", viRunId, iNext, sLogin).ExecuteNonQuery();
-                            ServerSql.Command(oCon, oTrn, @"INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, SEQUENCE, GUIDED_UNGUIDED, ROUTE_SUB_TYPE, FROM_STAGE_ID, SENT_TO_STAGE_ID, SENT_BY, SENT_TO, SENT_DATE, STATUS, ROUTE_STATUS)
-                                VALUES (@p0, @p1, @p2, @p3, 1, 2, @p4, @p5, @p6, @p7, LOCALTIMESTAMP, 0, 0)", iRoutingId, i, viRunId, Math.Max(WfSql.Int(voRh, "SEQUENCE"), 0) + 1, iStageId, iNext, oTools.LoginName ?? "", sLogin).ExecuteNonQuery();
-                        }
-                    }
+                        cWorkFlow.SendToStage(oCon, oTrn, viRunId, iNext, oDtRes, Math.Max(WfSql.Int(voRh, "SEQUENCE"), 0) + 1, iStageId, oTools.LoginName ?? "");
                 }
                 oTrn.Commit();
             }
@@ -526,14 +524,12 @@ namespace Workflow
     public class frmSelWorkFlow : frmWFPickList
     {
         private Tools oTools;
-        private int iMode;
 
         public bool bNonTransWF { get; set; }
         public DataSet oDsRes { get; set; }
 
         public frmSelWorkFlow(int viMode, ref Tools roTools)
         {
-            iMode = viMode;
             oTools = roTools;
             Text = "Select workflow";
             SetRows(Teams(oTools, "", ""), "WF_TEAM_NAME", false, -1);
@@ -558,7 +554,6 @@ namespace Workflow
         #region Fields
         private Tools oTools;
         private DataTable oDtObjects;
-        private int iGenoKey = -1;
         #endregion
 
         #region Properties
@@ -594,7 +589,6 @@ namespace Workflow
         public frmAssignWF(int viOrderId, int viGenoKey, ref Tools roTools)
         {
             iOrderID = viOrderId;
-            iGenoKey = viGenoKey;
             oTools = roTools;
             Init();
         }
@@ -632,34 +626,20 @@ namespace Workflow
     /// <summary>Stand-in for the host program's reason dialog (request, reject, revise).</summary>
     public class frmReqRejRes : Form
     {
-        private Tools oTools;
-        private string sMode;
-
         public string RejectReason { get; set; } = "";
 
-        public frmReqRejRes(ref Tools roTools, string vsMode)
-        {
-            oTools = roTools;
-            sMode = vsMode;
-        }
+        public frmReqRejRes(ref Tools roTools, string vsMode) { }
     }
 
     /// <summary>Stand-in for the host program's comment dialog shown when a workflow activity ends.</summary>
     public class frmHoldingComment : Form
     {
-        private Tools oTools;
-        private string sMode;
-
         public bool bFromCP { get; set; }
         public bool bRemarks { get; set; }
         /// <summary>true when the user confirmed with OK.</summary>
         public bool btnoK { get; set; }
         public string sComment { get; set; } = "";
 
-        public frmHoldingComment(string vsMode, ref Tools roTools)
-        {
-            sMode = vsMode;
-            oTools = roTools;
-        }
+        public frmHoldingComment(string vsMode, ref Tools roTools) { }
     }
 }

@@ -19,18 +19,7 @@ namespace Document
         /// <summary>Revision numbering handed to Add_InWBS (cInterfaceImpl.cs:1380).</summary>
         public struct DocumentTaskRevsionData
         {
-            public int iRevisionNo { get; }
-            public int iMajorNumber { get; }
-            public int iMinorNumber { get; }
-            public string sUserRevisionNumber { get; }
-
-            public DocumentTaskRevsionData(int viRevisionNo, int viMajorNumber, int viMinorNumber, string vsUserRevisionNumber)
-            {
-                iRevisionNo = viRevisionNo;
-                iMajorNumber = viMajorNumber;
-                iMinorNumber = viMinorNumber;
-                sUserRevisionNumber = vsUserRevisionNumber;
-            }
+            public DocumentTaskRevsionData(int viRevisionNo, int viMajorNumber, int viMinorNumber, string vsUserRevisionNumber) { }
         }
 
         /// <summary>Kind of reference AddReference makes; cInterfaceImpl.cs:4471 casts it from an int.</summary>
@@ -376,8 +365,7 @@ namespace Document
             // session's temporary folder). roDsFileInfo gets the document's row after the check-out.
             try
             {
-                DataRow oDoc = Vault.Document(oTools, viDocID);
-                if (oDoc == null) throw new ApplicationException("The document " + viDocID + " does not exist.");
+                DataRow oDoc = Vault.Required(oTools, viDocID);
                 string sTarget = oTools.checkoutPath;
                 if (oTools.CheckoutToOriginal == 1 && sTarget != "")
                 {
@@ -591,15 +579,8 @@ namespace Document
         {
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
-                using (Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("DELETE FROM DOC_REF_DOC WHERE IDOC_ID = @doc AND DOC_INT_REV_NO = @docrev AND REF_IDOC_ID = @ref AND REF_INT_REV_NO = @refrev", oCon))
-                {
-                    oCmd.Parameters.AddWithValue("doc", viDocID);
-                    oCmd.Parameters.AddWithValue("docrev", viDocRevNo);
-                    oCmd.Parameters.AddWithValue("ref", viReferencedDocID);
-                    oCmd.Parameters.AddWithValue("refrev", viReferencedDocRevNo);
-                    if (oCmd.ExecuteNonQuery() > 0) return 1;
-                }
+                if (ServerSql.Execute(oTools, "DELETE FROM DOC_REF_DOC WHERE IDOC_ID = @p0 AND DOC_INT_REV_NO = @p1 AND REF_IDOC_ID = @p2 AND REF_INT_REV_NO = @p3",
+                    viDocID, viDocRevNo, viReferencedDocID, viReferencedDocRevNo) > 0) return 1;
                 rsErr = "The document " + viDocID + " does not refer to document " + viReferencedDocID + " at that revision.";
                 return -1;
             }
@@ -634,22 +615,20 @@ namespace Document
         }
 
         /// <summary>Copies the vault file of the document at revision viRevNo (-1 = current) into vsFolder under its original
-        /// name; rsLocal is the copy. VAULT_PATH is taken relative to the server's SERVER_VAULT_PATH unless it is rooted.</summary>
+        /// name; rsLocal is the copy.</summary>
         private int CopyFile(int viDocID, int viRevNo, string vsFolder, bool vbReadOnly, ref string rsLocal, ref string rsErr)
         {
-            DataTable oDt = Query(@"SELECT FI.VAULT_PATH, FI.ORIGINAL_F_NAME, COALESCE(SM.SERVER_VAULT_PATH, '') AS SERVER_VAULT_PATH
+            DataTable oDt = Query(@"SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME
                 FROM DOC_INFO DI
                 LEFT JOIN DOC_INFO_REV DIR ON DIR.IDOC_ID = DI.IDOC_ID AND DIR.INT_REV_NO = @p1 AND DI.INT_REV_NO <> @p1
                 INNER JOIN FILE_INDEX FI ON FI.FILE_ID = COALESCE(DIR.FILE_ID, DI.FILE_ID)
-                LEFT JOIN SERVER_MST SM ON SM.SERVER_ID = FI.SERVER_ID
                 WHERE DI.IDOC_ID = @p0", ref rsErr, viDocID, viRevNo);
             if (oDt == null) return -1;
             if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " has no file in the vault."; return -1; }
             try
             {
                 DataRow oRow = oDt.Rows[0];
-                string sVault = oRow["VAULT_PATH"].ToString().Replace('\\', Path.DirectorySeparatorChar);
-                if (!Path.IsPathRooted(sVault)) sVault = Path.Combine(oRow["SERVER_VAULT_PATH"].ToString(), sVault);
+                string sVault = Vault.FilePath(oTools, Convert.ToInt32(oRow["FILE_ID"]));
                 Directory.CreateDirectory(vsFolder);
                 rsLocal = Path.Combine(vsFolder, oRow["ORIGINAL_F_NAME"].ToString());
                 if (File.Exists(rsLocal)) File.SetAttributes(rsLocal, FileAttributes.Normal);

@@ -1,6 +1,7 @@
 // Stand-ins for the framework's smaller Shared types that GarraVo uses: event arguments, result and
 // settings types, the open-form registry, the cache (lookup lists read from the database), the download thread and the re-login screen
-// (host program's screen).
+// (host program's screen). UIOperations.ExplorerViewOperations and InterFaceThread.StartThread, which no job
+// reaches, throw NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -108,9 +109,7 @@ namespace Shared
     /// <summary>Runs a download described by a DataSet (started on its own thread by the caller).</summary>
     public class InterFaceThread
     {
-        private Tools oTools;
-
-        public InterFaceThread(ref Tools roTools) { oTools = roTools; }
+        public InterFaceThread(ref Tools roTools) { }
 
         public void StartThread(DataSet voDsInfo) { throw new NotImplementedException(); }
     }

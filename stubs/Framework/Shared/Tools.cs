@@ -1,5 +1,6 @@
 // Replacement of the framework's session object (Shared.Tools): settings, sign-in, logging and shared-drive
-// members that GarraVo calls. Data access is in Tools.Data.cs.
+// members that GarraVo calls. Data access is in Tools.Data.cs. GetDefaultCommentShareType and
+// Refresh_CheckOutStatus, which no job reaches, throw NotImplementedException.
 using System;
 using System.Data;
 using System.IO;
@@ -78,11 +79,9 @@ namespace Shared
         /// <summary>Takes the server's settings (SYS_CONFIG) into the session.</summary>
         public void ReadAndPopulateControlData()
         {
-            DataSet oDs = null;
-            string sErr = "";
-            if (GetData(Native, new string[] { "*,SELECT * FROM SYS_CONFIG" }, ref oDs, ref sErr) != 1) throw new ApplicationException(sErr);
-            if (oDs.Tables[0].Rows.Count == 0) return;
-            DataRow oRow = oDs.Tables[0].Rows[0];
+            DataTable oDt = ServerSql.Table(this, "SELECT * FROM SYS_CONFIG");
+            if (oDt.Rows.Count == 0) return;
+            DataRow oRow = oDt.Rows[0];
             AuthenticationType = Convert.ToInt32(oRow["AUTHENTICATION_TYPE"]);
             ProjectSecurity = Convert.ToInt32(oRow["PROJECT_SECURITY"]);
             ShowProjIndependentDocs = Convert.ToInt32(oRow["SHOW_PROJ_INDEPENDENT_DOCS"]);
@@ -144,20 +143,15 @@ namespace Shared
         {
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = OpenConnection())
+                object oLogin = ServerSql.Scalar(this, "SELECT LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = @p0", Environment.UserName);
+                if (oLogin == null)
                 {
-                    Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME = @login", oCon);
-                    oCmd.Parameters.AddWithValue("login", Environment.UserName);
-                    object oLogin = oCmd.ExecuteScalar();
-                    if (oLogin == null)
-                    {
-                        rsErr = "The Windows user " + Environment.UserName + " is not a user of this server.";
-                        return 0;
-                    }
-                    rsLoginName = oLogin.ToString();
-                    rsPassword = "";
-                    rsDomain = Environment.UserDomainName;
+                    rsErr = "The Windows user " + Environment.UserName + " is not a user of this server.";
+                    return 0;
                 }
+                rsLoginName = oLogin.ToString();
+                rsPassword = "";
+                rsDomain = Environment.UserDomainName;
                 return 1;
             }
             catch (Exception eX)
@@ -198,11 +192,8 @@ namespace Shared
         internal void KeepSessionAlive(Npgsql.NpgsqlConnection voCon)
         {
             if (sToken == "" || miLoginSessionExpired == 1) return;
-            using (Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("UPDATE USER_SESSION S SET LAST_ACCESS_ON = LOCALTIMESTAMP FROM SYS_CONFIG C WHERE S.TOKEN = @token AND S.LAST_ACCESS_ON + C.SESSION_TIMEOUT * INTERVAL '1 minute' > LOCALTIMESTAMP", voCon))
-            {
-                oCmd.Parameters.AddWithValue("token", sToken);
-                if (oCmd.ExecuteNonQuery() == 0) miLoginSessionExpired = 1;
-            }
+            if (ServerSql.Command(voCon, null, "UPDATE USER_SESSION S SET LAST_ACCESS_ON = LOCALTIMESTAMP FROM SYS_CONFIG C WHERE S.TOKEN = @p0 AND S.LAST_ACCESS_ON + C.SESSION_TIMEOUT * INTERVAL '1 minute' > LOCALTIMESTAMP", sToken).ExecuteNonQuery() == 0)
+                miLoginSessionExpired = 1;
         }
 
         #endregion
@@ -327,13 +318,8 @@ namespace Shared
         {
             try
             {
-                using (Npgsql.NpgsqlConnection oCon = OpenConnection())
-                {
-                    Npgsql.NpgsqlCommand oCmd = new Npgsql.NpgsqlCommand("SELECT MESSAGE_CONTENT FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = @id", oCon);
-                    oCmd.Parameters.AddWithValue("id", viMessageNo);
-                    object oText = oCmd.ExecuteScalar();
-                    if (oText != null && oText != DBNull.Value) return oText.ToString();
-                }
+                object oText = ServerSql.Scalar(this, "SELECT MESSAGE_CONTENT FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = @p0", viMessageNo);
+                if (oText != null) return oText.ToString();
             }
             catch (Exception) { }
             return vsDefaultText;
