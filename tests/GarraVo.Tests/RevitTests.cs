@@ -19,8 +19,19 @@ namespace GarraVo.Tests
     /// </summary>
     public class RevitTests
     {
+        // Local copies go to a folder of this run's own, so that no file of an earlier run is in the way.
+        private static readonly string sTmp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "garravo-revit-" + Guid.NewGuid().ToString("N"))).FullName;
+        // Each test's models take two ids of their own (iFileId, iFileId + 1), drawn once per run.
         private static readonly Random oRandom = new Random();
-        private readonly int iFileId = 900000 + oRandom.Next(90000);
+        private static readonly HashSet<int> hsUsed = new HashSet<int>();
+        private readonly int iFileId = NewId();
+
+        private static int NewId()
+        {
+            int iId;
+            do iId = 900001 + 2 * oRandom.Next(45000); while (!hsUsed.Add(iId));
+            return iId;
+        }
         private readonly string sFolder;
         private readonly string sCentral;
 
@@ -107,7 +118,7 @@ namespace GarraVo.Tests
             using (Dialogs oDlg = new Dialogs())
             {
                 cRevit oRevit = Revit(oDlg);
-                string sErr = "", sShared = "", sLetter = "", sRevitLetter = "", sLocal = "/tmp/tower.rvt";
+                string sErr = "", sShared = "", sLetter = "", sRevitLetter = "", sLocal = sTmp + "/tower.rvt";
                 Assert.Equal(1, oRevit.ReadSharedDriveDetail(ref sShared, ref sLetter, ref sErr, ref sRevitLetter));
                 Assert.Equal(Path.Combine(Server.Root, "vault"), sShared);
                 Assert.Equal("W", sLetter);
@@ -148,9 +159,9 @@ namespace GarraVo.Tests
                 cRevit oRevit = Revit(oDlg);
                 int iCentral = 0, iDocId = 0, iFile = 0, iOrder = 0;
                 string sLocal = "", sCreatedBy = "", sErr = "";
-                Record("/tmp/local" + iFileId + ".rvt", "rvt_a");
+                Record(sTmp + "/local" + iFileId + ".rvt", "rvt_a");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.GetRevitFileInfo(sCentral, ref iCentral, ref sLocal, ref iDocId, ref iFile, ref sCreatedBy, ref iOrder, ref sErr));
-                Assert.Equal(new object[] { 1, iFileId, iFileId, "rvt_a", 1, "/tmp/local" + iFileId + ".rvt" }, new object[] { iCentral, iDocId, iFile, sCreatedBy, iOrder, sLocal });
+                Assert.Equal(new object[] { 1, iFileId, iFileId, "rvt_a", 1, sTmp + "/local" + iFileId + ".rvt" }, new object[] { iCentral, iDocId, iFile, sCreatedBy, iOrder, sLocal });
                 Assert.Equal(1, oRevit.isRevitCentralFile(sCentral, ref sErr));
                 Assert.Equal("rvt_a", oRevit.GetCreatorDetails(iFileId));
             }
@@ -168,11 +179,11 @@ namespace GarraVo.Tests
                 Assert.Equal("The selected file has already been checked out by 'rvt_a'", sErr);
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.CheckUndoCheckoutForNonWDFiles(sCentral, sCentral, ref sErr));
                 Assert.Equal("The central file " + sCentral + " has already been checked out by 'rvt_a'", sErr);
-                Record("/tmp/b" + iFileId + ".rvt", "rvt_b");
+                Record(sTmp + "/b" + iFileId + ".rvt", "rvt_b");
                 Assert.Equal(CEnumerator.UserAccess.Deny, oRevit.CheckUserAccess("rvt_b", iFileId, "rvt_a"));
                 bool bCancel = false, bFromVault = false, bIsSync = false;
                 cRevitServer oServer = ServerOf(oRevit);
-                Assert.Equal(CEnumerator.ReturnCode.Failure, oServer.RevitDocumentSynchronizingWithCentral(sCentral, "/tmp/b" + iFileId + ".rvt", ref bCancel, ref bFromVault, ref bIsSync, ref sErr));
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oServer.RevitDocumentSynchronizingWithCentral(sCentral, sTmp + "/b" + iFileId + ".rvt", ref bCancel, ref bFromVault, ref bIsSync, ref sErr));
                 Assert.True(bCancel && sErr == "You are not authorized to perform this operation", sErr);
             }
         }
@@ -217,7 +228,7 @@ namespace GarraVo.Tests
             using (Dialogs oDlg = new Dialogs())
             {
                 cRevit oRevit = Revit(oDlg);
-                string sErr = "", sLocal = Model("/tmp/f9undo" + iFileId + ".rvt");
+                string sErr = "", sLocal = Model(sTmp + "/f9undo" + iFileId + ".rvt");
                 Directory.CreateDirectory(Path.Combine(sFolder, "TOWER" + iFileId + "_backup"));
                 Record(sCentral, "rvt_a");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.CheckUndoCheckoutForWDFiles(sCentral, ref sErr));
@@ -241,7 +252,7 @@ namespace GarraVo.Tests
             {
                 cRevit oRevit = Revit(oDlg);
                 bool bCancel = false, bFromVault = false, bIsSync = false;
-                string sErr = "", sLocal = Model("/tmp/w9sync" + iFileId + "/tower.rvt");
+                string sErr = "", sLocal = Model(sTmp + "/w9sync" + iFileId + "/tower.rvt");
                 Record(sLocal, "rvt_a");
                 CEnumerator.ReturnCode eRet = oRevit.RevitDocumentSynchronizingWithCentral(sCentral, sLocal, ref bCancel, ref bFromVault, ref bIsSync, ref sErr);
                 Assert.True(eRet == CEnumerator.ReturnCode.Success, sErr);
@@ -275,7 +286,7 @@ namespace GarraVo.Tests
                 Assert.Equal("The file is locked in another server", sErr);
                 // The model is now held by server 2: its latest version is copied into this server's vault.
                 Server.Sql("UPDATE FILE_INDEX SET SERVER_ID = 2 WHERE FILE_ID = " + iFileId);
-                Record("/tmp/f9latest" + iFileId + ".rvt", "rvt_a");
+                Record(sTmp + "/f9latest" + iFileId + ".rvt", "rvt_a");
                 sErr = "";
                 Assert.True(oRevit.GetFileLatestVersion(sCentral, ref sErr) == 1, sErr);
                 Assert.True(File.Exists((string)Server.Sql("SELECT VAULT_PATH FROM FILE_REPLICA WHERE STATUS = 2 AND SERVER_ID = 1 AND FILE_ID = " + iFileId)));
@@ -287,10 +298,10 @@ namespace GarraVo.Tests
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sErr = "", sCopy = "/tmp/w9collab" + iFileId + ".rvt";
+                string sErr = "", sCopy = sTmp + "/w9collab" + iFileId + ".rvt";
                 oDlg.Answer("DialogForm", SaveAs(sCopy));
                 cRevit oRevit = Revit(oDlg);
-                Record("/tmp/gone" + iFileId + ".rvt", "rvt_a");
+                Record(sTmp + "/gone" + iFileId + ".rvt", "rvt_a");
                 Assert.True(oRevit.Collaborate(sCentral, "rvt_a", ref sErr) == 1, sErr + string.Join("|", oDlg.Texts));
                 Assert.True(File.Exists(sCopy));
                 Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvt_a' AND FILE_ID = " + iFileId + " AND LOCAL_FILE_PATH = '" + sCopy + "'"));
@@ -302,7 +313,7 @@ namespace GarraVo.Tests
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sName = "NEW" + iFileId, sLocal = Model("/tmp/w9save" + iFileId + "/" + sName + ".rvt"), sDocNo = "DOC-" + iFileId;
+                string sName = "NEW" + iFileId, sLocal = Model(sTmp + "/w9save" + iFileId + "/" + sName + ".rvt"), sDocNo = "DOC-" + iFileId;
                 oDlg.Answer("frmAddCentralFile", f =>
                 {
                     f.Controls.Find("txtDocNo", true)[0].Text = sDocNo;
@@ -331,7 +342,7 @@ namespace GarraVo.Tests
                 Assert.Equal(CEnumerator.ReturnCode.Success, oServer.GetRevitFileInforForRSN("RSN://srv/proj/" + sName + ".rvt", ref sErr));
                 // The server's save of another model.
                 sDocNo = "DOC2-" + iFileId;
-                sLocal = Model("/tmp/w9save" + iFileId + "/S" + sName + ".rvt");
+                sLocal = Model(sTmp + "/w9save" + iFileId + "/S" + sName + ".rvt");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oServer.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, sLocal));
                 Assert.Equal(iFile, Server.Sql("SELECT FILE_ID FROM REVIT_SERVER_FILES WHERE REVIT_SERVER_PATH = 'S" + sName.ToUpper() + ".RVT'"));
                 Assert.True(File.Exists(Path.Combine(Server.Root, "vault", iFile + "_S" + sName.ToUpper() + ".RVT")));
@@ -357,11 +368,11 @@ namespace GarraVo.Tests
             {
                 cRevit oRevit = Revit(oDlg);
                 string sErr = "";
-                Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.ValidateExternalLinksRevitDocument(new List<string> { sCentral, "/tmp/nowhere.rvt" }, ref sErr));
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.ValidateExternalLinksRevitDocument(new List<string> { sCentral, sTmp + "/nowhere.rvt" }, ref sErr));
                 Assert.Contains("External links", oDlg.Texts);
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.ValidateExternalLinksRevitDocument(new List<string> { sCentral }, ref sErr));
                 cRevitServer oServer = ServerOf(oRevit);
-                Assert.Equal(CEnumerator.ReturnCode.Failure, oServer.ValidateExternalLinksRevitDocument(new List<string> { "/tmp/nowhere.rvt" }, ref sErr));
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oServer.ValidateExternalLinksRevitDocument(new List<string> { sTmp + "/nowhere.rvt" }, ref sErr));
                 Assert.Equal(2, oDlg.Texts.Count(t => t == "External links"));
             }
         }
@@ -388,7 +399,7 @@ namespace GarraVo.Tests
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sErr = "", sCopy = "/tmp/w9rsn" + iFileId + ".rvt";
+                string sErr = "", sCopy = sTmp + "/w9rsn" + iFileId + ".rvt";
                 oDlg.SignIn("rvt_a", "rvt").Answer("DialogForm", SaveAs(sCopy));
                 cRevitServer oServer = new cRevitServer { CLientDllPath = Server.ConfigPath };
                 Assert.Equal(1, oServer.CollaborateFromRevit(sCentral, "rvt_a", ref sErr));
@@ -400,7 +411,7 @@ namespace GarraVo.Tests
         [Fact]
         public void OpeningModelsFromTheVault()
         {
-            string sLocal = "/tmp/f9open" + iFileId + ".rvt";
+            string sLocal = sTmp + "/f9open" + iFileId + ".rvt";
             using (Dialogs oDlg = new Dialogs().Yes())
             {
                 oDlg.Answer("DialogForm", Pick(() => sCentral, sLocal));
@@ -429,7 +440,7 @@ namespace GarraVo.Tests
             using (Dialogs oDlg = new Dialogs())
             {
                 cRevit oRevit = Revit(oDlg);
-                string sErr = "", sLocal = Model("/tmp/f9reopen" + iFileId + ".rvt");
+                string sErr = "", sLocal = Model(sTmp + "/f9reopen" + iFileId + ".rvt");
                 Record(sLocal, "rvt_a");
                 Directory.CreateDirectory(Path.Combine(sFolder, "TOWER" + iFileId + "_backup"));
                 File.SetAttributes(sCentral, FileAttributes.ReadOnly);
@@ -445,12 +456,12 @@ namespace GarraVo.Tests
             {
                 cRevit oRevit = Revit(oDlg);
                 string sErr = "", sPath = sCentral;
-                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.RevitDocumentSavedAs("/tmp/f9as" + iFileId + ".rvt", sCentral, ref sErr));
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.RevitDocumentSavedAs(sTmp + "/f9as" + iFileId + ".rvt", sCentral, ref sErr));
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.RevitDocumentSavedAs(Path.Combine(sFolder, "copy.rvt"), sCentral, ref sErr));
                 Assert.Equal("File cannot be saved to Wrench Drive", sErr);
                 cRevitServer oServer = ServerOf(oRevit);
-                Assert.Equal(CEnumerator.ReturnCode.Success, oServer.RevitDocumentSavedAs("/tmp/f9as2" + iFileId + ".rvt", sCentral, ref sErr));
-                Assert.Equal(2L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvt_a' AND LOCAL_FILE_PATH LIKE '/tmp/f9as%' AND FILE_ID = " + iFileId));
+                Assert.Equal(CEnumerator.ReturnCode.Success, oServer.RevitDocumentSavedAs(sTmp + "/f9as2" + iFileId + ".rvt", sCentral, ref sErr));
+                Assert.Equal(2L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvt_a' AND LOCAL_FILE_PATH LIKE '" + sTmp + "/f9as%' AND FILE_ID = " + iFileId));
                 // Saving the model in place opens it up; after the synchronise its backup folder holds the status file.
                 File.SetAttributes(sCentral, FileAttributes.ReadOnly);
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.SaveRevitFile(ref sPath, ref sErr));
@@ -466,7 +477,7 @@ namespace GarraVo.Tests
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sErr = "", sRsn = "RSN://srv/proj/TOWER" + iFileId + ".RVT", sLocal = Model("/tmp/f9rsn" + iFileId + "/Tower.rvt");
+                string sErr = "", sRsn = "RSN://srv/proj/TOWER" + iFileId + ".RVT", sLocal = Model(sTmp + "/f9rsn" + iFileId + "/Tower.rvt");
                 Server.Sql(string.Format("INSERT INTO REVIT_SERVER_FILES (FILE_ID, REVIT_SERVER_PATH) VALUES ({0}, 'TOWER{0}.RVT')", iFileId));
                 oDlg.SignIn("rvt_a", "rvt");
                 cRevitServer oServer = new cRevitServer { CLientDllPath = Server.ConfigPath };
