@@ -1,6 +1,7 @@
 // Stand-in for the framework's Search namespace: the host program's lookups (CommomSearch) and its search
-// screens (frmSelectProject, frmAdvancedSearch; the order search frmOrderSearch is in WorkOrder.cs). Only the
-// members GarraVo calls; the lookups, which no job reaches, throw NotImplementedException.
+// screens (frmSelectProject, frmAdvancedSearch: they show the values they were handed, Transmittal.StandInForm;
+// the order search frmOrderSearch is in WorkOrder.cs). Only the members GarraVo calls; the lookups, which no job
+// reaches, throw NotImplementedException.
 using System;
 using System.Data;
 using System.Windows.Forms;
@@ -38,16 +39,16 @@ namespace Search
     }
 
     /// <summary>Project picker: after ShowDialog, ProjectNo and iOrderID hold the chosen project.</summary>
-    public class frmSelectProject : Form
+    public class frmSelectProject : Transmittal.StandInForm
     {
         public string ProjectNo { get; set; } = "";
         public int iOrderID { get; set; } = -1;
 
-        public frmSelectProject(ref Tools roTools) { }
+        public frmSelectProject(ref Tools roTools) : base(roTools) { }
     }
 
     /// <summary>Stand-in for the host program's document search; coDs holds the chosen documents.</summary>
-    public class frmAdvancedSearch : Form
+    public class frmAdvancedSearch : Transmittal.StandInForm
     {
         public int MDI_ChildMode { get; set; }
         public int iCalledForSerachAndSelect { get; set; }
@@ -55,7 +56,7 @@ namespace Search
         public bool bIsMultiple { get; set; }
         public DataSet coDs { get; set; }
 
-        public frmAdvancedSearch(ref Tools roTools) { }
+        public frmAdvancedSearch(ref Tools roTools) : base(roTools) { }
     }
 
 }

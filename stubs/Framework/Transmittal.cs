@@ -1,8 +1,8 @@
 // Stand-in for the framework's transmittal module (host program's screens): the transmittal window
 // with the members GarraVo sets and calls. Also holds StandInForm, the base of every module-screen
 // stand-in (Transmittal, WorkBreakdown, BOM, PartMaster, ChangeManagement, MOM, WorkOrder,
-// Factory_Order, Dash_Board, Mail, Correspondence, CustomProperties): a read-only list of the
-// values the screen was handed.
+// Factory_Order, Dash_Board, Mail, Correspondence, CustomProperties) and of the plain stand-ins of the
+// document, utility, search and workflow screens: a read-only list of the values the screen was handed.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -16,7 +16,7 @@ namespace Transmittal
     #region StandInForm
 
     /// <summary>
-    /// Base of the module-screen stand-ins. Lists the constructor arguments, the calls recorded with
+    /// Base of the module-screen and other plain screen stand-ins. Lists the constructor arguments, the calls recorded with
     /// Handed and the public properties the concrete form declares (as set by the caller), in a
     /// read-only text box filled in OnLoad. ShowDialog returns as usual.
     /// </summary>

@@ -1,8 +1,9 @@
 // Replacement of the framework's Workflow namespace on the database's workflow tables (WF_TEAM_*, WF_RUN*):
 // workflow state (cWorkFlow), starting a run (frmAssignWF), routing a workspace on (CommonSearch.BulkRoute), and plain stand-ins for the host program's
 // workflow screens: the workflow window (CommonSearch.ShowWorkFlow shows the object's workflow rows), the
-// team search (Get_WFTeam) and the design picker (frmSelWorkFlow). Only the members GarraVo calls;
-// cWorkFlow.SendClientCommNotification, which no job reaches, throws NotImplementedException.
+// team search (Get_WFTeam) and the design picker (frmSelWorkFlow), and the reason and comment dialogs
+// (frmReqRejRes, frmHoldingComment: they show the values they were handed, Transmittal.StandInForm). Only the
+// members GarraVo calls; cWorkFlow.SendClientCommNotification, which no job reaches, throws NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -624,15 +625,15 @@ namespace Workflow
     }
 
     /// <summary>Stand-in for the host program's reason dialog (request, reject, revise).</summary>
-    public class frmReqRejRes : Form
+    public class frmReqRejRes : Transmittal.StandInForm
     {
         public string RejectReason { get; set; } = "";
 
-        public frmReqRejRes(ref Tools roTools, string vsMode) { }
+        public frmReqRejRes(ref Tools roTools, string vsMode) : base(roTools, vsMode) { }
     }
 
     /// <summary>Stand-in for the host program's comment dialog shown when a workflow activity ends.</summary>
-    public class frmHoldingComment : Form
+    public class frmHoldingComment : Transmittal.StandInForm
     {
         public bool bFromCP { get; set; }
         public bool bRemarks { get; set; }
@@ -640,6 +641,6 @@ namespace Workflow
         public bool btnoK { get; set; }
         public string sComment { get; set; } = "";
 
-        public frmHoldingComment(string vsMode, ref Tools roTools) { }
+        public frmHoldingComment(string vsMode, ref Tools roTools) : base(vsMode, roTools) { }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-ins for the framework's document screens (host program's screens): the forms GarraVo opens from
-// namespace Document, with the members it sets and reads; frmDocDetails and the viewer show the values they were
-// handed; frmAddDocument is a working replacement (plain). frmDocDetails.ShowFileSize/AddComment, the check-in and
-// check-out comment screens' members and frmBulkDocumentHandling.ShowWindow throw NotImplementedException.
+// namespace Document, with the members it sets and reads; all but frmAddDocument and frmReplaceFile show the
+// values they were handed (Transmittal.StandInForm); frmAddDocument is a working replacement (plain).
+// frmDocDetails.ShowFileSize/AddComment, the check-in and check-out comment screens' members and
+// frmBulkDocumentHandling.ShowWindow throw NotImplementedException.
 using System;
 using System.Data;
 using System.IO;
@@ -155,7 +156,7 @@ namespace Document
 
     #region Check-in and check-out comments
 
-    public class frmCheckInComments : Form
+    public class frmCheckInComments : Transmittal.StandInForm
     {
         public DataSet oDsXrefsSet { get; set; }
         public DataSet NucleusDocDetails { get; set; }
@@ -166,7 +167,7 @@ namespace Document
         public DataSet coDs { get; set; }
         public bool bReplaceCancelled { get; set; }
 
-        public frmCheckInComments(ref Tools roTools, ref DataSet roDs, int viDocID) { }
+        public frmCheckInComments(ref Tools roTools, ref DataSet roDs, int viDocID) : base(roTools, roDs, viDocID) { }
 
         public void CheckinCommentLoad_Main()
         {
@@ -179,11 +180,11 @@ namespace Document
         }
     }
 
-    public class frmCheckOutComments : Form
+    public class frmCheckOutComments : Transmittal.StandInForm
     {
         public DataSet coDs { get; set; }
 
-        public frmCheckOutComments(ref Tools roTools, ref DataSet roDs, int viDocID) { }
+        public frmCheckOutComments(ref Tools roTools, ref DataSet roDs, int viDocID) : base(roTools, roDs, viDocID) { }
 
         public int CheckOutComments_Load_Main(ref string rsErr)
         {
@@ -200,29 +201,29 @@ namespace Document
 
     #region Associated documents
 
-    public class frmAddAssoicated : Form
+    public class frmAddAssoicated : Transmittal.StandInForm
     {
-        public frmAddAssoicated(int viLnkObjId, int viAssoDocID, string vsLCSRevNo, string vsUsrRevNo, int viAssoVerNo, bool vbReplace, ref Tools roTools) { }
+        public frmAddAssoicated(int viLnkObjId, int viAssoDocID, string vsLCSRevNo, string vsUsrRevNo, int viAssoVerNo, bool vbReplace, ref Tools roTools) : base(viLnkObjId, viAssoDocID, vsLCSRevNo, vsUsrRevNo, viAssoVerNo, vbReplace, roTools) { }
     }
 
-    public class frmAssoVersionHistory : Form
+    public class frmAssoVersionHistory : Transmittal.StandInForm
     {
-        public frmAssoVersionHistory(int viDocID, ref Tools roTools) { }
+        public frmAssoVersionHistory(int viDocID, ref Tools roTools) : base(viDocID, roTools) { }
     }
 
     #endregion
 
     #region Comments and signatures
 
-    public class frmConsolidatedComment : Form
+    public class frmConsolidatedComment : Transmittal.StandInForm
     {
         public int DocID { get; set; }
         public int iDocRevNo { get; set; }
 
-        public frmConsolidatedComment(ref Tools roTools) { }
+        public frmConsolidatedComment(ref Tools roTools) : base(roTools) { }
     }
 
-    public class frmSelectSpecterForSignature : Form
+    public class frmSelectSpecterForSignature : Transmittal.StandInForm
     {
         public int IDOC_ID { get; set; }
         public DataSet GridData { get; set; }
@@ -231,21 +232,21 @@ namespace Document
         public int SelectedSpecterFileID { get; set; }
         public string SelectedFilename { get; set; } = "";
 
-        public frmSelectSpecterForSignature(ref Tools roTools) { }
+        public frmSelectSpecterForSignature(ref Tools roTools) : base(roTools) { }
     }
 
     #endregion
 
     #region Numbering and bulk add
 
-    public class frmDocumentNumberGeneration : Form
+    public class frmDocumentNumberGeneration : Transmittal.StandInForm
     {
         public bool bIsFromDefaultproperties { get; set; }
 
-        public frmDocumentNumberGeneration(ref Tools roTools, ref DataSet roDsNumOpt) { }
+        public frmDocumentNumberGeneration(ref Tools roTools, ref DataSet roDsNumOpt) : base(roTools, roDsNumOpt) { }
     }
 
-    public class frmBulkDocumentHandling : Form
+    public class frmBulkDocumentHandling : Transmittal.StandInForm
     {
         public DataSet OutlookMailData { get; set; }
         public int IsFromTaskDetails { get; set; }
@@ -256,7 +257,7 @@ namespace Document
         public int IGenoKey { get; set; }
         public int IAttcah { get; set; }
 
-        public frmBulkDocumentHandling(ref Tools roTools) { }
+        public frmBulkDocumentHandling(ref Tools roTools) : base(roTools) { }
 
         public int ShowWindow(ref DataSet roDsTask, int viFlag1, string vsFlag1, int viFlag2, string vsFlag2, ref string rsErr, ref bool rbHasMultipleDocs)
         {

@@ -1,6 +1,6 @@
 // Stand-ins for the framework's utility screens (host program's screens): sign-in, reference handler,
 // help and message grids, copy summary and group customisation, with the members GarraVo sets and reads.
-// frmHelpGrid shows the values it was handed.
+// All but frmLogin and frmReferenceHandler show the values they were handed (Transmittal.StandInForm).
 using System;
 using System.Data;
 using System.Windows.Forms;
@@ -94,11 +94,11 @@ namespace Utilities
 
     #region Help
 
-    public class frmHelpContext : Form
+    public class frmHelpContext : Transmittal.StandInForm
     {
         public string Help_id { get; set; } = "";
 
-        public frmHelpContext(ref Tools roTools, DataSet voDsHelp) { }
+        public frmHelpContext(ref Tools roTools, DataSet voDsHelp) : base(roTools, voDsHelp) { }
     }
 
     /// <summary>Message with the rows it concerns (stand-in: shows the message, the key column and the data it was handed).</summary>
@@ -112,7 +112,7 @@ namespace Utilities
 
     #region Message details
 
-    public class frmMessageDetails : Form
+    public class frmMessageDetails : Transmittal.StandInForm
     {
         public string sShowMessage { get; set; } = "";
         public string sDetailedMsg { get; set; } = "";
@@ -125,33 +125,33 @@ namespace Utilities
         /// <summary>The answer as text ("OK", ...); hides Form.DialogResult (cInterfaceImpl.cs:3550, 4249).</summary>
         public new string DialogResult { get; set; } = "";
 
-        public frmMessageDetails(MessageBoxIcon veIcon, ref Tools roTools) { }
+        public frmMessageDetails(MessageBoxIcon veIcon, ref Tools roTools) : base(veIcon, roTools) { }
     }
 
-    public class frmMessageBoxDetails : Form
+    public class frmMessageBoxDetails : Transmittal.StandInForm
     {
         /// <summary>The answer as text ("Details >>", ...); hides Form.DialogResult (frmOpen.cs:1905).</summary>
         public new string DialogResult { get; set; } = "";
         /// <summary>true when the user asked not to be shown the message again.</summary>
         public bool isShowMessage { get; set; }
 
-        public frmMessageBoxDetails(MessageBoxIcon veIcon, ref Tools roTools) { }
+        public frmMessageBoxDetails(MessageBoxIcon veIcon, ref Tools roTools) : base(veIcon, roTools) { }
     }
 
     #endregion
 
     #region Copy summary and groups
 
-    public class frmCopyComplete : Form
+    public class frmCopyComplete : Transmittal.StandInForm
     {
         public bool bCalledForGenerateTemplate { get; set; }
 
-        public frmCopyComplete(ref Tools roTools, int viCopyOut, DataSet voDsBulkCopyOut, string vsTargetPath) { }
+        public frmCopyComplete(ref Tools roTools, int viCopyOut, DataSet voDsBulkCopyOut, string vsTargetPath) : base(roTools, viCopyOut, voDsBulkCopyOut, vsTargetPath) { }
 
-        public frmCopyComplete(ref Tools roTools, int viCopyOut, string vsTargetPath) { }
+        public frmCopyComplete(ref Tools roTools, int viCopyOut, string vsTargetPath) : base(roTools, viCopyOut, vsTargetPath) { }
     }
 
-    public class frmCustomizedGroup : Form
+    public class frmCustomizedGroup : Transmittal.StandInForm
     {
         public DataSet oDsGroupDetails { get; set; }
         public int ObjectType { get; set; }
@@ -159,7 +159,7 @@ namespace Utilities
         public string sDeletedGroups { get; set; } = "";
         public string sRenamedGroups { get; set; } = "";
 
-        public frmCustomizedGroup(ref Tools roTools) { }
+        public frmCustomizedGroup(ref Tools roTools) : base(roTools) { }
     }
 
     #endregion
