@@ -1,6 +1,7 @@
-// Replacement of the framework's WrenchDrive namespace: the shared-drive integration class (WrenchDrive); the
-// result object it returns (FunctionReturn) is in Shared/Shared.cs. Only the members GarraVo calls; those no job
-// reaches throw NotImplementedException.
+// Replacement of the framework's WrenchDrive namespace: the shared-drive integration class (WrenchDrive) on the
+// product-drive tables (CONFIG_WRENCH_DRIVE, WRENCH_DRIVE_PATH_STATIC(_DET), WRENCH_DRIVE_SECURITY_FLAG); the
+// result object it returns (FunctionReturn) is in Shared/Shared.cs. Only the members GarraVo calls. The schema
+// keeps no dynamic product-drive setup (neither the code nor the reports name its table): its count is 0.
 using System;
 using Shared;
 
@@ -20,10 +21,24 @@ namespace WrenchDrive
         #endregion
 
         #region Shared drive
-        /// <summary>Counts the dynamic and static shared-drive paths configured for a genealogy level.</summary>
+        /// <summary>Counts the selections configured for a genealogy level in the product-drive setups: static, the
+        /// custom values (WRENCH_DRIVE_PATH_STATIC_DET) of its static paths while static path creation is in use
+        /// (a CONFIG_WRENCH_DRIVE row with PATH_CREATION_TYPE 1, as frmAddCentralFile reads the paths); dynamic, 0
+        /// (no dynamic setup is kept). 1, or -1 with the reason.</summary>
         public int CheckWrenchDriveConfigured(int viGenoKey, ref int riDynamicCount, ref int riStaticCount, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                riStaticCount = Convert.ToInt32(ServerSql.Scalar(oTools, @"SELECT COUNT(*) FROM WRENCH_DRIVE_PATH_STATIC S INNER JOIN WRENCH_DRIVE_PATH_STATIC_DET D
+                    ON D.PATH_ID = S.PATH_ID WHERE S.GENO_KEY = @p0 AND EXISTS(SELECT 1 FROM CONFIG_WRENCH_DRIVE WHERE PATH_CREATION_TYPE = @p1)", viGenoKey, 1));
+                riDynamicCount = 0;
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
         /// <summary>Writes the shared-drive security flag of an object for vsLoginName (WRENCH_DRIVE_SECURITY_FLAG).
