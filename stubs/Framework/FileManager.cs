@@ -121,7 +121,7 @@ namespace FileManager
                 int iNewId = 0;
                 if (oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iNewId, ref rsErr) != 1) return -1;
                 string sCopy = Vault.PathIn(oDt.Rows[0]["SERVER_VAULT_PATH"].ToString(), iNewId + "_" + Path.GetFileName(oDt.Rows[0]["VAULT_PATH"].ToString().Replace('\\', '/')));
-                File.Copy(oDt.Rows[0]["VAULT_PATH"].ToString(), sCopy);
+                File.Copy(oDt.Rows[0]["VAULT_PATH"].ToString(), sCopy, true);
                 // The copy keeps the file's data but is no central model (IS_REVIT_CENTRALFILE 0): a model is found
                 // by name among the central ones (cRevit.CheckIsWorkSpace).
                 Shared.ServerSql.Execute(oTools, @"INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, DOC_TYPE, VAULT_TYPE, UPLOAD_STATUS, IS_ENCRYPTED,
