@@ -16,9 +16,11 @@ if [ ! -f "$data/PG_VERSION" ]; then
   mkdir -p "$data"; chown postgres "$data"
   pg "$bin/initdb" -D "$data" -A trust -U postgres -E UTF8 >/dev/null
 fi
-if ! pg "$bin/pg_ctl" -D "$data" status >/dev/null 2>&1; then
-  pg "$bin/pg_ctl" -D "$data" -l "$data/server.log" -w -o "-h 127.0.0.1 -p $port -k /tmp" start >/dev/null
-fi
+# A server that was killed may hold the folder for a few seconds more: try again until it starts.
+for i in 1 2 3 4 5 6 7 8 9 10; do
+  "$bin/pg_isready" -q -h 127.0.0.1 -p $port && break
+  pg "$bin/pg_ctl" -D "$data" -l "$data/server.log" -w -o "-h 127.0.0.1 -p $port -k /tmp" start >/dev/null 2>&1 || sleep 2
+done
 psql() { "$bin/psql" -h 127.0.0.1 -p $port -U postgres -v ON_ERROR_STOP=1 -q "$@"; }
 if [ "${1:-}" = "--reset" ]; then psql -d postgres -c "DROP DATABASE IF EXISTS $db WITH (FORCE)"; fi
 if [ -z "$(psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname='$db'")" ]; then
