@@ -412,7 +412,7 @@ namespace GarraVo
 
                 rsLoginName = oTools.LoginName.ToString();
                 sLoginId = oTools.sLogin_ID;
-                sLogin_Name = rsLoginName;
+                sLoginName = rsLoginName;
                 sToken = oTools.sToken;
 
                 ReturnValue = CEnumerator.ReturnCode.Success;
@@ -2017,11 +2017,10 @@ namespace GarraVo
         public CEnumerator.ReturnCode Replace(int iDocId, string sReplacePath, CEnumerator.Application_Name eApplication_Name, ref List<string> rlError)
         {
             CEnumerator.ReturnCode ReturnValue = CEnumerator.ReturnCode.Failure;
-            Document.DocumentTools oDocTools = new Document.DocumentTools(ref oTools);
+            Document.DocumentTools oDocTools = null;
             DataSet oDsFileInfo = null;
             int iResult = -1;
             string sErr = string.Empty;
-            oDocTools.SReplacePath = sReplacePath;
             try
             {
                 if (eApplication_Name == CEnumerator.Application_Name.Autocad)
@@ -2048,6 +2047,8 @@ namespace GarraVo
                         return ReturnValue;
                     }
                 }
+                oDocTools = new Document.DocumentTools(ref oTools);
+                oDocTools.SReplacePath = sReplacePath;
                 iResult = oDocTools.Replace_Doc(iDocId, ref oDsFileInfo, ref sErr);
 
                 if (iResult == 1)
@@ -2083,7 +2084,6 @@ namespace GarraVo
         {
             ReturnCode ReturnValue = CEnumerator.ReturnCode.Failure;
             Document.DocumentTools oDocTools = null;
-            oDocTools = new Document.DocumentTools(ref oTools);
 
             int iRetVal = -1;
 
@@ -2126,6 +2126,7 @@ namespace GarraVo
                     }
 
                 }
+                oDocTools = new Document.DocumentTools(ref oTools);
                 iResult = oDocTools.Checkin(iDocId, ref oInputDS, ref sErr);
 
                 if (iResult == 1)
@@ -2738,7 +2739,6 @@ namespace GarraVo
         {
             ReturnCode ReturnValue = CEnumerator.ReturnCode.Failure;
             Document.DocumentTools oDocTools = null;
-            oDocTools = new Document.DocumentTools(ref oTools);
 
             int iRetVal = -1;
 
@@ -2779,6 +2779,7 @@ namespace GarraVo
                     }
 
                 }
+                oDocTools = new Document.DocumentTools(ref oTools);
                 iResult = oDocTools.Checkin(iDocId, ref oInputDS, ref sErr);
 
                 if (iResult == 1)

@@ -2376,7 +2376,7 @@ namespace GarraVo
         {
             try
             {
-                if (oDocDetails == null)
+                if (oDocDetails == null || oDocDetails.IsDisposed)
                     oDocDetails = new frmDocDetails(ref oTools);
                 oDocDetails.DocumentID = iDocId;
                 oDocDetails.MaximizeBox = true;

@@ -1203,11 +1203,12 @@ namespace GarraVo
                                 return retVal;
                             }
                             if (objdocu.AddAssociatedDocument(iAssDocId, iAssoType, odataset, ref sErr) == 1)
+                            {
                                 if (objdocu.iPluginAssociatedDoc == 1)
                                 {
                                     retVal = CEnumerator.ReturnCode.Success;
                                 }
-
+                            }
                                 else
                                     if (sErr.Length != 0)
                                     rlError.Add(sErr);
@@ -1253,11 +1254,14 @@ namespace GarraVo
                 {
                     frm.Close();
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
                 }
-                if (!oCnnetion.IsLogIn(ref sErr) && !string.IsNullOrWhiteSpace(sErr))
+                if (!oCnnetion.IsLogIn(ref sErr))
                 {
                     frm.Close();
+                    if (!string.IsNullOrWhiteSpace(sErr))
                     MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
                 }
                 frm.Close();
                 ofrmOpen = new frmOpen(ref oTools);

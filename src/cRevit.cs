@@ -1128,6 +1128,7 @@ namespace GarraVo
                                     if (!string.IsNullOrWhiteSpace(rsErr)) throw new Exception(rsErr);
                                     throw new Exception("You do not have edit permission for the current document.");
                                 }
+                                iClean = 1;
                                 if (!string.IsNullOrWhiteSpace(localFilePath))
                                 {
                                     if (!File.Exists(localFilePath))
@@ -1137,7 +1138,7 @@ namespace GarraVo
                                         {
                                             throw new Exception(rsErr);
                                         }
-                                        CreateLocalCopyForCollaborate(iDocId, iFileId, filePath, userName);
+                                        iClean = CreateLocalCopyForCollaborate(iDocId, iFileId, filePath, userName);
 
                                     }
                                     else
@@ -1154,10 +1155,9 @@ namespace GarraVo
                                 }
                                 else
                                 {
-                                    CreateLocalCopyForCollaborate(iDocId, iFileId, filePath, userName);
+                                    iClean = CreateLocalCopyForCollaborate(iDocId, iFileId, filePath, userName);
 
                                 }
-                                iClean = 1;
 
                             }
 
@@ -1220,7 +1220,7 @@ namespace GarraVo
         /// This copies the central file to a user-chosen place, opens it, records it as the local
         /// copy, and loosens permissions on the central file's backup folder and attributes.
         /// </summary>
-        public void CreateLocalCopyForCollaborate(int iDocId, int iFileId, string sFilePath, string userName)
+        public int CreateLocalCopyForCollaborate(int iDocId, int iFileId, string sFilePath, string userName)
         {
             string strError = string.Empty;
             string backupDirectory = string.Empty;
@@ -1272,7 +1272,7 @@ namespace GarraVo
                     {
                         throw new System.Exception(strError);
                     }
-
+                    return 1;
 
                 }
                 else
@@ -1289,6 +1289,7 @@ namespace GarraVo
             {
                 oAcad = null;
             }
+            return -1;
         }
 
 

@@ -1036,15 +1036,12 @@ namespace GarraVo
                                     {
                                         throw new Exception(rsErr);
                                     }
-                                    CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
-
-                                    iRetStatus = 1;
+                                    iRetStatus = CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
                                 }
                             }
                             else
                             {
-                                CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
-                                iRetStatus = 1;
+                                iRetStatus = CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
                             }
 
                         }
@@ -1082,7 +1079,7 @@ namespace GarraVo
         /// <summary>
         /// Create's local copy when collaborate from Revit
         /// </summary>
-        public void CreateLocalCopyForCollaborateFromRevit(int iDocId, int iFileId, string sFilePath, string userName)
+        public int CreateLocalCopyForCollaborateFromRevit(int iDocId, int iFileId, string sFilePath, string userName)
         {
             string sErr = string.Empty;
             string sPath = string.Empty;
@@ -1123,6 +1120,7 @@ namespace GarraVo
                     {
                         throw new Exception(sErr);
                     }
+                    return 1;
                 }
 
             }
@@ -1134,6 +1132,7 @@ namespace GarraVo
             {
                 oAcad = null;
             }
+            return -1;
         }
         /// <summary>
         /// Undo check out the Revit document

@@ -171,6 +171,7 @@ namespace GarraVo.Tests
             string sErr = "";
             DataSet oDs = null;
             Assert.Contains("DocumentID = 1100", Screen("frmDocDetails", () => oShow.ShowDocumentDetails(1100)));
+            Assert.Contains("DocumentID = 1100", Screen("frmDocDetails", () => oShow.ShowDocumentDetails(1100, true, null, 0, 0, 0, ref sErr)));
             Assert.Contains("DocumentID = 1100", Screen("frmNewCorrespondence", () => oShow.ShowCorrespondence(1100)));
             Assert.StartsWith("Select workflow", Screen("frmSelWorkFlow", () => Assert.Equal(1, oShow.Get_WfDesgin(ref oDs, true, ref sErr))));
             Assert.Contains("eOperationMode = Completed", Screen("frmTaskDetails", () => oShow.ShowTaskDetails(11, 2)));

@@ -309,6 +309,20 @@ namespace GarraVo.Tests
         }
 
         [Fact]
+        public void CollaborateFailsWhenNoLocalCopyIsMade()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                string sErr = "";
+                oDlg.Answer("DialogForm", f => f.Close());
+                cRevit oRevit = Revit(oDlg);
+                Assert.Equal(-1, oRevit.Collaborate(sCentral, "rvt_a", ref sErr));
+                Assert.Contains("Failed to create the local copy of the file", oDlg.Texts);
+                Assert.Equal(-1, ServerOf(oRevit).CollaborateFromRevit(sCentral, "rvt_a", ref sErr));
+            }
+        }
+
+        [Fact]
         public void SaveIntoTheVaultUploadsTheCentralModel()
         {
             using (Dialogs oDlg = new Dialogs())

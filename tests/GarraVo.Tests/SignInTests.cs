@@ -54,7 +54,6 @@ namespace GarraVo.Tests
         {
             cAutoCAD oHost = SignedIn<cAutoCAD>();
             cAutoCAD oCad = SignedIn<cAutoCAD>();
-            oCad.sLogName = "admin";
             oCad.sServerIdPlugin = 1;
             string sErr = "";
             Assert.Equal(CEnumerator.ReturnCode.Success, oCad.GetLoginId(oHost.sLoginId, oHost.sToken, ref sErr));

@@ -102,6 +102,21 @@ namespace GarraVo.Tests
         }
 
         [Fact]
+        public void ReplaceAndCheckInSignInAsTheSessionsFirstCall()
+        {
+            var oDoc = NewDocument(".dwg");
+            List<string> lErr = new List<string>();
+            using (new Dialogs().SignIn())
+                Assert.Equal(CEnumerator.ReturnCode.Success, new cAutoCAD { CLientDllPath = Server.ConfigPath }.Replace(0, Local(oDoc.Name, "replaced"), CEnumerator.Application_Name.Autocad, ref lErr));
+            Assert.Equal("replaced", File.ReadAllText(oDoc.Vault));
+            string sOut = Local(oDoc.Name, "edited");
+            Server.Sql("UPDATE FILE_INDEX SET COUT_BY = 'admin', COUT_PATH = '" + sOut + "' WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + oDoc.Id + ")");
+            using (new Dialogs().SignIn())
+                Assert.Equal(CEnumerator.ReturnCode.Success, new cAutoCAD { CLientDllPath = Server.ConfigPath }.CheckIn(0, sOut, 0, CEnumerator.Application_Name.Autocad, ref lErr));
+            Assert.Equal("edited", File.ReadAllText(oDoc.Vault));
+        }
+
+        [Fact]
         public void InPlaceEditChecksOutOnTheSharedDriveAndChecksInFromTheBackup()
         {
             cAutoCAD oCad = SignedIn<cAutoCAD>();
