@@ -121,13 +121,26 @@ namespace Shared
             NewVersion(oTools, oDoc, vsSourcePath ?? oDoc["COUT_PATH"].ToString(), vsComment, true);
         }
 
-        /// <summary>Clears the check-out; the checked-out copy is left where it is.</summary>
+        /// <summary>
+        /// Clears the check-out; a checked-out copy elsewhere is left where it is. A check-out to the vault file
+        /// itself (in place, or to the original) gets the vault file back from its backup, which is then dropped.
+        /// </summary>
         public static void UndoCheckOut(Tools oTools, int viDocID)
         {
             DataRow oDoc = Required(oTools, viDocID);
             if (oDoc["COUT_BY"] == DBNull.Value) throw new ApplicationException(string.Format("The document {0} is not checked out.", oDoc["DOC_NO"]));
             if (!string.Equals(oDoc["COUT_BY"].ToString(), oTools.LoginName, StringComparison.OrdinalIgnoreCase))
                 throw new ApplicationException(string.Format("'{0}' has checked out this file. Cannot proceed", oDoc["COUT_BY"]));
+            string sVault = oDoc["VAULT_PATH"].ToString(), sBackup = BackupPath(oTools, sVault);
+            if (Same(sVault, oDoc["COUT_PATH"].ToString()) && File.Exists(sBackup))
+            {
+                FileAttributes eAttributes = File.GetAttributes(sVault);
+                File.SetAttributes(sVault, FileAttributes.Normal);
+                File.Copy(sBackup, sVault, true);
+                File.SetAttributes(sVault, eAttributes);
+                File.SetAttributes(sBackup, FileAttributes.Normal);
+                File.Delete(sBackup);
+            }
             ServerSql.Execute(oTools, "UPDATE FILE_INDEX SET COUT_BY = NULL, COUT_PATH = NULL, COUT_ON = NULL, COUT_MCID = NULL, COUT_COMMENT = NULL WHERE FILE_ID = @p0", oDoc["FILE_ID"]);
         }
 
