@@ -357,17 +357,21 @@ namespace Document
 
         public int Checkout(int viDocID, ref DataSet roDsFileInfo, ref string rsErr)
         {
+            // Copies the vault file to the check-out path and records the check-out. The path is Tools.checkoutPath
+            // when Tools.CheckoutToOriginal is 1, else the file name in the user's DEFAULT_CHECK_OUT_PATH (or the
+            // session's temporary folder); both are cleared once read, so they serve this check-out only.
+            // roDsFileInfo gets the document's row after the check-out.
+            string sTarget = oTools.checkoutPath;
+            bool bToOriginal = oTools.CheckoutToOriginal == 1 && sTarget != "";
+            oTools.checkoutPath = "";
+            oTools.CheckoutToOriginal = 0;
             // The check-out right comes first: a refusal touches neither the vault nor FILE_INDEX.
             if (!new WSecurity.CSecurity(ref oTools).SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects.DOC, viDocID, oTools.LoginName, WSecurity.CSecurity.SecurityAccess.CreateCheckOut, ref rsErr))
                 return -1;
-            // Copies the vault file to the check-out path and records the check-out. The path is Tools.checkoutPath
-            // when Tools.CheckoutToOriginal is 1, else the file name in the user's DEFAULT_CHECK_OUT_PATH (or the
-            // session's temporary folder). roDsFileInfo gets the document's row after the check-out.
             try
             {
                 DataRow oDoc = Vault.Required(oTools, viDocID);
-                string sTarget = oTools.checkoutPath;
-                if (oTools.CheckoutToOriginal == 1 && sTarget != "")
+                if (bToOriginal)
                 {
                     string sErr = "";
                     new FileManager.FileManager(ref oTools).replaceDriveLetterWithSharedPath(ref sTarget, ref sErr);
