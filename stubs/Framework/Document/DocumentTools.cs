@@ -521,11 +521,19 @@ namespace Document
 
         public int AddAssociatedDocument(int viDocID, int viAssoType, DataSet voDsAssociate, ref string rsErr)
         {
-            // Adds SReplacePath to the document as an attachment (6) or comment (1); iPluginAssociatedDoc is 1 when added.
+            // Adds SReplacePath to the document as an attachment (6) or comment (1); without one the user names the
+            // file (frmReplaceFile), as Replace_Doc does. iPluginAssociatedDoc is 1 when added.
             iPluginAssociatedDoc = 0;
             try
             {
-                Vault.AddAssociated(oTools, viDocID, viAssoType, SReplacePath, voDsAssociate);
+                string sPath = SReplacePath;
+                if (string.IsNullOrWhiteSpace(sPath))
+                    using (frmReplaceFile oFrm = new frmReplaceFile { Text = "Add Associated Document" })
+                    {
+                        if (oFrm.ShowDialog() != DialogResult.OK) { rsErr = "Operation cancelled by the user"; return -1; }
+                        sPath = oFrm.FilePath;
+                    }
+                Vault.AddAssociated(oTools, viDocID, viAssoType, sPath, voDsAssociate);
                 iPluginAssociatedDoc = 1;
                 return 1;
             }
