@@ -1458,3 +1458,7 @@ INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, ORDER_SHORT_DES
                           PROJECT_MANAGER, PROJECT_ENQUIRY, ORDER_VIEW_ALL_RESOURCES, REV_SERIES_ID)
 VALUES (1, 'PRJ-001', 'First project', 'First project', NULL, 0, 'admin', 0, 1, 1);
 INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (1, 'admin');
+
+-- issue 16 (h16b): the level that takes the client comments of a document level
+-- (Utilities.DocumentTools.GetClientCommentGenealogy); NULL = the level itself.
+ALTER TABLE DP_LEVEL_DOC ADD COLUMN GENO_CLIENT_COMMENT int;

@@ -173,6 +173,19 @@ namespace Shared
             }
         }
 
+        /// <summary>Copies vsFilePath into the vault under a new FILE_ID (a FILE_INDEX row of its own, no document); the FILE_ID.</summary>
+        public static int AddFile(Tools oTools, string vsFilePath)
+        {
+            if (!File.Exists(vsFilePath)) throw new ApplicationException("The file " + vsFilePath + " does not exist.");
+            using (NpgsqlConnection oCon = oTools.OpenConnection())
+            using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
+            {
+                int iFileID = AddFile(oTools, oCon, oTrn, vsFilePath, Path.GetFileName(vsFilePath), 1);
+                oTrn.Commit();
+                return iFileID;
+            }
+        }
+
         #endregion
 
         #region "Helpers"

@@ -1,8 +1,9 @@
-// Replacement of the framework's Utilities.DocumentTools (file add, copies of associated/referenced
-// documents, external links, viewer): the members GarraVo calls, with the call forms it uses. The external
-// links (list, obsolete check, copy beside the main file) and the shared drive's check-out list (TEMP/Checkout.xml
-// in the product drive) work on the database, the vault and the drive; ClearXrefPath drives AutoCAD through COM
-// (Windows only: under Mono it fails); the bodies no job reaches throw NotImplementedException.
+// Replacement of the framework's Utilities.DocumentTools (file add, in-use check, copies of associated/referenced
+// documents, external links, PDF viewer, client-comment numbering): the members GarraVo calls, with the call forms
+// it uses. The files, copies, external links (list, obsolete check, copy beside the main file), client comments and
+// the shared drive's check-out list (TEMP/Checkout.xml in the product drive) work on the database, the vault and the
+// drive; the PDF viewer is a plain stand-in screen (Viewers.cs); ClearXrefPath drives AutoCAD through COM (Windows
+// only: under Mono it fails).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -23,33 +24,99 @@ namespace Utilities
 
         #region Files
 
+        /// <summary>Copies vsFilePath into the vault as a file of its own (FILE_INDEX, no document); riFileID is its FILE_ID.
+        /// eDocType None is the only kind the callers hand. 1, or -1 with the reason.</summary>
         public int Add_File(ref int riFileID, string vsFilePath, ref string rsErr, NucleusEnumerators.Document.DocumentType eDocType)
         {
-            throw new NotImplementedException();
+            try
+            {
+                riFileID = Vault.AddFile(oTools, vsFilePath);
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
+        /// <summary>true when another holds the file open (it cannot be opened for exclusive use); false when it is free or not there.</summary>
         public bool FileInUse(string vsPath)
         {
-            throw new NotImplementedException();
+            if (!File.Exists(vsPath)) return false;
+            try
+            {
+                using (new FileStream(vsPath, FileMode.Open, FileAccess.Read, FileShare.None)) { }
+                return false;
+            }
+            catch (IOException) { return true; }
         }
 
+        /// <summary>Copies the vault file viFileID read-only into the viewing folder (temp\WRENCHTEMP) and, when
+        /// vbShowViewer, opens it in the PDF viewer (frmPDFViewer). vbFlag is accepted (the caller passes true). 1, or -1 with the reason.</summary>
         public int ViewinPDFViewer(int viFileID, bool vbFlag, bool vbShowViewer, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                string sLocal = CopyOut(viFileID, Path.Combine(Path.GetTempPath(), "WRENCHTEMP"), true);
+                if (vbShowViewer) new frmPDFViewer(ref oTools, viFileID, sLocal).Show();
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         #endregion
 
         #region Copies
 
+        /// <summary>Copies the associated file viAssociatedDocID (FILE_ID of DOC_ASSOCIATED_FILES) into the user's
+        /// check-out folder; with viCheckRight 1 only when the user may copy its document (CAN_COPY). 1, or -1 with the reason.</summary>
         public int Copy_Associated(int viAssociatedDocID, int viCheckRight, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataTable oDt = ServerSql.Table(oTools, "SELECT IDOC_ID FROM DOC_ASSOCIATED_FILES WHERE FILE_ID = @p0", viAssociatedDocID);
+                if (oDt.Rows.Count == 0) { rsErr = "The associated document " + viAssociatedDocID + " does not exist."; return -1; }
+                if (viCheckRight == 1 && !new WSecurity.CSecurity(ref oTools).SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects.DOC, Convert.ToInt32(oDt.Rows[0][0]),
+                    oTools.LoginName, WSecurity.CSecurity.SecurityAccess.eCopy, ref rsErr)) return -1;
+                CopyOut(viAssociatedDocID, CheckOutFolder(), false);
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
+        /// <summary>Copies the file of the referenced document viReferencedDocID at revision viReferencedDocRevNo (its
+        /// DOC_INFO_REV file when that is not the current revision) into the folder rsTargetPath (the user's check-out
+        /// folder when empty); rsTargetPath is then the copy. 1, or -1 with the reason.</summary>
         public int Copy_Referenced(int viReferencedDocID, int viReferencedDocRevNo, ref string rsTargetPath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataTable oDt = ServerSql.Table(oTools, @"SELECT COALESCE(DIR.FILE_ID, DI.FILE_ID) FROM DOC_INFO DI
+                    LEFT JOIN DOC_INFO_REV DIR ON DIR.IDOC_ID = DI.IDOC_ID AND DIR.INT_REV_NO = @p1 AND DI.INT_REV_NO <> @p1 WHERE DI.IDOC_ID = @p0",
+                    viReferencedDocID, viReferencedDocRevNo);
+                if (oDt.Rows.Count == 0 || oDt.Rows[0][0] == DBNull.Value) { rsErr = "The referenced document " + viReferencedDocID + " has no file in the vault."; return -1; }
+                rsTargetPath = CopyOut(Convert.ToInt32(oDt.Rows[0][0]), string.IsNullOrWhiteSpace(rsTargetPath) ? CheckOutFolder() : rsTargetPath, false);
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
+        }
+
+        /// <summary>The user's check-out folder: USER_MSTR.DEFAULT_CHECK_OUT_PATH, else the program's folder.</summary>
+        private string CheckOutFolder()
+        {
+            DataTable oDt = ServerSql.Table(oTools, "SELECT COALESCE(DEFAULT_CHECK_OUT_PATH, '') FROM USER_MSTR WHERE LOGIN_NAME = @p0", oTools.LoginName);
+            string sFolder = oDt.Rows.Count > 0 ? oDt.Rows[0][0].ToString().Trim() : "";
+            return sFolder == "" ? System.Windows.Forms.Application.StartupPath : sFolder;
+        }
+
+        /// <summary>Copies the vault file viFileID into vsFolder under its ORIGINAL_F_NAME (read-only when asked); the copy's path.</summary>
+        private string CopyOut(int viFileID, string vsFolder, bool vbReadOnly)
+        {
+            DataTable oDt = ServerSql.Table(oTools, "SELECT ORIGINAL_F_NAME FROM FILE_INDEX WHERE FILE_ID = @p0", viFileID);
+            if (oDt.Rows.Count == 0) throw new ApplicationException("The file " + viFileID + " is not in the vault.");
+            string sLocal = Path.Combine(vsFolder, oDt.Rows[0][0].ToString());
+            Directory.CreateDirectory(vsFolder);
+            if (File.Exists(sLocal)) File.SetAttributes(sLocal, FileAttributes.Normal);
+            File.Copy(Vault.FilePath(oTools, viFileID), sLocal, true);
+            if (vbReadOnly) File.SetAttributes(sLocal, FileAttributes.ReadOnly);
+            return sLocal;
         }
 
         #endregion
@@ -211,15 +278,46 @@ namespace Utilities
 
         #region Client comments
 
+        /// <summary>riClientGenoKey: the level that takes the client comments of documents of level viGenoKey
+        /// (DP_LEVEL_DOC.GENO_CLIENT_COMMENT), 0 when it has none. 1, or -1 on failure.</summary>
         public int GetClientCommentGenealogy(int viGenoKey, ref int riClientGenoKey)
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataTable oDt = ServerSql.Table(oTools, "SELECT COALESCE(GENO_CLIENT_COMMENT, 0) FROM DP_LEVEL_DOC WHERE GENO_KEY = @p0", viGenoKey);
+                riClientGenoKey = oDt.Rows.Count > 0 ? Convert.ToInt32(oDt.Rows[0][0]) : 0;
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                oTools.ErrorLog(eX.ToString(), eX.Message, "GetClientCommentGenealogy", "DocumentTools", "Utilities");
+                return -1;
+            }
         }
 
+        /// <summary>
+        /// The number and description of the next client-comment document on client reference vsClientRef:
+        /// "[order no-]client ref-CC-n", n being riAttachmentCount or the first number after it that no document
+        /// has yet; riAttachmentCount is then n. 1, or -1 with the reason (no client reference).
+        /// </summary>
         public int GetClientCommentDocNo(string vsClientRef, string vsOrderNo, ref int riAttachmentCount, ref string rsAssoDocNo
             , ref string rsDocDesc, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                if (string.IsNullOrWhiteSpace(vsClientRef)) { rsErr = "The document has no client reference."; return -1; }
+                string sPrefix = (string.IsNullOrWhiteSpace(vsOrderNo) ? "" : vsOrderNo.Trim() + "-") + vsClientRef.Trim() + "-CC-";
+                HashSet<string> lTaken = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                foreach (DataRow oRow in ServerSql.Table(oTools, "SELECT DOC_NO FROM DOC_INFO WHERE strpos(lower(DOC_NO::text), lower(@p0)) = 1", sPrefix).Rows)
+                    lTaken.Add(oRow[0].ToString());
+                int iNo = Math.Max(riAttachmentCount, 1);
+                while (lTaken.Contains(sPrefix + iNo)) iNo++;
+                riAttachmentCount = iNo;
+                rsAssoDocNo = sPrefix + iNo;
+                rsDocDesc = "Client comment " + iNo + " on " + vsClientRef.Trim();
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         #endregion
