@@ -112,6 +112,8 @@ namespace Document
     /// <summary>Document details screen (stand-in: shows the values it was handed); also used unshown for ShowFileSize and AddComment.</summary>
     public class frmDocDetails : Transmittal.StandInForm
     {
+        private Tools oTools;
+
         public int DocumentID { get; set; }
         public bool CallForWfDetals { get; set; }
         public int WS_CalledFromWorkspace { get; set; }
@@ -121,24 +123,32 @@ namespace Document
         public bool bExpandGroup { get; set; }
         public int iGroupToExpand { get; set; }
         public bool showDocumentAttachments { get; set; }
+        /// <summary>Bytes of the vault file ShowFileSize was handed.</summary>
+        public long FileSize { get; private set; }
 
-        public frmDocDetails(ref Tools roTools) : base(roTools) { }
+        public frmDocDetails(ref Tools roTools) : base(roTools) { oTools = roTools; }
 
         /// <summary>frmDocumentList.cs:111,144 pass the document's REVISION_NO as the third argument;
         /// cInterfaceImpl.cs:325 passes -1 there.</summary>
         public frmDocDetails(ref Tools roTools, int viDocID, int viRevNo) : base(roTools, viDocID, viRevNo)
         {
+            oTools = roTools;
             DocumentID = viDocID;
         }
 
+        /// <summary>Shows the size of the vault file viFileId (FileSize); throws when it is not in the vault.</summary>
         public void ShowFileSize(int viFileId)
         {
-            throw new NotImplementedException();
+            FileSize = new FileInfo(Vault.FilePath(oTools, viFileId)).Length;
+            Handed("ShowFileSize", viFileId);
         }
 
+        /// <summary>Adds a file the user names (frmReplaceFile) to document viDocId as an association of type viComment
+        /// (1 = comment, 6 = attachment), through DocumentTools.AddAssociatedDocument; throws with the reason when not added.</summary>
         public void AddComment(int viComment, int viDocId)
         {
-            throw new NotImplementedException();
+            string sErr = "";
+            if (new DocumentTools(ref oTools).AddAssociatedDocument(viDocId, viComment, null, ref sErr) != 1) throw new ApplicationException(sErr);
         }
     }
 
