@@ -1458,3 +1458,14 @@ INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, ORDER_SHORT_DES
                           PROJECT_MANAGER, PROJECT_ENQUIRY, ORDER_VIEW_ALL_RESOURCES, REV_SERIES_ID)
 VALUES (1, 'PRJ-001', 'First project', 'First project', NULL, 0, 'admin', 0, 1, 1);
 INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (1, 'admin');
+
+-- issue 16, Document.DocumentTools (h16a): file types that may not be added to an object (GetRestrictedFileTypes).
+-- OBJECT_TYPE / OBJECT_SUB_TYPE are NucleusEnumerators.Document.Objects / ObjectSubType; for documents OBJECT_ID is the
+-- genealogy level (GENO_KEY). FILE_TYPE as FILE_INDEX keeps it (".DWG").
+CREATE TABLE DOC_RESTRICTED_FILE_TYPES (
+    OBJECT_TYPE      int NOT NULL DEFAULT 0,
+    OBJECT_SUB_TYPE  int NOT NULL DEFAULT 0,
+    OBJECT_ID        int NOT NULL,
+    FILE_TYPE        citext NOT NULL,
+    PRIMARY KEY (OBJECT_TYPE, OBJECT_SUB_TYPE, OBJECT_ID, FILE_TYPE)
+);

@@ -84,10 +84,17 @@ namespace Document
             catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
+        /// <summary>The file types that may not be added to the object (DOC_RESTRICTED_FILE_TYPES; for documents the object is
+        /// their genealogy level) in table 0, column FILE_TYPE. 1, or -1 with the reason.</summary>
         public int GetRestrictedFileTypes(ref DataSet roDsFileTypes, int viObjectId, NucleusEnumerators.Document.Objects eObjectType
             , NucleusEnumerators.Document.ObjectSubType eObjectSubType, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"SELECT FILE_TYPE FROM DOC_RESTRICTED_FILE_TYPES WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = @p1 AND OBJECT_SUB_TYPE = @p2
+                ORDER BY FILE_TYPE", ref rsErr, viObjectId, (int)eObjectType, (int)eObjectSubType);
+            if (oDt == null) return -1;
+            roDsFileTypes = new DataSet();
+            roDsFileTypes.Tables.Add(oDt);
+            return 1;
         }
 
         /// <summary>The revision numbers of series viSeriesId (DESCR, EXTERNAL_REV_NO, INTERNAL_REV_NO, REV_SERIES_ID). 1 or -1.</summary>
@@ -164,19 +171,29 @@ namespace Document
 
         #region Lookup and status
 
+        /// <summary>The user picks documents (several when vbAllowMultiSelection) from all documents; roDs gets the rows
+        /// picked. 1 = picked, 0 = cancelled (roDs untouched), -1 with the reason.</summary>
         public int Get_Documents(ref DataSet roDs, ref string rsErr, bool vbAllowMultiSelection)
         {
-            throw new NotImplementedException();
+            return PickDocuments("", vbAllowMultiSelection, ref roDs, ref rsErr);
         }
 
+        /// <summary>The user picks one document of the project vsOrderNumber (of any project when empty), as for a
+        /// timesheet entry; roDsDoc gets its row. 1 = picked, 0 = cancelled, -1 with the reason (no such project).</summary>
         public int Get_Documents(bool vbIsCalledFromTimesheet, string vsOrderNumber, ref DataSet roDsDoc, ref string rsErr)
         {
-            throw new NotImplementedException();
+            vsOrderNumber = (vsOrderNumber ?? "").Trim();
+            DataTable oDt = Query("SELECT 1 FROM ORDER_MASTER WHERE ORDER_NO = CAST(@p0 AS citext)", ref rsErr, vsOrderNumber);
+            if (oDt == null) return -1;
+            if (vsOrderNumber != "" && oDt.Rows.Count == 0) { rsErr = "The project " + vsOrderNumber + " does not exist."; return -1; }
+            return PickDocuments(vsOrderNumber, false, ref roDsDoc, ref rsErr);
         }
 
+        /// <summary>As the three-argument form (one row a document of table 0's IDOC_ID); riRet is its result too.</summary>
         public int Get_DocumentDetails(DataSet voDsInput, ref DataSet roDsDocDetails, ref int riRet, ref string rsErr)
         {
-            throw new NotImplementedException();
+            riRet = Get_DocumentDetails(voDsInput, ref roDsDocDetails, ref rsErr);
+            return riRet;
         }
 
         public int Get_DocumentDetails(DataSet voDsInput, ref DataSet roDsDocDetails, ref string rsErr)
@@ -232,19 +249,60 @@ namespace Document
             return Convert.ToInt32(oDt.Rows[0]["DOC_STATUS"]);
         }
 
+        /// <summary>1 when the document is on a transmittal that is not deleted (TRANS_STATUS 3); rsErr then names
+        /// them. 0 when it is on none, -1 with the reason on failure.</summary>
         public int IsDocLinkedToOtherTransmittal(int viDocID, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"SELECT DISTINCT TM.TRANS_ID, COALESCE(TM.TRANS_REF_NO, CAST(TM.TRANS_ID AS text)) AS TRANS_REF_NO FROM TRANS_DOC_DET TD
+                INNER JOIN TRANSMITTAL_MST TM ON TM.TRANS_ID = TD.TRANS_ID WHERE TD.IDOC_ID = @p0 AND TM.TRANS_STATUS <> 3 ORDER BY TM.TRANS_ID", ref rsErr, viDocID);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) return 0;
+            List<string> lRefs = new List<string>();
+            foreach (DataRow oRow in oDt.Rows) lRefs.Add(oRow["TRANS_REF_NO"].ToString());
+            rsErr = "The document is on transmittal " + string.Join(", ", lRefs) + ".";
+            return 1;
         }
 
+        /// <summary>True when a task, part, change request, change note or live transmittal holds the document;
+        /// rsErr then names which. False when none does, or on failure with the reason.</summary>
         public bool IsDocLinkedToOtherObjects(int viDocID, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"SELECT 'task' AS OBJ FROM WBS_OBJECTS WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = 0
+                UNION SELECT 'part' FROM PART_DOCUMENTS WHERE IDOC_ID = @p0
+                UNION SELECT 'change request' FROM CR_OBJECTS WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = 0
+                UNION SELECT 'change note' FROM DCN_OBJECTS WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = 0
+                UNION SELECT 'transmittal' FROM TRANS_DOC_DET TD INNER JOIN TRANSMITTAL_MST TM ON TM.TRANS_ID = TD.TRANS_ID WHERE TD.IDOC_ID = @p0 AND TM.TRANS_STATUS <> 3
+                ORDER BY 1", ref rsErr, viDocID);
+            if (oDt == null || oDt.Rows.Count == 0) return false;
+            List<string> lObjects = new List<string>();
+            foreach (DataRow oRow in oDt.Rows) lObjects.Add(oRow["OBJ"].ToString());
+            rsErr = "The document is linked to a " + string.Join(", a ", lObjects) + ".";
+            return true;
         }
 
+        /// <summary>Checks the documents of a transmittal to be released (roDtDocs, column IDOC_ID): each must exist, be
+        /// checked in and not be obsolete. Column REMARKS (added when missing) gets each refusal. 1 when all pass, else
+        /// -1 with the refused documents in rsErr.</summary>
         public int ValidateReleaseTransDocs(ref DataTable roDtDocs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                if (!roDtDocs.Columns.Contains("REMARKS")) roDtDocs.Columns.Add("REMARKS", typeof(string));
+                List<string> lRefused = new List<string>();
+                foreach (DataRow oRow in roDtDocs.Rows)
+                {
+                    DataRow oDoc = Vault.Document(oTools, Convert.ToInt32(oRow["IDOC_ID"]));
+                    string sRemark = oDoc == null ? "The document does not exist."
+                        : oDoc["COUT_BY"] != DBNull.Value ? "The document is checked out by " + oDoc["COUT_BY"] + "."
+                        : Convert.ToInt32(oDoc["DOC_STATUS"]) == 4 ? "The document is obsolete." : "";
+                    oRow["REMARKS"] = sRemark;
+                    if (sRemark != "") lRefused.Add((oDoc == null ? oRow["IDOC_ID"] : oDoc["DOC_NO"]) + ": " + sRemark);
+                }
+                if (lRefused.Count == 0) return 1;
+                rsErr = string.Join(Environment.NewLine, lRefused);
+            }
+            catch (Exception eX) { rsErr = eX.Message; }
+            return -1;
         }
 
         public bool IsLinkingEnabled(string vsExtension, int viFlag)
@@ -253,9 +311,19 @@ namespace Document
             return ServerSql.Table(oTools, "SELECT 1 FROM CONFIG_LINK_FILE_TYPES WHERE UPPER(FILE_TYPE) = UPPER(@p0)", vsExtension ?? "").Rows.Count > 0;
         }
 
+        /// <summary>The current user's workspace rows of the document: its open routings sent to the user (OBJECT_ID, RUN_ID,
+        /// ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID, DOC_NO, and OBJECT_GUID_UNGUIDED, the run's GUIDED_UNGUIDED) in
+        /// table 0, no rows when there is none. 1, or -1 with the reason.</summary>
         public int GetDocumentWorkspaceData(int viDocID, ref DataSet roDsWorkspace, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"SELECT WAR.OBJECT_ID, WAR.OBJECT_TYPE, WAR.RUN_ID, WAR.ROUTING_ID, WAR.ROUTING_SUB_ID, WAR.SENT_TO_STAGE_ID, DI.DOC_NO,
+                WR.GUIDED_UNGUIDED AS OBJECT_GUID_UNGUIDED FROM WF_ACTIVE_ROUTING_HISTORY WAR INNER JOIN WF_RUN WR ON WR.RUN_ID = WAR.RUN_ID
+                INNER JOIN DOC_INFO DI ON DI.IDOC_ID = WAR.OBJECT_ID WHERE WAR.OBJECT_TYPE = 'DOC' AND WAR.OBJECT_ID = @p0 AND WAR.SENT_TO = @p1
+                ORDER BY WAR.ROUTING_ID DESC, WAR.ROUTING_SUB_ID", ref rsErr, viDocID, oTools.LoginName ?? "");
+            if (oDt == null) return -1;
+            roDsWorkspace = new DataSet();
+            roDsWorkspace.Tables.Add(oDt);
+            return 1;
         }
 
         /// <summary>The current user's workspace rows of documents: each open routing of a document's run sent to
@@ -273,9 +341,23 @@ namespace Document
             return 1;
         }
 
+        /// <summary>Settles the earlier transfer of the document's file (FILE_INDEX.UPLOAD_STATUS, 2 = in the vault) before a
+        /// check-in or check-out: 1 = settled, go on; a pending transfer whose file has reached the vault is marked done
+        /// (1); one whose file is missing gives -1 with the reason, as does a failure.</summary>
         public int HandlePrevFileTransportStatus(int viDocID, DataSet voDsDocDetails, Enumerators.FileOperationType eFileOperationType, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                int iFileID = Convert.ToInt32(voDsDocDetails.Tables[0].Rows[0]["FILE_ID"]);
+                object oStatus = ServerSql.Scalar(oTools, "SELECT UPLOAD_STATUS FROM FILE_INDEX WHERE FILE_ID = @p0", iFileID);
+                if (oStatus == null) throw new ApplicationException("The file " + iFileID + " of the document is not in the vault.");
+                if (Convert.ToInt32(oStatus) == 2) return 1;
+                if (!File.Exists(Vault.FilePath(oTools, iFileID)))
+                    throw new ApplicationException("The earlier transfer of the document's file has not completed; the " + eFileOperationType + " has to wait for it.");
+                ServerSql.Execute(oTools, "UPDATE FILE_INDEX SET UPLOAD_STATUS = 2 WHERE FILE_ID = @p0", iFileID);
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         /// <summary>Keeps the newest DP_LEVEL_DOC.NUMBER_OF_VERSIONS versions of the document (DOC_INFO_VER) and drops the older ones.</summary>
@@ -335,20 +417,57 @@ namespace Document
             return View(viDocID, ref rsErr, viRevisionNo, -1);
         }
 
+        /// <summary>Copies the document's file at revision viRevNo (-1 = current) read-only into the viewing folder and opens
+        /// it in the markup viewer with its comment files (DOC_ASSOCIATED_FILES, ASSO_TYPE 1) of that revision. 1, or -1
+        /// with the reason.</summary>
         public int ViewSpecter(int viDocID, int viRevNo, ref string rsErr)
         {
-            throw new NotImplementedException();
+            string sLocal = "";
+            DataRow oFile = DocumentFile(viDocID, viRevNo, -1, ref rsErr);
+            if (oFile == null || CopyVaultFile(oFile, ViewFolder(""), null, true, ref sLocal, ref rsErr) != 1) return -1;
+            DataTable oDt = Query(@"SELECT A.FILE_ID, FI.ORIGINAL_F_NAME, A.CREATED_BY, A.CREATED_ON FROM DOC_ASSOCIATED_FILES A INNER JOIN FILE_INDEX FI ON FI.FILE_ID = A.FILE_ID
+                WHERE A.IDOC_ID = @p0 AND A.INT_REV_NO = @p1 AND A.ASSO_TYPE = 1 ORDER BY A.FILE_ID", ref rsErr, viDocID, oFile["INT_REV_NO"]);
+            if (oDt == null) return -1;
+            new frmSpecterViewer(ref oTools, viDocID, Convert.ToInt32(oFile["INT_REV_NO"]), sLocal, oDt).Show();
+            return 1;
         }
 
+        /// <summary>Copies the document's file at revision viRevNo and version viVerNo (-1 = current) read-only into the
+        /// preview folder (temp\WRENCHTEMP\PREVIEW) and shows it in the preview; rsPath is the copy. 1, or -1 with the reason
+        /// (also in roDsErr: IDOC_ID, ERROR).</summary>
         public int PRevViewDocuments(int viDocID, int viRevNo, int viVerNo, Enumerators.ControlSettings.ViewerSettings eViewerSetting
             , ref string rsPath, ref DataSet roDsErr, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataRow oFile = DocumentFile(viDocID, viRevNo, viVerNo, ref rsErr);
+            if (oFile == null || CopyVaultFile(oFile, ViewFolder("PREVIEW"), null, true, ref rsPath, ref rsErr) != 1)
+            {
+                roDsErr = new DataSet();
+                DataTable oDt = roDsErr.Tables.Add("ERRORS");
+                oDt.Columns.Add("IDOC_ID", typeof(int));
+                oDt.Columns.Add("ERROR", typeof(string));
+                oDt.Rows.Add(viDocID, rsErr);
+                return -1;
+            }
+            new frmPreviewDocument(ref oTools, viDocID, rsPath, eViewerSetting).Show();
+            return 1;
         }
 
+        /// <summary>Copies the vault file viFileId to vsTargetPath (a folder takes it under its original name), or read-only
+        /// into the viewing folder when no target is given; rsSourcePath is the copy. With viAssoType > 0 the file must be
+        /// associated with document viObjId as that type. Without a target the copy is opened: in voPanel when handed, else
+        /// in the viewer. 1, or -1 with the reason.</summary>
         public int OpenSaveDocuments(int viFileId, string vsTargetPath, int viObjId, int viAssoType, ref string rsSourcePath, ref string rsErr, Panel voPanel)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME FROM FILE_INDEX FI WHERE FI.FILE_ID = @p0 AND (@p2 <= 0
+                OR EXISTS (SELECT 1 FROM DOC_ASSOCIATED_FILES A WHERE A.FILE_ID = FI.FILE_ID AND A.IDOC_ID = @p1 AND A.ASSO_TYPE = @p2))", ref rsErr, viFileId, viObjId, viAssoType);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) { rsErr = "The file " + viFileId + " is not in the vault" + (viAssoType > 0 ? " as an associated file of document " + viObjId : "") + "."; return -1; }
+            bool bOpen = string.IsNullOrWhiteSpace(vsTargetPath), bFolder = !bOpen && Directory.Exists(vsTargetPath);
+            if (CopyVaultFile(oDt.Rows[0], bOpen ? ViewFolder("") : bFolder ? vsTargetPath : Path.GetDirectoryName(Path.GetFullPath(vsTargetPath))
+                , bOpen || bFolder ? null : Path.GetFileName(vsTargetPath), bOpen, ref rsSourcePath, ref rsErr) != 1) return -1;
+            if (bOpen && voPanel != null) voPanel.Controls.Add(new Label { Text = rsSourcePath, Dock = DockStyle.Fill });
+            else if (bOpen) new frmViewDocument(ref oTools, viObjId, rsSourcePath).Show();
+            return 1;
         }
 
         #endregion
@@ -413,9 +532,25 @@ namespace Document
             return -1;
         }
 
+        /// <summary>Checks each document in (its checked-out copy becomes the next version). rDocIdList keeps the documents
+        /// checked in; rsErr lists the others with the reason. 1 when all were, else -1.</summary>
         public int MultipleCheckIn(ref List<int> rDocIdList, ref string rsErr)
         {
-            throw new NotImplementedException();
+            List<int> lDone = new List<int>();
+            List<string> lFailed = new List<string>();
+            foreach (int iDocID in rDocIdList)
+            {
+                try
+                {
+                    Vault.CheckIn(oTools, iDocID, null, "");
+                    lDone.Add(iDocID);
+                }
+                catch (Exception eX) { lFailed.Add(iDocID + ": " + eX.Message); }
+            }
+            rDocIdList = lDone;
+            if (lFailed.Count == 0) return 1;
+            rsErr = string.Join(Environment.NewLine, lFailed);
+            return -1;
         }
 
         public int UndoCheckout(int viDocID, ref string rsErr)
@@ -460,14 +595,25 @@ namespace Document
             return CopyFile(viDocID, -1, sFolder, false, ref sLocal, ref rsErr);
         }
 
+        /// <summary>As Copy, for a document in the current user's workspace (an open routing of it sent to the user);
+        /// viCategory, the workspace's category, is not needed. 1, or -1 with the reason.</summary>
         public int CopyOutWorkspace(int viDocID, int viCategory, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query("SELECT 1 FROM WF_ACTIVE_ROUTING_HISTORY WHERE OBJECT_TYPE = 'DOC' AND OBJECT_ID = @p0 AND SENT_TO = @p1", ref rsErr, viDocID, oTools.LoginName ?? "");
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " is not in your workspace."; return -1; }
+            return Copy(viDocID, ref rsErr);
         }
 
+        /// <summary>Drops the comments (ASSO_TYPE 1) that the current user added to the documents at a routing still open for
+        /// the user (the review in progress), and their count in DOC_INFO.ASSOCIATION_STATUS.</summary>
         public void CancelCommentingOrReview(List<int> vDocIdList)
         {
-            throw new NotImplementedException();
+            ServerSql.Execute(oTools, @"WITH DROPPED AS (DELETE FROM DOC_ASSOCIATED_FILES A USING WF_RUN_ROUTING_HISTORY RH
+                    WHERE A.IDOC_ID = ANY(@p0) AND A.ASSO_TYPE = 1 AND A.CREATED_BY = @p1 AND RH.RUN_ID = A.RUN_ID AND RH.ROUTING_ID = A.ROUTING_ID
+                    AND RH.ROUTING_SUB_ID = A.ROUTING_SUB_ID AND RH.STATUS = 0 AND RH.SENT_TO = @p1 RETURNING A.IDOC_ID)
+                UPDATE DOC_INFO DI SET ASSOCIATION_STATUS = GREATEST(DI.ASSOCIATION_STATUS - D.N, 0)
+                FROM (SELECT IDOC_ID, COUNT(*) AS N FROM DROPPED GROUP BY IDOC_ID) D WHERE DI.IDOC_ID = D.IDOC_ID", (vDocIdList ?? new List<int>()).ToArray(), oTools.LoginName ?? "");
         }
 
         #endregion
@@ -497,9 +643,27 @@ namespace Document
             }
         }
 
+        /// <summary>Sends on the current user's open routings of the document's task (WBS_OBJECTS link), or of the document
+        /// itself when it has no task, after asking when vbPrompt. 1 = sent, 0 = nothing to send or the user declined, -1
+        /// with the reason.</summary>
         public int PromptAndSentDocTask(int viDocID, bool vbPrompt, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                int iTaskID = -1;
+                if (new Utilities.WBSPublicTools(ref oTools).Get_Task_ID(viDocID, NucleusEnumerators.Nucleus_Objects.DOC, ref iTaskID, ref rsErr) < 1) return -1;
+                string sType = iTaskID > 0 ? "TSK" : "DOC";
+                DataSet oDsRoutes = new DataSet();
+                oDsRoutes.Tables.Add(ServerSql.Table(oTools, "SELECT RUN_ID, ROUTING_ID, ROUTING_SUB_ID FROM WF_ACTIVE_ROUTING_HISTORY WHERE OBJECT_TYPE = @p0 AND OBJECT_ID = @p1 AND SENT_TO = @p2",
+                    sType, iTaskID > 0 ? iTaskID : viDocID, oTools.LoginName ?? ""));
+                if (oDsRoutes.Tables[0].Rows.Count == 0) return 0;
+                if (vbPrompt && MessageBox.Show("Send the " + (iTaskID > 0 ? "task" : "document") + " to the next stage now?", oTools.ApplicationName,
+                    MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return 0;
+                DataSet oDsErrors = null;
+                if (new Workflow.CommonSearch(ref oTools).BulkRoute(ref oDsRoutes, sType, ref oDsErrors, ref rsErr) != 2) return -1;
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         #endregion
@@ -528,19 +692,48 @@ namespace Document
             catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
+        /// <summary>Copies the document's associated file viAssociatedID (DOC_ASSOCIATED_FILES.FILE_ID, of type viAssociatedType)
+        /// read-only into the viewing folder and opens it in the viewer; one added at an earlier revision of the document only
+        /// when vbCalledForOldRev. 1, or -1 with the reason.</summary>
         public int ViewAssociatedDocument(int viDocID, int viAssociatedID, int viAssociatedType, bool vbCalledForOldRev, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME, A.INT_REV_NO, DI.INT_REV_NO AS DOC_REV_NO FROM DOC_ASSOCIATED_FILES A
+                INNER JOIN DOC_INFO DI ON DI.IDOC_ID = A.IDOC_ID INNER JOIN FILE_INDEX FI ON FI.FILE_ID = A.FILE_ID
+                WHERE A.IDOC_ID = @p0 AND A.FILE_ID = @p1 AND A.ASSO_TYPE = @p2", ref rsErr, viDocID, viAssociatedID, viAssociatedType);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " has no such associated file."; return -1; }
+            if (!vbCalledForOldRev && !Equals(oDt.Rows[0]["INT_REV_NO"], oDt.Rows[0]["DOC_REV_NO"])) { rsErr = "The associated file belongs to an earlier revision of the document."; return -1; }
+            string sLocal = "";
+            if (CopyVaultFile(oDt.Rows[0], ViewFolder(""), null, true, ref sLocal, ref rsErr) != 1) return -1;
+            new frmViewDocument(ref oTools, viDocID, sLocal).Show();
+            return 1;
         }
 
+        /// <summary>Opens the associated-files screen of the document: its files of type viAssociatedType, all revisions. 1, or
+        /// -1 with the reason when there is no such document.</summary>
         public int ShowAssoDetails(int viDocID, int viAssociatedType, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"SELECT A.FILE_ID, FI.ORIGINAL_F_NAME, A.INT_REV_NO, A.CREATED_BY, A.CREATED_ON FROM DOC_INFO DI
+                LEFT JOIN DOC_ASSOCIATED_FILES A ON A.IDOC_ID = DI.IDOC_ID AND A.ASSO_TYPE = @p1 LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = A.FILE_ID
+                WHERE DI.IDOC_ID = @p0 ORDER BY A.INT_REV_NO, A.FILE_ID", ref rsErr, viDocID, viAssociatedType);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " does not exist."; return -1; }
+            if (oDt.Rows[0]["FILE_ID"] == DBNull.Value) oDt.Rows.Clear();
+            using (frmAssoDetails oFrm = new frmAssoDetails(ref oTools, viDocID, viAssociatedType, oDt)) oFrm.ShowDialog();
+            return 1;
         }
 
+        /// <summary>Copies the associated file viAssociatedDocID (DOC_ASSOCIATED_FILES.FILE_ID) read-only into the preview folder
+        /// and shows it in the preview; rsTargetPath is the copy. 1, or -1 with the reason.</summary>
         public int PreviewAssoDocument(int viAssociatedDocID, Enumerators.ControlSettings.ViewerSettings eViewerSetting, ref string rsTargetPath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME, A.IDOC_ID FROM DOC_ASSOCIATED_FILES A INNER JOIN FILE_INDEX FI ON FI.FILE_ID = A.FILE_ID
+                WHERE A.FILE_ID = @p0 LIMIT 1", ref rsErr, viAssociatedDocID);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count == 0) { rsErr = "The file " + viAssociatedDocID + " is not associated with a document."; return -1; }
+            if (CopyVaultFile(oDt.Rows[0], ViewFolder("PREVIEW"), null, true, ref rsTargetPath, ref rsErr) != 1) return -1;
+            new frmPreviewDocument(ref oTools, Convert.ToInt32(oDt.Rows[0]["IDOC_ID"]), rsTargetPath, eViewerSetting).Show();
+            return 1;
         }
 
         public int RemoveAssoicatedDocument(int viDocID, int viAssociatedID, int viAssociatedType, ref string rsErr)
@@ -631,6 +824,75 @@ namespace Document
                 string sVault = Vault.FilePath(oTools, Convert.ToInt32(oRow["FILE_ID"]));
                 Directory.CreateDirectory(vsFolder);
                 rsLocal = Path.Combine(vsFolder, oRow["ORIGINAL_F_NAME"].ToString());
+                if (File.Exists(rsLocal)) File.SetAttributes(rsLocal, FileAttributes.Normal);
+                File.Copy(sVault, rsLocal, true);
+                if (vbReadOnly) File.SetAttributes(rsLocal, FileAttributes.ReadOnly);
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
+        }
+
+        #endregion
+
+        #region Picker, viewer and preview helpers
+
+        /// <summary>The user picks documents (of project vsOrderNo when given) in frmDocumentPick; roDs gets the rows picked.
+        /// 1 = picked, 0 = cancelled, -1 with the reason.</summary>
+        private int PickDocuments(string vsOrderNo, bool vbMultiple, ref DataSet roDs, ref string rsErr)
+        {
+            DataTable oDt = Query(@"SELECT DI.IDOC_ID, DI.DOC_NO, DI.DOC_DESCRIPTION, DI.SHEET_NO, DI.INT_REV_NO, DI.REV_NO_VALUE, DI.VERSION_NO, DI.DOC_STATUS,
+                DI.FILE_ID, FI.ORIGINAL_F_NAME, DI.GENO_KEY, DI.ORDER_ID, OM.ORDER_NO FROM DOC_INFO DI LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID
+                LEFT JOIN ORDER_MASTER OM ON OM.ORDER_ID = DI.ORDER_ID WHERE @p0 = '' OR OM.ORDER_NO = CAST(@p0 AS citext) ORDER BY DI.DOC_NO, DI.IDOC_ID", ref rsErr, vsOrderNo);
+            if (oDt == null) return -1;
+            using (frmDocumentPick oFrm = new frmDocumentPick(oDt, vbMultiple))
+            {
+                if (oFrm.ShowDialog() != DialogResult.OK) return 0;
+                roDs = new DataSet();
+                roDs.Tables.Add(oFrm.Picked());
+            }
+            return 1;
+        }
+
+        /// <summary>The vault file (FILE_ID, ORIGINAL_F_NAME) of the document at revision viRevNo and version viVerNo
+        /// (-1 = current), with that revision's INT_REV_NO; null with the reason when there is no such document, revision
+        /// or kept version.</summary>
+        private DataRow DocumentFile(int viDocID, int viRevNo, int viVerNo, ref string rsErr)
+        {
+            DataTable oDt = Query(@"SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME, COALESCE(DIR.INT_REV_NO, DI.INT_REV_NO) AS INT_REV_NO,
+                    COALESCE(DIR.VERSION_NO, DI.VERSION_NO) AS LAST_VERSION_NO, DIR.IDOC_ID IS NOT NULL OR @p1 < 0 OR @p1 = DI.INT_REV_NO AS HAS_REV, V.IDOC_ID IS NOT NULL AS HAS_VER
+                FROM DOC_INFO DI
+                LEFT JOIN DOC_INFO_REV DIR ON DIR.IDOC_ID = DI.IDOC_ID AND DIR.INT_REV_NO = @p1 AND DI.INT_REV_NO <> @p1
+                LEFT JOIN DOC_INFO_VER V ON V.IDOC_ID = DI.IDOC_ID AND V.INT_REV_NO = (CASE WHEN @p1 < 0 THEN DI.INT_REV_NO ELSE @p1 END) AND V.VERSION_NO = @p2
+                INNER JOIN FILE_INDEX FI ON FI.FILE_ID = COALESCE(V.FILE_ID, DIR.FILE_ID, DI.FILE_ID)
+                WHERE DI.IDOC_ID = @p0", ref rsErr, viDocID, viRevNo, viVerNo);
+            if (oDt == null) return null;
+            DataRow oRow = oDt.Rows.Count == 0 ? null : oDt.Rows[0];
+            if (oRow == null) rsErr = "The document " + viDocID + " has no file in the vault.";
+            else if (!(bool)oRow["HAS_REV"]) rsErr = "The document " + viDocID + " has no revision " + viRevNo + ".";
+            else if (viVerNo >= 0 && !(bool)oRow["HAS_VER"] && Convert.ToInt32(oRow["LAST_VERSION_NO"]) != viVerNo) rsErr = "The document " + viDocID + " keeps no version " + viVerNo + " of that revision.";
+            else return oRow;
+            return null;
+        }
+
+        /// <summary>The viewing folder temp\WRENCHTEMP (vsSub under it when given).</summary>
+        private static string ViewFolder(string vsSub)
+        {
+            return Path.Combine(Path.GetTempPath(), "WRENCHTEMP", vsSub);
+        }
+
+        /// <summary>Copies the vault file of voFile (FILE_ID, ORIGINAL_F_NAME) into vsFolder as vsName (null = its original
+        /// name), read-only when asked; rsLocal is the copy.</summary>
+        private int CopyVaultFile(DataRow voFile, string vsFolder, string vsName, bool vbReadOnly, ref string rsLocal, ref string rsErr)
+        {
+            try
+            {
+                string sVault = Vault.FilePath(oTools, Convert.ToInt32(voFile["FILE_ID"]));
+                Directory.CreateDirectory(vsFolder);
+                rsLocal = Path.Combine(vsFolder, vsName ?? voFile["ORIGINAL_F_NAME"].ToString());
                 if (File.Exists(rsLocal)) File.SetAttributes(rsLocal, FileAttributes.Normal);
                 File.Copy(sVault, rsLocal, true);
                 if (vbReadOnly) File.SetAttributes(rsLocal, FileAttributes.ReadOnly);
