@@ -1,7 +1,9 @@
-// Replacement of the framework's Document.DocumentTools (document add, check-in/out, replace, copy,
-// associations and references on the database and the vault): the members GarraVo calls, with the
-// call forms it uses. The vault members (check-out, check-in, undo, replace, associations, details) work
-// on the database and the vault folder through Shared.Vault; the bodies no job reaches throw NotImplementedException.
+// Replacement of the framework's Document.DocumentTools (document add, check-in/out, replace, copy, previews
+// and views of vault files, document pickers, transmittal and link checks, workspace rows, associations and
+// references on the database and the vault): the members GarraVo calls, with the call forms it uses. The vault
+// members work on the database and the vault folder through Shared.Vault; the framework's own screens they open
+// (details, viewer, preview, associated files, markup viewer, document picker) are the plain stand-ins of
+// Document/Forms.cs and Document/Viewers.cs.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
