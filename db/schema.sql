@@ -1462,3 +1462,14 @@ INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (1, 'admin');
 -- issue 16 (h16b): the level that takes the client comments of a document level
 -- (Utilities.DocumentTools.GetClientCommentGenealogy); NULL = the level itself.
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN GENO_CLIENT_COMMENT int;
+
+-- issue 16, Document.DocumentTools (h16a): file types that may not be added to an object (GetRestrictedFileTypes).
+-- OBJECT_TYPE / OBJECT_SUB_TYPE are NucleusEnumerators.Document.Objects / ObjectSubType; for documents OBJECT_ID is the
+-- genealogy level (GENO_KEY). FILE_TYPE as FILE_INDEX keeps it (".DWG").
+CREATE TABLE DOC_RESTRICTED_FILE_TYPES (
+    OBJECT_TYPE      int NOT NULL DEFAULT 0,
+    OBJECT_SUB_TYPE  int NOT NULL DEFAULT 0,
+    OBJECT_ID        int NOT NULL,
+    FILE_TYPE        citext NOT NULL,
+    PRIMARY KEY (OBJECT_TYPE, OBJECT_SUB_TYPE, OBJECT_ID, FILE_TYPE)
+);
