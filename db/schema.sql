@@ -1458,3 +1458,7 @@ INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, ORDER_SHORT_DES
                           PROJECT_MANAGER, PROJECT_ENQUIRY, ORDER_VIEW_ALL_RESOURCES, REV_SERIES_ID)
 VALUES (1, 'PRJ-001', 'First project', 'First project', NULL, 0, 'admin', 0, 1, 1);
 INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (1, 'admin');
+
+-- Issue 17 (h17a): WBS, task workspace and module helpers. A characteristic of a class may be mandatory
+-- (frmDCR.CheckMandatoryCustomProperties: a change request must hold a value for it).
+ALTER TABLE CUSTOM_CLASS_CHAR_MSTR ADD COLUMN IS_MANDATORY int NOT NULL DEFAULT 0;

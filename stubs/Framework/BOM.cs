@@ -1,6 +1,6 @@
 // Stand-in for the framework's BOM module (host program's screens and helpers): the forms GarraVo
-// opens, the BOM explorer among them, show the values they were handed; the release helpers' framework
-// work is not written (NotImplementedException).
+// opens, the BOM explorer among them, show the values they were handed; the release helpers
+// (CompleteBOMOnTaskRelease, ReleaseBOMOnTaskRelease) do nothing and return 0.
 using System;
 using System.Data;
 using Shared;
@@ -24,9 +24,11 @@ namespace BOM
             using (frmBOMExplorer oExplorer = new frmBOMExplorer(ref oTools, viBOMId, veBOMCategory, viGenoKey)) oExplorer.ShowDialog();
         }
 
-        public int CompleteBOMOnTaskRelease(int viBOMId, bool vbCompleteSingle, ref string rsBOMStatus, ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>BOM completion is the BOM module's own: nothing is completed; 0, rsBOMStatus stays as handed.</summary>
+        public int CompleteBOMOnTaskRelease(int viBOMId, bool vbCompleteSingle, ref string rsBOMStatus, ref string rsErr) { return 0; }
 
-        public int ReleaseBOMOnTaskRelease(int viBOMId, Enumerators.BOM_Actions veBOMAction, ref string rsBOMStatus, ref string rsErr) { throw new NotImplementedException(); }
+        /// <summary>BOM release is the BOM module's own: nothing is released; 0, rsBOMStatus stays as handed.</summary>
+        public int ReleaseBOMOnTaskRelease(int viBOMId, Enumerators.BOM_Actions veBOMAction, ref string rsBOMStatus, ref string rsErr) { return 0; }
     }
 
     #endregion Helpers

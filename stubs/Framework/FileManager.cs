@@ -1,6 +1,6 @@
 // Replacement of the framework's FileManager namespace: the vault file manager (class FileManager) that GarraVo
 // creates with the session's Tools, on the database and the vault folder. Only the members GarraVo calls;
-// CheckAndRaiseReplicationRequest, which no job reaches, throws NotImplementedException. The
+// replication requests are recorded in FILE_REPLICA for the project's replica servers. The
 // shared drive is the server's DRIVE_LETTER (a letter, the code appends ":") mapped to SHARED_PATH (SERVER_MST);
 // its backups are kept in the vault's BACKUP folder.
 using System;
@@ -138,10 +138,24 @@ namespace FileManager
             }
         }
 
-        /// <summary>Raises a replication request for the file of a document. -1 = failure.</summary>
+        /// <summary>Raises a replication request (FILE_REPLICA STATUS 1) for file viFileId of the document on each replica
+        /// server of the document's project (ORDER_REPLICA_SERVER_CONFIG) but the file's own, or on viServerId alone when
+        /// it is above 0. 1 (also when the project has none), -1 with the reason.</summary>
         public int CheckAndRaiseReplicationRequest(int viDocId, int viFileId, bool vbFlag1, bool vbFlag2, string vsRuleParameter, int viServerId, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                Shared.ServerSql.Execute(oTools, @"INSERT INTO FILE_REPLICA (FILE_ID, SERVER_ID, STATUS)
+                    SELECT FI.FILE_ID, RS.SERVER_ID, 1 FROM DOC_INFO DI INNER JOIN ORDER_REPLICA_SERVER_CONFIG RS ON RS.ORDER_ID = DI.ORDER_ID
+                    INNER JOIN FILE_INDEX FI ON FI.FILE_ID = @p1 WHERE DI.IDOC_ID = @p0 AND RS.SERVER_ID <> COALESCE(FI.SERVER_ID, -1) AND (@p2 < 1 OR RS.SERVER_ID = @p2)
+                    ON CONFLICT (FILE_ID, SERVER_ID) DO UPDATE SET STATUS = 1, PROCESSED_ON = NULL", viDocId, viFileId, viServerId);
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
         #endregion
     }

@@ -1,6 +1,6 @@
 // Replacement of the framework's LevelManager namespace: the genealogy-level tools (LevelTools).
-// Only the members GarraVo calls; those no job reaches throw NotImplementedException.
-using System;
+// Only the members GarraVo calls. No level is cached here (every read goes to the database), so there is
+// no cache to mark dirty.
 using Shared;
 
 namespace LevelManager
@@ -12,10 +12,9 @@ namespace LevelManager
         #endregion
 
         #region Cache
-        /// <summary>Marks the cached genealogy levels dirty so the next read reloads them.</summary>
+        /// <summary>Marks the cached genealogy levels dirty; none is cached, so nothing is left to reload.</summary>
         public void MakeCacheDirty()
         {
-            throw new NotImplementedException();
         }
         #endregion
     }

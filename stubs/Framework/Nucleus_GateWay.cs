@@ -3,8 +3,8 @@
 // (the sign-in gateway cAccessControl is in AccessControl.cs), on the database and the vault folder. cDocument's
 // check-out, check-in and undo (in-place edits on the shared drive) work through Shared.Vault; the file service
 // keeps its TEMP folder in the vault folder of the signed-in session's server (SERVER_MST). Only the members
-// GarraVo calls; those no job reaches (cDocument.GetSchemaAddAssoDocument/AddAssoDocument,
-// cWorkBreakdownStructure.GetTaskWorkspace) throw NotImplementedException.
+// GarraVo calls; those no job reaches (cDocument.GetSchemaAddAssoDocument/AddAssoDocument) throw
+// NotImplementedException. cWorkBreakdownStructure reads the task workspace from the workflow tables.
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -164,14 +164,40 @@ namespace Nucleus_GateWay
 
     public class cWorkBreakdownStructure
     {
+        #region Fields
+        private Tools oTools;
+        #endregion
+
         #region Constructor
-        public cWorkBreakdownStructure(ref Tools roTools) { }
+        public cWorkBreakdownStructure(ref Tools roTools)
+        {
+            oTools = roTools;
+        }
         #endregion
 
         #region Workspace
+        /// <summary>The workspace rows of tasks for user vsLoginName (as CompileSQL gives it): each open routing of a
+        /// task's run sent to the user (OBJECT_ID, OBJECT_TYPE, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID,
+        /// SEQUENCE, TASK_CODE, TASK_NAME), narrowed by the caller's condition on those columns (vsCondition, e.g.
+        /// " AND OBJECT_ID IN(1,2)"). viFlag and vsFilter are accepted; no view selects on them. SUCCESS, or
+        /// FAILURE with the reason.</summary>
         public NucleusEnumerators.ReturnCode_Nucleus GetTaskWorkspace(string vsLoginName, int viFlag, string vsFilter, string vsCondition, ref DataSet roDs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataTable oDt = ServerSql.Table(oTools, @"SELECT * FROM (SELECT WR.OBJECT_ID, WR.OBJECT_TYPE, RH.RUN_ID, RH.ROUTING_ID, RH.ROUTING_SUB_ID, RH.SENT_TO_STAGE_ID,
+                    RH.SEQUENCE, WD.TASK_CODE, WD.TASK_NAME FROM WF_RUN_ROUTING_HISTORY RH INNER JOIN WF_RUN WR ON WR.RUN_ID = RH.RUN_ID
+                    INNER JOIN WBS_DETAILS WD ON WD.TASK_ID = WR.OBJECT_ID WHERE WR.OBJECT_TYPE = 'TSK' AND RH.STATUS = 0 AND RH.SENT_TO = @p0) WS
+                    WHERE 1 = 1 " + vsCondition + " ORDER BY OBJECT_ID, ROUTING_ID, ROUTING_SUB_ID", (vsLoginName ?? "").Replace("''", "'"));
+                roDs = new DataSet();
+                roDs.Tables.Add(oDt);
+                return NucleusEnumerators.ReturnCode_Nucleus.SUCCESS;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return NucleusEnumerators.ReturnCode_Nucleus.FAILURE;
+            }
         }
         #endregion
     }

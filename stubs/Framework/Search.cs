@@ -1,7 +1,7 @@
-// Stand-in for the framework's Search namespace: the host program's lookups (CommomSearch) and its search
-// screens (frmSelectProject, frmAdvancedSearch: they show the values they were handed, Transmittal.StandInForm;
-// the order search frmOrderSearch is in WorkOrder.cs). Only the members GarraVo calls; the lookups, which no job
-// reaches, throw NotImplementedException.
+// Stand-in for the framework's Search namespace: the host program's lookups (CommomSearch: the origin pickers list
+// their master table's rows and hand back the one picked) and its search screens (frmSelectProject,
+// frmAdvancedSearch: they show the values they were handed, Transmittal.StandInForm; the order search
+// frmOrderSearch is in WorkOrder.cs). Only the members GarraVo calls.
 using System;
 using System.Data;
 using System.Windows.Forms;
@@ -11,29 +11,80 @@ namespace Search
 {
     public class CommomSearch
     {
+        #region Fields
+        private Tools oTools;
+        #endregion
+
         #region Constructor
-        public CommomSearch(ref Tools roTools) { }
+        public CommomSearch(ref Tools roTools) { oTools = roTools; }
         #endregion
 
         #region Origin lookups
+        /// <summary>The customer picker (CUSTOMER_MSTR: CUSTOMER_CODE, NAME): roDs table 0 holds the row picked, none on
+        /// Cancel. 1, or -1 with the reason.</summary>
         public int Get_Customer(ref DataSet roDs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return Pick("Customers", "SELECT CUSTOMER_CODE, NAME FROM CUSTOMER_MSTR ORDER BY NAME", "NAME", ref roDs, ref rsErr);
         }
 
+        /// <summary>The vendor picker (VENDOR_HDR_MST: VENDOR_CODE, VENDOR_NAME), as Get_Customer.</summary>
         public int Get_Vendor(ref DataSet roDs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return Pick("Vendors", "SELECT VENDOR_CODE, VENDOR_NAME FROM VENDOR_HDR_MST ORDER BY VENDOR_NAME", "VENDOR_NAME", ref roDs, ref rsErr);
         }
 
+        /// <summary>The other-unit picker (OTHUNIT_HDR_MSTR: OTHER_UNIT_CODE, OTHER_UNIT_NAME), as Get_Customer.</summary>
         public int Get_OtherUnit(ref DataSet roDs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return Pick("Other units", "SELECT OTHER_UNIT_CODE, OTHER_UNIT_NAME FROM OTHUNIT_HDR_MSTR ORDER BY OTHER_UNIT_NAME", "OTHER_UNIT_NAME", ref roDs, ref rsErr);
         }
 
+        /// <summary>The discipline picker (DISCIPLINE_MSTR: DISPLN_CODE, DISPLN_NAME), as Get_Customer; viFlag is accepted.</summary>
         public int Get_Discipline(ref DataSet roDs, int viFlag, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return Pick("Disciplines", "SELECT DISPLN_CODE, DISPLN_NAME FROM DISCIPLINE_MSTR ORDER BY DISPLN_NAME", "DISPLN_NAME", ref roDs, ref rsErr);
+        }
+
+        private int Pick(string vsTitle, string vsSql, string vsShowCol, ref DataSet roDs, ref string rsErr)
+        {
+            try
+            {
+                DataTable oDt = ServerSql.Table(oTools, vsSql);
+                using (frmOriginPicker oPicker = new frmOriginPicker(vsTitle, oDt, vsShowCol))
+                {
+                    DataTable oPicked = oDt.Clone();
+                    if (oPicker.ShowDialog() == DialogResult.OK && oPicker.lstRows.SelectedItem != null)
+                        oPicked.ImportRow(((DataRowView)oPicker.lstRows.SelectedItem).Row);
+                    roDs = new DataSet();
+                    roDs.Tables.Add(oPicked);
+                }
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
+        }
+
+        /// <summary>Stand-in for the host program's origin search: the rows in a list, OK and Cancel.</summary>
+        private class frmOriginPicker : Form
+        {
+            public readonly ListBox lstRows = new ListBox { Left = 12, Top = 12, Width = 360, Height = 200, Name = "lstRows" };
+
+            public frmOriginPicker(string vsTitle, DataTable voDt, string vsShowCol)
+            {
+                Button btnOK = new Button { Left = 216, Top = 220, Text = "OK", Name = "btnOK", DialogResult = DialogResult.OK };
+                Button btnCancel = new Button { Left = 297, Top = 220, Text = "Cancel", Name = "btnCancel", DialogResult = DialogResult.Cancel };
+                Text = vsTitle;
+                ClientSize = new System.Drawing.Size(384, 256);
+                StartPosition = FormStartPosition.CenterScreen;
+                Controls.AddRange(new Control[] { lstRows, btnOK, btnCancel });
+                AcceptButton = btnOK;
+                CancelButton = btnCancel;
+                lstRows.DisplayMember = vsShowCol;
+                Load += (s, e) => { lstRows.DataSource = voDt; lstRows.ClearSelected(); };
+            }
         }
         #endregion
     }

@@ -1,6 +1,6 @@
 // Replacement of the framework's business-logic gateway (WBizLogics): the access gateway, its enumerations and
 // the BOM lookups that GarraVo calls (on the database, through the gateway's session). The gateway's search
-// cache (Get_SearchValueFromCache, Save_SearchValueToCache), which no job reaches, throws NotImplementedException.
+// cache keeps one value list per module for the process's life.
 using System;
 using System.Collections;
 using System.Data;
@@ -30,9 +30,23 @@ namespace WBizLogics
             Tools = roTools;
         }
 
-        public static ArrayList Get_SearchValueFromCache(SearhModule eModule) { throw new NotImplementedException(); }
+        private static readonly System.Collections.Generic.Dictionary<SearhModule, ArrayList> oSearchCache = new System.Collections.Generic.Dictionary<SearhModule, ArrayList>();
 
-        public static void Save_SearchValueToCache(string vsValue, SearhModule eModule) { throw new NotImplementedException(); }
+        /// <summary>The values saved for the module, newest first; empty when none was saved.</summary>
+        public static ArrayList Get_SearchValueFromCache(SearhModule eModule)
+        {
+            lock (oSearchCache) return oSearchCache.ContainsKey(eModule) ? new ArrayList(oSearchCache[eModule]) : new ArrayList();
+        }
+
+        public static void Save_SearchValueToCache(string vsValue, SearhModule eModule)
+        {
+            lock (oSearchCache)
+            {
+                if (!oSearchCache.ContainsKey(eModule)) oSearchCache[eModule] = new ArrayList();
+                oSearchCache[eModule].Remove(vsValue);
+                oSearchCache[eModule].Insert(0, vsValue);
+            }
+        }
     }
 
     /// <summary>

@@ -3,7 +3,7 @@
 // workflow screens: the workflow window (CommonSearch.ShowWorkFlow shows the object's workflow rows), the
 // team search (Get_WFTeam) and the design picker (frmSelWorkFlow), and the reason and comment dialogs
 // (frmReqRejRes, frmHoldingComment: they show the values they were handed, Transmittal.StandInForm). Only the
-// members GarraVo calls; cWorkFlow.SendClientCommNotification, which no job reaches, throws NotImplementedException.
+// members GarraVo calls; cWorkFlow.SendClientCommNotification (mail to the client) sends nothing and returns 0.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -195,9 +195,10 @@ namespace Workflow
             }
         }
 
+        /// <summary>Notifying the client is mail, the mail module's own: nothing is sent; 0.</summary>
         public int SendClientCommNotification(int viType, bool vbFlag, DataTable voDtObjects, ref string rsErr)
         {
-            throw new NotImplementedException();
+            return 0;
         }
         #endregion
 

@@ -1,8 +1,9 @@
 // Stand-ins for the framework's document screens (host program's screens): the forms GarraVo opens from
 // namespace Document, with the members it sets and reads; all but frmAddDocument and frmReplaceFile show the
 // values they were handed (Transmittal.StandInForm); frmAddDocument is a working replacement (plain).
-// frmDocDetails.ShowFileSize/AddComment, the check-in and check-out comment screens' members and
-// frmBulkDocumentHandling.ShowWindow throw NotImplementedException.
+// frmDocDetails.ShowFileSize/AddComment throw NotImplementedException. The check-in and check-out comment
+// screens' silent members (load, then check in or out without the screen) do the work through the vault;
+// frmBulkDocumentHandling.ShowWindow shows the mails it was handed and adds nothing.
 using System;
 using System.Data;
 using System.IO;
@@ -167,16 +168,49 @@ namespace Document
         public DataSet coDs { get; set; }
         public bool bReplaceCancelled { get; set; }
 
-        public frmCheckInComments(ref Tools roTools, ref DataSet roDs, int viDocID) : base(roTools, roDs, viDocID) { }
+        private Tools oTools;
+        private int iDocID;
+        private DataRow oDoc;
 
+        public frmCheckInComments(ref Tools roTools, ref DataSet roDs, int viDocID) : base(roTools, roDs, viDocID) { oTools = roTools; iDocID = viDocID; }
+
+        /// <summary>Loads the document to check in; one not checked out by the current user is refused (the reason is
+        /// shown) and CheckinFileMain then does nothing.</summary>
         public void CheckinCommentLoad_Main()
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataRow oRow = Vault.Required(oTools, iDocID);
+                if (!string.Equals(oRow["COUT_BY"].ToString(), oTools.LoginName, StringComparison.OrdinalIgnoreCase))
+                    throw new ApplicationException(string.Format("The document {0} is not checked out by you.", oRow["DOC_NO"]));
+                oDoc = oRow;
+                Handed("Document", oDoc["DOC_NO"], oDoc["COUT_PATH"]);
+            }
+            catch (Exception eX)
+            {
+                MessageBox.Show(eX.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
+        /// <summary>Checks the loaded document's checked-out copy in as its next version; with bKeepCo_Status_ChkinCmmt it
+        /// stays checked out to the same copy, else that copy is sCheckiFileTodelete. coDs: the document's row after.</summary>
         public void CheckinFileMain()
         {
-            throw new NotImplementedException();
+            if (oDoc == null) return;
+            try
+            {
+                string sCopy = oDoc["COUT_PATH"].ToString();
+                Vault.CheckIn(oTools, iDocID, null, "");
+                if (bKeepCo_Status_ChkinCmmt) Vault.CheckOut(oTools, iDocID, sCopy, "", false);
+                sCheckiFileTodelete = bKeepCo_Status_ChkinCmmt ? "" : sCopy;
+                bReplaceCancelled = false;
+                coDs = new DataSet();
+                coDs.Tables.Add(Vault.Document(oTools, iDocID).Table);
+            }
+            catch (Exception eX)
+            {
+                MessageBox.Show(eX.Message, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
     }
 
@@ -184,16 +218,43 @@ namespace Document
     {
         public DataSet coDs { get; set; }
 
-        public frmCheckOutComments(ref Tools roTools, ref DataSet roDs, int viDocID) : base(roTools, roDs, viDocID) { }
+        private Tools oTools;
+        private int iDocID;
 
+        public frmCheckOutComments(ref Tools roTools, ref DataSet roDs, int viDocID) : base(roTools, roDs, viDocID) { oTools = roTools; iDocID = viDocID; }
+
+        /// <summary>Loads the document to check out: 1, or -1 with the reason (no such document, or it is checked out).</summary>
         public int CheckOutComments_Load_Main(ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataRow oDoc = Vault.Required(oTools, iDocID);
+                if (oDoc["COUT_BY"] != DBNull.Value)
+                    throw new ApplicationException(string.Format("The document {0} is already checked out by {1}.", oDoc["DOC_NO"], oDoc["COUT_BY"]));
+                Handed("Document", oDoc["DOC_NO"], oDoc["ORIGINAL_F_NAME"]);
+                return 1;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return -1;
+            }
         }
 
+        /// <summary>Checks the document out as DocumentTools.Checkout does (the right, the copy, FILE_INDEX): coDs gets its
+        /// row and DialogResult is OK; on a refusal the reason is shown and DialogResult is Cancel.</summary>
         public void CheckoutFile_Main()
         {
-            throw new NotImplementedException();
+            DataSet oDs = null;
+            string sErr = "";
+            if (new DocumentTools(ref oTools).Checkout(iDocID, ref oDs, ref sErr) == 1)
+            {
+                coDs = oDs;
+                DialogResult = DialogResult.OK;
+                return;
+            }
+            MessageBox.Show(sErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            DialogResult = DialogResult.Cancel;
         }
     }
 
@@ -259,9 +320,13 @@ namespace Document
 
         public frmBulkDocumentHandling(ref Tools roTools) : base(roTools) { }
 
+        /// <summary>Shows the mails (or attachments) and task it was handed; adding them as documents is the bulk module's
+        /// own, so none is added. 1 once the screen is closed.</summary>
         public int ShowWindow(ref DataSet roDsTask, int viFlag1, string vsFlag1, int viFlag2, string vsFlag2, ref string rsErr, ref bool rbHasMultipleDocs)
         {
-            throw new NotImplementedException();
+            Handed("ShowWindow", roDsTask, viFlag1, vsFlag1, viFlag2, vsFlag2);
+            ShowDialog();
+            return 1;
         }
     }
 

@@ -1,7 +1,7 @@
 // Stand-ins for the framework's smaller Shared types that GarraVo uses: event arguments, result and
 // settings types, the open-form registry, the cache (lookup lists read from the database), the download thread and the re-login screen
-// (host program's screen). UIOperations.ExplorerViewOperations and InterFaceThread.StartThread, which no job
-// reaches, throw NotImplementedException.
+// (host program's screen). No explorer view is cached (UIOperations.ExplorerViewOperations has nothing to
+// clear); InterFaceThread copies the files of a download as MultiThreadControl.DownloadContainer does.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -71,7 +71,8 @@ namespace Shared
             rbCreated = true;
         }
 
-        public static void ExplorerViewOperations(ExpViewOprTypes eOperation) { throw new NotImplementedException(); }
+        /// <summary>Explorer views are read anew each time; no cache is kept to clear.</summary>
+        public static void ExplorerViewOperations(ExpViewOprTypes eOperation) { }
     }
 
     /// <summary>The framework's client cache of lookup lists: each key is read from its table once per session.</summary>
@@ -109,9 +110,36 @@ namespace Shared
     /// <summary>Runs a download described by a DataSet (started on its own thread by the caller).</summary>
     public class InterFaceThread
     {
-        public InterFaceThread(ref Tools roTools) { }
+        private Tools oTools;
 
-        public void StartThread(DataSet voDsInfo) { throw new NotImplementedException(); }
+        public InterFaceThread(ref Tools roTools) { oTools = roTools; }
+
+        /// <summary>Copies the file of each job of table 0 in turn: FILE_OPERATION_TYPE 1 copies the vault file FILE_ID to
+        /// CLIENT_FILE_PATH, 0 copies CLIENT_FILE_PATH into the vault file. A job that fails is logged and the next one
+        /// runs; nothing is thrown, since the caller's thread has no one to catch it.</summary>
+        public void StartThread(DataSet voDsInfo)
+        {
+            DataRow[] aoJobs = voDsInfo != null && voDsInfo.Tables.Count > 0 ? voDsInfo.Tables[0].Select() : new DataRow[0];
+            foreach (DataRow oRow in aoJobs)
+            {
+                try
+                {
+                    string sVault = Vault.FilePath(oTools, Convert.ToInt32(oRow["FILE_ID"]));
+                    string sClient = oRow["CLIENT_FILE_PATH"].ToString();
+                    if (Convert.ToInt32(oRow["FILE_OPERATION_TYPE"]) == 1)
+                    {
+                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(sClient));
+                        System.IO.File.Copy(sVault, sClient, true);
+                    }
+                    else
+                        System.IO.File.Copy(sClient, sVault, true);
+                }
+                catch (Exception eX)
+                {
+                    oTools.ErrorLog(eX.ToString(), eX.Message, "StartThread", "InterFaceThread", "Shared");
+                }
+            }
+        }
     }
 
     /// <summary>Re-login screen kept on Tools (oFrmReloginShared) for the session.</summary>

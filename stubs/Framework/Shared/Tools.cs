@@ -1,6 +1,6 @@
 // Replacement of the framework's session object (Shared.Tools): settings, sign-in, logging and shared-drive
-// members that GarraVo calls. Data access is in Tools.Data.cs. GetDefaultCommentShareType and
-// Refresh_CheckOutStatus, which no job reaches, throw NotImplementedException.
+// members that GarraVo calls. Data access is in Tools.Data.cs. Refresh_CheckOutStatus, which no job reaches (no
+// code raises oRefreshCheckOutStatus), throws NotImplementedException.
 using System;
 using System.Data;
 using System.IO;
@@ -226,7 +226,8 @@ namespace Shared
             }
         }
 
-        public int GetDefaultCommentShareType(int viAssoType) { throw new NotImplementedException(); }
+        /// <summary>The share type a new comment file gets: no setting names one, so 0 (not shared).</summary>
+        public int GetDefaultCommentShareType(int viAssoType) { return 0; }
 
         #endregion
 

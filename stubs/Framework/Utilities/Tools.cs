@@ -1,6 +1,6 @@
 // Replacement of the framework's Utilities.WBSPublicTools (the task a document is linked to, from WBS_OBJECTS)
-// and stand-in for Utilities.MailTools (external mail): the members GarraVo calls. MailTools.SendExternalMail,
-// which no job reaches, throws NotImplementedException.
+// and stand-in for Utilities.MailTools (external mail, the mail module's own: SendExternalMail sends nothing and
+// fails): the members GarraVo calls.
 using System;
 using System.Data;
 using Shared;
@@ -48,9 +48,11 @@ namespace Utilities
     {
         public MailTools(ref Tools roTools) { }
 
+        /// <summary>No mail server is joined: nothing is sent; -1 with the reason.</summary>
         public int SendExternalMail(int viMailID, ref string rsErr)
         {
-            throw new NotImplementedException();
+            rsErr = "External mail is not sent: no mail server is configured.";
+            return -1;
         }
     }
 }
