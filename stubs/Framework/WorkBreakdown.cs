@@ -158,8 +158,13 @@ namespace WorkBreakdown
         /// <summary>The ids that parse as numbers.</summary>
         private static IEnumerable<int> Ids(string[] vsIds)
         {
-            int iId = 0;
-            return (vsIds ?? new string[0]).Where(s => int.TryParse((s ?? "").Trim(), out iId)).Select(s => int.Parse(s.Trim())).ToList();
+            List<int> lIds = new List<int>();
+            foreach (string sId in vsIds ?? new string[0])
+            {
+                int iId;
+                if (int.TryParse((sId ?? "").Trim(), out iId)) lIds.Add(iId);
+            }
+            return lIds;
         }
 
         private static DataSet Set(DataTable voDt)

@@ -219,6 +219,7 @@ namespace GarraVo.Tests
                 Assert.Equal(new[] { "Enter the mandatory properties: Reason" }, oDlg.Texts);
             }
             Assert.Equal(1, Show().CheckMandatoryCustomProperties(17702));
+            Server.Sql("DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = 17700");
         }
 
         [Fact]
