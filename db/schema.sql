@@ -1473,3 +1473,7 @@ CREATE TABLE DOC_RESTRICTED_FILE_TYPES (
     FILE_TYPE        citext NOT NULL,
     PRIMARY KEY (OBJECT_TYPE, OBJECT_SUB_TYPE, OBJECT_ID, FILE_TYPE)
 );
+
+-- Issue 17 (h17a): WBS, task workspace and module helpers. A characteristic of a class may be mandatory
+-- (frmDCR.CheckMandatoryCustomProperties: a change request must hold a value for it).
+ALTER TABLE CUSTOM_CLASS_CHAR_MSTR ADD COLUMN IS_MANDATORY int NOT NULL DEFAULT 0;
