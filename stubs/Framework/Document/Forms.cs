@@ -1,7 +1,8 @@
 // Stand-ins for the framework's document screens (host program's screens): the forms GarraVo opens from
 // namespace Document, with the members it sets and reads; all but frmAddDocument and frmReplaceFile show the
 // values they were handed (Transmittal.StandInForm); frmAddDocument is a working replacement (plain).
-// frmDocDetails.ShowFileSize/AddComment throw NotImplementedException. The check-in and check-out comment
+// frmDocDetails.ShowFileSize reads the vault file's size, AddComment adds a comment file through
+// DocumentTools.AddAssociatedDocument. The check-in and check-out comment
 // screens' silent members (load, then check in or out without the screen) do the work through the vault;
 // frmBulkDocumentHandling.ShowWindow shows the mails it was handed and adds nothing.
 using System;
