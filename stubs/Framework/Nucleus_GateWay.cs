@@ -2,9 +2,9 @@
 // CNucleusTools, cWorkBreakdownStructure) and the file-service proxy Nucleus_FileManager.FileManager
 // (the sign-in gateway cAccessControl is in AccessControl.cs), on the database and the vault folder. cDocument's
 // check-out, check-in and undo (in-place edits on the shared drive) work through Shared.Vault; the file service
-// keeps its TEMP folder in the vault folder of the signed-in session's server (SERVER_MST). Only the members
-// GarraVo calls; those no job reaches (cDocument.GetSchemaAddAssoDocument/AddAssoDocument) throw
-// NotImplementedException. cWorkBreakdownStructure reads the task workspace from the workflow tables.
+// keeps its TEMP folder in the vault folder of the signed-in session's server (SERVER_MST); AddAssoDocument
+// associates vault files with documents (DOC_ASSOCIATED_FILES). Only the members GarraVo calls.
+// cWorkBreakdownStructure reads the task workspace from the workflow tables.
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -49,9 +49,15 @@ namespace Nucleus_GateWay
             return NucleusEnumerators.ReturnCode_Nucleus.Success;
         }
 
+        /// <summary>Empty input of AddAssoDocument: INPUT_MAIN (the documents) and INPUT_DOC_ATTACHMENTS (the vault
+        /// files each gets, joined on PROCESS_ID).</summary>
         public NucleusEnumerators.ReturnCode_Nucleus GetSchemaAddAssoDocument(ref DataSet roDs, ref string rsErr)
         {
-            throw new NotImplementedException();
+            roDs = Schema("PROCESS_ID", "MAIN_DOC_ID", "MAIN_DOC_REV_NO");
+            DataTable oDt = roDs.Tables.Add("INPUT_DOC_ATTACHMENTS");
+            foreach (string sCol in new[] { "PROCESS_ID", "ASSO_TYPE", "SHARE_TYPE", "FILE_ID", "RUN_ID", "ROUTING_ID", "ROUTING_SUB_ID" }) oDt.Columns.Add(sCol, typeof(int));
+            foreach (string sCol in new[] { "FILE_NAME", "DESCRIPTION", "ASSO_PURPOSE" }) oDt.Columns.Add(sCol);
+            return NucleusEnumerators.ReturnCode_Nucleus.Success;
         }
 
         public NucleusEnumerators.ReturnCode_Nucleus GetSchemaCreateReplicationRequest(ref DataSet roDs, ref string rsErr)
@@ -89,9 +95,36 @@ namespace Nucleus_GateWay
             return Each(roDsInput, ref rsErr, (iDocID, oRow) => Vault.UndoCheckOut(oTools, iDocID));
         }
 
+        /// <summary>Associates each INPUT_DOC_ATTACHMENTS row's vault file (FILE_ID, already in the vault) with the
+        /// INPUT_MAIN document of its PROCESS_ID at MAIN_DOC_REV_NO, as ASSO_TYPE, in one transaction.</summary>
         public NucleusEnumerators.ReturnCode_Nucleus AddAssoDocument(ref DataSet roDsInput, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
+                using (Npgsql.NpgsqlTransaction oTrn = oCon.BeginTransaction())
+                {
+                    foreach (DataRow oMain in roDsInput.Tables["INPUT_MAIN"].Rows)
+                    {
+                        int iDocID = Convert.ToInt32(oMain["MAIN_DOC_ID"]);
+                        Vault.Required(oTools, iDocID);
+                        foreach (DataRow oAsso in roDsInput.Tables["INPUT_DOC_ATTACHMENTS"].Select("PROCESS_ID = " + Convert.ToInt32(oMain["PROCESS_ID"])))
+                        {
+                            ServerSql.Command(oCon, oTrn, @"INSERT INTO DOC_ASSOCIATED_FILES (IDOC_ID, INT_REV_NO, ASSO_TYPE, FILE_ID, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, CREATED_BY, CREATED_ON)
+                                VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, LOCALTIMESTAMP)", iDocID, oMain["MAIN_DOC_REV_NO"], oAsso["ASSO_TYPE"], oAsso["FILE_ID"],
+                                oAsso["RUN_ID"], oAsso["ROUTING_ID"], oAsso["ROUTING_SUB_ID"], oTools.LoginName).ExecuteNonQuery();
+                            ServerSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET ASSOCIATION_STATUS = ASSOCIATION_STATUS + 1 WHERE IDOC_ID = @p0", iDocID).ExecuteNonQuery();
+                        }
+                    }
+                    oTrn.Commit();
+                }
+                return NucleusEnumerators.ReturnCode_Nucleus.Success;
+            }
+            catch (Exception eX)
+            {
+                rsErr = eX.Message;
+                return NucleusEnumerators.ReturnCode_Nucleus.Failed;
+            }
         }
 
         /// <summary>Raises a replication of each row's file to its server: FILE_REPLICA STATUS 1 (to be copied).</summary>
