@@ -16,15 +16,27 @@ namespace Document
     {
         #region Nested types
 
-        /// <summary>Revision numbering handed to Add_InWBS (cInterfaceImpl.cs:1380).</summary>
+        /// <summary>Predefined revision handed to Add_InWBS (cInterfaceImpl.cs:1380): the internal revision (none below 0)
+        /// and the user revision (none when empty); the major and minor numbers are not kept.</summary>
         public struct DocumentTaskRevsionData
         {
-            public DocumentTaskRevsionData(int viRevisionNo, int viMajorNumber, int viMinorNumber, string vsUserRevisionNumber) { }
+            public int RevisionNo;
+            public string UserRevisionNumber;
+
+            public DocumentTaskRevsionData(int viRevisionNo, int viMajorNumber, int viMinorNumber, string vsUserRevisionNumber)
+            {
+                RevisionNo = viRevisionNo;
+                UserRevisionNumber = vsUserRevisionNumber;
+            }
         }
 
         /// <summary>Kind of reference AddReference makes; cInterfaceImpl.cs:4471 casts it from an int.</summary>
         public enum ReferenceAddType
         {
+            /// <summary>The user picks existing documents to refer to.</summary>
+            ExistingDocument = 0,
+            /// <summary>The user adds the new document to refer to.</summary>
+            NewDocument = 1
         }
 
         #endregion
@@ -51,25 +63,140 @@ namespace Document
 
         #region Add
 
+        /// <summary>
+        /// Adds a document through the add screen (frmNewDocument): the user names the file (the first of vscFileList
+        /// offered), number (vsDocNo offered), description and genealogy level (viGenoKey offered); it is registered in
+        /// the vault in project viOrderID (none when not above 0). A correspondence (vbIsCorrespondence, direction
+        /// viMailDirection) also takes its place in a thread (AddMail): under mail viParentCorMailId in group
+        /// viGroupCorMailId, else a new thread captioned rsGroupCaption; riMailID, rsGroupCaption and roDsCorDet (its
+        /// DOC_CORRESPONDENCE row) are set. No workflow is started: riWorkflowStarted 0. 1 = added, 0 = cancelled, -1.
+        /// </summary>
         public int Add(int viOrderID, ref int riDocID, ref int riWorkflowStarted, bool vbIsCorrespondence, ref DataSet roDsCorDet
             , int viGroupCorMailId, int viParentCorMailId, ref string rsGroupCaption, int viMailDirection, int viGenoKey, ref int riMailID
             , int viParentDocId, string vsDocNo, ref string rsErr, StringCollection vscFileList)
         {
-            throw new NotImplementedException();
+            riWorkflowStarted = 0;
+            DataRow oParent = null;
+            if (vbIsCorrespondence && viParentCorMailId > 0 && (oParent = Mail(viParentCorMailId, ref rsErr)) == null) return -1;
+            int iRet = AddThroughScreen(vbIsCorrespondence ? "Add Correspondence" : "Add Document", viOrderID, viGenoKey, vsDocNo, ""
+                , vscFileList != null && vscFileList.Count > 0 ? vscFileList[0] : "", ref riDocID, ref rsErr
+                , "Project", viOrderID, "Parent document", viParentDocId, "Correspondence", vbIsCorrespondence, "Mail direction", viMailDirection
+                , "Thread", viGroupCorMailId, "Reply to mail", viParentCorMailId);
+            if (iRet != 1 || !vbIsCorrespondence) return iRet;
+            if (AddMail(riDocID, viMailDirection, oParent, viGroupCorMailId, ref rsGroupCaption, viParentDocId, 0, 0, 0, ref riMailID, ref rsErr) != 1) return -1;
+            DataTable oDt = Query("SELECT * FROM DOC_CORRESPONDENCE WHERE IDOC_ID = @p0", ref rsErr, riDocID);
+            if (oDt == null) return -1;
+            roDsCorDet = new DataSet();
+            roDsCorDet.Tables.Add(oDt);
+            return 1;
         }
 
+        /// <summary>
+        /// Adds the file vsFilePath as a document of task viTaskID without a screen: number vsDocumentNo, genealogy viGeno
+        /// and the client/vendor numbers and sheet, each the task's own (WBS_DETAILS) when not given; project viOrderID.
+        /// The document is linked to the task (WBS_OBJECTS) and, unless viPreventWF is set, the task's workflow team
+        /// starts its run on it. A correspondence is marked as one (FILE_INDEX.DOC_TYPE 2, DOC_CORRESPONDENCE).
+        /// vRevisionData and viSelectedIndex are not used. 1, or -1 with the reason.
+        /// </summary>
         public int Add_InWBS(int viTaskID, int viOrderID, ref int riDocID, Enumerators.DocumentTaskRevsionData vRevisionData, int viSelectedIndex
             , int viGeno, string vsDocumentNo, string vsClientDocNo, string vsVendorDocNo, string vsSheetNumber, bool vbIsCorrespondence
             , int viPreventWF, string vsFilePath, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataRow oTask = Task(viTaskID, ref rsErr);
+            if (oTask == null) return -1;
+            try
+            {
+                string sDocNo = Given(vsDocumentNo, oTask["DOC_NO"]);
+                int iGeno = viGeno > 0 ? viGeno : oTask["DOC_GENO_KEY"] == DBNull.Value ? -1 : Convert.ToInt32(oTask["DOC_GENO_KEY"]);
+                if (sDocNo == "" || iGeno <= 0) throw new ApplicationException("Give the document number and the genealogy of the task's document.");
+                Vault.AddDocument(oTools, vsFilePath, sDocNo, "", iGeno, viOrderID > 0 ? (object)viOrderID : null, ref riDocID);
+                ServerSql.Execute(oTools, "UPDATE DOC_INFO SET CLIENT_DOC_NO = @p1, VENDOR_DOC_NO = @p2, SHEET_NO = @p3 WHERE IDOC_ID = @p0", riDocID
+                    , Given(vsClientDocNo, oTask["CLIENT_DOC_NO"]), Given(vsVendorDocNo, oTask["VENDOR_DOC_NO"]), Given(vsSheetNumber, oTask["SHEET_NO"]));
+                if (vbIsCorrespondence)
+                    ServerSql.Execute(oTools, @"UPDATE FILE_INDEX SET DOC_TYPE = 2 WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = @p0);
+                        INSERT INTO DOC_CORRESPONDENCE (IDOC_ID) VALUES (@p0)", riDocID);
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
+            return LinkToTask(riDocID, oTask, viPreventWF, ref rsErr);
         }
 
+        /// <summary>
+        /// Adds a document of task viTaskID through the add screen, as Add does (the task's number and genealogy offered
+        /// when vsDocNo / viGenoKey are not given), at the task's predefined revision (vRevisionData: the internal
+        /// revision and its value in the document's series, the user revision); then links it to the task and starts
+        /// the task's workflow unless viPreventWF is set. viTaskRevNo is not used. 1 = added, 0 = cancelled, -1.
+        /// </summary>
         public int Add_InWBS(int viTaskID, int viTaskRevNo, int viOrderID, ref int riDocID, DocumentTaskRevsionData vRevisionData
             , bool vbIsCorrespondence, int viPreventWF, ref DataSet roDsCorDet, int viGroupCorMailId, int viParentCorMailId
             , ref string rsGroupCaption, int viMailDirection, int viGenoKey, ref int riMailID, int viParentDocId, string vsDocNo, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataRow oTask = Task(viTaskID, ref rsErr);
+            if (oTask == null) return -1;
+            int iWorkflowStarted = 0;
+            int iRet = Add(viOrderID, ref riDocID, ref iWorkflowStarted, vbIsCorrespondence, ref roDsCorDet, viGroupCorMailId, viParentCorMailId, ref rsGroupCaption
+                , viMailDirection, viGenoKey > 0 || oTask["DOC_GENO_KEY"] == DBNull.Value ? viGenoKey : Convert.ToInt32(oTask["DOC_GENO_KEY"]), ref riMailID
+                , viParentDocId, Given(vsDocNo, oTask["DOC_NO"]), ref rsErr, null);
+            if (iRet != 1) return iRet;
+            try
+            {
+                if (vRevisionData.RevisionNo >= 0)
+                    ServerSql.Execute(oTools, @"UPDATE DOC_INFO DI SET INT_REV_NO = @p1, REV_NO_VALUE = COALESCE((SELECT EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR
+                        WHERE REV_SERIES_ID = DI.REV_SERIES_ID AND INTERNAL_REV_NO = @p1), @p1::text) WHERE IDOC_ID = @p0", riDocID, vRevisionData.RevisionNo);
+                if (!string.IsNullOrEmpty(vRevisionData.UserRevisionNumber))
+                    ServerSql.Execute(oTools, "UPDATE DOC_INFO SET USER_REV_NO_VALUE = @p1 WHERE IDOC_ID = @p0", riDocID, vRevisionData.UserRevisionNumber);
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
+            return LinkToTask(riDocID, oTask, viPreventWF, ref rsErr);
+        }
+
+        /// <summary>The task's row (WBS_DETAILS); null with the reason when there is no such task.</summary>
+        private DataRow Task(int viTaskID, ref string rsErr)
+        {
+            DataTable oDt = Query("SELECT TASK_ID, WF_TEAM_ID, DOC_NO, DOC_GENO_KEY, CLIENT_DOC_NO, VENDOR_DOC_NO, SHEET_NO FROM WBS_DETAILS WHERE TASK_ID = @p0", ref rsErr, viTaskID);
+            if (oDt == null) return null;
+            if (oDt.Rows.Count == 0) { rsErr = "The task " + viTaskID + " does not exist."; return null; }
+            return oDt.Rows[0];
+        }
+
+        /// <summary>Links the document to the task and, unless viPreventWF is set, starts the task's workflow team on it. 1 or -1.</summary>
+        private int LinkToTask(int viDocID, DataRow voTask, int viPreventWF, ref string rsErr)
+        {
+            try
+            {
+                ServerSql.Execute(oTools, "INSERT INTO WBS_OBJECTS (TASK_ID, OBJECT_ID, OBJECT_TYPE, LINK_TYPE) VALUES (@p0, @p1, 0, 0)", voTask["TASK_ID"], viDocID);
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
+            if (viPreventWF != 0 || voTask["WF_TEAM_ID"] == DBNull.Value) return 1;
+            return Workflow.cWorkFlow.StartRun(oTools, viDocID, "DOC", Convert.ToInt32(voTask["WF_TEAM_ID"]), ref rsErr);
+        }
+
+        /// <summary>The value given, else the other's text (DBNull: "").</summary>
+        private static string Given(string vsValue, object voElse)
+        {
+            return string.IsNullOrWhiteSpace(vsValue) ? (voElse == DBNull.Value ? "" : voElse.ToString()) : vsValue.Trim();
+        }
+
+        /// <summary>
+        /// The add screen (frmNewDocument, showing the values handed as name/value pairs) and the add: the file the user
+        /// names is registered in the vault under the number, description and genealogy level given there, in project
+        /// viOrderID (none when not above 0). 1 = added (riDocID), 0 = cancelled, -1 with the reason.
+        /// </summary>
+        private int AddThroughScreen(string vsTitle, int viOrderID, int viGenoKey, string vsDocNo, string vsDescription, string vsFilePath
+            , ref int riDocID, ref string rsErr, params object[] voHanded)
+        {
+            string sHanded = "";
+            for (int i = 0; i + 1 < voHanded.Length; i += 2) sHanded += (sHanded == "" ? "" : ", ") + voHanded[i] + ": " + voHanded[i + 1];
+            try
+            {
+                using (frmNewDocument oFrm = new frmNewDocument(ref oTools, vsTitle, viGenoKey, vsDocNo ?? "", vsDescription ?? "", vsFilePath ?? "", sHanded))
+                {
+                    if (oFrm.ShowDialog() != DialogResult.OK) { rsErr = "Operation cancelled by the user"; return 0; }
+                    if (oFrm.DocNo == "" || oFrm.GenoKey <= 0) throw new ApplicationException("Give the document number and the genealogy.");
+                    Vault.AddDocument(oTools, oFrm.FilePath, oFrm.DocNo, oFrm.Description, oFrm.GenoKey, viOrderID > 0 ? (object)viOrderID : null, ref riDocID);
+                    return 1;
+                }
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         public int CheckCurrentUserHaveaddpermissionInanyOfGenealogy(string vsLoginName, bool vbFlag, ref string rsErr)
@@ -137,27 +264,165 @@ namespace Document
 
         #region Correspondence
 
+        /// <summary>
+        /// The user picks (frmPickRows; the only one is taken without asking) the correspondence that the existing documents vsDocIds (ids separated by commas)
+        /// reply to, among the correspondence mails in the vault (those of the documents listed by IDOC_ID in
+        /// voDsCorrId's first table, when handed); each document then takes its place in that thread as a reply
+        /// (AddMail). 1, 0 when nothing was picked, -1 with the reason.
+        /// </summary>
         public int AddExisitingCorrespondenceReply(string vsDocIds, ref string rsErr, DataSet voDsCorrId)
         {
-            throw new NotImplementedException();
+            List<int> lDocs = new List<int>(), lOnly = new List<int>();
+            try
+            {
+                foreach (string sID in (vsDocIds ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    lDocs.Add(int.Parse(sID.Trim()));
+                    Vault.Required(oTools, lDocs[lDocs.Count - 1]);
+                }
+                if (voDsCorrId != null && voDsCorrId.Tables.Count > 0)
+                    foreach (DataRow oRow in voDsCorrId.Tables[0].Rows) lOnly.Add(Convert.ToInt32(oRow["IDOC_ID"]));
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
+            if (lDocs.Count == 0) { rsErr = "No document to add as a reply."; return -1; }
+            DataTable oDt = Query(MailSelect + "WHERE NOT M.IDOC_ID = ANY(@p0) AND (@p1 OR M.IDOC_ID = ANY(@p2)) ORDER BY M.MAIL_ID", ref rsErr
+                , lDocs.ToArray(), voDsCorrId == null || voDsCorrId.Tables.Count == 0, lOnly.ToArray());
+            return oDt == null ? -1 : AddReplies(lDocs, oDt, "", 0, 0, 0, ref rsErr);
         }
 
+        /// <summary>
+        /// The existing document viDocID is added as a reply in the thread of mail viMailID (group viGroupMailId when
+        /// given): when the thread has several latest correspondences (mails no other replies to), the user picks the
+        /// one it replies to. roDsReply gets the reply's DOC_CORRESPONDENCE_MAIL row. viParentMailId is not used.
+        /// 1, 0 when nothing was picked, -1 with the reason.
+        /// </summary>
         public int AddExisitingCorrespondenceReply(int viDocID, int viMailID, int viParentMailId, int viGroupMailId, string vsGroupCaption
             , int viObjectType, int viObjectID, ref DataSet roDsReply, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataRow oMail = viGroupMailId > 0 ? null : Mail(viMailID, ref rsErr);
+            if (viGroupMailId <= 0 && oMail == null) return -1;
+            DataTable oDt = Query(MailSelect + @"WHERE M.GROUP_MAIL_ID = @p0 AND M.IDOC_ID <> @p1
+                AND NOT EXISTS (SELECT 1 FROM DOC_CORRESPONDENCE_MAIL R WHERE R.PARENT_MAIL_ID = M.MAIL_ID) ORDER BY M.MAIL_ID", ref rsErr
+                , viGroupMailId > 0 ? viGroupMailId : oMail["GROUP_MAIL_ID"], viDocID);
+            if (oDt == null) return -1;
+            int iRet = AddReplies(new List<int> { viDocID }, oDt, vsGroupCaption, viObjectType, viObjectID, 0, ref rsErr);
+            if (iRet != 1) return iRet;
+            roDsReply = new DataSet();
+            roDsReply.Tables.Add(Query("SELECT * FROM DOC_CORRESPONDENCE_MAIL WHERE IDOC_ID = @p0", ref rsErr, viDocID));
+            return 1;
         }
 
+        /// <summary>
+        /// Adds a new correspondence document (through the add screen, in the project and genealogy of the replied
+        /// correspondence) that replies to mail viMailID of correspondence viDocID: in its thread (group viGroupMailId
+        /// when given), in the other direction (a reply to an incoming mail goes out, else comes in), linked to the
+        /// object viObjectType/viObjectID at revision viObjRevNo. viParentMailId is not used. 1 = added, 0 = cancelled, -1.
+        /// </summary>
         public int AddCorrespondenceReply(int viDocID, int viMailID, int viParentMailId, int viGroupMailId, string vsGroupCaption
             , int viObjectType, int viObjectID, int viObjRevNo, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataRow oMail = Mail(viMailID, ref rsErr);
+            if (oMail == null) return -1;
+            if (Convert.ToInt32(oMail["IDOC_ID"]) != viDocID) { rsErr = "The mail " + viMailID + " is not of the correspondence " + viDocID + "."; return -1; }
+            int iDocID = 0, iMailID = 0;
+            string sCaption = vsGroupCaption ?? "";
+            int iRet = AddThroughScreen("Reply to " + oMail["DOC_NO"], oMail["ORDER_ID"] == DBNull.Value ? -1 : Convert.ToInt32(oMail["ORDER_ID"])
+                , Convert.ToInt32(oMail["GENO_KEY"]), "", "", "", ref iDocID, ref rsErr, "Reply to", oMail["DOC_NO"], "Thread", oMail["GROUP_CAPTION"]);
+            if (iRet != 1) return iRet;
+            return AddMail(iDocID, ReplyDirection(oMail), oMail, viGroupMailId, ref sCaption, viDocID, viObjectType, viObjectID, viObjRevNo, ref iMailID, ref rsErr);
         }
 
+        /// <summary>
+        /// Adds a new correspondence document at the genealogy level viGenoKey through the add screen, attached to the
+        /// existing correspondence thread (mail viParentMailId, group viGroupMailId): Add as a correspondence. 1 = added,
+        /// 0 = cancelled, -1.
+        /// </summary>
         public int AddCorrespondenceLevel(int viOrderId, ref int riDocID, int viParentMailId, int viGroupMailId, string vsGroupCaption
             , int viMailDirection, int viGenoKey, ref int riMailID, int viParentId, string vsDocNo, ref string rsErr)
         {
-            throw new NotImplementedException();
+            int iWorkflowStarted = 0;
+            DataSet oDsCorDet = null;
+            return Add(viOrderId, ref riDocID, ref iWorkflowStarted, true, ref oDsCorDet, viGroupMailId, viParentMailId, ref vsGroupCaption, viMailDirection
+                , viGenoKey, ref riMailID, viParentId, vsDocNo, ref rsErr, null);
+        }
+
+        // A correspondence mail with its document: MAIL_ID, IDOC_ID, DOC_NO, DOC_DESCRIPTION, GROUP_MAIL_ID, GROUP_CAPTION,
+        // MAIL_DIRECTION, ORDER_ID, GENO_KEY.
+        private const string MailSelect = @"SELECT M.MAIL_ID, M.IDOC_ID, DI.DOC_NO, DI.DOC_DESCRIPTION, M.GROUP_MAIL_ID, M.GROUP_CAPTION, DC.MAIL_DIRECTION,
+            DI.ORDER_ID, DI.GENO_KEY FROM DOC_CORRESPONDENCE_MAIL M INNER JOIN DOC_INFO DI ON DI.IDOC_ID = M.IDOC_ID
+            LEFT JOIN DOC_CORRESPONDENCE DC ON DC.IDOC_ID = M.IDOC_ID ";
+
+        /// <summary>The mail's row (MailSelect); null with the reason when there is no such mail.</summary>
+        private DataRow Mail(int viMailID, ref string rsErr)
+        {
+            DataTable oDt = Query(MailSelect + "WHERE M.MAIL_ID = @p0", ref rsErr, viMailID);
+            if (oDt == null) return null;
+            if (oDt.Rows.Count == 0) { rsErr = "The correspondence mail " + viMailID + " does not exist."; return null; }
+            return oDt.Rows[0];
+        }
+
+        /// <summary>A reply to an incoming mail (0) goes out (1); any other reply comes in (0).</summary>
+        private static int ReplyDirection(DataRow voMail)
+        {
+            return voMail["MAIL_DIRECTION"] != DBNull.Value && Convert.ToInt32(voMail["MAIL_DIRECTION"]) == 0 ? 1 : 0;
+        }
+
+        /// <summary>The user picks one of the mails voMails (the only one is taken without asking); each document then replies to it (AddMail). 1, 0 when none picked, -1.</summary>
+        private int AddReplies(List<int> vlDocs, DataTable voMails, string vsGroupCaption, int viObjectType, int viObjectID, int viObjRevNo, ref string rsErr)
+        {
+            DataTable oPicked = voMails.Rows.Count == 1 ? voMails : Pick("Correspondence replied to", voMails, false);
+            if (oPicked == null) { rsErr = voMails.Rows.Count == 0 ? "There is no correspondence to reply to." : "Operation cancelled by the user"; return voMails.Rows.Count == 0 ? -1 : 0; }
+            foreach (int iDocID in vlDocs)
+            {
+                int iMailID = 0;
+                string sCaption = vsGroupCaption ?? "";
+                if (AddMail(iDocID, ReplyDirection(oPicked.Rows[0]), oPicked.Rows[0], 0, ref sCaption, Convert.ToInt32(oPicked.Rows[0]["IDOC_ID"])
+                    , viObjectType, viObjectID, viObjRevNo, ref iMailID, ref rsErr) != 1) return -1;
+            }
+            return 1;
+        }
+
+        /// <summary>
+        /// Puts the correspondence document viDocID in a thread: its file is marked a correspondence (DOC_TYPE 2), it
+        /// gets a DOC_CORRESPONDENCE row in direction viMailDirection (an existing one is kept) and a
+        /// DOC_CORRESPONDENCE_MAIL row replying to voParentMail (none: the start of a thread) in group viGroupMailId (else
+        /// the parent's group, else a new group of its own, captioned rsGroupCaption or its document number). A document
+        /// already in a thread is refused. riMailID and rsGroupCaption are set. 1, or -1 with the reason.
+        /// </summary>
+        private int AddMail(int viDocID, int viMailDirection, DataRow voParentMail, int viGroupMailId, ref string rsGroupCaption, int viParentDocId
+            , int viObjectType, int viObjectID, int viObjRevNo, ref int riMailID, ref string rsErr)
+        {
+            object oGroup = viGroupMailId > 0 ? viGroupMailId : voParentMail != null ? voParentMail["GROUP_MAIL_ID"] : DBNull.Value;
+            try
+            {
+                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
+                using (Npgsql.NpgsqlTransaction oTrn = oCon.BeginTransaction())
+                {
+                    if (ServerSql.Command(oCon, oTrn, "SELECT 1 FROM DOC_CORRESPONDENCE_MAIL WHERE IDOC_ID = @p0", viDocID).ExecuteScalar() != null)
+                        throw new ApplicationException("The document " + viDocID + " is already in a correspondence thread.");
+                    ServerSql.Command(oCon, oTrn, @"UPDATE FILE_INDEX SET DOC_TYPE = 2 WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = @p0);
+                        INSERT INTO DOC_CORRESPONDENCE (IDOC_ID, MAIL_DIRECTION) VALUES (@p0, @p1) ON CONFLICT (IDOC_ID) DO NOTHING", viDocID, viMailDirection).ExecuteNonQuery();
+                    riMailID = Convert.ToInt32(ServerSql.Command(oCon, oTrn, @"INSERT INTO DOC_CORRESPONDENCE_MAIL (IDOC_ID, PARENT_MAIL_ID, PARENT_IDOC_ID,
+                        GROUP_MAIL_ID, GROUP_CAPTION, OBJECT_TYPE, OBJECT_ID, OBJ_REV_NO, CREATED_BY, CREATED_ON)
+                        SELECT @p0, @p1, @p2, @p3, COALESCE(NULLIF(@p4, ''), (SELECT GROUP_CAPTION FROM DOC_CORRESPONDENCE_MAIL WHERE MAIL_ID = @p3), DI.DOC_NO),
+                        @p5, @p6, @p7, @p8, LOCALTIMESTAMP FROM DOC_INFO DI WHERE DI.IDOC_ID = @p0 RETURNING MAIL_ID", viDocID
+                        , voParentMail == null ? DBNull.Value : voParentMail["MAIL_ID"], voParentMail != null ? voParentMail["IDOC_ID"] : viParentDocId > 0 ? (object)viParentDocId : DBNull.Value
+                        , oGroup, rsGroupCaption ?? "", viObjectID > 0 ? (object)viObjectType : DBNull.Value, viObjectID > 0 ? (object)viObjectID : DBNull.Value
+                        , viObjectID > 0 ? (object)viObjRevNo : DBNull.Value, oTools.LoginName).ExecuteScalar());
+                    rsGroupCaption = ServerSql.Command(oCon, oTrn, "UPDATE DOC_CORRESPONDENCE_MAIL SET GROUP_MAIL_ID = COALESCE(GROUP_MAIL_ID, MAIL_ID) WHERE MAIL_ID = @p0 RETURNING GROUP_CAPTION"
+                        , riMailID).ExecuteScalar().ToString();
+                    oTrn.Commit();
+                }
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
+        }
+
+        /// <summary>The rows the user picks among voRows (frmPickRows); null when none is picked.</summary>
+        private DataTable Pick(string vsTitle, DataTable voRows, bool vbMultiple)
+        {
+            using (frmPickRows oFrm = new frmPickRows(vsTitle, voRows, vbMultiple))
+                return oFrm.ShowDialog() == DialogResult.OK && oFrm.Picked.Rows.Count > 0 ? oFrm.Picked : null;
         }
 
         #endregion
@@ -543,34 +808,137 @@ namespace Document
             throw new NotImplementedException();
         }
 
+        /// <summary>Removes the associated file viAssociatedID (its FILE_ID) of type viAssociatedType from the document and
+        /// lowers DOC_INFO.ASSOCIATION_STATUS; the vault keeps the file. 1, or -1 with the reason when there is no such association.</summary>
         public int RemoveAssoicatedDocument(int viDocID, int viAssociatedID, int viAssociatedType, ref string rsErr)
         {
-            throw new NotImplementedException();
+            DataTable oDt = Query(@"WITH D AS (DELETE FROM DOC_ASSOCIATED_FILES WHERE IDOC_ID = @p0 AND FILE_ID = @p1 AND ASSO_TYPE = @p2 RETURNING 1)
+                UPDATE DOC_INFO SET ASSOCIATION_STATUS = GREATEST(ASSOCIATION_STATUS - (SELECT COUNT(*) FROM D), 0) WHERE IDOC_ID = @p0 AND EXISTS (SELECT 1 FROM D)
+                RETURNING IDOC_ID", ref rsErr, viDocID, viAssociatedID, viAssociatedType);
+            if (oDt == null) return -1;
+            if (oDt.Rows.Count > 0) return 1;
+            rsErr = "The document " + viDocID + " has no associated file " + viAssociatedID + " of that type.";
+            return -1;
         }
 
+        /// <summary>
+        /// Adds one file (SReplacePath, else the one the user names on frmAttachFile) to each document of
+        /// voDtObjectDetails (column IDOC_ID, else OBJECT_ID) as an association of type viAssoType (Vault.AddAssociated).
+        /// vsObjectType must be "DOC": the vault keeps associated files of documents only. viLoadFrom is not used.
+        /// 1, 0 when cancelled, -1 with the reason (nothing is added when a document does not exist).
+        /// </summary>
         public int BulkAttachAssociatedDoc(DataTable voDtObjectDetails, string vsObjectType, int viLoadFrom, int viAssoType, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                if (!string.Equals(vsObjectType, "DOC", StringComparison.OrdinalIgnoreCase)) throw new ApplicationException("Files can be attached to documents only, not to " + vsObjectType + ".");
+                string sCol = voDtObjectDetails.Columns.Contains("IDOC_ID") ? "IDOC_ID" : "OBJECT_ID";
+                List<int> lDocs = new List<int>();
+                foreach (DataRow oRow in voDtObjectDetails.Rows) lDocs.Add(Convert.ToInt32(oRow[sCol]));
+                foreach (int iDocID in lDocs) Vault.Required(oTools, iDocID);
+                string sFile = SReplacePath;
+                if (string.IsNullOrWhiteSpace(sFile))
+                    using (frmAttachFile oFrm = new frmAttachFile(lDocs.Count))
+                    {
+                        if (oFrm.ShowDialog() != DialogResult.OK) { rsErr = "Operation cancelled by the user"; return 0; }
+                        sFile = oFrm.FilePath;
+                    }
+                foreach (int iDocID in lDocs) Vault.AddAssociated(oTools, iDocID, viAssoType, sFile, null);
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
+        /// <summary>The input of Addin_Doc_Asso: one empty table with the columns its callers fill (and FILE_PATH, the new
+        /// document's file, asked for when empty). 1.</summary>
         public int CreateDocAssoAddTemplate(ref DataSet roDsTemplate, ref string rsErr)
         {
-            throw new NotImplementedException();
+            roDsTemplate = new DataSet();
+            DataTable oDt = roDsTemplate.Tables.Add("DOC_ASSO_TEMPLATE");
+            foreach (string sCol in new[] { "GENO_KEY", "ORDER_ID", "PARENT_DOC_ID", "ATTACHMENT_COUNT", "ASSOCATION_TYPE" }) oDt.Columns.Add(sCol, typeof(int));
+            foreach (string sCol in new[] { "ORDER_NO", "CLIENT_REF_NO", "PARENT_DOC_NO", "ASSO_DOC_NO", "ASSO_DOC_DESC", "FILE_PATH" }) oDt.Columns.Add(sCol, typeof(string));
+            return 1;
         }
 
+        /// <summary>
+        /// Adds the document that the template's row (CreateDocAssoAddTemplate) describes, to be associated with its
+        /// parent PARENT_DOC_ID (the caller adds the association): number ASSO_DOC_NO, description ASSO_DOC_DESC, level
+        /// GENO_KEY, project ORDER_ID (none when not above 0), client reference CLIENT_REF_NO; its file is FILE_PATH, else
+        /// the user names it on the add screen. riDocID is the new document. 1 = added, 0 = cancelled, -1 with the reason.
+        /// </summary>
         public int Addin_Doc_Asso(DataSet voDsTemplate, ref int riDocID, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataRow oRow = voDsTemplate.Tables[0].Rows[0];
+                DataRow oParent = Vault.Required(oTools, Convert.ToInt32(oRow["PARENT_DOC_ID"]));
+                int iOrder = oRow["ORDER_ID"] == DBNull.Value ? -1 : Convert.ToInt32(oRow["ORDER_ID"]);
+                int iGeno = oRow["GENO_KEY"] == DBNull.Value ? -1 : Convert.ToInt32(oRow["GENO_KEY"]);
+                string sFile = oRow.Table.Columns.Contains("FILE_PATH") ? oRow["FILE_PATH"].ToString() : "";
+                if (sFile == "")
+                {
+                    int iRet = AddThroughScreen("Add Associated Document", iOrder, iGeno, oRow["ASSO_DOC_NO"].ToString(), oRow["ASSO_DOC_DESC"].ToString(), ""
+                        , ref riDocID, ref rsErr, "Associated with", oParent["DOC_NO"], "Association type", oRow["ASSOCATION_TYPE"], "Client reference", oRow["CLIENT_REF_NO"]);
+                    if (iRet != 1) return iRet;
+                }
+                else Vault.AddDocument(oTools, sFile, oRow["ASSO_DOC_NO"].ToString(), oRow["ASSO_DOC_DESC"].ToString(), iGeno, iOrder > 0 ? (object)iOrder : null, ref riDocID);
+                ServerSql.Execute(oTools, "UPDATE DOC_INFO SET CLIENT_REF = @p1 WHERE IDOC_ID = @p0", riDocID, oRow["CLIENT_REF_NO"]);
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
+        /// <summary>Removes the external reference (DOC_INFO_LINKS) of document viParentId at revision viMainIntRevNo to
+        /// viChildId at revision viChildIntRevNo. 1, or -1 with the reason when there is no such link.</summary>
         public int DelinkDocument(int viParentId, int viChildId, int viMainIntRevNo, int viChildIntRevNo, ref string rsErr)
         {
-            throw new NotImplementedException();
+            try
+            {
+                if (ServerSql.Execute(oTools, "DELETE FROM DOC_INFO_LINKS WHERE IDOC_ID = @p0 AND INT_REV_NO = @p1 AND X_IDOC_ID = @p2 AND COALESCE(X_INT_REV_NO, @p3) = @p3",
+                    viParentId, viMainIntRevNo, viChildId, viChildIntRevNo) > 0) return 1;
+                rsErr = "The document " + viParentId + " does not link document " + viChildId + " at that revision.";
+                return -1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
+        /// <summary>
+        /// Makes the documents of voDsDocSelected (first table, IDOC_ID) refer (DOC_REF_DOC, at their current revisions)
+        /// to documents the user picks (ExistingDocument: frmPickRows lists the others) or to one the user adds
+        /// (NewDocument: the add screen, in the first selected document's project and genealogy). A reference that is
+        /// already there is not repeated. rbReferenceAdded is true when one was added. 1, 0 when cancelled, -1 with the reason.
+        /// </summary>
         public int AddReference(DataSet voDsDocSelected, ReferenceAddType eRefType, ref bool rbReferenceAdded, ref string rsErr)
         {
-            throw new NotImplementedException();
+            rbReferenceAdded = false;
+            try
+            {
+                List<int> lDocs = new List<int>();
+                foreach (DataRow oRow in voDsDocSelected.Tables[0].Rows) lDocs.Add(Convert.ToInt32(oRow["IDOC_ID"]));
+                if (lDocs.Count == 0) throw new ApplicationException("No document is selected.");
+                DataRow oFirst = Vault.Required(oTools, lDocs[0]);
+                List<int> lRefs = new List<int>();
+                if (eRefType == ReferenceAddType.NewDocument)
+                {
+                    int iDocID = 0;
+                    int iRet = AddThroughScreen("Add Reference Document", oFirst["ORDER_ID"] == DBNull.Value ? -1 : Convert.ToInt32(oFirst["ORDER_ID"])
+                        , Convert.ToInt32(oFirst["GENO_KEY"]), "", "", "", ref iDocID, ref rsErr, "Referred to by", oFirst["DOC_NO"]);
+                    if (iRet != 1) return iRet;
+                    lRefs.Add(iDocID);
+                }
+                else
+                {
+                    DataTable oPicked = Pick("Reference documents", ServerSql.Table(oTools, "SELECT IDOC_ID, DOC_NO, DOC_DESCRIPTION, REV_NO_VALUE FROM DOC_INFO WHERE NOT IDOC_ID = ANY(@p0) ORDER BY DOC_NO", lDocs.ToArray()), true);
+                    if (oPicked == null) { rsErr = "Operation cancelled by the user"; return 0; }
+                    foreach (DataRow oRow in oPicked.Rows) lRefs.Add(Convert.ToInt32(oRow["IDOC_ID"]));
+                }
+                rbReferenceAdded = ServerSql.Execute(oTools, @"INSERT INTO DOC_REF_DOC (IDOC_ID, DOC_INT_REV_NO, REF_IDOC_ID, REF_INT_REV_NO)
+                    SELECT D.IDOC_ID, D.INT_REV_NO, R.IDOC_ID, R.INT_REV_NO FROM DOC_INFO D CROSS JOIN DOC_INFO R WHERE D.IDOC_ID = ANY(@p0) AND R.IDOC_ID = ANY(@p1)
+                    AND D.IDOC_ID <> R.IDOC_ID AND NOT EXISTS (SELECT 1 FROM DOC_REF_DOC X WHERE X.IDOC_ID = D.IDOC_ID AND X.DOC_INT_REV_NO = D.INT_REV_NO AND X.REF_IDOC_ID = R.IDOC_ID)",
+                    lDocs.ToArray(), lRefs.ToArray()) > 0;
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         /// <summary>Removes the reference of document viDocID (revision viDocRevNo) to viReferencedDocID (revision
@@ -591,9 +959,45 @@ namespace Document
             }
         }
 
+        /// <summary>
+        /// Reference rows of documents (DOC_REF_DOC: IDOC_ID, DOC_INT_REV_NO, REF_IDOC_ID, REF_INT_REV_NO) by viOperation:
+        /// 0 = read (roDsRefDtls gets the references of the documents listed by IDOC_ID in its first table, with the
+        /// referenced DOC_NO), 1 = add its rows, 2 = remove its rows. vbReferenceDocOperation is not used. rsErr tells of
+        /// a failure (an unknown operation, a row to remove that is not there).
+        /// </summary>
         public int ReferenceDocumentOperations(ref DataSet roDsRefDtls, int viOperation, ref string rsErr, bool vbReferenceDocOperation)
         {
-            throw new NotImplementedException();
+            try
+            {
+                DataTable oIn = roDsRefDtls.Tables[0];
+                List<int> lDocs = new List<int>();
+                foreach (DataRow oRow in oIn.Rows) lDocs.Add(Convert.ToInt32(oRow["IDOC_ID"]));
+                if (viOperation == 0)
+                {
+                    roDsRefDtls = new DataSet();
+                    roDsRefDtls.Tables.Add(ServerSql.Table(oTools, @"SELECT R.IDOC_ID, R.DOC_INT_REV_NO, R.REF_IDOC_ID, R.REF_INT_REV_NO, DI.DOC_NO AS REF_DOC_NO
+                        FROM DOC_REF_DOC R INNER JOIN DOC_INFO DI ON DI.IDOC_ID = R.REF_IDOC_ID WHERE R.IDOC_ID = ANY(@p0) ORDER BY R.IDOC_ID, DI.DOC_NO", lDocs.ToArray()));
+                    return 1;
+                }
+                if (viOperation != 1 && viOperation != 2) throw new ApplicationException("Unknown reference operation " + viOperation + ".");
+                using (Npgsql.NpgsqlConnection oCon = oTools.OpenConnection())
+                using (Npgsql.NpgsqlTransaction oTrn = oCon.BeginTransaction())
+                {
+                    foreach (DataRow oRow in oIn.Rows)
+                    {
+                        object oRev = oIn.Columns.Contains("DOC_INT_REV_NO") && oRow["DOC_INT_REV_NO"] != DBNull.Value ? oRow["DOC_INT_REV_NO"] : 0;
+                        if (viOperation == 1)
+                            ServerSql.Command(oCon, oTrn, "INSERT INTO DOC_REF_DOC (IDOC_ID, DOC_INT_REV_NO, REF_IDOC_ID, REF_INT_REV_NO) VALUES (@p0, @p1, @p2, @p3)"
+                                , oRow["IDOC_ID"], oRev, oRow["REF_IDOC_ID"], oIn.Columns.Contains("REF_INT_REV_NO") ? oRow["REF_INT_REV_NO"] : DBNull.Value).ExecuteNonQuery();
+                        else if (ServerSql.Command(oCon, oTrn, "DELETE FROM DOC_REF_DOC WHERE IDOC_ID = @p0 AND DOC_INT_REV_NO = @p1 AND REF_IDOC_ID = @p2"
+                            , oRow["IDOC_ID"], oRev, oRow["REF_IDOC_ID"]).ExecuteNonQuery() == 0)
+                            throw new ApplicationException("The document " + oRow["IDOC_ID"] + " does not refer to document " + oRow["REF_IDOC_ID"] + ".");
+                    }
+                    oTrn.Commit();
+                }
+                return 1;
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         #endregion
