@@ -110,7 +110,7 @@ namespace Document
                 int iGeno = viGeno > 0 ? viGeno : oTask["DOC_GENO_KEY"] == DBNull.Value ? -1 : Convert.ToInt32(oTask["DOC_GENO_KEY"]);
                 if (sDocNo == "" || iGeno <= 0) throw new ApplicationException("Give the document number and the genealogy of the task's document.");
                 Vault.AddDocument(oTools, vsFilePath, sDocNo, "", iGeno, viOrderID > 0 ? (object)viOrderID : null, ref riDocID);
-                ServerSql.Execute(oTools, "UPDATE DOC_INFO SET CLIENT_DOC_NO = @p1, VENDOR_DOC_NO = @p2, SHEET_NO = @p3 WHERE IDOC_ID = @p0", riDocID
+                ServerSql.Execute(oTools, "UPDATE DOC_INFO SET CLIENT_DOC_NO = NULLIF(@p1, ''), VENDOR_DOC_NO = NULLIF(@p2, ''), SHEET_NO = NULLIF(@p3, '') WHERE IDOC_ID = @p0", riDocID
                     , Given(vsClientDocNo, oTask["CLIENT_DOC_NO"]), Given(vsVendorDocNo, oTask["VENDOR_DOC_NO"]), Given(vsSheetNumber, oTask["SHEET_NO"]));
                 if (vbIsCorrespondence)
                     ServerSql.Execute(oTools, @"UPDATE FILE_INDEX SET DOC_TYPE = 2 WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = @p0);
