@@ -59,6 +59,21 @@ namespace GarraVo.Tests
         }
 
         [Fact]
+        public void ClientCommentBecomesADocumentAttachedToTheCommentedOne()
+        {
+            var oDoc = NewDocument(".txt");
+            DataSet oDs = new DataSet();
+            DataTable oDt = oDs.Tables.Add();
+            foreach (string sCol in new[] { "GENO_KEY", "IDOC_ID", "DOC_NO", "CLIENT_REF" }) oDt.Columns.Add(sCol);
+            oDt.Rows.Add("3", oDoc.Id, "D-" + oDoc.Id, "CR" + oDoc.Id);
+            string sPath = "", sErr = "";
+            using (AddScreen(Local("comment.txt", "comment")))
+                Assert.True(Show().AddAssociatedDocument(ref oDs, oDoc.Id, 1, ref sPath, ref sErr) == 1, sErr);
+            Assert.Equal("comment", System.IO.File.ReadAllText(Associated(oDoc.Id, 11)));
+            Assert.Equal(sPath, Server.Sql("SELECT FI.VAULT_PATH FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.DOC_NO = 'PRJ-001-CR" + oDoc.Id + "-CC-1'"));
+        }
+
+        [Fact]
         public void AddRegistersTheFileNamedOnTheAddScreen()
         {
             int iDoc = 0, iWf = -1, iMail = 0;

@@ -480,13 +480,15 @@ namespace Document
             catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
-        /// <summary>The DOC_INFO row of the document in table 0. 1, or -1 when it fails or there is no such document.</summary>
+        /// <summary>The DOC_INFO row of the document in table 0, with its file's name, type and vault file (SOURCE_LOCATION).
+        /// 1, or -1 when it fails or there is no such document.</summary>
         public int Get_DocumentDetails(int viDocID, ref DataSet roDsDocDetails, ref string rsErr)
         {
             try
             {
                 roDsDocDetails = new DataSet();
-                roDsDocDetails.Tables.Add(ServerSql.Table(oTools, "SELECT * FROM DOC_INFO WHERE IDOC_ID = @p0", viDocID));
+                roDsDocDetails.Tables.Add(ServerSql.Table(oTools, @"SELECT DI.*, FI.ORIGINAL_F_NAME, FI.FILE_TYPE, FI.VAULT_PATH AS SOURCE_LOCATION
+                    FROM DOC_INFO DI LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID WHERE DI.IDOC_ID = @p0", viDocID));
                 if (roDsDocDetails.Tables[0].Rows.Count > 0) return 1;
                 rsErr = "The document " + viDocID + " does not exist.";
             }
