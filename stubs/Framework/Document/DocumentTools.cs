@@ -3,7 +3,11 @@
 // references on the database and the vault): the members GarraVo calls, with the call forms it uses. The vault
 // members work on the database and the vault folder through Shared.Vault; the framework's own screens they open
 // (details, viewer, preview, associated files, markup viewer, document picker) are the plain stand-ins of
-// Document/Forms.cs and Document/Viewers.cs.
+// Document/Forms.cs and Document/Viewers.cs. Adds (Add, Add_InWBS, the correspondence adds, Addin_Doc_Asso)
+// register the file in the vault through Shared.Vault (the add screen frmNewDocument of Document/Associations.cs
+// when no file is handed); correspondence threads live in DOC_CORRESPONDENCE_MAIL; associations, xref delinks
+// and references work on DOC_ASSOCIATED_FILES, DOC_INFO_LINKS and DOC_REF_DOC. Checkout uses Tools.checkoutPath /
+// CheckoutToOriginal once and clears them; AddAssociatedDocument asks for the file when SReplacePath is empty.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -1238,22 +1242,7 @@ namespace Document
                 WHERE DI.IDOC_ID = @p0", ref rsErr, viDocID, viRevNo);
             if (oDt == null) return -1;
             if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " has no file in the vault."; return -1; }
-            try
-            {
-                DataRow oRow = oDt.Rows[0];
-                string sVault = Vault.FilePath(oTools, Convert.ToInt32(oRow["FILE_ID"]));
-                Directory.CreateDirectory(vsFolder);
-                rsLocal = Path.Combine(vsFolder, oRow["ORIGINAL_F_NAME"].ToString());
-                if (File.Exists(rsLocal)) File.SetAttributes(rsLocal, FileAttributes.Normal);
-                File.Copy(sVault, rsLocal, true);
-                if (vbReadOnly) File.SetAttributes(rsLocal, FileAttributes.ReadOnly);
-                return 1;
-            }
-            catch (Exception eX)
-            {
-                rsErr = eX.Message;
-                return -1;
-            }
+            return CopyVaultFile(oDt.Rows[0], vsFolder, null, vbReadOnly, ref rsLocal, ref rsErr);
         }
 
         #endregion
