@@ -1458,3 +1458,22 @@ INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, ORDER_SHORT_DES
                           PROJECT_MANAGER, PROJECT_ENQUIRY, ORDER_VIEW_ALL_RESOURCES, REV_SERIES_ID)
 VALUES (1, 'PRJ-001', 'First project', 'First project', NULL, 0, 'admin', 0, 1, 1);
 INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (1, 'admin');
+
+-- h17b pickers: the values of a characteristic's value list (CustomProperties.frmSearchLOV) and the fields the
+-- template selecter offers for an object type (WorkBreakdown.frmGenerateTemplate; 0 = documents).
+CREATE TABLE CUSTOM_CHAR_LOV_MSTR (
+    LOV_ID     int PRIMARY KEY,
+    CHAR_ID    int NOT NULL,
+    LOV_VALUE  citext
+);
+
+CREATE TABLE TEMPLATE_FIELD_MSTR (
+    FIELD_ID       int PRIMARY KEY,
+    OBJECT_TYPE    int NOT NULL,
+    FIELD_NAME     citext,
+    FIELD_CAPTION  citext
+);
+
+INSERT INTO TEMPLATE_FIELD_MSTR (FIELD_ID, OBJECT_TYPE, FIELD_NAME, FIELD_CAPTION)
+VALUES (1, 0, 'DOC_NO', 'Document number'), (2, 0, 'DOC_DESCRIPTION', 'Description'), (3, 0, 'SHEET_NO', 'Sheet number'),
+       (4, 0, 'NO_OF_SHEETS', 'Number of sheets');

@@ -1,6 +1,7 @@
-// Stand-in for the framework's BOM module (host program's screens and helpers): the forms GarraVo
-// opens, the BOM explorer among them, show the values they were handed; the release helpers' framework
-// work is not written (NotImplementedException).
+// Stand-in for the framework's BOM module (host program's screens and helpers): the BOM search and the
+// new-BOM screen are pickers of BOM_HDR's BOMs (Search.frmSearchPicker: the one picked comes back, nothing on
+// Cancel); the other forms GarraVo opens, the BOM explorer among them, show the values they were handed; the
+// release helpers' framework work is not written (NotImplementedException).
 using System;
 using System.Data;
 using Shared;
@@ -49,12 +50,20 @@ namespace BOM
         public frmBOMExplorer(ref Tools roTools, int viBOMId, CEnum.BOMCategory veBOMCategory, int viGenoKey) : base(roTools, viBOMId, veBOMCategory, viGenoKey) { }
     }
 
-    /// <summary>BOM search; coDs is the selection (BOM_ID, PART_NO), empty until a BOM is picked.</summary>
-    public class frmBOMDisplay : StandInForm
+    /// <summary>BOM search: the BOMs with their parent part; coDs is the picked one (BOM_ID, PART_NO), empty until a BOM is picked.</summary>
+    public class frmBOMDisplay : Search.frmSearchPicker
     {
-        public frmBOMDisplay(ref Tools roTools) : base(roTools) { }
+        internal const string Sql = "SELECT B.BOM_ID, P.PART_NO, P.PART_DESC FROM BOM_HDR B LEFT JOIN PART_MASTER P ON P.PART_ID = B.PARENT_PART_ID ORDER BY P.PART_NO, B.BOM_ID";
 
-        public DataSet coDs { get; set; } = EmptyResult("BOM_ID", "PART_NO");
+        public frmBOMDisplay(ref Tools roTools) : base(roTools, "BOM search", "PART_NO", Sql) { }
+
+        public DataSet coDs { get; set; } = new DataSet();
+
+        protected override bool Accept()
+        {
+            coDs = PickedSet();
+            return true;
+        }
     }
 
     public class frmBOMDetails : StandInForm
@@ -62,12 +71,19 @@ namespace BOM
         public frmBOMDetails(int viBOMId, CEnum.Action veAction, ref Tools roTools) : base(viBOMId, veAction, roTools) { }
     }
 
-    public class frmNewBOM : StandInForm
+    /// <summary>New-BOM screen: the BOMs as the BOM search lists them; iBOM_iD is the picked one, 0 until a BOM is picked.</summary>
+    public class frmNewBOM : Search.frmSearchPicker
     {
-        public frmNewBOM(ref Tools roTools, int viPartGenoKey, DataTable voDtGenealogy, Enumerators.ObjectType veObject, bool vbLink) : base(roTools, viPartGenoKey, voDtGenealogy, veObject, vbLink) { }
+        public frmNewBOM(ref Tools roTools, int viPartGenoKey, DataTable voDtGenealogy, Enumerators.ObjectType veObject, bool vbLink) : base(roTools, "BOM", "PART_NO", frmBOMDisplay.Sql) { }
 
         public bool IsNew { get; set; }
         public int iBOM_iD { get; set; }
+
+        protected override bool Accept()
+        {
+            iBOM_iD = Convert.ToInt32(Picked().Rows[0]["BOM_ID"]);
+            return true;
+        }
     }
 
     #endregion Forms

@@ -1,5 +1,6 @@
-// Stand-in for the framework's part-master module (host program's screens): the forms GarraVo opens
-// show the values they were handed.
+// Stand-in for the framework's part-master module (host program's screens): the part details form
+// shows the values it was handed; the part search is a picker of PART_MASTER's parts
+// (Search.frmSearchPicker: the one picked comes back, nothing on Cancel).
 using System.Data;
 using Shared;
 using Transmittal;
@@ -16,12 +17,19 @@ namespace PartMaster
         public int LockEdit { get; set; }
     }
 
-    /// <summary>Part search; PropDsSearchResults is the selection (PART_NO, PART_ID), empty until a part is picked.</summary>
-    public class frmPartSearch : StandInForm
+    /// <summary>Part search; PropDsSearchResults is the picked part (PART_ID, PART_NO), empty until a part is picked.</summary>
+    public class frmPartSearch : Search.frmSearchPicker
     {
-        public frmPartSearch(ref Tools roTools, int viCalledFrom, string vsFilter) : base(roTools, viCalledFrom, vsFilter) { }
+        public frmPartSearch(ref Tools roTools, int viCalledFrom, string vsFilter)
+            : base(roTools, "Part search", "PART_NO", "SELECT PART_ID, PART_NO, PART_DESC FROM PART_MASTER ORDER BY PART_NO") { }
 
-        public DataSet PropDsSearchResults { get; set; } = EmptyResult("PART_NO", "PART_ID");
+        public DataSet PropDsSearchResults { get; set; } = new DataSet();
+
+        protected override bool Accept()
+        {
+            PropDsSearchResults = PickedSet();
+            return true;
+        }
     }
 
     #endregion Forms

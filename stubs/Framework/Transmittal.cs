@@ -41,15 +41,6 @@ namespace Transmittal
             if (IsHandleCreated) FillValues();
         }
 
-        /// <summary>An empty result: one table with the columns the callers read, no rows.</summary>
-        protected static DataSet EmptyResult(params string[] vsColumns)
-        {
-            DataSet oDs = new DataSet();
-            DataTable oDt = oDs.Tables.Add();
-            foreach (string sCol in vsColumns) oDt.Columns.Add(sCol);
-            return oDs;
-        }
-
         protected override void OnLoad(EventArgs e)
         {
             FillValues();

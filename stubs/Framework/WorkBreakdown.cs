@@ -1,6 +1,7 @@
 // Stand-in for the framework's work-breakdown (WBS) module (host program's screens and helpers):
-// the forms GarraVo opens show the values they were handed; the helpers' framework work is not
-// written (NotImplementedException).
+// the template selecter frmGenerateTemplate lists the object type's fields (TEMPLATE_FIELD_MSTR) and hands
+// back those picked, nothing on Cancel (Workflow.frmWFPickList); the other forms GarraVo opens show the
+// values they were handed; the helpers' framework work is not written (NotImplementedException).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -81,9 +82,23 @@ namespace WorkBreakdown
         public frmExportTemplate(ref Tools roTools, int viObjectType) : base(roTools, viObjectType) { }
     }
 
-    public class frmGenerateTemplate : StandInForm
+    /// <summary>Template selecter: the fields of the object type; on OK bOk is set, oDsTemplateFiels holds the
+    /// picked fields (FIELD_ID, FIELD_NAME, FIELD_CAPTION) and bChooseCols tells that columns were chosen.</summary>
+    public class frmGenerateTemplate : Workflow.frmWFPickList
     {
-        public frmGenerateTemplate(ref Tools roTools, int viObjectType) : base(roTools, viObjectType) { }
+        public frmGenerateTemplate(ref Tools roTools, int viObjectType)
+        {
+            Text = "Generate template";
+            SetRows(ServerSql.Table(roTools, "SELECT FIELD_ID, FIELD_NAME, FIELD_CAPTION FROM TEMPLATE_FIELD_MSTR WHERE OBJECT_TYPE = @p0 ORDER BY FIELD_ID", viObjectType), "FIELD_CAPTION", true, -1);
+        }
+
+        protected override bool Accept()
+        {
+            oDsTemplateFiels = new DataSet();
+            oDsTemplateFiels.Tables.Add(Picked());
+            bChooseCols = bOk = true;
+            return true;
+        }
 
         public bool bOk { get; set; }
         public DataSet oDsTemplateFiels { get; set; } = new DataSet();

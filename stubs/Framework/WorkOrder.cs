@@ -1,5 +1,6 @@
-// Stand-in for the framework's work-order (project) module (host program's screens): the forms
-// GarraVo opens show the values they were handed.
+// Stand-in for the framework's work-order (project) module (host program's screens): the order
+// search is a picker of ORDER_MASTER's orders (Search.frmSearchPicker: the one picked comes back, nothing on
+// Cancel); the other forms GarraVo opens show the values they were handed.
 using System.Data;
 using Shared;
 using Transmittal;
@@ -21,12 +22,20 @@ namespace WorkOrder
         public Reopen(int viWBS_ID, bool vbOnlyHistory, string vsObjectType, DataSet voDsReviseDtls, ref Tools roTools) : base(viWBS_ID, vbOnlyHistory, vsObjectType, voDsReviseDtls, roTools) { }
     }
 
-    /// <summary>Order (project) search; oDsSearchResult is the selection, empty until an order is picked.</summary>
-    public class frmOrderSearch : StandInForm
+    /// <summary>Order (project) search; oDsSearchResult is the picked order (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION),
+    /// empty until an order is picked.</summary>
+    public class frmOrderSearch : Search.frmSearchPicker
     {
-        public frmOrderSearch(ref Tools roTools, ref string rsProjectTypeID, ref bool rbFromReport, bool vbAllowEdit) : base(roTools, rsProjectTypeID, rbFromReport, vbAllowEdit) { }
+        public frmOrderSearch(ref Tools roTools, ref string rsProjectTypeID, ref bool rbFromReport, bool vbAllowEdit)
+            : base(roTools, "Order search", "ORDER_NO", "SELECT ORDER_ID, ORDER_NO, ORDER_DESCRIPTION FROM ORDER_MASTER ORDER BY ORDER_NO") { }
 
         public DataSet oDsSearchResult { get; set; } = new DataSet();
+
+        protected override bool Accept()
+        {
+            oDsSearchResult = PickedSet();
+            return true;
+        }
     }
 
     #endregion Forms

@@ -1,8 +1,8 @@
 // Replacement of the framework's Workflow namespace on the database's workflow tables (WF_TEAM_*, WF_RUN*):
 // workflow state (cWorkFlow), starting a run (frmAssignWF), routing a workspace on (CommonSearch.BulkRoute), and plain stand-ins for the host program's
 // workflow screens: the workflow window (CommonSearch.ShowWorkFlow shows the object's workflow rows), the
-// team search (Get_WFTeam) and the design picker (frmSelWorkFlow), and the reason and comment dialogs
-// (frmReqRejRes, frmHoldingComment: they show the values they were handed, Transmittal.StandInForm). Only the
+// team search (Get_WFTeam) and the design picker (frmSelWorkFlow), the reason dialog (frmReqRejRes shows the
+// values it was handed, Transmittal.StandInForm) and the comment dialog (frmHoldingComment: a comment, OK). Only the
 // members GarraVo calls; cWorkFlow.SendClientCommNotification, which no job reaches, throws NotImplementedException.
 using System;
 using System.Collections.Generic;
@@ -548,7 +548,7 @@ namespace Workflow
     /// Stand-in for the host program's workflow-assignment screen: the teams, the given one picked first. On
     /// OK with objects (OBJECT_ID, else IDOC_ID, else the first column of the table handed in) it starts a run
     /// of the team on each (iAssignSuccess 1, or -1 when one failed); without objects (a document being
-    /// added) it only hands back the team.
+    /// added, or a table without columns) it only hands back the team.
     /// </summary>
     public class frmAssignWF : frmWFPickList
     {
@@ -613,7 +613,7 @@ namespace Workflow
             iWorkFlowTeamID = WfSql.Int(oTeam, "WF_TEAM_ID");
             sTeamName = oTeam["WF_TEAM_NAME"].ToString();
             iAssignSuccess = 1;
-            if (oDtObjects == null) return true;
+            if (oDtObjects == null || oDtObjects.Columns.Count == 0) return true;
             string sCol = oDtObjects.Columns.Contains("OBJECT_ID") ? "OBJECT_ID" : oDtObjects.Columns.Contains("IDOC_ID") ? "IDOC_ID" : oDtObjects.Columns[0].ColumnName;
             foreach (DataRow oRow in oDtObjects.Rows)
             {
@@ -632,15 +632,30 @@ namespace Workflow
         public frmReqRejRes(ref Tools roTools, string vsMode) : base(roTools, vsMode) { }
     }
 
-    /// <summary>Stand-in for the host program's comment dialog shown when a workflow activity ends.</summary>
-    public class frmHoldingComment : Transmittal.StandInForm
+    /// <summary>Stand-in for the host program's comment dialog shown when a workflow activity ends: a comment box,
+    /// OK and Cancel.</summary>
+    public class frmHoldingComment : Form
     {
+        private TextBox txtComment = new TextBox { Left = 12, Top = 12, Width = 360, Height = 120, Multiline = true, Name = "txtComment" };
+
         public bool bFromCP { get; set; }
         public bool bRemarks { get; set; }
         /// <summary>true when the user confirmed with OK.</summary>
         public bool btnoK { get; set; }
         public string sComment { get; set; } = "";
 
-        public frmHoldingComment(string vsMode, ref Tools roTools) : base(vsMode, roTools) { }
+        public frmHoldingComment(string vsMode, ref Tools roTools)
+        {
+            Text = "Comments - " + vsMode;
+            ClientSize = new Size(384, 176);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterScreen;
+            Button btnOK = new Button { Left = 216, Top = 140, Text = "OK", Name = "btnOK" };
+            Button btnCancel = new Button { Left = 297, Top = 140, Text = "Cancel", Name = "btnCancel", DialogResult = DialogResult.Cancel };
+            btnOK.Click += (s, e) => { sComment = txtComment.Text; btnoK = true; DialogResult = DialogResult.OK; Close(); };
+            Controls.AddRange(new Control[] { txtComment, btnOK, btnCancel });
+            AcceptButton = btnOK;
+            CancelButton = btnCancel;
+        }
     }
 }
