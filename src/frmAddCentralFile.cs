@@ -360,6 +360,9 @@ namespace GarraVo
 
                 if (dsGeno != null && dsGeno.Tables.Count > 0 && dsGeno.Tables[0].Rows.Count > 0)
                     int.TryParse(dsGeno.Tables[0].Rows[0]["DOCCOUNT"].ToString(), out iCount);
+                // A central model kept in the vault is recorded under its vault name (FILE_ID_NAME.RVT); its own name is its Revit server path.
+                if (bCentralFile && RevitDocumentType == 0 && new cRevitServer { ToolsObject = oTools, ConnectionObject = oCnnetion }.GetRevitFileInforForRSN(txtFileName.Text.ToUpper().Trim() + ".RVT", ref sErr) == CEnumerator.ReturnCode.Success)
+                    iCount = 1;
 
                 // An existing name stops here with -1, before any ID is reserved or any file is
                 // uploaded.
@@ -443,7 +446,7 @@ namespace GarraVo
                                 sSql[0] = string.Format(@"INSERT INTO FILE_INDEX(FILE_ID,VAULT_PATH,SERVER_ID,IS_ENCRYPTED,PDF_CREATION_STATUS,LOGIN_NAME,
                                             IS_REVIT_CENTRALFILE,FILE_TYPE,ORIGINAL_F_NAME,DOC_TYPE,VAULT_TYPE,UPLOAD_STATUS) 
                                             VALUES({0},N'{1}',{2},{3},{4},N'{5}',1,N'{6}',N'{7}',1,1,2)",
-                                            iNewFileID, oTools.CompileSQL(sServerPath), oTools.ServerID, 0, 0, oTools.CompileSQL(oTools.LoginName), ".RVT", oTools.CompileSQL(sFileName1));
+                                            iNewFileID, oTools.CompileSQL(sServerPath), oTools.ServerID, 0, 0, oTools.CompileSQL(oTools.LoginName), ".RVT", oTools.CompileSQL(sFilePathSaveNew));
                                 // Only a central file with a vault path gets a REVIT_SERVER_FILES
                                 // row, and that row stores the bare upper-cased name, not the
                                 // vault path.

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace GarraVo.Tests
+{
+    /// <summary>
+    /// A central model saved through frmAddCentralFile with a project picked whose models have a fixed shared-drive
+    /// folder (W:\PRJ17), then opened, synchronised and saved again under its name. User rvp_a is the project's
+    /// resource with edit rights on the genealogy; a model is a file holding "exit 0" with the execute bit (see RevitTests).
+    /// </summary>
+    public class RevitProjectTests
+    {
+        private static readonly string sTmp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "garravo-rvp-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        public RevitProjectTests()
+        {
+            Server.Sql(@"INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, PASSWORD, USER_NAME, ENABLE_PROJ_SECURITY) VALUES (1717, 'rvp_a', 'rvp', 'Revit project A', 1) ON CONFLICT DO NOTHING;
+                INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, REV_SERIES_ID) VALUES (1717, 'PRJ-17', 'Fixed folder project', 1) ON CONFLICT DO NOTHING;
+                INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES (1717, 'rvp_a') ON CONFLICT DO NOTHING;
+                INSERT INTO SEC_GENEALOGY_USER (LOGIN_NAME, GENO_KEY, OBJECT_TYPE, CAN_VIEW, CAN_ADD, CAN_EDIT, CAN_COPY) VALUES ('rvp_a', 3, 0, 1, 1, 1, 1) ON CONFLICT DO NOTHING;
+                INSERT INTO CONFIG_WRENCH_DRIVE (ORDER_ID, ROOT_PATH, PATH_CREATION_TYPE) SELECT 1717, 'W:\PRJ17', 1 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_WRENCH_DRIVE WHERE ORDER_ID = 1717);
+                INSERT INTO WRENCH_DRIVE_PATH_STATIC (PATH_ID, GENO_KEY, ORDER_ID, STATIC_PATH) VALUES (1717, 3, 1717, 'W:\PRJ17') ON CONFLICT DO NOTHING");
+            Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
+        }
+
+        private static string Model(string vsPath)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(vsPath));
+            File.WriteAllText(vsPath, "exit 0\n");
+            Process.Start("chmod", "+x " + vsPath).WaitForExit();
+            return vsPath;
+        }
+
+        /// <summary>Fills the add screen, picks project PRJ-17 in the project picker and confirms.</summary>
+        private static void AddWithProject(Dialogs voDlg, string vsDocNo)
+        {
+            bool bBusy = false;
+            voDlg.Answer("frmSelectProject", f =>
+            {
+                ListBox oList = (ListBox)f.Controls["lstRows"];
+                oList.SelectedIndex = oList.Items.Cast<object>().ToList().FindIndex(o => oList.GetItemText(o) == "PRJ-17");
+                ((Button)f.Controls["btnOK"]).PerformClick();
+            }).Answer("frmAddCentralFile", f =>
+            {
+                if (bBusy) return;
+                bBusy = true;
+                f.Controls.Find("txtDocNo", true)[0].Text = vsDocNo;
+                f.Controls.Find("txtGenealogy", true)[0].Text = "DOCUMENTS-->GENERAL";
+                f.Controls.Find("txtNoOfSheets", true)[0].Text = "1";
+                f.Controls.Find("txtSheetNo", true)[0].Text = "1";
+                f.GetType().GetField("iSelectedGenId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 3);
+                // Clicked from the form's own loop: the project picker is answered by the timer, whose tick this is.
+                f.BeginInvoke((Action)(() =>
+                {
+                    ((Button)f.Controls.Find("btnProject", true)[0]).PerformClick();
+                        ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    if (f.Visible) f.Close();
+                    bBusy = false;
+                }));
+            });
+        }
+
+        // Answers an Open dialog with vsOpen, a Save dialog with vsSave (as RevitTests.Pick).
+        private static Action<Form> Pick(string vsOpen, string vsSave)
+        {
+            return f =>
+            {
+                Func<Control, IEnumerable<Control>> oAll = null;
+                oAll = c => c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(oAll(k)));
+                Control[] aoAll = oAll(f).ToArray();
+                Button oButton = aoAll.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open");
+                aoAll.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = oButton.Text.Replace("&", "") == "Open" ? vsOpen : vsSave;
+                oButton.PerformClick();
+            };
+        }
+
+        [Fact]
+        public void CentralModelOfAFixedFolderProject()
+        {
+            string sName = "TWR" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string sLocal = Model(Path.Combine(sTmp, sName + ".rvt")), sCopy = Path.Combine(sTmp, "copy-" + sName + ".rvt");
+            using (Dialogs oDlg = new Dialogs().Yes())
+            {
+                AddWithProject(oDlg, "DOC-" + sName);
+                oDlg.SignIn("rvp_a", "rvp");
+                cRevit oRevit = new cRevit { CLientDllPath = Server.ConfigPath };
+                int iFile = 0;
+                string sPath = "", sErr = "";
+                System.Data.DataSet oDs = null;
+                bool bVaultDoc = false;
+                Assert.True(oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, sLocal) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.Equal(@"W:\PRJ17\" + sName + ".rvt", sPath);
+                string sVault = (string)Server.Sql("SELECT VAULT_PATH FROM FILE_INDEX WHERE FILE_ID = " + iFile);
+                Assert.Equal(1717, Server.Sql("SELECT ORDER_ID FROM DOC_INFO WHERE FILE_ID = " + iFile));
+                // The model is routed to the user.
+                Server.Sql(string.Format(@"INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE) SELECT {0}, IDOC_ID, 'DOC' FROM DOC_INFO WHERE FILE_ID = {1};
+                    INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, RUN_ID, SENT_BY, SENT_TO) VALUES ({0}, {0}, 'admin', 'rvp_a')", iFile + 17000, iFile));
+                Process.Start("chmod", "+x " + sVault.Replace('\\', '/')).WaitForExit();
+                oDlg.Answer("DialogForm", Pick(sVault, sCopy));
+                // Opened from the shared drive: the model is found in the user's workspace and a local copy is recorded.
+                Assert.True(oRevit.OpenFromRevit("", "", ref sErr) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvp_a' AND FILE_ID = " + iFile + " AND LOCAL_FILE_PATH = '" + sCopy + "'"));
+                bool bCancel = false, bFromVault = false, bIsSync = false;
+                Assert.True(oRevit.RevitDocumentSynchronizingWithCentral(sVault, sCopy, ref bCancel, ref bFromVault, ref bIsSync, ref sErr) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.Equal(1, Server.Sql("SELECT VERSION_NO FROM DOC_INFO WHERE FILE_ID = " + iFile));
+                // A second model of that name is refused before anything is recorded.
+                AddWithProject(oDlg, "DOC2-" + sName);
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, sLocal));
+                Assert.Contains("The file name already exists", oDlg.Texts);
+                Assert.Equal(-1, iFile);
+                Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM REVIT_SERVER_FILES WHERE REVIT_SERVER_PATH = '" + sName + ".RVT'"));
+            }
+        }
+    }
+}
