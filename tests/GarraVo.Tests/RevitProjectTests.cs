@@ -37,16 +37,22 @@ namespace GarraVo.Tests
             return vsPath;
         }
 
-        /// <summary>Fills the add screen, picks project PRJ-17 in the project picker and confirms.</summary>
-        private static void AddWithProject(Dialogs voDlg, string vsDocNo)
+        /// <summary>The user picks the row shown as vsText in the picker and confirms.</summary>
+        private static Action<Form> Choose(string vsText)
         {
-            bool bBusy = false;
-            voDlg.Answer("frmSelectProject", f =>
+            return f =>
             {
                 ListBox oList = (ListBox)f.Controls["lstRows"];
-                oList.SelectedIndex = oList.Items.Cast<object>().ToList().FindIndex(o => oList.GetItemText(o) == "PRJ-17");
+                oList.SelectedIndex = oList.Items.Cast<object>().ToList().FindIndex(o => oList.GetItemText(o) == vsText);
                 ((Button)f.Controls["btnOK"]).PerformClick();
-            }).Answer("frmAddCentralFile", f =>
+            };
+        }
+
+        /// <summary>Fills the add screen (genealogy viGenoKey), does vBefore, picks project PRJ-17 and confirms.</summary>
+        private static void AddWithProject(Dialogs voDlg, string vsDocNo, int viGenoKey = 3, Action<Form> vBefore = null)
+        {
+            bool bBusy = false;
+            voDlg.Answer("frmSelectProject", Choose("PRJ-17")).Answer("frmAddCentralFile", f =>
             {
                 if (bBusy) return;
                 bBusy = true;
@@ -54,14 +60,21 @@ namespace GarraVo.Tests
                 f.Controls.Find("txtGenealogy", true)[0].Text = "DOCUMENTS-->GENERAL";
                 f.Controls.Find("txtNoOfSheets", true)[0].Text = "1";
                 f.Controls.Find("txtSheetNo", true)[0].Text = "1";
-                f.GetType().GetField("iSelectedGenId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 3);
-                // Clicked from the form's own loop: the project picker is answered by the timer, whose tick this is.
+                f.GetType().GetField("iSelectedGenId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, viGenoKey);
+                // Clicked from the form's own loop: the pickers are answered by the timer, whose tick this is.
                 f.BeginInvoke((Action)(() =>
                 {
-                    ((Button)f.Controls.Find("btnProject", true)[0]).PerformClick();
+                    try
+                    {
+                        if (vBefore != null) vBefore(f);
+                        ((Button)f.Controls.Find("btnProject", true)[0]).PerformClick();
                         ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
-                    if (f.Visible) f.Close();
-                    bBusy = false;
+                    }
+                    finally
+                    {
+                        if (f.Visible) f.Close();
+                        bBusy = false;
+                    }
                 }));
             });
         }
@@ -115,6 +128,40 @@ namespace GarraVo.Tests
                 Assert.Contains("The file name already exists", oDlg.Texts);
                 Assert.Equal(-1, iFile);
                 Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM REVIT_SERVER_FILES WHERE REVIT_SERVER_PATH = '" + sName + ".RVT'"));
+            }
+        }
+
+        [Fact]
+        public void CustomValuePickedFromItsListChoosesTheFolder()
+        {
+            // Genealogy 1717 has characteristic Zone (column ZONE_1717) with values Z-NORTH and Z-SOUTH; Z-NORTH models of the project go to W:\PRJ17\NORTH.
+            Server.Sql(@"INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, LOV_TYPE) VALUES (1717, 'Zone', 1) ON CONFLICT DO NOTHING;
+                INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CHAR_ID, CLASS_ID) SELECT 1717, 1717 WHERE NOT EXISTS (SELECT 1 FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = 1717);
+                INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (CLASS_ID, OBJ_TYPE, OBJ_TYPE_ID, FIELD_OBJECT_TYPE) SELECT 1717, 0, 1717, 0 WHERE NOT EXISTS (SELECT 1 FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = 1717);
+                INSERT INTO CUSTOM_OBJECT_TYPE_CHAR_LINK (CHAR_ID, OBJECT_TYPE, FIELD_NAME) SELECT 1717, 0, 'ZONE_1717' WHERE NOT EXISTS (SELECT 1 FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE CHAR_ID = 1717);
+                ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS ZONE_1717 citext;
+                INSERT INTO CUSTOM_CHAR_LOV_MSTR (LOV_ID, CHAR_ID, LOV_VALUE) VALUES (1717, 1717, 'Z-NORTH'), (1718, 1717, 'Z-SOUTH') ON CONFLICT DO NOTHING;
+                INSERT INTO WRENCH_DRIVE_PATH_STATIC (PATH_ID, GENO_KEY, ORDER_ID, STATIC_PATH) VALUES (1718, 1717, 1717, 'W:\PRJ17\NORTH') ON CONFLICT DO NOTHING;
+                INSERT INTO WRENCH_DRIVE_PATH_STATIC_DET (PATH_ID, CHAR_FIELD, CHAR_VALUE) SELECT 1718, 'ZONE_1717', 'Z-NORTH' WHERE NOT EXISTS (SELECT 1 FROM WRENCH_DRIVE_PATH_STATIC_DET WHERE PATH_ID = 1718)");
+            string sName = "ZN" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            using (Dialogs oDlg = new Dialogs())
+            {
+                // As when the genealogy is picked; the advanced details opened, the value is picked from the characteristic's list.
+                AddWithProject(oDlg, "DOC-" + sName, 1717, f =>
+                {
+                    f.GetType().GetMethod("GetCustomCharDetails", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
+                    f.GetType().GetMethod("lnklblAdvncDetails_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(object), typeof(LinkLabelLinkClickedEventArgs) }, null).Invoke(f, new object[] { null, null });
+                    ((Button)f.Controls.Find("btnCustomValueSelect", true)[0]).PerformClick();
+                });
+                oDlg.Answer("frmSearchLOV", Choose("Z-NORTH")).SignIn("rvp_a", "rvp");
+                cRevit oRevit = new cRevit { CLientDllPath = Server.ConfigPath };
+                int iFile = 0;
+                string sPath = "", sErr = "";
+                System.Data.DataSet oDs = null;
+                bool bVaultDoc = false;
+                Assert.True(oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, Model(Path.Combine(sTmp, sName + ".rvt"))) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.Equal(@"W:\PRJ17\NORTH\" + sName + ".rvt", sPath);
+                Assert.Equal("Z-NORTH", Server.Sql("SELECT C.ZONE_1717 FROM CUSTOM_DOC_CHAR_DETAILS C INNER JOIN DOC_INFO DI ON DI.IDOC_ID = C.OBJECT_ID WHERE DI.FILE_ID = " + iFile).ToString());
             }
         }
     }
