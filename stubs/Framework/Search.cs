@@ -1,8 +1,8 @@
 // Stand-in for the framework's Search namespace: the host program's lookups (CommomSearch) and its search
-// screens. frmSearchPicker is the base of the pickers (here the project picker frmSelectProject; the BOM,
-// factory order, part, order, correspondence document, list-of-values and template-field pickers are in their
-// modules' files): it lists the rows of its table and hands back the one picked, nothing on Cancel.
-// frmAdvancedSearch shows the values it was handed (Transmittal.StandInForm). Only the members GarraVo calls; the lookups, which no job
+// screens: frmSearchPicker, the base of the pickers (here frmSelectProject; the BOM, factory order, part, order
+// and list-of-values pickers are in their modules' files), lists the rows of its table and hands back the one
+// picked, nothing on Cancel; frmAdvancedSearch shows the values it was handed (Transmittal.StandInForm;
+// the order search frmOrderSearch is in WorkOrder.cs). Only the members GarraVo calls; the lookups, which no job
 // reaches, throw NotImplementedException.
 using System;
 using System.Data;

@@ -1,7 +1,7 @@
 // Stand-in for the framework's transmittal module (host program's screens): the transmittal window
 // with the members GarraVo sets and calls. Also holds StandInForm, the base of every module-screen
 // stand-in (Transmittal, WorkBreakdown, BOM, PartMaster, ChangeManagement, MOM, WorkOrder,
-// Factory_Order, Dash_Board, Mail, Correspondence, CustomProperties) and of the plain stand-ins of the
+// Dash_Board, Mail, Correspondence) and of the plain stand-ins of the
 // document, utility, search and workflow screens: a read-only list of the values the screen was handed.
 using System;
 using System.Collections.Generic;
