@@ -1,7 +1,7 @@
 // Stand-in for the framework's transmittal module (host program's screens): the transmittal window
 // with the members GarraVo sets and calls. Also holds StandInForm, the base of every module-screen
 // stand-in (Transmittal, WorkBreakdown, BOM, PartMaster, ChangeManagement, MOM, WorkOrder,
-// Factory_Order, Dash_Board, Mail, Correspondence, CustomProperties) and of the plain stand-ins of the
+// Dash_Board, Mail, Correspondence) and of the plain stand-ins of the
 // document, utility, search and workflow screens: a read-only list of the values the screen was handed.
 using System;
 using System.Collections.Generic;
@@ -39,15 +39,6 @@ namespace Transmittal
         {
             lsHanded.Add(sWhat + "(" + string.Join(", ", voValues.Select(Describe)) + ")");
             if (IsHandleCreated) FillValues();
-        }
-
-        /// <summary>An empty result: one table with the columns the callers read, no rows.</summary>
-        protected static DataSet EmptyResult(params string[] vsColumns)
-        {
-            DataSet oDs = new DataSet();
-            DataTable oDt = oDs.Tables.Add();
-            foreach (string sCol in vsColumns) oDt.Columns.Add(sCol);
-            return oDs;
         }
 
         protected override void OnLoad(EventArgs e)

@@ -1,7 +1,9 @@
 // Replacement of the framework's work-breakdown (WBS) helpers on the database's task and workflow tables
 // (WBS_DETAILS, WBS_OBJECTS, WBS_TASK_*, WF_*): a task's workflow details and resources, starting and
 // bypassing task workflows, its rule set and document genealogy. Stand-ins for the module's screens (host
-// program's): the forms GarraVo opens, the customer workspace among them, show the values they were handed.
+// program's): the template selecter frmGenerateTemplate lists the object type's fields (TEMPLATE_FIELD_MSTR) and
+// hands back those picked, nothing on Cancel (Workflow.frmWFPickList); the other forms GarraVo opens, the
+// customer workspace among them, show the values they were handed.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -248,9 +250,23 @@ namespace WorkBreakdown
         public frmExportTemplate(ref Tools roTools, int viObjectType) : base(roTools, viObjectType) { }
     }
 
-    public class frmGenerateTemplate : StandInForm
+    /// <summary>Template selecter: the fields of the object type; on OK bOk is set, oDsTemplateFiels holds the
+    /// picked fields (FIELD_ID, FIELD_NAME, FIELD_CAPTION) and bChooseCols tells that columns were chosen.</summary>
+    public class frmGenerateTemplate : Workflow.frmWFPickList
     {
-        public frmGenerateTemplate(ref Tools roTools, int viObjectType) : base(roTools, viObjectType) { }
+        public frmGenerateTemplate(ref Tools roTools, int viObjectType)
+        {
+            Text = "Generate template";
+            SetRows(ServerSql.Table(roTools, "SELECT FIELD_ID, FIELD_NAME, FIELD_CAPTION FROM TEMPLATE_FIELD_MSTR WHERE OBJECT_TYPE = @p0 ORDER BY FIELD_ID", viObjectType), "FIELD_CAPTION", true, -1);
+        }
+
+        protected override bool Accept()
+        {
+            oDsTemplateFiels = new DataSet();
+            oDsTemplateFiels.Tables.Add(Picked());
+            bChooseCols = bOk = true;
+            return true;
+        }
 
         public bool bOk { get; set; }
         public DataSet oDsTemplateFiels { get; set; } = new DataSet();
