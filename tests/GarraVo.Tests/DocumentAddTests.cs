@@ -11,14 +11,6 @@ namespace GarraVo.Tests
     /// reached through cInterfaceImpl as the framework calls it.</summary>
     public class DocumentAddTests
     {
-        private static Shared.Tools oTools;
-
-        private static Shared.IShowObjects Show()
-        {
-            if (oTools == null) oTools = ToolsOf(SignedIn<cAutoCAD>());
-            return oTools.oIShowObj;
-        }
-
         /// <summary>The user names the file (and the number, when given) on the add screen and clicks OK; vHanded gets the values it showed.</summary>
         private static Dialogs AddScreen(string vsFile, string vsDocNo = null, Action<string> vHanded = null)
         {

@@ -13,14 +13,6 @@ namespace GarraVo.Tests
     /// pickers, previews and viewers of vault files, transmittal and link checks, check-in/out and workspace work.</summary>
     public class DocumentToolsTests
     {
-        private static Shared.Tools oTools;
-
-        private static Shared.IShowObjects Show()
-        {
-            if (oTools == null) oTools = ToolsOf(SignedIn<cAutoCAD>());
-            return oTools.oIShowObj;
-        }
-
         private static int FileOf(Doc voDoc)
         {
             return Convert.ToInt32(Column(voDoc.Id, "FI.FILE_ID"));

@@ -11,15 +11,6 @@ namespace GarraVo.Tests
     /// <summary>The framework's calls back into GarraVo (oTools.oIShowObj, cInterfaceImpl): one job of each group.</summary>
     public class InterfaceTests
     {
-        private static Shared.Tools oTools;
-
-        /// <summary>The session's Tools of a signed-in facade (its oIShowObj is cInterfaceImpl).</summary>
-        private static Shared.IShowObjects Show()
-        {
-            if (oTools == null) oTools = ToolsOf(SignedIn<cAutoCAD>());
-            return oTools.oIShowObj;
-        }
-
         /// <summary>Runs the call and returns the values the screen of that type showed (it is closed then).</summary>
         private static string Screen(string vsFormName, Action vCall)
         {
@@ -179,7 +170,7 @@ namespace GarraVo.Tests
             Assert.Contains("LockEdit = 1", Screen("frmDCR", () => oShow.ShowCRDetails(5)));
             Assert.Contains("CallForEdit = 3", Screen("frmMOMPointsAdd", () => oShow.ShowActionItemDetails(3, 4)));
             Assert.StartsWith("Project-PRJ-001", Screen("frmOrder", () => oShow.ShowProjectDetails(1, "PRJ-001", ref sErr)));
-            Shared.Tools oSession = oTools;
+            Shared.Tools oSession = Session;
             Assert.Contains("sCurrentLoginName = \"admin\"", Screen("frmExternalMailConfigure", () => oShow.ConfigureMail(ref oSession, 1, 1, 0)));
             Document();
             DataSet oDsMail = new DataSet();
@@ -197,7 +188,7 @@ namespace GarraVo.Tests
             Assert.Equal(1, Show().GetObjectTypeSQL(Shared.Enumerators.Objects.Document, 3, Shared.Enumerators.EnumExplorerView.Explorer, ref sFields, ref sJoins, ref sWhere, ref sOrder, ref sErr));
             Assert.Contains("TOP 1500", sFields);
             DataSet oDs = null;
-            Assert.Equal(1, oTools.GetData(oTools.Native, new[] { sFields + sJoins + sWhere + sOrder }, ref oDs, ref sErr));
+            Assert.Equal(1, Session.GetData(Session.Native, new[] { sFields + sJoins + sWhere + sOrder }, ref oDs, ref sErr));
             Assert.Contains(oDs.Tables[0].Rows.Cast<DataRow>(), r => r["ITEM_NO"].ToString() == "A-1100");
 
             sFields = sJoins = sWhere = sOrder = "";
@@ -221,7 +212,7 @@ namespace GarraVo.Tests
             string sFields = "", sJoins = "", sWhere = "", sOrder = "", sErr = "";
             Assert.Equal(1, Show().GetObjectTypeSQL(Shared.Enumerators.Objects.Document, 3, Shared.Enumerators.EnumExplorerView.Advanced, ref sFields, ref sJoins, ref sWhere, ref sOrder, ref sErr));
             DataSet oDs = null;
-            Assert.Equal(1, oTools.GetData(oTools.Native, new[] { sFields + sJoins + sWhere + sOrder }, ref oDs, ref sErr));
+            Assert.Equal(1, Session.GetData(Session.Native, new[] { sFields + sJoins + sWhere + sOrder }, ref oDs, ref sErr));
             Assert.Equal("North", oDs.Tables[0].Rows.Cast<DataRow>().First(r => r["ITEM_NO"].ToString() == "A-1100")["CHAR_W11"].ToString());
         }
 

@@ -14,14 +14,6 @@ namespace GarraVo.Tests
     /// task workflows and resources, origin pickers, change-request checks, comment screens, downloads.</summary>
     public class ModuleTests
     {
-        private static Shared.Tools oTools;
-
-        private static Shared.IShowObjects Show()
-        {
-            if (oTools == null) oTools = ToolsOf(SignedIn<cAutoCAD>());
-            return oTools.oIShowObj;
-        }
-
         /// <summary>Clears tasks, runs and team viFrom (ids viFrom..viFrom+99), then adds team viFrom: stage 1 (admin,
         /// 3 days) and stage 2 (u17, 4 days).</summary>
         private static void Reset(int viFrom)
@@ -143,7 +135,7 @@ namespace GarraVo.Tests
             Show().AddResourcesToTask(17401, 2, oDsRes, ref asInsert, ref sErr);
             Assert.Single(asInsert);
             string[] asOut = null;
-            Assert.Equal(1, oTools.ExecuteSQL(oTools.Native, asInsert, ref asOut, ref sErr));
+            Assert.Equal(1, Session.ExecuteSQL(Session.Native, asInsert, ref asOut, ref sErr));
             Assert.Equal(2L, Server.Sql("SELECT COUNT(*) FROM WBS_TASK_RESOURCE_DUR WHERE TASK_ID = 17401"));
         }
 
@@ -154,7 +146,7 @@ namespace GarraVo.Tests
             Task(17501, 17500);
             Task(17502, null);
             string sErr = "";
-            Shared.Tools oSession = oTools ?? ToolsOf(SignedIn<cAutoCAD>());
+            Shared.Tools oSession = Show() == null ? null : Session;
 
             Assert.Equal(1, Show().SetRuleset(17501, ref oSession, ref sErr));
             Assert.Equal(1, Show().SetRuleset(17501, ref oSession, ref sErr));
@@ -230,7 +222,7 @@ namespace GarraVo.Tests
             DialogResult eResult = DialogResult.None;
             string sShown = null;
             using (new Dialogs().Answer("frmCheckOutComments", f => { sShown = f.Controls[0].Text; f.Close(); }))
-                Show().ShowCheckOutComments_Form(ref oTools, ref oDs, oDoc.Id, true, ref coDs, ref eResult);
+                Show().ShowCheckOutComments_Form(ref Session, ref oDs, oDoc.Id, true, ref coDs, ref eResult);
             Assert.Contains("D-" + oDoc.Id, sShown);
             Assert.Equal(DBNull.Value, Column(oDoc.Id, "FI.COUT_BY"));
 
@@ -238,7 +230,7 @@ namespace GarraVo.Tests
             CheckedOutBy(oDoc.Id, "someone");
             using (Dialogs oDlg = new Dialogs("frmCheckOutComments"))
             {
-                Show().ShowCheckOutComments_Form(ref oTools, ref oDs, oDoc.Id, true, ref coDs, ref eResult);
+                Show().ShowCheckOutComments_Form(ref Session, ref oDs, oDoc.Id, true, ref coDs, ref eResult);
                 Assert.Single(oDlg.Texts);
                 Assert.Contains("someone", oDlg.Texts[0]);
             }
@@ -257,14 +249,14 @@ namespace GarraVo.Tests
             string sToDelete = null;
             bool bCancelled = true;
 
-            Show().ShowCheckinComments_Form(ref oTools, ref oDs, oDoc.Id, null, null, 1, ref sToDelete, ref coDs, ref bCancelled, 0, ref oDtDet, new[] { true, true });
+            Show().ShowCheckinComments_Form(ref Session, ref oDs, oDoc.Id, null, null, 1, ref sToDelete, ref coDs, ref bCancelled, 0, ref oDtDet, new[] { true, true });
             Assert.Equal("", sToDelete);
             Assert.Equal("admin", Column(oDoc.Id, "FI.COUT_BY").ToString());
             Assert.Equal("v1", File.ReadAllText(Column(oDoc.Id, "FI.VAULT_PATH").ToString()));
             Assert.False(bCancelled);
 
             File.WriteAllText(sCopy, "v2");
-            Show().ShowCheckinComments_Form(ref oTools, ref oDs, oDoc.Id, null, null, 1, ref sToDelete, ref coDs, ref bCancelled, 0, ref oDtDet, new[] { true, false });
+            Show().ShowCheckinComments_Form(ref Session, ref oDs, oDoc.Id, null, null, 1, ref sToDelete, ref coDs, ref bCancelled, 0, ref oDtDet, new[] { true, false });
             Assert.Equal(sCopy, sToDelete);
             Assert.Equal(DBNull.Value, Column(oDoc.Id, "FI.COUT_BY"));
             Assert.Equal("v2", File.ReadAllText(Column(oDoc.Id, "FI.VAULT_PATH").ToString()));
@@ -273,7 +265,7 @@ namespace GarraVo.Tests
             // Not checked out by the user: the reason is shown and nothing is checked in.
             using (Dialogs oDlg = new Dialogs())
             {
-                Show().ShowCheckinComments_Form(ref oTools, ref oDs, oDoc.Id, null, null, 1, ref sToDelete, ref coDs, ref bCancelled, 0, ref oDtDet, new[] { true, false });
+                Show().ShowCheckinComments_Form(ref Session, ref oDs, oDoc.Id, null, null, 1, ref sToDelete, ref coDs, ref bCancelled, 0, ref oDtDet, new[] { true, false });
                 Assert.Equal(new[] { "The document D-" + oDoc.Id + " is not checked out by you." }, oDlg.Texts);
             }
         }
@@ -288,7 +280,7 @@ namespace GarraVo.Tests
             foreach (string sCol in new[] { "FILE_ID", "FILE_OPERATION_TYPE", "CLIENT_FILE_PATH", "ORIGINAL_F_NAME" }) oDt.Columns.Add(sCol);
             oDt.Rows.Add(-17, 1, sTarget + ".none", "none");
             oDt.Rows.Add(Column(oDoc.Id, "FI.FILE_ID"), 1, sTarget, oDoc.Name);
-            Shared.Tools oSession = oTools ?? ToolsOf(SignedIn<cAutoCAD>());
+            Shared.Tools oSession = Show() == null ? null : Session;
 
             Show().ShowDownload(ref oSession, oDs);
             for (int i = 0; i < 100 && !File.Exists(sTarget); i++) Thread.Sleep(50);
@@ -304,7 +296,7 @@ namespace GarraVo.Tests
             object oFile = Column(oDoc.Id, "FI.FILE_ID");
             Server.Sql("DELETE FROM ORDER_REPLICA_SERVER_CONFIG WHERE ORDER_ID = 17800; INSERT INTO ORDER_REPLICA_SERVER_CONFIG VALUES (17800, 1), (17800, 2), (17800, 3);" +
                 "UPDATE DOC_INFO SET ORDER_ID = 17800 WHERE IDOC_ID = " + oDoc.Id + "; INSERT INTO FILE_REPLICA (FILE_ID, SERVER_ID, STATUS) VALUES (" + oFile + ", 3, 2)");
-            Shared.Tools oSession = oTools ?? ToolsOf(SignedIn<cAutoCAD>());
+            Shared.Tools oSession = Show() == null ? null : Session;
             string sErr = "";
 
             Assert.Equal(1, new FileManager.FileManager(ref oSession).CheckAndRaiseReplicationRequest(oDoc.Id, Convert.ToInt32(oFile), true, false, "", -1, ref sErr));

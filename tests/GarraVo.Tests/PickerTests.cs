@@ -3,20 +3,13 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
     /// <summary>The framework's pickers as cInterfaceImpl reads them back: the row the user picks, nothing on Cancel.</summary>
     public class PickerTests
     {
-        private static Shared.Tools oTools;
-
-        private static Shared.IShowObjects Show()
-        {
-            if (oTools == null) oTools = Setup.ToolsOf(Setup.SignedIn<cAutoCAD>());
-            return oTools.oIShowObj;
-        }
-
         /// <summary>The user picks the row shown as vsText in the picker of that type and confirms.</summary>
         private static Dialogs Choose(string vsFormName, string vsText)
         {
@@ -81,7 +74,7 @@ namespace GarraVo.Tests
         {
             PartsAndBoms();
             Show();
-            oTools.IntegratePart = 1;
+            Session.IntegratePart = 1;
             try
             {
                 int iPartId = 0;
@@ -93,7 +86,7 @@ namespace GarraVo.Tests
             }
             finally
             {
-                oTools.IntegratePart = 0;
+                Session.IntegratePart = 0;
             }
         }
 

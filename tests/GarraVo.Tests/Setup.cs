@@ -21,6 +21,16 @@ namespace GarraVo.Tests
             return oFacade;
         }
 
+        /// <summary>The session of one cAutoCAD signed in as admin, shared by the tests of the framework's callbacks (set by Show).</summary>
+        public static Shared.Tools Session;
+
+        /// <summary>The framework's IShowObjects (cInterfaceImpl) of that session; the first call signs in.</summary>
+        public static Shared.IShowObjects Show()
+        {
+            if (Session == null) Session = ToolsOf(SignedIn<cAutoCAD>());
+            return Session.oIShowObj;
+        }
+
         /// <summary>The session's Tools of a facade.</summary>
         public static Shared.Tools ToolsOf(object voFacade)
         {
