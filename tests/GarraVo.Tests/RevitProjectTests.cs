@@ -29,14 +29,6 @@ namespace GarraVo.Tests
             Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
         }
 
-        private static string Model(string vsPath)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(vsPath));
-            File.WriteAllText(vsPath, "exit 0\n");
-            Process.Start("chmod", "+x " + vsPath).WaitForExit();
-            return vsPath;
-        }
-
         /// <summary>The user picks the row shown as vsText in the picker and confirms.</summary>
         private static Action<Form> Choose(string vsText)
         {
@@ -97,7 +89,7 @@ namespace GarraVo.Tests
         public void CentralModelOfAFixedFolderProject()
         {
             string sName = "TWR" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
-            string sLocal = Model(Path.Combine(sTmp, sName + ".rvt")), sCopy = Path.Combine(sTmp, "copy-" + sName + ".rvt");
+            string sLocal = RevitTests.Model(Path.Combine(sTmp, sName + ".rvt")), sCopy = Path.Combine(sTmp, "copy-" + sName + ".rvt");
             using (Dialogs oDlg = new Dialogs().Yes())
             {
                 AddWithProject(oDlg, "DOC-" + sName);
@@ -159,7 +151,7 @@ namespace GarraVo.Tests
                 string sPath = "", sErr = "";
                 System.Data.DataSet oDs = null;
                 bool bVaultDoc = false;
-                Assert.True(oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, Model(Path.Combine(sTmp, sName + ".rvt"))) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.True(oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, RevitTests.Model(Path.Combine(sTmp, sName + ".rvt"))) == CEnumerator.ReturnCode.Success, sErr);
                 Assert.Equal(@"W:\PRJ17\NORTH\" + sName + ".rvt", sPath);
                 Assert.Equal("Z-NORTH", Server.Sql("SELECT C.ZONE_1717 FROM CUSTOM_DOC_CHAR_DETAILS C INNER JOIN DOC_INFO DI ON DI.IDOC_ID = C.OBJECT_ID WHERE DI.FILE_ID = " + iFile).ToString());
             }

@@ -53,7 +53,8 @@ namespace GarraVo.Tests
             Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
         }
 
-        private static string Model(string vsPath)
+        /// <summary>A model file at vsPath ("exit 0", executable).</summary>
+        internal static string Model(string vsPath)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(vsPath));
             File.WriteAllText(vsPath, "exit 0\n");
