@@ -38,6 +38,20 @@ namespace GarraVo.Tests
         }
 
         [Fact]
+        public void ReplaceFromTheViewerStoresTheNamedFileAndReadsItsSize()
+        {
+            var oDoc = NewDocument(".txt");
+            bool bCancelled = true;
+            using (Dialogs oDlg = NameFile(Local("Next.txt", "next")))
+            {
+                Show().ReplaceDoc_AutoVue(oDoc.Id, ref bCancelled);
+                Assert.Empty(oDlg.Texts);
+            }
+            Assert.False(bCancelled);
+            Assert.Equal("next", File.ReadAllText(Column(oDoc.Id, "FI.VAULT_PATH").ToString()));
+        }
+
+        [Fact]
         public void AddAssociatedDocumentAsksForTheFileAndStopsOnCancel()
         {
             var oDoc = NewDocument(".dwg");

@@ -843,6 +843,7 @@ namespace Document
         public int Replace_Doc(int viDocID, ref DataSet roDs, ref string rsErr)
         {
             // Stores SReplacePath as the document's next version; without one the user names the file (frmReplaceFile).
+            // roDs gets the document's row after the replace, with its new FILE_ID.
             try
             {
                 string sPath = SReplacePath;
@@ -854,6 +855,8 @@ namespace Document
                         sPath = oFrm.FilePath;
                     }
                 Vault.Replace(oTools, viDocID, sPath);
+                roDs = new DataSet();
+                roDs.Tables.Add(Vault.Document(oTools, viDocID).Table);
                 bReplaceCancelled = false;
                 return 1;
             }
