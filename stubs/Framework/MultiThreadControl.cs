@@ -56,15 +56,7 @@ namespace MultiThreadControl
                     string sStatus = "Done";
                     try
                     {
-                        string sVault = Vault.FilePath(oTools, Convert.ToInt32(oDtJobs.Rows[i]["FILE_ID"]));
-                        string sClient = oDtJobs.Rows[i]["CLIENT_FILE_PATH"].ToString();
-                        if (Convert.ToInt32(oDtJobs.Rows[i]["FILE_OPERATION_TYPE"]) == 1)
-                        {
-                            Directory.CreateDirectory(Path.GetDirectoryName(sClient));
-                            File.Copy(sVault, sClient, true);
-                        }
-                        else
-                            File.Copy(sClient, sVault, true);
+                        Vault.Transfer(oTools, oDtJobs.Rows[i]);
                     }
                     catch (Exception eX)
                     {

@@ -109,12 +109,7 @@ namespace Nucleus_GateWay
                         int iDocID = Convert.ToInt32(oMain["MAIN_DOC_ID"]);
                         Vault.Required(oTools, iDocID);
                         foreach (DataRow oAsso in roDsInput.Tables["INPUT_DOC_ATTACHMENTS"].Select("PROCESS_ID = " + Convert.ToInt32(oMain["PROCESS_ID"])))
-                        {
-                            ServerSql.Command(oCon, oTrn, @"INSERT INTO DOC_ASSOCIATED_FILES (IDOC_ID, INT_REV_NO, ASSO_TYPE, FILE_ID, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, CREATED_BY, CREATED_ON)
-                                VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, LOCALTIMESTAMP)", iDocID, oMain["MAIN_DOC_REV_NO"], oAsso["ASSO_TYPE"], oAsso["FILE_ID"],
-                                oAsso["RUN_ID"], oAsso["ROUTING_ID"], oAsso["ROUTING_SUB_ID"], oTools.LoginName).ExecuteNonQuery();
-                            ServerSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET ASSOCIATION_STATUS = ASSOCIATION_STATUS + 1 WHERE IDOC_ID = @p0", iDocID).ExecuteNonQuery();
-                        }
+                            Vault.Associate(oTools, oCon, oTrn, iDocID, oMain["MAIN_DOC_REV_NO"], oAsso["ASSO_TYPE"], oAsso["FILE_ID"], oAsso["RUN_ID"], oAsso["ROUTING_ID"], oAsso["ROUTING_SUB_ID"]);
                     }
                     oTrn.Commit();
                 }

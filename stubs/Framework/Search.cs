@@ -51,12 +51,11 @@ namespace Search
         {
             try
             {
-                DataTable oDt = ServerSql.Table(oTools, vsSql);
-                using (frmOriginPicker oPicker = new frmOriginPicker(vsTitle, oDt, vsShowCol))
+                using (frmOriginPicker oPicker = new frmOriginPicker(oTools, vsTitle, vsShowCol, vsSql))
                 {
-                    DataTable oPicked = oDt.Clone();
-                    if (oPicker.ShowDialog() == DialogResult.OK && oPicker.lstRows.SelectedItem != null)
-                        oPicked.ImportRow(((DataRowView)oPicker.lstRows.SelectedItem).Row);
+                    bool bPicked = oPicker.ShowDialog() == DialogResult.OK;
+                    DataTable oPicked = oPicker.Picked();
+                    if (!bPicked) oPicked.Clear();
                     roDs = new DataSet();
                     roDs.Tables.Add(oPicked);
                 }
@@ -69,24 +68,10 @@ namespace Search
             }
         }
 
-        /// <summary>Stand-in for the host program's origin search: the rows in a list, OK and Cancel.</summary>
-        private class frmOriginPicker : Form
+        /// <summary>Stand-in for the host program's origin search: the rows of its master table.</summary>
+        private class frmOriginPicker : frmSearchPicker
         {
-            public readonly ListBox lstRows = new ListBox { Left = 12, Top = 12, Width = 360, Height = 200, Name = "lstRows" };
-
-            public frmOriginPicker(string vsTitle, DataTable voDt, string vsShowCol)
-            {
-                Button btnOK = new Button { Left = 216, Top = 220, Text = "OK", Name = "btnOK", DialogResult = DialogResult.OK };
-                Button btnCancel = new Button { Left = 297, Top = 220, Text = "Cancel", Name = "btnCancel", DialogResult = DialogResult.Cancel };
-                Text = vsTitle;
-                ClientSize = new System.Drawing.Size(384, 256);
-                StartPosition = FormStartPosition.CenterScreen;
-                Controls.AddRange(new Control[] { lstRows, btnOK, btnCancel });
-                AcceptButton = btnOK;
-                CancelButton = btnCancel;
-                lstRows.DisplayMember = vsShowCol;
-                Load += (s, e) => { lstRows.DataSource = voDt; lstRows.ClearSelected(); };
-            }
+            public frmOriginPicker(Tools voTools, string vsTitle, string vsShowCol, string vsSql) : base(voTools, vsTitle, vsShowCol, vsSql) { }
         }
         #endregion
     }

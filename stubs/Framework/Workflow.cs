@@ -277,13 +277,14 @@ namespace Workflow
             Load += (s, e) =>
             {
                 lstRows.DataSource = oDtRows;
-                int iIndex = oDtRows == null ? -1 : oDtRows.Rows.IndexOf(oDtRows.Rows.Cast<DataRow>().FirstOrDefault(r => WfSql.Int(r, oDtRows.Columns[0].ColumnName) == Preselect()));
+                int iIndex = oDtRows == null || Preselect() < 0 ? -1 : oDtRows.Rows.IndexOf(oDtRows.Rows.Cast<DataRow>().FirstOrDefault(r => WfSql.Int(r, oDtRows.Columns[0].ColumnName) == Preselect()));
                 lstRows.ClearSelected();
                 if (lstRows.Items.Count > 0) lstRows.SelectedIndex = Math.Max(iIndex, 0);
             };
         }
 
-        /// <summary>Shows the rows; the first column is the id, vsDisplay the text; viPreselectId is picked first.</summary>
+        /// <summary>Shows the rows; vsDisplay is the text; the row whose first column is viPreselectId (an int id, -1 for
+        /// none) is picked first.</summary>
         protected void SetRows(DataTable voDtRows, string vsDisplay, bool vbMultiple, int viPreselectId)
         {
             oDtRows = voDtRows;

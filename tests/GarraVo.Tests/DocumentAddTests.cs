@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -19,18 +20,6 @@ namespace GarraVo.Tests
                 vHanded?.Invoke(f.Controls["lblHanded"].Text);
                 f.Controls["txtFilePath"].Text = vsFile;
                 if (vsDocNo != null) f.Controls["txtDocNo"].Text = vsDocNo;
-                ((Button)f.Controls["btnOK"]).PerformClick();
-            });
-        }
-
-        /// <summary>The user picks the rows of these documents in the picker and clicks OK.</summary>
-        private static Dialogs PickRows(params int[] viDocs)
-        {
-            return new Dialogs().Answer("frmPickRows", f =>
-            {
-                DataGridView oGrid = (DataGridView)f.Controls["grdRows"];
-                oGrid.ClearSelection();
-                foreach (DataGridViewRow oRow in oGrid.Rows) oRow.Selected = viDocs.Contains(Convert.ToInt32(oRow.Cells["IDOC_ID"].Value));
                 ((Button)f.Controls["btnOK"]).PerformClick();
             });
         }
@@ -129,15 +118,15 @@ namespace GarraVo.Tests
             oOnly.Tables.Add().Columns.Add("IDOC_ID", typeof(int));
             oOnly.Tables[0].Rows.Add(iFirst);
             oOnly.Tables[0].Rows.Add(iOther);
-            using (PickRows(iOther))
+            using (PickDocuments(null, iOther))
                 Assert.Equal(1, Show().AddExisitingCorrespondenceReply(oDoc.Id.ToString(), ref sErr, oOnly));
             Assert.Equal(iMail2 + "|0", Server.Sql("SELECT M.PARENT_MAIL_ID || '|' || DC.MAIL_DIRECTION FROM DOC_CORRESPONDENCE_MAIL M" +
                 " INNER JOIN DOC_CORRESPONDENCE DC ON DC.IDOC_ID = M.IDOC_ID WHERE M.IDOC_ID = " + oDoc.Id));
             // A document already in a thread is refused; nothing picked adds nothing.
-            using (PickRows(iFirst))
+            using (PickDocuments(null, iFirst))
                 Assert.Equal(-1, Show().AddExisitingCorrespondenceReply(oDoc.Id.ToString(), ref sErr, oOnly));
             Assert.Contains("already in a correspondence thread", sErr);
-            using (new Dialogs("frmPickRows"))
+            using (PickDocuments(null))
                 Assert.Equal(0, Show().AddExisitingCorrespondenceReply(NewDocument(".txt").Id.ToString(), ref sErr, oOnly));
         }
 
@@ -151,17 +140,11 @@ namespace GarraVo.Tests
                 using (AddScreen(Local("r.txt", "r"), NewNo()))
                     Assert.Equal(1, Show().AddCorrespondenceReply(iFirst, iMail, 0, 0, "", 0, 0, 0, ref sErr));
             int iPick = Int("SELECT MAX(IDOC_ID) FROM DOC_CORRESPONDENCE_MAIL WHERE PARENT_MAIL_ID = " + iMail);
-            int iLatest = 0;
+            List<int> lLatest = new List<int>();
             DataSet oReply = null;
-            using (new Dialogs().Answer("frmPickRows", f =>
-            {
-                DataGridView oGrid = (DataGridView)f.Controls["grdRows"];
-                iLatest = oGrid.Rows.Count;
-                foreach (DataGridViewRow oRow in oGrid.Rows) oRow.Selected = Convert.ToInt32(oRow.Cells["IDOC_ID"].Value) == iPick;
-                ((Button)f.Controls["btnOK"]).PerformClick();
-            }))
+            using (PickDocuments(lLatest, iPick))
                 Assert.Equal(1, Show().AddExisitingCorrespondenceReply(NewDocument(".txt").Id, iMail, 0, 0, "", 0, 0, ref oReply, ref sErr));
-            Assert.Equal(2, iLatest);
+            Assert.Equal(2, lLatest.Count);
             Assert.Equal(iPick, Int("SELECT IDOC_ID FROM DOC_CORRESPONDENCE_MAIL WHERE MAIL_ID = " + oReply.Tables[0].Rows[0]["PARENT_MAIL_ID"]));
         }
 
@@ -221,7 +204,7 @@ namespace GarraVo.Tests
             oDt.Columns.Add("IDOC_ID", typeof(int));
             oDt.Rows.Add(oOne.Id);
             oDt.Rows.Add(oTwo.Id);
-            using (new Dialogs().Answer("frmAttachFile", f => { f.Controls["txtFilePath"].Text = sFile; ((Button)f.Controls["btnOK"]).PerformClick(); }))
+            using (new Dialogs().Answer("frmReplaceFile", f => { f.Controls["txtFilePath"].Text = sFile; ((Button)f.Controls["btnOK"]).PerformClick(); }))
                 Assert.Equal(1, Show().BulkAttachAssociatedDoc(oDt, "DOC", 0, 6, ref sErr));
             Assert.Equal("note", System.IO.File.ReadAllText(Associated(oTwo.Id, 6)));
             Assert.Equal(1, Convert.ToInt32(Column(oOne.Id, "DI.ASSOCIATION_STATUS")));
@@ -254,9 +237,9 @@ namespace GarraVo.Tests
             DataSet oSel = new DataSet();
             oSel.Tables.Add().Columns.Add("IDOC_ID", typeof(int));
             oSel.Tables[0].Rows.Add(oDoc.Id);
-            using (PickRows(oRef.Id)) Assert.Equal(1, Show().AddReferencedDocument(oSel, 0, ref bAdded, ref sErr));
+            using (PickDocuments(null, oRef.Id)) Assert.Equal(1, Show().AddReferencedDocument(oSel, 0, ref bAdded, ref sErr));
             Assert.True(bAdded);
-            using (PickRows(oRef.Id)) Assert.Equal(1, Show().AddReferencedDocument(oSel, 0, ref bAdded, ref sErr));
+            using (PickDocuments(null, oRef.Id)) Assert.Equal(1, Show().AddReferencedDocument(oSel, 0, ref bAdded, ref sErr));
             Assert.False(bAdded);
             using (AddScreen(Local("ref.txt", "ref"), NewNo())) Assert.Equal(1, Show().AddReferencedDocument(oSel, 1, ref bAdded, ref sErr));
             Assert.True(bAdded);

@@ -57,34 +57,17 @@ namespace GarraVo.Tests
             Assert.Equal(new[] { ".BAT", ".EXE" }, oDs.Tables[0].Rows.Cast<DataRow>().Select(r => r["FILE_TYPE"].ToString()));
         }
 
-        /// <summary>Picks the row of that document in the picker (and records the documents listed), or cancels.</summary>
-        private static Dialogs PickDocument(int viDoc, List<int> vlListed = null)
-        {
-            return new Dialogs().Answer("frmDocumentPick", f =>
-            {
-                ListBox oList = (ListBox)f.Controls["lstRows"];
-                oList.ClearSelected();
-                for (int i = 0; i < oList.Items.Count; i++)
-                {
-                    int iDoc = Convert.ToInt32(((DataRowView)oList.Items[i])["IDOC_ID"]);
-                    vlListed?.Add(iDoc);
-                    if (iDoc == viDoc) oList.SetSelected(i, true);
-                }
-                if (viDoc > 0) ((Button)f.Controls["btnOK"]).PerformClick(); else f.Close();
-            });
-        }
-
         [Fact]
         public void GetDocumentsHandsBackThePickedDocumentOrNothing()
         {
             Doc oDoc = NewDocument(".txt");
             DataSet oDs = null;
             string sErr = "";
-            using (PickDocument(oDoc.Id)) Assert.Equal(1, Show().Get_Documents(ref oDs, ref sErr, true));
+            using (PickDocuments(null, oDoc.Id)) Assert.Equal(1, Show().Get_Documents(ref oDs, ref sErr, true));
             Assert.Equal(oDoc.Id, Convert.ToInt32(oDs.Tables[0].Rows.Cast<DataRow>().Single()["IDOC_ID"]));
             Assert.Equal(oDoc.Name, oDs.Tables[0].Rows[0]["ORIGINAL_F_NAME"]);
             DataSet oDsKept = oDs;
-            using (PickDocument(-1)) Assert.Equal(0, Show().Get_Documents(ref oDs, ref sErr, false));
+            using (PickDocuments(null)) Assert.Equal(0, Show().Get_Documents(ref oDs, ref sErr, false));
             Assert.Same(oDsKept, oDs);
         }
 
@@ -96,7 +79,7 @@ namespace GarraVo.Tests
             List<int> lListed = new List<int>();
             DataSet oDs = null;
             string sErr = "";
-            using (PickDocument(oInProject.Id, lListed)) Show().Get_Documents(true, "prj-001", ref oDs, ref sErr);
+            using (PickDocuments(lListed, oInProject.Id)) Show().Get_Documents(true, "prj-001", ref oDs, ref sErr);
             Assert.Contains(oInProject.Id, lListed);
             Assert.DoesNotContain(oOther.Id, lListed);
             Assert.Equal(oInProject.Id, Convert.ToInt32(oDs.Tables[0].Rows[0]["IDOC_ID"]));

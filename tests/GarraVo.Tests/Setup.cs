@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace GarraVo.Tests
@@ -94,6 +97,23 @@ namespace GarraVo.Tests
                 oDs.Tables[0].Rows.Add(viDoc.ToString());
                 ((frmOpen)f).oDsDocuDetails = oDs;
                 f.Close();
+            });
+        }
+        /// <summary>The user picks the rows of these documents (IDOC_ID) in the document picker and clicks OK, or closes it
+        /// when none is given; vlListed gets the documents it listed.</summary>
+        public static Dialogs PickDocuments(List<int> vlListed, params int[] viDocs)
+        {
+            return new Dialogs().Answer("frmDocumentPick", f =>
+            {
+                ListBox oList = (ListBox)f.Controls["lstRows"];
+                oList.ClearSelected();
+                for (int i = 0; i < oList.Items.Count; i++)
+                {
+                    int iDoc = Convert.ToInt32(((DataRowView)oList.Items[i])["IDOC_ID"]);
+                    vlListed?.Add(iDoc);
+                    if (viDocs.Contains(iDoc)) oList.SetSelected(i, true);
+                }
+                if (viDocs.Length > 0) ((Button)f.Controls["btnOK"]).PerformClick(); else f.Close();
             });
         }
     }

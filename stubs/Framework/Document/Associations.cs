@@ -1,7 +1,7 @@
-// Stand-ins for the framework's screens that Document.DocumentTools opens while adding documents, replies,
-// associations and references (host program's screens, kept plain): frmNewDocument asks for the new document's
-// file, number, description and genealogy level (the values offered filled in) and shows the values it was handed; frmPickRows lists the rows it
-// was handed and hands back those picked (none on Cancel); frmAttachFile asks for the file attached to documents.
+// Stand-in for the framework's screen that Document.DocumentTools opens while adding documents, replies and
+// references (host program's screen, kept plain): frmNewDocument asks for the new document's file, number,
+// description and genealogy level (the values offered filled in) and shows the values it was handed. The rows
+// picked there come from the document picker frmDocumentPick (Document/Viewers.cs).
 using System;
 using System.Data;
 using System.Linq;
@@ -50,68 +50,6 @@ namespace Document
             cboGenealogy.DataSource = oLevels;
             DataRow oHanded = oLevels.Rows.Cast<DataRow>().FirstOrDefault(r => Convert.ToInt32(r["GENO_KEY"]) == viGenoKey);
             if (oHanded != null) cboGenealogy.SelectedIndex = oLevels.Rows.IndexOf(oHanded);
-        }
-    }
-
-    #endregion
-
-    #region frmPickRows
-
-    /// <summary>Picker: lists the rows handed (grdRows); OK hands back the rows selected in Picked, Cancel none.</summary>
-    public class frmPickRows : Form
-    {
-        private DataGridView grdRows = new DataGridView { Name = "grdRows", Left = 10, Top = 10, Width = 500, Height = 250, ReadOnly = true
-            , AllowUserToAddRows = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect };
-        private DataTable oRows;
-
-        /// <summary>The rows picked (a copy of the handed table's rows); empty until OK.</summary>
-        public DataTable Picked { get; private set; }
-
-        public frmPickRows(string vsTitle, DataTable voRows, bool vbMultiple)
-        {
-            Name = "frmPickRows";
-            Text = vsTitle;
-            ClientSize = new System.Drawing.Size(520, 300);
-            StartPosition = FormStartPosition.CenterScreen;
-            oRows = voRows;
-            Picked = voRows.Clone();
-            grdRows.MultiSelect = vbMultiple;
-            grdRows.DataSource = voRows;
-            Button btnOK = new Button { Name = "btnOK", Text = "OK", Left = 354, Top = 268, DialogResult = DialogResult.OK };
-            Button btnCancel = new Button { Name = "btnCancel", Text = "Cancel", Left = 435, Top = 268, DialogResult = DialogResult.Cancel };
-            btnOK.Click += (s, e) =>
-            {
-                foreach (DataGridViewRow oRow in grdRows.SelectedRows.Cast<DataGridViewRow>().OrderBy(r => r.Index))
-                    Picked.ImportRow(((DataRowView)oRow.DataBoundItem).Row);
-            };
-            Controls.AddRange(new Control[] { grdRows, btnOK, btnCancel });
-            AcceptButton = btnOK;
-            CancelButton = btnCancel;
-        }
-    }
-
-    #endregion
-
-    #region frmAttachFile
-
-    /// <summary>Asks for the file that is attached to the documents handed (their count is shown).</summary>
-    public class frmAttachFile : Form
-    {
-        private TextBox txtFilePath = new TextBox { Name = "txtFilePath", Left = 10, Top = 30, Width = 400 };
-
-        public string FilePath { get { return txtFilePath.Text.Trim(); } }
-
-        public frmAttachFile(int viDocuments)
-        {
-            Name = "frmAttachFile";
-            Text = "Attach File";
-            ClientSize = new System.Drawing.Size(420, 100);
-            Button btnOK = new Button { Name = "btnOK", Text = "OK", Left = 254, Top = 65, DialogResult = DialogResult.OK };
-            Button btnCancel = new Button { Name = "btnCancel", Text = "Cancel", Left = 335, Top = 65, DialogResult = DialogResult.Cancel };
-            Controls.Add(new Label { Text = "File to attach to the " + viDocuments + " documents:", Left = 10, Top = 8, Width = 400 });
-            Controls.AddRange(new Control[] { txtFilePath, btnOK, btnCancel });
-            AcceptButton = btnOK;
-            CancelButton = btnCancel;
         }
     }
 

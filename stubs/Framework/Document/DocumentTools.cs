@@ -278,8 +278,8 @@ namespace Document
         #region Correspondence
 
         /// <summary>
-        /// The user picks (frmPickRows; the only one is taken without asking) the correspondence that the existing documents vsDocIds (ids separated by commas)
-        /// reply to, among the correspondence mails in the vault (those of the documents listed by IDOC_ID in
+        /// The user picks (frmDocumentPick; the only one is taken without asking) the correspondence that the existing
+        /// documents vsDocIds (ids separated by commas) reply to, among the correspondence mails in the vault (those of the documents listed by IDOC_ID in
         /// voDsCorrId's first table, when handed); each document then takes its place in that thread as a reply
         /// (AddMail). 1, 0 when nothing was picked, -1 with the reason.
         /// </summary>
@@ -431,11 +431,11 @@ namespace Document
             catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
-        /// <summary>The rows the user picks among voRows (frmPickRows); null when none is picked.</summary>
+        /// <summary>The rows the user picks among voRows (frmDocumentPick, by DOC_NO); null when none is picked.</summary>
         private DataTable Pick(string vsTitle, DataTable voRows, bool vbMultiple)
         {
-            using (frmPickRows oFrm = new frmPickRows(vsTitle, voRows, vbMultiple))
-                return oFrm.ShowDialog() == DialogResult.OK && oFrm.Picked.Rows.Count > 0 ? oFrm.Picked : null;
+            using (frmDocumentPick oFrm = new frmDocumentPick(vsTitle, voRows, vbMultiple))
+                return oFrm.ShowDialog() == DialogResult.OK ? oFrm.Picked() : null;
         }
 
         #endregion
@@ -968,7 +968,7 @@ namespace Document
             {
                 string sPath = SReplacePath;
                 if (string.IsNullOrWhiteSpace(sPath))
-                    using (frmReplaceFile oFrm = new frmReplaceFile { Text = "Add Associated Document" })
+                    using (frmReplaceFile oFrm = new frmReplaceFile("Add Associated Document", "File to associate with the document:"))
                     {
                         if (oFrm.ShowDialog() != DialogResult.OK) { rsErr = "Operation cancelled by the user"; return -1; }
                         sPath = oFrm.FilePath;
@@ -1038,7 +1038,7 @@ namespace Document
         }
 
         /// <summary>
-        /// Adds one file (SReplacePath, else the one the user names on frmAttachFile) to each document of
+        /// Adds one file (SReplacePath, else the one the user names on frmReplaceFile) to each document of
         /// voDtObjectDetails (column IDOC_ID, else OBJECT_ID) as an association of type viAssoType (Vault.AddAssociated).
         /// vsObjectType must be "DOC": the vault keeps associated files of documents only. viLoadFrom is not used.
         /// 1, 0 when cancelled, -1 with the reason (nothing is added when a document does not exist).
@@ -1054,7 +1054,7 @@ namespace Document
                 foreach (int iDocID in lDocs) Vault.Required(oTools, iDocID);
                 string sFile = SReplacePath;
                 if (string.IsNullOrWhiteSpace(sFile))
-                    using (frmAttachFile oFrm = new frmAttachFile(lDocs.Count))
+                    using (frmReplaceFile oFrm = new frmReplaceFile("Attach File", "File to attach to the " + lDocs.Count + " documents:"))
                     {
                         if (oFrm.ShowDialog() != DialogResult.OK) { rsErr = "Operation cancelled by the user"; return 0; }
                         sFile = oFrm.FilePath;
@@ -1120,7 +1120,7 @@ namespace Document
 
         /// <summary>
         /// Makes the documents of voDsDocSelected (first table, IDOC_ID) refer (DOC_REF_DOC, at their current revisions)
-        /// to documents the user picks (ExistingDocument: frmPickRows lists the others) or to one the user adds
+        /// to documents the user picks (ExistingDocument: frmDocumentPick lists the others) or to one the user adds
         /// (NewDocument: the add screen, in the first selected document's project and genealogy). A reference that is
         /// already there is not repeated. rbReferenceAdded is true when one was added. 1, 0 when cancelled, -1 with the reason.
         /// </summary>
@@ -1260,12 +1260,10 @@ namespace Document
                 DI.FILE_ID, FI.ORIGINAL_F_NAME, DI.GENO_KEY, DI.ORDER_ID, OM.ORDER_NO FROM DOC_INFO DI LEFT JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID
                 LEFT JOIN ORDER_MASTER OM ON OM.ORDER_ID = DI.ORDER_ID WHERE @p0 = '' OR OM.ORDER_NO = CAST(@p0 AS citext) ORDER BY DI.DOC_NO, DI.IDOC_ID", ref rsErr, vsOrderNo);
             if (oDt == null) return -1;
-            using (frmDocumentPick oFrm = new frmDocumentPick(oDt, vbMultiple))
-            {
-                if (oFrm.ShowDialog() != DialogResult.OK) return 0;
-                roDs = new DataSet();
-                roDs.Tables.Add(oFrm.Picked());
-            }
+            DataTable oPicked = Pick("Select document", oDt, vbMultiple);
+            if (oPicked == null) return 0;
+            roDs = new DataSet();
+            roDs.Tables.Add(oPicked);
             return 1;
         }
 

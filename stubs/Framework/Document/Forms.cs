@@ -93,14 +93,17 @@ namespace Document
 
         public string FilePath { get { return txtFilePath.Text.Trim(); } }
 
-        public frmReplaceFile()
+        public frmReplaceFile() : this("Replace Document", "File that replaces the document's file:") { }
+
+        /// <summary>The same screen asking for another file (an associated file, a file to attach).</summary>
+        public frmReplaceFile(string vsTitle, string vsPrompt)
         {
             Name = "frmReplaceFile";
-            Text = "Replace Document";
+            Text = vsTitle;
             ClientSize = new System.Drawing.Size(420, 100);
             Button btnOK = new Button { Name = "btnOK", Text = "OK", Left = 254, Top = 65, DialogResult = DialogResult.OK };
             Button btnCancel = new Button { Name = "btnCancel", Text = "Cancel", Left = 335, Top = 65, DialogResult = DialogResult.Cancel };
-            Controls.Add(new Label { Text = "File that replaces the document's file:", Left = 10, Top = 8, Width = 400 });
+            Controls.Add(new Label { Text = vsPrompt, Left = 10, Top = 8, Width = 400 });
             Controls.AddRange(new Control[] { txtFilePath, btnOK, btnCancel });
             AcceptButton = btnOK;
             CancelButton = btnCancel;

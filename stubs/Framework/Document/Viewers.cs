@@ -48,13 +48,13 @@ namespace Document
 
     #region frmDocumentPick
 
-    /// <summary>Stand-in for the document search picker: the documents handed (first column IDOC_ID) listed by DOC_NO;
-    /// OK hands back the rows picked (Picked), Cancel nothing.</summary>
+    /// <summary>Stand-in for the document search picker: the rows of documents handed listed by DOC_NO; OK hands back
+    /// the rows picked (Picked), Cancel nothing.</summary>
     public class frmDocumentPick : Workflow.frmWFPickList
     {
-        public frmDocumentPick(DataTable voDtDocs, bool vbMultiple)
+        public frmDocumentPick(string vsTitle, DataTable voDtDocs, bool vbMultiple)
         {
-            Text = "Select document";
+            Text = vsTitle;
             SetRows(voDtDocs, "DOC_NO", vbMultiple, -1);
         }
     }

@@ -124,15 +124,7 @@ namespace Shared
             {
                 try
                 {
-                    string sVault = Vault.FilePath(oTools, Convert.ToInt32(oRow["FILE_ID"]));
-                    string sClient = oRow["CLIENT_FILE_PATH"].ToString();
-                    if (Convert.ToInt32(oRow["FILE_OPERATION_TYPE"]) == 1)
-                    {
-                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(sClient));
-                        System.IO.File.Copy(sVault, sClient, true);
-                    }
-                    else
-                        System.IO.File.Copy(sClient, sVault, true);
+                    Vault.Transfer(oTools, oRow);
                 }
                 catch (Exception eX)
                 {

@@ -164,13 +164,35 @@ namespace Shared
             using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
             {
                 int iFileID = AddFile(oTools, oCon, oTrn, vsFilePath, Path.GetFileName(vsFilePath), 1);
-                ServerSql.Command(oCon, oTrn, @"INSERT INTO DOC_ASSOCIATED_FILES (IDOC_ID, INT_REV_NO, ASSO_TYPE, FILE_ID, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, CREATED_BY, CREATED_ON)
-                    VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, LOCALTIMESTAMP)", viDocID, oDoc["INT_REV_NO"], viAssoType, iFileID,
-                    oRoute == null ? DBNull.Value : oRoute["RUN_ID"], oRoute == null ? DBNull.Value : oRoute["ROUTING_ID"],
-                    oRoute == null ? DBNull.Value : oRoute["ROUTING_SUB_ID"], oTools.LoginName).ExecuteNonQuery();
-                ServerSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET ASSOCIATION_STATUS = ASSOCIATION_STATUS + 1 WHERE IDOC_ID = @p0", viDocID).ExecuteNonQuery();
+                Associate(oTools, oCon, oTrn, viDocID, oDoc["INT_REV_NO"], viAssoType, iFileID, oRoute == null ? DBNull.Value : oRoute["RUN_ID"],
+                    oRoute == null ? DBNull.Value : oRoute["ROUTING_ID"], oRoute == null ? DBNull.Value : oRoute["ROUTING_SUB_ID"]);
                 oTrn.Commit();
             }
+        }
+
+        /// <summary>Associates the vault file viFileID with the document at revision voRevNo as viAssoType (at the workflow
+        /// step given) and counts it in DOC_INFO.ASSOCIATION_STATUS, in the caller's transaction.</summary>
+        public static void Associate(Tools oTools, NpgsqlConnection oCon, NpgsqlTransaction oTrn, int viDocID, object voRevNo, object voAssoType, object voFileID
+            , object voRunID, object voRoutingID, object voRoutingSubID)
+        {
+            ServerSql.Command(oCon, oTrn, @"INSERT INTO DOC_ASSOCIATED_FILES (IDOC_ID, INT_REV_NO, ASSO_TYPE, FILE_ID, RUN_ID, ROUTING_ID, ROUTING_SUB_ID, CREATED_BY, CREATED_ON)
+                VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, LOCALTIMESTAMP)", viDocID, voRevNo, voAssoType, voFileID, voRunID, voRoutingID, voRoutingSubID, oTools.LoginName).ExecuteNonQuery();
+            ServerSql.Command(oCon, oTrn, "UPDATE DOC_INFO SET ASSOCIATION_STATUS = ASSOCIATION_STATUS + 1 WHERE IDOC_ID = @p0", viDocID).ExecuteNonQuery();
+        }
+
+        /// <summary>Copies the file of one transfer job (FILE_OPERATION_TYPE 1: the vault file FILE_ID to CLIENT_FILE_PATH;
+        /// 0: CLIENT_FILE_PATH into the vault file FILE_ID).</summary>
+        public static void Transfer(Tools oTools, DataRow voJob)
+        {
+            string sVault = FilePath(oTools, Convert.ToInt32(voJob["FILE_ID"]));
+            string sClient = voJob["CLIENT_FILE_PATH"].ToString();
+            if (Convert.ToInt32(voJob["FILE_OPERATION_TYPE"]) == 1)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(sClient));
+                File.Copy(sVault, sClient, true);
+            }
+            else
+                File.Copy(sClient, sVault, true);
         }
 
         /// <summary>Copies vsFilePath into the vault under a new FILE_ID (a FILE_INDEX row of its own, no document); the FILE_ID.</summary>
