@@ -18,14 +18,10 @@ namespace GarraVo.Tests
         /// 3 days) and stage 2 (u17, 4 days).</summary>
         private static void Reset(int viFrom)
         {
-            string sRuns = "(SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID BETWEEN " + viFrom + " AND " + (viFrom + 99) + ")";
-            Server.Sql("DELETE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID IN " + sRuns + "; DELETE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID IN " + sRuns +
-                "; DELETE FROM WF_RUN_STAGE_STATUS WHERE RUN_ID IN " + sRuns + "; DELETE FROM WF_RUN WHERE RUN_ID IN " + sRuns +
-                string.Format("; DELETE FROM WBS_DETAILS WHERE TASK_ID BETWEEN {0} AND {1}; DELETE FROM WBS_OBJECTS WHERE TASK_ID BETWEEN {0} AND {1}" +
+            NewTeam(viFrom);
+            Server.Sql(string.Format("DELETE FROM WBS_DETAILS WHERE TASK_ID BETWEEN {0} AND {1}; DELETE FROM WBS_OBJECTS WHERE TASK_ID BETWEEN {0} AND {1}" +
                 "; DELETE FROM WBS_TASK_RESOURCE_DUR WHERE TASK_ID BETWEEN {0} AND {1}; DELETE FROM WBS_TASK_RULES WHERE TASK_ID BETWEEN {0} AND {1}" +
-                "; DELETE FROM WBS_TASK_RULE_SET WHERE TASK_ID BETWEEN {0} AND {1}; DELETE FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = {0}" +
-                "; DELETE FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0}; DELETE FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}" +
-                "; INSERT INTO WF_TEAM_MST VALUES ({0}, 'Team {0}', 1); INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT, ACCEPTED)" +
+                "; DELETE FROM WBS_TASK_RULE_SET WHERE TASK_ID BETWEEN {0} AND {1}; INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT, ACCEPTED)" +
                 " VALUES ({0}, 1, 'Check', 3, 2), ({0}, 2, 'Approve', 4, NULL); INSERT INTO WF_TEAM_STAGE_RES VALUES ({0}, 1, 'admin'), ({0}, 2, 'u17')", viFrom, viFrom + 99));
         }
 

@@ -99,6 +99,17 @@ namespace GarraVo.Tests
                 f.Close();
             });
         }
+        /// <summary>Removes the workflow runs of objects viFrom..viFrom+99 and workflow team viFrom, then adds that team
+        /// again (WF_TEAM_MST only: its stages are the caller's).</summary>
+        public static void NewTeam(int viFrom)
+        {
+            string sRuns = "(SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID BETWEEN " + viFrom + " AND " + (viFrom + 99) + ")";
+            Server.Sql("DELETE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID IN " + sRuns + "; DELETE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID IN " + sRuns +
+                "; DELETE FROM WF_RUN_STAGE_STATUS WHERE RUN_ID IN " + sRuns + "; DELETE FROM WF_RUN WHERE RUN_ID IN " + sRuns +
+                string.Format("; DELETE FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = {0}; DELETE FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0}" +
+                "; DELETE FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}; INSERT INTO WF_TEAM_MST VALUES ({0}, 'Team {0}', 1)", viFrom));
+        }
+
         /// <summary>The user picks the rows of these documents (IDOC_ID) in the document picker and clicks OK, or closes it
         /// when none is given; vlListed gets the documents it listed.</summary>
         public static Dialogs PickDocuments(List<int> vlListed, params int[] viDocs)

@@ -13,16 +13,11 @@ namespace GarraVo.Tests
         /// <summary>Removes the rows of ids viFrom..viFrom+99, then adds the workflow team viFrom (one stage, admin).</summary>
         private static void Reset(int viFrom)
         {
-            string sRuns = "(SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID BETWEEN " + viFrom + " AND " + (viFrom + 99) + ")";
-            Server.Sql("DELETE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID IN " + sRuns + "; DELETE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID IN " + sRuns +
-                "; DELETE FROM WF_RUN_STAGE_STATUS WHERE RUN_ID IN " + sRuns + "; DELETE FROM WF_RUN WHERE RUN_ID IN " + sRuns +
-                string.Format("; DELETE FROM DOC_INFO WHERE IDOC_ID BETWEEN {0} AND {1}; DELETE FROM FILE_INDEX WHERE FILE_ID BETWEEN {0} AND {1}" +
+            NewTeam(viFrom);
+            Server.Sql(string.Format("DELETE FROM DOC_INFO WHERE IDOC_ID BETWEEN {0} AND {1}; DELETE FROM FILE_INDEX WHERE FILE_ID BETWEEN {0} AND {1}" +
                 "; DELETE FROM DOC_INFO_LINKS WHERE IDOC_ID BETWEEN {0} AND {1}; DELETE FROM WBS_OBJECTS WHERE TASK_ID BETWEEN {0} AND {1}" +
-                "; DELETE FROM WBS_DETAILS WHERE TASK_ID BETWEEN {0} AND {1}; DELETE FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = {0}" +
-                "; DELETE FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0}; DELETE FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}" +
-                "; DELETE FROM SEC_GENEALOGY_USER WHERE GENO_KEY = {0}; DELETE FROM GENEALOGY WHERE GENO_KEY = {0}" +
-                "; INSERT INTO WF_TEAM_MST VALUES ({0}, 'Team {0}', 1); INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME) VALUES ({0}, 1, 'Check')" +
-                "; INSERT INTO WF_TEAM_STAGE_RES VALUES ({0}, 1, 'admin')", viFrom, viFrom + 99));
+                "; DELETE FROM WBS_DETAILS WHERE TASK_ID BETWEEN {0} AND {1}; DELETE FROM SEC_GENEALOGY_USER WHERE GENO_KEY = {0}; DELETE FROM GENEALOGY WHERE GENO_KEY = {0}" +
+                "; INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME) VALUES ({0}, 1, 'Check'); INSERT INTO WF_TEAM_STAGE_RES VALUES ({0}, 1, 'admin')", viFrom, viFrom + 99));
         }
 
         private static void Doc(int viId, string vsFile, string vsCoutBy = null, int viGenoKey = 3)

@@ -680,7 +680,7 @@ namespace Document
         public int View(int viDocID, ref string rsErr, int viRevNo, int viVerNo)
         {
             string sLocal = "";
-            if (CopyFile(viDocID, viRevNo, Path.Combine(Path.GetTempPath(), "WRENCHTEMP"), true, ref sLocal, ref rsErr) != 1) return -1;
+            if (CopyFile(viDocID, viRevNo, ViewFolder(""), true, ref sLocal, ref rsErr) != 1) return -1;
             new frmViewDocument(ref oTools, viDocID, sLocal).Show();
             return 1;
         }
@@ -1238,14 +1238,8 @@ namespace Document
         /// name; rsLocal is the copy.</summary>
         private int CopyFile(int viDocID, int viRevNo, string vsFolder, bool vbReadOnly, ref string rsLocal, ref string rsErr)
         {
-            DataTable oDt = Query(@"SELECT FI.FILE_ID, FI.ORIGINAL_F_NAME
-                FROM DOC_INFO DI
-                LEFT JOIN DOC_INFO_REV DIR ON DIR.IDOC_ID = DI.IDOC_ID AND DIR.INT_REV_NO = @p1 AND DI.INT_REV_NO <> @p1
-                INNER JOIN FILE_INDEX FI ON FI.FILE_ID = COALESCE(DIR.FILE_ID, DI.FILE_ID)
-                WHERE DI.IDOC_ID = @p0", ref rsErr, viDocID, viRevNo);
-            if (oDt == null) return -1;
-            if (oDt.Rows.Count == 0) { rsErr = "The document " + viDocID + " has no file in the vault."; return -1; }
-            return CopyVaultFile(oDt.Rows[0], vsFolder, null, vbReadOnly, ref rsLocal, ref rsErr);
+            DataRow oFile = DocumentFile(viDocID, viRevNo, -1, ref rsErr);
+            return oFile == null ? -1 : CopyVaultFile(oFile, vsFolder, null, vbReadOnly, ref rsLocal, ref rsErr);
         }
 
         #endregion
