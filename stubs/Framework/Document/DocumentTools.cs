@@ -867,12 +867,12 @@ namespace Document
         /// else the program's folder) without checking it out. 1, or -1 with the reason.</summary>
         public int Copy(int viDocID, ref string rsErr)
         {
-            DataTable oDt = Query("SELECT COALESCE(DEFAULT_CHECK_OUT_PATH, '') AS DEFAULT_CHECK_OUT_PATH FROM USER_MSTR WHERE LOGIN_NAME = @p0", ref rsErr, oTools.LoginName);
-            if (oDt == null) return -1;
-            string sFolder = oDt.Rows.Count > 0 ? oDt.Rows[0]["DEFAULT_CHECK_OUT_PATH"].ToString() : "";
-            if (sFolder == "") sFolder = Application.StartupPath;
             string sLocal = "";
-            return CopyFile(viDocID, -1, sFolder, false, ref sLocal, ref rsErr);
+            try
+            {
+                return CopyFile(viDocID, -1, Vault.CheckOutFolder(oTools), false, ref sLocal, ref rsErr);
+            }
+            catch (Exception eX) { rsErr = eX.Message; return -1; }
         }
 
         /// <summary>As Copy, for a document in the current user's workspace (an open routing of it sent to the user);
@@ -1294,12 +1294,7 @@ namespace Document
         {
             try
             {
-                string sVault = Vault.FilePath(oTools, Convert.ToInt32(voFile["FILE_ID"]));
-                Directory.CreateDirectory(vsFolder);
-                rsLocal = Path.Combine(vsFolder, vsName ?? voFile["ORIGINAL_F_NAME"].ToString());
-                if (File.Exists(rsLocal)) File.SetAttributes(rsLocal, FileAttributes.Normal);
-                File.Copy(sVault, rsLocal, true);
-                if (vbReadOnly) File.SetAttributes(rsLocal, FileAttributes.ReadOnly);
+                rsLocal = Vault.CopyOut(oTools, Convert.ToInt32(voFile["FILE_ID"]), Path.Combine(vsFolder, vsName ?? voFile["ORIGINAL_F_NAME"].ToString()), vbReadOnly);
                 return 1;
             }
             catch (Exception eX)

@@ -50,6 +50,26 @@ namespace Shared
             return vsFolder + "\\" + vsName;
         }
 
+        /// <summary>The user's check-out folder for copies: USER_MSTR.DEFAULT_CHECK_OUT_PATH, else the program's folder.</summary>
+        public static string CheckOutFolder(Tools oTools)
+        {
+            object oFolder = ServerSql.Scalar(oTools, "SELECT COALESCE(DEFAULT_CHECK_OUT_PATH, '') FROM USER_MSTR WHERE LOGIN_NAME = @p0", oTools.LoginName);
+            string sFolder = oFolder == null ? "" : oFolder.ToString().Trim();
+            return sFolder == "" ? System.Windows.Forms.Application.StartupPath : sFolder;
+        }
+
+        /// <summary>Copies the vault file viFileID to vsTarget (its folder made when missing, an earlier read-only copy
+        /// replaced), read-only when asked; vsTarget.</summary>
+        public static string CopyOut(Tools oTools, int viFileID, string vsTarget, bool vbReadOnly)
+        {
+            string sVault = FilePath(oTools, viFileID);
+            Directory.CreateDirectory(Path.GetDirectoryName(vsTarget));
+            if (File.Exists(vsTarget)) File.SetAttributes(vsTarget, FileAttributes.Normal);
+            File.Copy(sVault, vsTarget, true);
+            if (vbReadOnly) File.SetAttributes(vsTarget, FileAttributes.ReadOnly);
+            return vsTarget;
+        }
+
         /// <summary>Where CreateBackupFileInSharedDrive keeps the copy of a shared-drive file.</summary>
         public static string BackupPath(Tools oTools, string vsFilePath)
         {

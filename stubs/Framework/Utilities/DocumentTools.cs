@@ -75,7 +75,7 @@ namespace Utilities
                 if (oDt.Rows.Count == 0) { rsErr = "The associated document " + viAssociatedDocID + " does not exist."; return -1; }
                 if (viCheckRight == 1 && !new WSecurity.CSecurity(ref oTools).SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects.DOC, Convert.ToInt32(oDt.Rows[0][0]),
                     oTools.LoginName, WSecurity.CSecurity.SecurityAccess.eCopy, ref rsErr)) return -1;
-                CopyOut(viAssociatedDocID, CheckOutFolder(), false);
+                CopyOut(viAssociatedDocID, Vault.CheckOutFolder(oTools), false);
                 return 1;
             }
             catch (Exception eX) { rsErr = eX.Message; return -1; }
@@ -92,18 +92,10 @@ namespace Utilities
                     LEFT JOIN DOC_INFO_REV DIR ON DIR.IDOC_ID = DI.IDOC_ID AND DIR.INT_REV_NO = @p1 AND DI.INT_REV_NO <> @p1 WHERE DI.IDOC_ID = @p0",
                     viReferencedDocID, viReferencedDocRevNo);
                 if (oDt.Rows.Count == 0 || oDt.Rows[0][0] == DBNull.Value) { rsErr = "The referenced document " + viReferencedDocID + " has no file in the vault."; return -1; }
-                rsTargetPath = CopyOut(Convert.ToInt32(oDt.Rows[0][0]), string.IsNullOrWhiteSpace(rsTargetPath) ? CheckOutFolder() : rsTargetPath, false);
+                rsTargetPath = CopyOut(Convert.ToInt32(oDt.Rows[0][0]), string.IsNullOrWhiteSpace(rsTargetPath) ? Vault.CheckOutFolder(oTools) : rsTargetPath, false);
                 return 1;
             }
             catch (Exception eX) { rsErr = eX.Message; return -1; }
-        }
-
-        /// <summary>The user's check-out folder: USER_MSTR.DEFAULT_CHECK_OUT_PATH, else the program's folder.</summary>
-        private string CheckOutFolder()
-        {
-            DataTable oDt = ServerSql.Table(oTools, "SELECT COALESCE(DEFAULT_CHECK_OUT_PATH, '') FROM USER_MSTR WHERE LOGIN_NAME = @p0", oTools.LoginName);
-            string sFolder = oDt.Rows.Count > 0 ? oDt.Rows[0][0].ToString().Trim() : "";
-            return sFolder == "" ? System.Windows.Forms.Application.StartupPath : sFolder;
         }
 
         /// <summary>Copies the vault file viFileID into vsFolder under its ORIGINAL_F_NAME (read-only when asked); the copy's path.</summary>
@@ -111,12 +103,7 @@ namespace Utilities
         {
             DataTable oDt = ServerSql.Table(oTools, "SELECT ORIGINAL_F_NAME FROM FILE_INDEX WHERE FILE_ID = @p0", viFileID);
             if (oDt.Rows.Count == 0) throw new ApplicationException("The file " + viFileID + " is not in the vault.");
-            string sLocal = Path.Combine(vsFolder, oDt.Rows[0][0].ToString());
-            Directory.CreateDirectory(vsFolder);
-            if (File.Exists(sLocal)) File.SetAttributes(sLocal, FileAttributes.Normal);
-            File.Copy(Vault.FilePath(oTools, viFileID), sLocal, true);
-            if (vbReadOnly) File.SetAttributes(sLocal, FileAttributes.ReadOnly);
-            return sLocal;
+            return Vault.CopyOut(oTools, viFileID, Path.Combine(vsFolder, oDt.Rows[0][0].ToString()), vbReadOnly);
         }
 
         #endregion
