@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Shared;
 using Transmittal;
@@ -42,16 +41,14 @@ namespace ChangeManagement
         {
             const int iCR = (int)Enumerators.Objects.ChangeRequest;
             List<string> lMissing = new List<string>();
+            DataTable oValues = ServerSql.Table(oTools, "SELECT * FROM CUSTOM_CHANGE_REQUEST_CHAR_DETAILS WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = @p1", iDCRId, iCR);
             foreach (DataRow oRow in ServerSql.Table(oTools, @"SELECT DISTINCT CCM.CHAR_NAME, COT.FIELD_NAME FROM CUSTOM_CHAR_MSTR CCM
                 INNER JOIN CUSTOM_CLASS_CHAR_MSTR CCCM ON CCM.CHAR_ID = CCCM.CHAR_ID INNER JOIN CUSTOM_OBJ_TYPE_CLASS_LINK COTCL ON CCCM.CLASS_ID = COTCL.CLASS_ID
                 INNER JOIN CUSTOM_OBJECT_TYPE_CHAR_LINK COT ON CCM.CHAR_ID = COT.CHAR_ID AND COT.OBJECT_TYPE = COTCL.FIELD_OBJECT_TYPE
                 WHERE COTCL.OBJ_TYPE = @p0 AND CCCM.IS_MANDATORY = 1 ORDER BY CCM.CHAR_NAME", iCR).Rows)
             {
-                string sField = oRow["FIELD_NAME"].ToString().ToLowerInvariant();
-                bool bGiven = Regex.IsMatch(sField, "^[a-z_][a-z0-9_]*$") && ServerSql.Scalar(oTools, @"SELECT 1 FROM information_schema.columns
-                    WHERE table_name = 'custom_change_request_char_details' AND column_name = @p0", sField) != null
-                    && Convert.ToString(ServerSql.Scalar(oTools, "SELECT " + sField + "::text FROM CUSTOM_CHANGE_REQUEST_CHAR_DETAILS WHERE OBJECT_ID = @p0 AND OBJECT_TYPE = @p1", iDCRId, iCR)).Trim() != "";
-                if (!bGiven) lMissing.Add(oRow["CHAR_NAME"].ToString());
+                string sField = oRow["FIELD_NAME"].ToString();
+                if (oValues.Rows.Count == 0 || !oValues.Columns.Contains(sField) || oValues.Rows[0][sField].ToString().Trim() == "") lMissing.Add(oRow["CHAR_NAME"].ToString());
             }
             if (lMissing.Count == 0) return 1;
             MessageBox.Show("Enter the mandatory properties: " + string.Join(", ", lMissing), oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
