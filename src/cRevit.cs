@@ -2644,8 +2644,7 @@ namespace GarraVo
                                     {
                                         throw new Exception(rsErr);
                                     }
-                                    CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
-                                    iRetVal = 1;
+                                    iRetVal = CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
                                 }
                                 else
                                 {
@@ -2684,8 +2683,7 @@ namespace GarraVo
                             }
                             else
                             {
-                                CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
-                                iRetVal = 1;
+                                iRetVal = CreateLocalCopyForCollaborateFromRevit(iDocId, iFileId, filePath, userName);
                             }
                         }
 
@@ -2724,7 +2722,7 @@ namespace GarraVo
 
         }
 
-        public void CreateLocalCopyForCollaborateFromRevit(int iDocId, int iFileId, string sFilePath, string userName)
+        public int CreateLocalCopyForCollaborateFromRevit(int iDocId, int iFileId, string sFilePath, string userName)
         {
             string strError = string.Empty;
             string backupDirectory = string.Empty;
@@ -2777,7 +2775,7 @@ namespace GarraVo
                     {
                         throw new System.Exception(strError);
                     }
-
+                    return 1;
 
                 }
                 else
@@ -2788,6 +2786,7 @@ namespace GarraVo
                     if (IsInlineFilePathIsInSharedDrvie(ref sFilePath, ref strError))
                     {
                         System.Diagnostics.Process.Start(sFilePath);
+                        return 1;
                     }
                     else
                     {
@@ -2804,6 +2803,7 @@ namespace GarraVo
             {
                 oAcad = null;
             }
+            return -1;
         }
 
         public int isRevitCentralFile(string filePath, ref string sErr)

@@ -324,6 +324,19 @@ namespace GarraVo.Tests
         }
 
         [Fact]
+        public void CollaborateFromRevitFailsWhenTheCopyFails()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                string sErr = "";
+                oDlg.Answer("DialogForm", SaveAs(sTmp + "/nofolder" + iFileId + "/copy.rvt"));
+                Assert.Equal(-1, Revit(oDlg).CollaborateFromRevit(sCentral, "rvt_a", ref sErr));
+                Assert.Contains(oDlg.Texts, t => t.StartsWith("Could not find a part of the path"));
+                Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE FILE_ID = " + iFileId));
+            }
+        }
+
+        [Fact]
         public void SaveIntoTheVaultUploadsTheCentralModel()
         {
             using (Dialogs oDlg = new Dialogs())
