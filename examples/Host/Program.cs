@@ -12,10 +12,11 @@
 // "<table name>:" before them where the code looks for that name ("ATTACHMENTS:IDOC_ID=5;IDOC_ID=6"). Any other
 // class or struct argument is made the same way from name=value pairs of its fields and properties, with
 // "<type name>:" before them where the parameter is an object ("VersionDetails:FileId=5,DocumentId=5").
-// Missing trailing DataSet/DataTable arguments are created empty; ref/out List arguments are created and a
-// Tools argument is the session's Tools. The result and every ref/out value (or the exception thrown) are
-// printed after the call. Of overloads, the one taking as many arguments as given, then the one the values
-// convert to ("CheckIn 0 path 0 Autocad" / "CheckIn path 0 Autocad -"), a string array (which takes any) last.
+// Missing trailing DataSet/DataTable arguments are created empty; a ref List argument takes the items given at its
+// place ("5;6") and is created empty when none is given there; a Tools argument is the session's Tools. The result
+// and every ref/out value (or the exception thrown) are printed after the call. Of overloads, the one taking as
+// many arguments as given, then the one the values convert to ("CheckIn 0 path 0 Autocad" / "CheckIn path 0
+// Autocad -"), a string array (which takes any) last.
 // The object parameter of cMsExcelWord.Import/Export gets the Excel stand-in (stubs/Hosts), printed after the
 // call: no argument = no workbook open, "-" = an unsaved workbook, a path = a workbook saved at that path.
 using System;
@@ -83,7 +84,7 @@ namespace GarraVo.Host
         // Calls the candidate that fits the arguments (a constructor makes the object, handed back in roRet).
         private static bool Invoke(object oFacade, object oTarget, IEnumerable<MethodBase> aoCandidates, string[] asArgs, ref object roRet)
         {
-            MethodBase oMethod = aoCandidates.OrderBy(m => Math.Abs(m.GetParameters().Count(p => !Created(p)) - asArgs.Length)).ThenBy(m => Fits(m, asArgs) ? 0 : 1)
+            MethodBase oMethod = aoCandidates.OrderBy(m => Distance(m, asArgs.Length)).ThenBy(m => Fits(m, asArgs) ? 0 : 1)
                 .ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(string[]))).FirstOrDefault();
             if (oMethod == null) { Console.WriteLine("no such public method"); return false; }
             ParameterInfo[] aoPar = oMethod.GetParameters();
@@ -93,7 +94,7 @@ namespace GarraVo.Host
             {
                 Type t = aoPar[i].ParameterType.IsByRef ? aoPar[i].ParameterType.GetElementType() : aoPar[i].ParameterType;
                 if (t.FullName == "Shared.Tools") aoVal[i] = oFacade.GetType().GetProperty("ToolsObject").GetValue(oFacade);
-                else if (Created(aoPar[i])) aoVal[i] = Activator.CreateInstance(t);
+                else if (Listed(aoPar[i]) && k >= asArgs.Length) aoVal[i] = Activator.CreateInstance(t);
                 else if (t == typeof(object) && (oMethod.Name == "Import" || oMethod.Name == "Export")) aoVal[i] = new Hosts.ExcelApplication(k < asArgs.Length ? Value(typeof(string), asArgs[k++]) as string : null);
                 else if (k < asArgs.Length) aoVal[i] = Value(t, asArgs[k++]);
                 else aoVal[i] = aoPar[i].HasDefaultValue ? aoPar[i].DefaultValue : (t == typeof(string) ? "" : t == typeof(DataSet) || t == typeof(DataTable) ? Value(t, "-") : t.IsValueType ? Activator.CreateInstance(t) : null);
@@ -110,13 +111,27 @@ namespace GarraVo.Host
         private static bool Created(ParameterInfo p)
         {
             Type t = p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType;
-            return t.FullName == "Shared.Tools" || (p.ParameterType.IsByRef && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>));
+            return t.FullName == "Shared.Tools" || Listed(p);
+        }
+
+        // A ref List argument: it takes the argument at its place when one is given, else it is created empty.
+        private static bool Listed(ParameterInfo p)
+        {
+            Type t = p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType;
+            return p.ParameterType.IsByRef && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+        }
+
+        // How many arguments more or fewer are given than m takes, its ref List arguments given or not.
+        private static int Distance(MethodBase m, int iGiven)
+        {
+            int iMin = m.GetParameters().Count(p => !Created(p)), iMax = iMin + m.GetParameters().Count(Listed);
+            return iGiven < iMin ? iMin - iGiven : Math.Max(0, iGiven - iMax);
         }
 
         // Of overloads taking as many arguments, the one whose leading arguments the given values convert to.
         private static bool Fits(MethodBase m, string[] asArgs)
         {
-            ParameterInfo[] aoPar = m.GetParameters().Where(p => !Created(p)).ToArray();
+            ParameterInfo[] aoPar = m.GetParameters().Where(p => !Created(p) || Listed(p)).ToArray();
             try { for (int i = 0; i < asArgs.Length && i < aoPar.Length; i++) Value(aoPar[i].ParameterType.IsByRef ? aoPar[i].ParameterType.GetElementType() : aoPar[i].ParameterType, asArgs[i]); return true; }
             catch (Exception) { return false; }
         }
@@ -147,7 +162,7 @@ namespace GarraVo.Host
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList lItems = (IList)Activator.CreateInstance(t);
-                foreach (string sItem in s.Split(';')) lItems.Add(Value(t.GetGenericArguments()[0], sItem));
+                foreach (string sItem in s == "" ? new string[0] : s.Split(';')) lItems.Add(Value(t.GetGenericArguments()[0], sItem));
                 return lItems;
             }
             if (t.IsPrimitive || t == typeof(decimal) || t == typeof(DateTime) || (s != "" && !s.Contains("="))) return Convert.ChangeType(s, t);
