@@ -1038,11 +1038,12 @@ namespace GarraVo
                             try
                             {
                                 moActiveDoc.GetType().InvokeMember("Save", System.Reflection.BindingFlags.InvokeMethod, null, moActiveDoc, null);
+                                lReturnCode = ReturnCodes.Success;
                             }
-                            catch (System.Exception)
+                            catch (System.Exception eX)
                             {
+                                rsErr = eX.Message;
                             }
-                            lReturnCode = ReturnCodes.Success;
                         }
                         else
                         {
@@ -1055,13 +1056,14 @@ namespace GarraVo
                         loParams[0] = vsPath;
                         try
                         {
-                            moActiveDoc.GetType().InvokeMember("Save", System.Reflection.BindingFlags.InvokeMethod, null, moActiveDoc, null);
+                            moActiveDoc.GetType().InvokeMember("SaveAs", System.Reflection.BindingFlags.InvokeMethod, null, moActiveDoc, loParams);
+                            lReturnCode = ReturnCodes.Success;
                         }
                         catch (System.Exception Ex)
                         {
+                            rsErr = Ex.Message;
                             MessageBox.Show("****Save Failed : " + vsPath + "  eX.Message : " + Ex.Message + "   eX.ToString :  " + Ex.ToString());
                         }
-                        lReturnCode = ReturnCodes.Success;
                     }
                 }
                 else
