@@ -1,5 +1,5 @@
 -- Replacement of the document-management server's database, written for PostgreSQL from the SQL that
--- GarraVo's first commit sends (src/*.cs) and from the reports on it (shared/reports/*.md, section C).
+-- GarraVo sends (src/*.cs).
 -- Loaded by db/pg.sh into the database "garravo" (the citext extension is created first).
 --
 -- Conventions
@@ -129,7 +129,7 @@ CREATE TABLE USERS_IN_GROUP (
 );
 
 -- Rights of a user on a genealogy level (OBJECT_TYPE 0 = documents; cRevit.cs:3100). CAN_ADD is the
--- right the framework's "may add in any genealogy" check needs (excel_conn_addcentral.md X2).
+-- right the framework's "may add in any genealogy" check needs.
 CREATE TABLE SEC_GENEALOGY_USER (
     LOGIN_NAME   citext NOT NULL,
     GENO_KEY     int NOT NULL,

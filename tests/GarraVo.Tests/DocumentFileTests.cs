@@ -9,7 +9,7 @@ using static GarraVo.Tests.Setup;
 
 namespace GarraVo.Tests
 {
-    /// <summary>The file jobs of issue 16: files added, in use, viewed and copied, associations asked for, the
+    /// <summary>The file jobs: files added, in use, viewed and copied, associations asked for, the
     /// document details' size and comment, and the undo of a check-out to the original.</summary>
     public class DocumentFileTests
     {

@@ -1,4 +1,4 @@
-// Stand-ins for the framework's own document screens that Document.DocumentTools opens (issue 16): the preview pane,
+// Stand-ins for the framework's own document screens that Document.DocumentTools opens: the preview pane,
 // the associated-files details, the markup (specter) viewer, each showing the values it was handed, and the document
 // picker, which lists the rows it was handed and hands back the ones picked (nothing on Cancel).
 using System.Data;
