@@ -25,14 +25,14 @@ namespace GarraVo.Tests
                 "UPDATE DOC_INFO SET ASSOCIATION_STATUS = ASSOCIATION_STATUS + 1 WHERE IDOC_ID = {0}", voDoc.Id, viRevNo, viAssoType, FileOf(voFile), vsRouting, vsBy));
         }
 
-        /// <summary>A workflow run viRun of the document (team viRun: stage 1 admin, then stage 2 h16a-next) with an open
+        /// <summary>A workflow run viRun of the document (team viRun: stage 1 admin, then stage 2 next-user) with an open
         /// routing of stage 1 to vsTo.</summary>
         private static void Routed(Doc voDoc, int viRun, string vsTo, string vsType = "DOC", int viObject = -1)
         {
             Server.Sql(string.Format(@"DELETE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}; DELETE FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0}; DELETE FROM WF_RUN WHERE RUN_ID = {0};
                 DELETE FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0}; DELETE FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = {0};
                 INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, ACCEPTED) VALUES ({0}, 1, 'Check', 2), ({0}, 2, 'Approve', NULL);
-                INSERT INTO WF_TEAM_STAGE_RES VALUES ({0}, 1, 'admin'), ({0}, 2, 'h16a-next');
+                INSERT INTO WF_TEAM_STAGE_RES VALUES ({0}, 1, 'admin'), ({0}, 2, 'next-user');
                 INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, GUIDED_UNGUIDED) VALUES ({0}, {1}, '{3}', {0}, 1);
                 INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID) VALUES ({0}, 1, {0});
                 INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, RUN_ID, SEQUENCE, ROUTE_SUB_TYPE, SENT_TO_STAGE_ID, SENT_TO) VALUES ({0}, {0}, 1, 2, 1, '{2}')",
@@ -198,7 +198,7 @@ namespace GarraVo.Tests
         public void CopyOutWorkspaceCopiesOnlyADocumentRoutedToTheUser()
         {
             Doc oDoc = NewDocument(".txt", "routed");
-            string sFolder = Path.Combine(Work, "h16a-copyout");
+            string sFolder = Path.Combine(Work, "copy-out");
             Server.Sql("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = '" + sFolder + "' WHERE LOGIN_NAME = 'admin'");
             string sErr = "";
             try
@@ -259,7 +259,7 @@ namespace GarraVo.Tests
             }
             Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 16140 AND STATUS = 0 AND SENT_TO = 'admin'"));
             using (new Dialogs().Yes()) Assert.Equal(1, Show().PromptAndSentDocTask(oDoc.Id, true, ref sErr));
-            Assert.Equal("h16a-next", Server.Sql("SELECT SENT_TO FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 16140 AND STATUS = 0"));
+            Assert.Equal("next-user", Server.Sql("SELECT SENT_TO FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 16140 AND STATUS = 0"));
         }
 
         [Fact]
@@ -271,7 +271,7 @@ namespace GarraVo.Tests
             Routed(oDoc, 16150, "admin", "TSK", 16150);
             string sErr = "";
             Assert.Equal(1, Show().PromptAndSentDocTask(oDoc.Id, false, ref sErr));
-            Assert.Equal("h16a-next", Server.Sql("SELECT SENT_TO FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 16150 AND STATUS = 0"));
+            Assert.Equal("next-user", Server.Sql("SELECT SENT_TO FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 16150 AND STATUS = 0"));
         }
 
         #endregion
@@ -363,7 +363,7 @@ namespace GarraVo.Tests
         {
             Doc oDoc = NewDocument(".txt"), oAttachment = NewDocument(".txt", "saved");
             Associate(oDoc, oAttachment, 6, 0);
-            string sTarget = Path.Combine(Work, "h16a-save", "copy.txt"), sSource = "", sErr = "";
+            string sTarget = Path.Combine(Work, "save-copy", "copy.txt"), sSource = "", sErr = "";
             Directory.CreateDirectory(Path.GetDirectoryName(sTarget));
             Assert.Equal(1, Show().OpenSaveDocuments(FileOf(oAttachment), sTarget, oDoc.Id, 6, ref sSource, ref sErr));
             Assert.Equal(sTarget, sSource);

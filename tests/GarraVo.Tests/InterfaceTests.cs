@@ -68,7 +68,7 @@ namespace GarraVo.Tests
         public void CopyPutsTheFileInTheCheckOutFolderWithoutCheckingOut()
         {
             Document();
-            string sFolder = Path.Combine(Path.GetTempPath(), "w11copy");
+            string sFolder = Path.Combine(Path.GetTempPath(), "garravo-copy");
             Server.Sql("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = '" + sFolder + "' WHERE LOGIN_NAME = 'admin'");
             string sErr = "";
             try
@@ -84,7 +84,7 @@ namespace GarraVo.Tests
         public void CheckInCheckOutTogglesTheCheckOut()
         {
             Doc oDoc = NewDocument(".txt", "plan v0");
-            string sFolder = Path.Combine(Work, "w11co");
+            string sFolder = Path.Combine(Work, "toggle-checkout");
             Server.Sql("UPDATE USER_MSTR SET DEFAULT_CHECK_OUT_PATH = '" + sFolder + "' WHERE LOGIN_NAME = 'admin'");
             DataSet oDs = null;
             string sErr = "";
@@ -130,7 +130,7 @@ namespace GarraVo.Tests
                 INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE) VALUES (1130, 'A-1130.txt', 1, 'A-1130.txt', '.TXT');
                 INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, SHEET_NO, FILE_ID, GENO_KEY) VALUES (1130, 'A-1130', 1, 1130, 3);
                 INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, ACCEPTED) VALUES (1130, 1, 'Check', 2), (1130, 2, 'Approve', NULL);
-                INSERT INTO WF_TEAM_STAGE_RES VALUES (1130, 1, 'admin'), (1130, 2, 'w11b');
+                INSERT INTO WF_TEAM_STAGE_RES VALUES (1130, 1, 'admin'), (1130, 2, 'stage2-user');
                 INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, GUIDED_UNGUIDED) VALUES (1130, 1130, 'DOC', 1130, 1);
                 INSERT INTO WF_RUN_STAGE_STATUS (RUN_ID, STAGE_ID, ROUTING_ID) VALUES (1130, 1, 1130);
                 INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, RUN_ID, SEQUENCE, ROUTE_SUB_TYPE, SENT_TO_STAGE_ID, SENT_TO) VALUES (1130, 1130, 1, 2, 1, 'admin')");
@@ -141,7 +141,7 @@ namespace GarraVo.Tests
             string sErr = "";
             Assert.Equal(2, Show().BulkRoute(Shared.Enumerators.Objects.Document, oDsSel, "IDOC_ID", false, false, false, ref bSent, ref sErr, ref oDsErrors));
             Assert.True(bSent, sErr);
-            Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 1130 AND STATUS = 0 AND SENT_TO = 'w11b' AND SENT_TO_STAGE_ID = 2"));
+            Assert.Equal(1L, Server.Sql("SELECT COUNT(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 1130 AND STATUS = 0 AND SENT_TO = 'stage2-user' AND SENT_TO_STAGE_ID = 2"));
             Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = 1130 AND STATUS = 0 AND SENT_TO = 'admin'"));
         }
 

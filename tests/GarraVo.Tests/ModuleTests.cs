@@ -15,14 +15,14 @@ namespace GarraVo.Tests
     public class ModuleTests
     {
         /// <summary>Clears tasks, runs and team viFrom (ids viFrom..viFrom+99), then adds team viFrom: stage 1 (admin,
-        /// 3 days) and stage 2 (u17, 4 days).</summary>
+        /// 3 days) and stage 2 (approver, 4 days).</summary>
         private static void Reset(int viFrom)
         {
             NewTeam(viFrom);
             Server.Sql(string.Format("DELETE FROM WBS_DETAILS WHERE TASK_ID BETWEEN {0} AND {1}; DELETE FROM WBS_OBJECTS WHERE TASK_ID BETWEEN {0} AND {1}" +
                 "; DELETE FROM WBS_TASK_RESOURCE_DUR WHERE TASK_ID BETWEEN {0} AND {1}; DELETE FROM WBS_TASK_RULES WHERE TASK_ID BETWEEN {0} AND {1}" +
                 "; DELETE FROM WBS_TASK_RULE_SET WHERE TASK_ID BETWEEN {0} AND {1}; INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, STAGE_ID, STAGE_NAME, TIME_ALLOT, ACCEPTED)" +
-                " VALUES ({0}, 1, 'Check', 3, 2), ({0}, 2, 'Approve', 4, NULL); INSERT INTO WF_TEAM_STAGE_RES VALUES ({0}, 1, 'admin'), ({0}, 2, 'u17')", viFrom, viFrom + 99));
+                " VALUES ({0}, 1, 'Check', 3, 2), ({0}, 2, 'Approve', 4, NULL); INSERT INTO WF_TEAM_STAGE_RES VALUES ({0}, 1, 'admin'), ({0}, 2, 'approver')", viFrom, viFrom + 99));
         }
 
         private static void Task(int viId, object voTeam)
@@ -120,7 +120,7 @@ namespace GarraVo.Tests
 
             Show().GetTaskWorkflowResources(17400, 17401, 2, false, 3, 1, 0, 0, 0, ref dCost, ref dHrs, ref dLead, ref oDsRes, ref oDsGrp, ref oDsTaskRes, ref sErr);
             Assert.Equal("", sErr);
-            Assert.Equal(new[] { "admin", "u17" }, oDsRes.Tables[0].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            Assert.Equal(new[] { "admin", "approver" }, oDsRes.Tables[0].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
             Assert.Equal("Administrator", oDsRes.Tables[0].Rows[0]["USER_NAME"].ToString());
             Assert.Contains("ADMIN", oDsGrp.Tables[0].Rows.Cast<DataRow>().Select(r => r["GROUP_CODE"].ToString()));
             Assert.Equal("admin", oDsTaskRes.Tables[0].Rows.Cast<DataRow>().Single()["LOGIN_NAME"].ToString());
@@ -171,21 +171,21 @@ namespace GarraVo.Tests
         [Fact]
         public void SelectOriginNameHandsBackThePickedVendorAndNothingOnCancel()
         {
-            Server.Sql("DELETE FROM VENDOR_HDR_MST WHERE VENDOR_CODE LIKE 'V17%'; INSERT INTO VENDOR_HDR_MST VALUES ('V17A', 'Acme 17'), ('V17B', 'Bolt 17')");
+            Server.Sql("DELETE FROM VENDOR_HDR_MST WHERE VENDOR_CODE LIKE 'VEN-%'; INSERT INTO VENDOR_HDR_MST VALUES ('VEN-A', 'Acme'), ('VEN-B', 'Bolt')");
             string sName = "", sCode = "";
             using (new Dialogs().Answer("frmOriginPicker", f =>
             {
                 ListBox oList = (ListBox)f.Controls["lstRows"];
-                oList.SelectedIndex = oList.Items.Cast<DataRowView>().ToList().FindIndex(r => r["VENDOR_CODE"].ToString() == "V17B");
+                oList.SelectedIndex = oList.Items.Cast<DataRowView>().ToList().FindIndex(r => r["VENDOR_CODE"].ToString() == "VEN-B");
                 ((Button)f.Controls["btnOK"]).PerformClick();
             }))
                 Show().SelectOriginName(1, ref sName, ref sCode);
-            Assert.Equal("Bolt 17", sName);
-            Assert.Equal("V17B", sCode);
+            Assert.Equal("Bolt", sName);
+            Assert.Equal("VEN-B", sCode);
 
             using (new Dialogs().Answer("frmOriginPicker", f => ((Button)f.Controls["btnCancel"]).PerformClick()))
                 Show().SelectOriginName(0, ref sName, ref sCode);
-            Assert.Equal("V17B", sCode);
+            Assert.Equal("VEN-B", sCode);
         }
 
         [Fact]
@@ -194,12 +194,12 @@ namespace GarraVo.Tests
             Server.Sql(@"DELETE FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID IN (17701, 17702); DELETE FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = 17700;
                 DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = 17700; DELETE FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE CHAR_ID IN (17701, 17702);
                 DELETE FROM CUSTOM_CHANGE_REQUEST_CHAR_DETAILS WHERE OBJECT_ID IN (17701, 17702);
-                ALTER TABLE CUSTOM_CHANGE_REQUEST_CHAR_DETAILS ADD COLUMN IF NOT EXISTS CR17_REASON citext, ADD COLUMN IF NOT EXISTS CR17_NOTE citext;
+                ALTER TABLE CUSTOM_CHANGE_REQUEST_CHAR_DETAILS ADD COLUMN IF NOT EXISTS CR_REASON citext, ADD COLUMN IF NOT EXISTS CR_NOTE citext;
                 INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME) VALUES (17701, 'Reason'), (17702, 'Note');
                 INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CHAR_ID, CLASS_ID, IS_MANDATORY) VALUES (17701, 17700, 1), (17702, 17700, 0);
                 INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (CLASS_ID, OBJ_TYPE, OBJ_TYPE_ID, FIELD_OBJECT_TYPE) VALUES (17700, 3, 0, 3);
-                INSERT INTO CUSTOM_OBJECT_TYPE_CHAR_LINK VALUES (17701, 3, 'CR17_REASON'), (17702, 3, 'CR17_NOTE');
-                INSERT INTO CUSTOM_CHANGE_REQUEST_CHAR_DETAILS (OBJECT_ID, OBJECT_TYPE, CR17_REASON) VALUES (17701, 3, ' '), (17702, 3, 'Clash')");
+                INSERT INTO CUSTOM_OBJECT_TYPE_CHAR_LINK VALUES (17701, 3, 'CR_REASON'), (17702, 3, 'CR_NOTE');
+                INSERT INTO CUSTOM_CHANGE_REQUEST_CHAR_DETAILS (OBJECT_ID, OBJECT_TYPE, CR_REASON) VALUES (17701, 3, ' '), (17702, 3, 'Clash')");
 
             using (Dialogs oDlg = new Dialogs())
             {

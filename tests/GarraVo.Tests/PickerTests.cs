@@ -27,12 +27,12 @@ namespace GarraVo.Tests
             return new Dialogs().Answer(vsFormName, f => ((Button)f.Controls["btnCancel"]).PerformClick());
         }
 
-        /// <summary>Parts P17-1 and P17-2, each the parent of a BOM (1701, 1702), and factory orders FO17-1 and FO17-2.</summary>
+        /// <summary>Parts PART-1 and PART-2, each the parent of a BOM (1701, 1702), and factory orders FO-1 and FO-2.</summary>
         private static void PartsAndBoms()
         {
-            Server.Sql(@"INSERT INTO PART_MASTER (PART_ID, PART_NO, GENO_KEY) VALUES (1701, 'P17-1', 3), (1702, 'P17-2', 3) ON CONFLICT DO NOTHING;
+            Server.Sql(@"INSERT INTO PART_MASTER (PART_ID, PART_NO, GENO_KEY) VALUES (1701, 'PART-1', 3), (1702, 'PART-2', 3) ON CONFLICT DO NOTHING;
                 INSERT INTO BOM_HDR (BOM_ID, PARENT_PART_ID) VALUES (1701, 1701), (1702, 1702) ON CONFLICT DO NOTHING;
-                INSERT INTO FO_HDR (FO_ID, FO_NO, ORDER_ID) VALUES (1701, 'FO17-1', 1), (1702, 'FO17-2', 1) ON CONFLICT DO NOTHING");
+                INSERT INTO FO_HDR (FO_ID, FO_NO, ORDER_ID) VALUES (1701, 'FO-1', 1), (1702, 'FO-2', 1) ON CONFLICT DO NOTHING");
         }
 
         [Fact]
@@ -41,10 +41,10 @@ namespace GarraVo.Tests
             PartsAndBoms();
             int iBOMId = 5;
             string sPartNo = "old";
-            using (Choose("frmBOMDisplay", "P17-2")) Show().ShowBOMSearch(ref iBOMId, ref sPartNo);
-            Assert.Equal(new object[] { 1702, "P17-2" }, new object[] { iBOMId, sPartNo });
+            using (Choose("frmBOMDisplay", "PART-2")) Show().ShowBOMSearch(ref iBOMId, ref sPartNo);
+            Assert.Equal(new object[] { 1702, "PART-2" }, new object[] { iBOMId, sPartNo });
             using (Cancel("frmBOMDisplay")) Show().ShowBOMSearch(ref iBOMId, ref sPartNo);
-            Assert.Equal(new object[] { 0, "P17-2" }, new object[] { iBOMId, sPartNo });
+            Assert.Equal(new object[] { 0, "PART-2" }, new object[] { iBOMId, sPartNo });
         }
 
         [Fact]
@@ -52,7 +52,7 @@ namespace GarraVo.Tests
         {
             PartsAndBoms();
             int iBOMId = 0;
-            using (Choose("frmNewBOM", "P17-1")) Assert.Equal(1, Show().ShowNewBOM(3, new DataTable(), Shared.Enumerators.ObjectType.DOC, false, true, ref iBOMId));
+            using (Choose("frmNewBOM", "PART-1")) Assert.Equal(1, Show().ShowNewBOM(3, new DataTable(), Shared.Enumerators.ObjectType.DOC, false, true, ref iBOMId));
             Assert.Equal(1701, iBOMId);
             using (Cancel("frmNewBOM")) Assert.Equal(0, Show().ShowNewBOM(3, new DataTable(), Shared.Enumerators.ObjectType.DOC, false, true, ref iBOMId));
         }
@@ -63,8 +63,8 @@ namespace GarraVo.Tests
             PartsAndBoms();
             int iFOId = 0;
             string sFONo = "";
-            using (Choose("frmSearchFO", "FO17-2")) Show().ShowFOSearch(ref iFOId, ref sFONo);
-            Assert.Equal(new object[] { 1702, "FO17-2" }, new object[] { iFOId, sFONo });
+            using (Choose("frmSearchFO", "FO-2")) Show().ShowFOSearch(ref iFOId, ref sFONo);
+            Assert.Equal(new object[] { 1702, "FO-2" }, new object[] { iFOId, sFONo });
             using (Cancel("frmSearchFO")) Show().ShowFOSearch(ref iFOId, ref sFONo);
             Assert.Equal(0, iFOId);
         }
@@ -79,8 +79,8 @@ namespace GarraVo.Tests
             {
                 int iPartId = 0;
                 string sPartNo = "";
-                using (Choose("frmPartSearch", "P17-1")) Show().GetPartNo(ref iPartId, ref sPartNo);
-                Assert.Equal(new object[] { 1701, "P17-1" }, new object[] { iPartId, sPartNo });
+                using (Choose("frmPartSearch", "PART-1")) Show().GetPartNo(ref iPartId, ref sPartNo);
+                Assert.Equal(new object[] { 1701, "PART-1" }, new object[] { iPartId, sPartNo });
                 using (Cancel("frmPartSearch")) Show().GetPartNo(ref iPartId, ref sPartNo);
                 Assert.Equal("", sPartNo);
             }

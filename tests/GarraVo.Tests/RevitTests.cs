@@ -131,7 +131,7 @@ namespace GarraVo.Tests
                 Assert.Equal(sShared + sLetter, sShared2 + sLetter2);
                 // The plug-in's folder (registry HKLM\Software\ElviNor\PlugInPath, value Path) holds SharedDrive.xml. Mono
                 // keeps the registry in files: in a folder of the test's own when it is the first to use it.
-                string sPlugIn = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "f9plugin" + iFileId)).FullName;
+                string sPlugIn = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "garravo-plugin" + iFileId)).FullName;
                 DataSet oDs = new DataSet();
                 oDs.Tables.Add("SharedDrive").Columns.AddRange(new[] { new DataColumn("SharedPath"), new DataColumn("DriveLetter"), new DataColumn("DriveName") });
                 oDs.Tables[0].Rows.Add(sShared, "W", "Vault");
@@ -229,7 +229,7 @@ namespace GarraVo.Tests
             using (Dialogs oDlg = new Dialogs())
             {
                 cRevit oRevit = Revit(oDlg);
-                string sErr = "", sLocal = Model(sTmp + "/f9undo" + iFileId + ".rvt");
+                string sErr = "", sLocal = Model(sTmp + "/undo" + iFileId + ".rvt");
                 Directory.CreateDirectory(Path.Combine(sFolder, "TOWER" + iFileId + "_backup"));
                 Record(sCentral, "rvt_a");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.CheckUndoCheckoutForWDFiles(sCentral, ref sErr));
@@ -253,7 +253,7 @@ namespace GarraVo.Tests
             {
                 cRevit oRevit = Revit(oDlg);
                 bool bCancel = false, bFromVault = false, bIsSync = false;
-                string sErr = "", sLocal = Model(sTmp + "/w9sync" + iFileId + "/tower.rvt");
+                string sErr = "", sLocal = Model(sTmp + "/sync" + iFileId + "/tower.rvt");
                 Record(sLocal, "rvt_a");
                 CEnumerator.ReturnCode eRet = oRevit.RevitDocumentSynchronizingWithCentral(sCentral, sLocal, ref bCancel, ref bFromVault, ref bIsSync, ref sErr);
                 Assert.True(eRet == CEnumerator.ReturnCode.Success, sErr);
@@ -287,7 +287,7 @@ namespace GarraVo.Tests
                 Assert.Equal("The file is locked in another server", sErr);
                 // The model is now held by server 2: its latest version is copied into this server's vault.
                 Server.Sql("UPDATE FILE_INDEX SET SERVER_ID = 2 WHERE FILE_ID = " + iFileId);
-                Record(sTmp + "/f9latest" + iFileId + ".rvt", "rvt_a");
+                Record(sTmp + "/latest" + iFileId + ".rvt", "rvt_a");
                 sErr = "";
                 Assert.True(oRevit.GetFileLatestVersion(sCentral, ref sErr) == 1, sErr);
                 Assert.True(File.Exists((string)Server.Sql("SELECT VAULT_PATH FROM FILE_REPLICA WHERE STATUS = 2 AND SERVER_ID = 1 AND FILE_ID = " + iFileId)));
@@ -299,7 +299,7 @@ namespace GarraVo.Tests
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sErr = "", sCopy = sTmp + "/w9collab" + iFileId + ".rvt";
+                string sErr = "", sCopy = sTmp + "/collab" + iFileId + ".rvt";
                 oDlg.Answer("DialogForm", SaveAs(sCopy));
                 cRevit oRevit = Revit(oDlg);
                 Record(sTmp + "/gone" + iFileId + ".rvt", "rvt_a");
@@ -341,7 +341,7 @@ namespace GarraVo.Tests
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sName = "NEW" + iFileId, sLocal = Model(sTmp + "/w9save" + iFileId + "/" + sName + ".rvt"), sDocNo = "DOC-" + iFileId;
+                string sName = "NEW" + iFileId, sLocal = Model(sTmp + "/saveas" + iFileId + "/" + sName + ".rvt"), sDocNo = "DOC-" + iFileId;
                 oDlg.Answer("frmAddCentralFile", f =>
                 {
                     f.Controls.Find("txtDocNo", true)[0].Text = sDocNo;
@@ -370,7 +370,7 @@ namespace GarraVo.Tests
                 Assert.Equal(CEnumerator.ReturnCode.Success, oServer.GetRevitFileInforForRSN("RSN://srv/proj/" + sName + ".rvt", ref sErr));
                 // The server's save of another model.
                 sDocNo = "DOC2-" + iFileId;
-                sLocal = Model(sTmp + "/w9save" + iFileId + "/S" + sName + ".rvt");
+                sLocal = Model(sTmp + "/saveas" + iFileId + "/S" + sName + ".rvt");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oServer.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, sLocal));
                 Assert.Equal(iFile, Server.Sql("SELECT FILE_ID FROM REVIT_SERVER_FILES WHERE REVIT_SERVER_PATH = 'S" + sName.ToUpper() + ".RVT'"));
                 Assert.True(File.Exists(Path.Combine(Server.Root, "vault", iFile + "_S" + sName.ToUpper() + ".RVT")));
@@ -427,7 +427,7 @@ namespace GarraVo.Tests
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sErr = "", sCopy = sTmp + "/w9rsn" + iFileId + ".rvt";
+                string sErr = "", sCopy = sTmp + "/rsn-copy" + iFileId + ".rvt";
                 oDlg.SignIn("rvt_a", "rvt").Answer("DialogForm", SaveAs(sCopy));
                 cRevitServer oServer = new cRevitServer { CLientDllPath = Server.ConfigPath };
                 Assert.Equal(1, oServer.CollaborateFromRevit(sCentral, "rvt_a", ref sErr));
@@ -439,7 +439,7 @@ namespace GarraVo.Tests
         [Fact]
         public void OpeningModelsFromTheVault()
         {
-            string sLocal = sTmp + "/f9open" + iFileId + ".rvt";
+            string sLocal = sTmp + "/open" + iFileId + ".rvt";
             using (Dialogs oDlg = new Dialogs().Yes())
             {
                 oDlg.Answer("DialogForm", Pick(() => sCentral, sLocal));
@@ -468,7 +468,7 @@ namespace GarraVo.Tests
             using (Dialogs oDlg = new Dialogs())
             {
                 cRevit oRevit = Revit(oDlg);
-                string sErr = "", sLocal = Model(sTmp + "/f9reopen" + iFileId + ".rvt");
+                string sErr = "", sLocal = Model(sTmp + "/reopen" + iFileId + ".rvt");
                 Record(sLocal, "rvt_a");
                 Directory.CreateDirectory(Path.Combine(sFolder, "TOWER" + iFileId + "_backup"));
                 File.SetAttributes(sCentral, FileAttributes.ReadOnly);
@@ -484,12 +484,12 @@ namespace GarraVo.Tests
             {
                 cRevit oRevit = Revit(oDlg);
                 string sErr = "", sPath = sCentral;
-                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.RevitDocumentSavedAs(sTmp + "/f9as" + iFileId + ".rvt", sCentral, ref sErr));
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.RevitDocumentSavedAs(sTmp + "/savedas" + iFileId + ".rvt", sCentral, ref sErr));
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.RevitDocumentSavedAs(Path.Combine(sFolder, "copy.rvt"), sCentral, ref sErr));
                 Assert.Equal("File cannot be saved to Wrench Drive", sErr);
                 cRevitServer oServer = ServerOf(oRevit);
-                Assert.Equal(CEnumerator.ReturnCode.Success, oServer.RevitDocumentSavedAs(sTmp + "/f9as2" + iFileId + ".rvt", sCentral, ref sErr));
-                Assert.Equal(2L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvt_a' AND LOCAL_FILE_PATH LIKE '" + sTmp + "/f9as%' AND FILE_ID = " + iFileId));
+                Assert.Equal(CEnumerator.ReturnCode.Success, oServer.RevitDocumentSavedAs(sTmp + "/savedas2" + iFileId + ".rvt", sCentral, ref sErr));
+                Assert.Equal(2L, Server.Sql("SELECT COUNT(*) FROM REVIT_LATEST_FILES WHERE SAVED_BY = 'rvt_a' AND LOCAL_FILE_PATH LIKE '" + sTmp + "/savedas%' AND FILE_ID = " + iFileId));
                 // Saving the model in place opens it up; after the synchronise its backup folder holds the status file.
                 File.SetAttributes(sCentral, FileAttributes.ReadOnly);
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.SaveRevitFile(ref sPath, ref sErr));
@@ -505,7 +505,7 @@ namespace GarraVo.Tests
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sErr = "", sRsn = "RSN://srv/proj/TOWER" + iFileId + ".RVT", sLocal = Model(sTmp + "/f9rsn" + iFileId + "/Tower.rvt");
+                string sErr = "", sRsn = "RSN://srv/proj/TOWER" + iFileId + ".RVT", sLocal = Model(sTmp + "/rsn" + iFileId + "/Tower.rvt");
                 Server.Sql(string.Format("INSERT INTO REVIT_SERVER_FILES (FILE_ID, REVIT_SERVER_PATH) VALUES ({0}, 'TOWER{0}.RVT')", iFileId));
                 oDlg.SignIn("rvt_a", "rvt");
                 cRevitServer oServer = new cRevitServer { CLientDllPath = Server.ConfigPath };

@@ -23,7 +23,7 @@ namespace GarraVo.Tests
         private static void Doc(int viId, string vsFile, string vsCoutBy = null, int viGenoKey = 3)
         {
             Server.Sql(string.Format("INSERT INTO FILE_INDEX (FILE_ID, VAULT_PATH, SERVER_ID, ORIGINAL_F_NAME, FILE_TYPE, COUT_BY) VALUES ({0}, '/v/{1}', 1, '{1}', '.X', {2});" +
-                "INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, SHEET_NO, FILE_ID, GENO_KEY, ORDER_ID) VALUES ({0}, 'W8-{0}', 1, {0}, {3}, 1)", viId, vsFile, vsCoutBy == null ? "NULL" : "'" + vsCoutBy + "'", viGenoKey));
+                "INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, SHEET_NO, FILE_ID, GENO_KEY, ORDER_ID) VALUES ({0}, 'WFR-{0}', 1, {0}, {3}, 1)", viId, vsFile, vsCoutBy == null ? "NULL" : "'" + vsCoutBy + "'", viGenoKey));
         }
 
         /// <summary>Picks team viTeamId in the assignment screen and confirms (or cancels).</summary>
@@ -43,28 +43,28 @@ namespace GarraVo.Tests
         public void AutoCADSendRefusesCheckedOutAssignsAndOpensTheWorkflow()
         {
             Reset(8100);
-            Doc(8101, "w8s1.dwg");
-            Doc(8102, "w8s2.dwg", "someone");
+            Doc(8101, "send1.dwg");
+            Doc(8102, "send2.dwg", "someone");
             Server.Sql("INSERT INTO WBS_DETAILS (TASK_ID, TASK_NAME) VALUES (8101, 'Task'); INSERT INTO WBS_OBJECTS (TASK_ID, OBJECT_ID) VALUES (8101, 8101)");
             cAutoCAD oCad = SignedIn<cAutoCAD>();
             List<string> lErr = new List<string>();
 
-            Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Send(0, "w8s2.dwg", CEnumerator.Application_Name.Autocad, ref lErr));
+            Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Send(0, "send2.dwg", CEnumerator.Application_Name.Autocad, ref lErr));
             Assert.Contains("Failed to send, either the main or reference file is checked out for editing.", lErr);
             // The document's task has no workflow: the user is asked, and a cancelled assignment is a failure.
             using (Dialogs oDlg = new Dialogs().Yes().Answer("frmAssignWF", f => AssignTeam(f, 8100, false)))
             {
-                Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Send(0, "w8s1.dwg", CEnumerator.Application_Name.Autocad, ref lErr));
+                Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Send(0, "send1.dwg", CEnumerator.Application_Name.Autocad, ref lErr));
                 Assert.Contains("This document does not have a workflow.Do you want to assign workflow?", oDlg.Texts);
                 Assert.Contains("Workflow assignment cancelled by the user.", lErr);
             }
             using (new Dialogs().Yes().Answer("frmAssignWF", f => AssignTeam(f, 8100, true)))
-                Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Send(0, "w8s1.dwg", CEnumerator.Application_Name.Autocad, ref lErr));
+                Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Send(0, "send1.dwg", CEnumerator.Application_Name.Autocad, ref lErr));
             Assert.True(Routed(8101));
             // Now routed to admin: the workflow window opens.
             string sTitle = "";
             using (new Dialogs().Answer("frmWorkFlow", f => { sTitle = f.Text; ((Button)f.Controls["btnOK"]).PerformClick(); }))
-                Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Send(0, "w8s1.dwg", CEnumerator.Application_Name.Autocad, ref lErr));
+                Assert.Equal(CEnumerator.ReturnCode.Success, oCad.Send(0, "send1.dwg", CEnumerator.Application_Name.Autocad, ref lErr));
             Assert.Equal("Workflow - DOC 8101 (History)", sTitle);
         }
 
@@ -72,21 +72,21 @@ namespace GarraVo.Tests
         public void ExcelWordSendRefusesCheckedOutXrefAndAssignsAWorkflow()
         {
             Reset(8200);
-            Doc(8201, "w8e1.docx");
-            Doc(8202, "w8e2.docx", "someone");
-            Doc(8203, "w8e3.docx");
-            Server.Sql("INSERT INTO DOC_INFO_LINKS (IDOC_ID, X_IDOC_ID) VALUES (8201, 8202); DELETE FROM DOC_INFO_LINKS_LOCATIONS WHERE LINK_FILE_NAME = 'w8e2.docx';" +
-                "INSERT INTO DOC_INFO_LINKS_LOCATIONS VALUES ('w8e2.docx', 'C:\\x')");
+            Doc(8201, "word1.docx");
+            Doc(8202, "word2.docx", "someone");
+            Doc(8203, "word3.docx");
+            Server.Sql("INSERT INTO DOC_INFO_LINKS (IDOC_ID, X_IDOC_ID) VALUES (8201, 8202); DELETE FROM DOC_INFO_LINKS_LOCATIONS WHERE LINK_FILE_NAME = 'word2.docx';" +
+                "INSERT INTO DOC_INFO_LINKS_LOCATIONS VALUES ('word2.docx', 'C:\\x')");
             cMsExcelWord oWord = SignedIn<cMsExcelWord>();
             List<string> lErr = new List<string>();
 
-            Assert.Equal(CEnumerator.ReturnCode.Failure, oWord.Send(0, "w8e1.docx", CEnumerator.Application_Name.MSWord, ref lErr));
+            Assert.Equal(CEnumerator.ReturnCode.Failure, oWord.Send(0, "word1.docx", CEnumerator.Application_Name.MSWord, ref lErr));
             Assert.Contains("Failed to send, either the main or reference file is checked out for editing.", lErr);
             using (new Dialogs().Yes().Answer("frmAssignWF", f => AssignTeam(f, 8200, true)))
-                Assert.Equal(CEnumerator.ReturnCode.Success, oWord.Send(0, "w8e3.docx", CEnumerator.Application_Name.MSWord, ref lErr));
+                Assert.Equal(CEnumerator.ReturnCode.Success, oWord.Send(0, "word3.docx", CEnumerator.Application_Name.MSWord, ref lErr));
             Assert.True(Routed(8203));
             using (new Dialogs().OK("frmWorkFlow"))
-                Assert.Equal(CEnumerator.ReturnCode.Success, oWord.Send(0, "w8e3.docx", CEnumerator.Application_Name.MSWord, ref lErr));
+                Assert.Equal(CEnumerator.ReturnCode.Success, oWord.Send(0, "word3.docx", CEnumerator.Application_Name.MSWord, ref lErr));
         }
 
         [Fact]
@@ -94,14 +94,14 @@ namespace GarraVo.Tests
         {
             // Every check-out job (cAutoCAD, cMsExcelWord, cWrenchDrive) ends in DocumentTools.Checkout.
             Reset(8300);
-            Server.Sql("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE) VALUES (8300, 2, 0, 0, 'W8');" +
+            Server.Sql("INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE) VALUES (8300, 2, 0, 0, 'WFR');" +
                 "INSERT INTO SEC_GENEALOGY_USER (LOGIN_NAME, GENO_KEY, OBJECT_TYPE, CAN_VIEW, CAN_EDIT) VALUES ('admin', 8300, 0, 1, 0)");
-            Doc(8301, "w8r.dwg", null, 8300);
+            Doc(8301, "rights.dwg", null, 8300);
             cAutoCAD oCad = SignedIn<cAutoCAD>();
             DataSet oDs = new DataSet();
             List<string> lErr = new List<string>();
-            Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Checkout("/v/w8r.dwg", ref oDs, CEnumerator.Application_Name.Autocad, ref lErr));
-            Assert.Equal("You do not have the rights to check out the document 'W8-8301'.", Assert.Single(lErr));
+            Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Checkout("/v/rights.dwg", ref oDs, CEnumerator.Application_Name.Autocad, ref lErr));
+            Assert.Equal("You do not have the rights to check out the document 'WFR-8301'.", Assert.Single(lErr));
             Assert.Equal(System.DBNull.Value, Server.Sql("SELECT COUT_BY FROM FILE_INDEX WHERE FILE_ID = 8301"));
         }
     }
