@@ -443,17 +443,16 @@ namespace GarraVo
                     }
 
                     this.oBOMDetails = new frmBOMPropertyValues(ref oTools, WBizLogics.CEnum.Action.VIEW);
-                    frmBOMPropertyValues oBOM = this.oBOMDetails;
 
                     // Category 0 is the main revision BOM; every other value is treated as an
                     // execution BOM.
                     if (iBOMCategory == 0)
                     {
-                        oBOM.BOMCategory = WBizLogics.CEnum.BOMCategory.MAINREV;
+                        this.oBOMDetails.BOMCategory = WBizLogics.CEnum.BOMCategory.MAINREV;
                     }
                     else
                     {
-                        oBOM.BOMCategory = WBizLogics.CEnum.BOMCategory.EXECUTION;
+                        this.oBOMDetails.BOMCategory = WBizLogics.CEnum.BOMCategory.EXECUTION;
                     }
 
                     Cursor.Current = Cursors.Default;
@@ -706,9 +705,9 @@ namespace GarraVo
             int iProcessAction = -1;
             int iLinkObjectID = -1;
             int iBOMType = 0;
-            // Starts at -1 so a lookup that leaves it unset fails the revision > 0 test and
+            // Starts at -1 so a lookup that leaves it unset fails the genealogy key > 0 test and
             // nothing opens.
-            int iBOMRevNo = -1;
+            int iGenoKey = -1;
             string sPartNo = string.Empty;
             string sMsg = string.Empty;
             WBizLogics.CEnum.BOMCategory eBOMCategory = WBizLogics.CEnum.BOMCategory.MAINREV;
@@ -720,13 +719,13 @@ namespace GarraVo
                 sMsg = string.Empty;
                 // Only an explicit FAILURE stops here. Any other return code carries on to the
                 // revision test.
-                if (oBom.GetBOMCategoryGenoKey(iBOMId, ref iBOMType, ref iBOMRevNo, ref sMsg) == CEnum.ReturnCodes.FAILURE)
+                if (oBom.GetBOMCategoryGenoKey(iBOMId, ref iBOMType, ref iGenoKey, ref sMsg) == CEnum.ReturnCodes.FAILURE)
                 {
                     MessageBox.Show(sMsg, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
 
-                if (iBOMId > 0 && iBOMRevNo > 0)
+                if (iBOMId > 0 && iGenoKey > 0)
                 {
                     CSecurity oSecurity = new CSecurity(ref oTools);
                     if (!oSecurity.SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects.BOM, iBOMId, oTools.LoginName, WSecurity.CSecurity.SecurityAccess.BOMShow, ref sMsg))
@@ -768,7 +767,7 @@ namespace GarraVo
                     {
                         eBOMCategory = WBizLogics.CEnum.BOMCategory.EXECUTION;
                     }
-                    oBOMUtilities.ShowBOMExplorer(iBOMId, eBOMCategory, iBOMRevNo, ref sMsg);
+                    oBOMUtilities.ShowBOMExplorer(iBOMId, eBOMCategory, iGenoKey, ref sMsg);
                     if (iObject == -1)
                     {
                         return;
@@ -801,7 +800,7 @@ namespace GarraVo
                 int iBOMCategory = 0;
                 int iGenoKey = 1;
                 string sMessage = string.Empty;
-                string sPartName = string.Empty;
+                string sPartNo = string.Empty;
                 UIOperations oUIOperations = new UIOperations();
                 Cursor.Current = Cursors.WaitCursor;
                 int iPartId = -1;
@@ -829,11 +828,11 @@ namespace GarraVo
                             return; //Frame_work error so we don't allow to view details.
                         }
 
-                        if (oBom.GetPartIDByBOM(iBOMId, ref iPartId, ref sPartName, ref sMessage) == CEnum.ReturnCodes.SUCCESS)
+                        if (oBom.GetPartIDByBOM(iBOMId, ref iPartId, ref sPartNo, ref sMessage) == CEnum.ReturnCodes.SUCCESS)
                         {
                             if (!oSecurity.SM_CheckSecurity(NucleusEnumerators.Nucleus_Objects.PART, iPartId, oTools.LoginName, WSecurity.CSecurity.SecurityAccess.ViewPart, ref sMessage))
                             {
-                                MessageBox.Show(MsgManager.GetMessage("M_4816") + sPartName + ").", oTools.ApplicationName
+                                MessageBox.Show(MsgManager.GetMessage("M_4816") + sPartNo + ").", oTools.ApplicationName
                                                            , MessageBoxButtons.OK, MessageBoxIcon.Information);
                                 return; //Frame_work error so we don't allow to view details.
                             }
@@ -1114,13 +1113,13 @@ namespace GarraVo
 
             try
             {
-                bool m_AllowEdit = true;
+                bool bAllowEdit = true;
                 if (sErr == "#Don't allow edit#")
                 {
-                    m_AllowEdit = false;
+                    bAllowEdit = false;
                     sErr = "";
                 }
-                frmOrderSearch orderFrm = new frmOrderSearch(ref oTools, ref sProjectTypeID, ref bFromReport, m_AllowEdit);
+                frmOrderSearch orderFrm = new frmOrderSearch(ref oTools, ref sProjectTypeID, ref bFromReport, bAllowEdit);
                 orderFrm.ShowDialog();
                 oDs = orderFrm.oDsSearchResult;
                 // The results are read before Dispose because the form is unusable after it.
@@ -1358,7 +1357,7 @@ namespace GarraVo
             catch (System.Exception exc)
             {
                 iRet = -1;
-                sError = exc.Message.ToString();
+                sError = exc.Message;
             }
             return iRet;
         }
@@ -4615,7 +4614,7 @@ namespace GarraVo
         public int DocWorkflowValidation(Enumerators.Objects ObjectType, ref DataTable SelectedObjectInfo, ref string sType)
         {
             int iReturn = -1;
-            string[] sWFFrom = null;
+            string[] sSQL = null;
             DataSet oDs_Result = null;
             DataSet oDsErrors = null;
             DataSet oDsResult = null;
@@ -4634,19 +4633,19 @@ namespace GarraVo
                 sObjectIDS = string.Join(",", SelectedObjectInfo.AsEnumerable().Select(r => r.Field<int>("IDOC_ID")));
                 if (sObjectIDS.Trim().Length > 0)
                 {
-                    sWFFrom = new string[3];
-                    sWFFrom[0] = "*,SELECT DISTINCT DI.IDOC_ID AS OBJECT_ID,0 AS TASK_ID ,'DOC' WF_FOR,1 AS IS_ACTIVE,\r\n                                                         WR.WF_TEAM_ID FROM DOC_INFO DI --WRH.SENT_TO_STAGE_ID,\r\n" +
+                    sSQL = new string[3];
+                    sSQL[0] = "*,SELECT DISTINCT DI.IDOC_ID AS OBJECT_ID,0 AS TASK_ID ,'DOC' WF_FOR,1 AS IS_ACTIVE,\r\n                                                         WR.WF_TEAM_ID FROM DOC_INFO DI --WRH.SENT_TO_STAGE_ID,\r\n" +
                         "                                                        INNER JOIN WF_RUN WR ON WR.OBJECT_ID=DI.IDOC_ID AND WR.OBJECT_TYPE='DOC' \r\n" +
                         "                                                        INNER JOIN WF_RUN_ROUTING_HISTORY WRH ON WRH.RUN_ID=WR.RUN_ID \r\n" +
                         "                                                        AND ROUTE_SUB_TYPE=2 AND  WRH.STATUS=0 AND SENT_TO=N'" + oTools.CompileSQL(oTools.LoginName) + "' WHERE DI.IDOC_ID IN(" + sObjectIDS + ") ORDER BY OBJECT_ID";
 
-                    sWFFrom[1] = "*,SELECT DISTINCT WO.OBJECT_ID, WO.TASK_ID,WD.TASK_NAME,'TSK' WF_FOR,1 AS IS_ACTIVE,\r\n" +
+                    sSQL[1] = "*,SELECT DISTINCT WO.OBJECT_ID, WO.TASK_ID,WD.TASK_NAME,'TSK' WF_FOR,1 AS IS_ACTIVE,\r\n" +
                         "                                                        WR.WF_TEAM_ID FROM WBS_OBJECTS WO --WRH.SENT_TO_STAGE_ID ,\r\n" +
                         "                                                        INNER JOIN WF_RUN WR ON WR.OBJECT_ID=WO.TASK_ID AND WR.OBJECT_TYPE='TSK' \r\n" +
                         "                                                        INNER JOIN WF_RUN_ROUTING_HISTORY WRH ON WRH.RUN_ID=WR.RUN_ID \r\n" +
                         "                                                        AND ROUTE_SUB_TYPE=2 AND  WRH.STATUS=0 AND WRH.SENT_TO=N'" + oTools.CompileSQL(oTools.LoginName) + "' LEFT JOIN WBS_DETAILS WD ON WD.TASK_ID = WO.TASK_ID WHERE WO.OBJECT_TYPE=0 AND WO.LINK_TYPE=0 AND WO.OBJECT_ID IN(" + sObjectIDS + ") ORDER BY OBJECT_ID";
 
-                    sWFFrom[2] = "*, SELECT DI.IDOC_ID AS OBJECT_ID,ISNULL(WO.TASK_ID,0) AS TASK_ID,'DOC' WF_FOR , " +
+                    sSQL[2] = "*, SELECT DI.IDOC_ID AS OBJECT_ID,ISNULL(WO.TASK_ID,0) AS TASK_ID,'DOC' WF_FOR , " +
                         " CASE WHEN WR.RUN_ID IS NULL THEN 0 ELSE 1 END AS IS_ACTIVE, " +
                         " 0 AS SENT_TO_STAGE_ID ,DI.DOC_WF_TEAM_ID " +
                         " FROM  DOC_INFO DI " +
@@ -4665,7 +4664,7 @@ namespace GarraVo
                         " LEFT JOIN WF_RUN WR1 ON WR1.OBJECT_ID=DI.IDOC_ID AND WR1.OBJECT_TYPE='DOC' " +
                         " WHERE WR.RUN_ID IS NULL AND WR1.RUN_ID IS NULL AND WD.WF_TEAM_ID IS NOT NULL " +
                         " AND DI.IDOC_ID IN (" + sObjectIDS + ") ORDER BY OBJECT_ID";
-                    if (oTools.GetData(oTools.Native, sWFFrom, ref oDs_Result, ref sErr_Getvalues) < 0 && sErr_Getvalues.Length > 0)
+                    if (oTools.GetData(oTools.Native, sSQL, ref oDs_Result, ref sErr_Getvalues) < 0 && sErr_Getvalues.Length > 0)
                         throw new Exception(sErr_Getvalues);
 
                     if (oDs_Result != null)
@@ -4962,7 +4961,7 @@ namespace GarraVo
             int iGenoKeyRet2 = 0;
             int iDocIDNew = -1;
             int iDocIDRet = -1;
-            int iMaxRevNo = -1;
+            int iVersionNo = -1;
             int iFileId = -1;
             int idoc_id = 0;
             int iAssoType = 0;
@@ -4973,10 +4972,10 @@ namespace GarraVo
 
             string sOrderNo = string.Empty;
             string sDocDesc = string.Empty;
-            string sClientDocNo = string.Empty;
+            string sSheetNo = string.Empty;
             string sassoDocNo = string.Empty;
             string sShareType = "0";
-            string sOriginalField = string.Empty;
+            string sOriginalFileName = string.Empty;
             string[] sSQL = new string[1];
 
             DataSet oDsTemplate = new DataSet();
@@ -5091,13 +5090,13 @@ namespace GarraVo
                     {
                         iDocIDNew = Convert.ToInt32(oDs.Tables[0].Rows[0]["IDOC_ID"].ToString());
                         iAssoType = 11;
-                        sClientDocNo = oDs.Tables[0].Rows[0]["SHEET_NO"] == System.DBNull.Value ? "0" : oDs.Tables[0].Rows[0]["SHEET_NO"].ToString();
-                        iMaxRevNo = oDs.Tables[0].Rows[0]["VERSION_NO"] == System.DBNull.Value ? 0 : Convert.ToInt32(oDs.Tables[0].Rows[0]["VERSION_NO"].ToString());
+                        sSheetNo = oDs.Tables[0].Rows[0]["SHEET_NO"] == System.DBNull.Value ? "0" : oDs.Tables[0].Rows[0]["SHEET_NO"].ToString();
+                        iVersionNo = oDs.Tables[0].Rows[0]["VERSION_NO"] == System.DBNull.Value ? 0 : Convert.ToInt32(oDs.Tables[0].Rows[0]["VERSION_NO"].ToString());
                         iRevNoRet = oDs.Tables[0].Rows[0]["INT_REV_NO"] == System.DBNull.Value ? 0 : Convert.ToInt32(oDs.Tables[0].Rows[0]["INT_REV_NO"].ToString());
                         // From here iDocIDRet is the document receiving the attachment, not the
                         // new comment document.
                         iDocIDRet = iDocumentID;
-                        sOriginalField = oDs.Tables[0].Rows[0]["ORIGINAL_F_NAME"].ToString();
+                        sOriginalFileName = oDs.Tables[0].Rows[0]["ORIGINAL_F_NAME"].ToString();
                         iFileId = Convert.ToInt32(oDs.Tables[0].Rows[0]["FILE_ID"].ToString());
                         oDocument = new cDocument(ref this.oTools);
                         if (oDocument.GetSchemaAddAssoDocument(ref oDsAddAssociated, ref sErrMsg) != NucleusEnumerators.ReturnCode_Nucleus.SUCCESS)
@@ -5114,7 +5113,7 @@ namespace GarraVo
                         oDRowAsso["PROCESS_ID"] = 1;
                         oDRowAsso["ASSO_TYPE"] = iAssoType;
                         oDRowAsso["SHARE_TYPE"] = oTools.GetDefaultCommentShareType(iAssoType);
-                        oDRowAsso["FILE_NAME"] = sOriginalField;
+                        oDRowAsso["FILE_NAME"] = sOriginalFileName;
                         oDRowAsso["FILE_ID"] = iFileId;
                         oDRowAsso["DESCRIPTION"] = oDs.Tables[0].Rows[0]["DOC_DESCRIPTION"].ToString();
                         oDRowAsso["ASSO_PURPOSE"] = string.Empty;
@@ -5184,7 +5183,7 @@ namespace GarraVo
             catch (System.Exception ex)
             {
                 iRet = -1;
-                sErr = ex.Message.ToString();
+                sErr = ex.Message;
 
                 try
                 {
