@@ -109,7 +109,7 @@ namespace WSecurity
             DataTable oDt = ServerSql.Table(oTools, "SELECT O.OBJECT_NO, S." + sRight + " AS GRANTED FROM (" + sSql + ") O LEFT JOIN GENEALOGY G ON G.GENO_KEY = O.GENO_KEY " +
                 "LEFT JOIN SEC_GENEALOGY_USER S ON S.GENO_KEY = O.GENO_KEY AND S.OBJECT_TYPE = G.OBJECT AND S.LOGIN_NAME = @p1", viObjectId, vsLoginName ?? "");
             if (oDt.Rows.Count == 0) return string.Format("The {0} (id {1}) does not exist.", sObject, viObjectId);
-            if (WfSql.Int(oDt.Rows[0], "GRANTED") == 1) return null;
+            if (RowValue.Int(oDt.Rows[0], "GRANTED") == 1) return null;
             return string.Format("You do not have the rights to {0} the {1} '{2}'.", sAction, sObject, oDt.Rows[0]["OBJECT_NO"]);
         }
 

@@ -16,7 +16,7 @@ using Shared;
 namespace Workflow
 {
     /// <summary>Values read by the workflow and security replacements (their SQL runs through Shared.ServerSql).</summary>
-    internal static class WfSql
+    internal static class RowValue
     {
         /// <summary>The column's value as an int, -1 when it is NULL.</summary>
         internal static int Int(DataRow voRow, string vsColumn)
@@ -74,7 +74,7 @@ namespace Workflow
             {
                 DataRow oRun = ActiveRun(oTools, viObjectId, vsObjectType);
                 rbHasWorkFlow = oRun != null;
-                riTaskNo = oRun == null ? -1 : WfSql.Int(oRun, "RUN_ID");
+                riTaskNo = oRun == null ? -1 : RowValue.Int(oRun, "RUN_ID");
                 return 1;
             }
             catch (Exception eX)
@@ -92,12 +92,12 @@ namespace Workflow
             {
                 DataRow oRun = ActiveRun(oTools, viObjectId, vsObjectType);
                 rbHasWorkFlow = oRun != null;
-                rbIsGuided = oRun != null && WfSql.Int(oRun, "GUIDED_UNGUIDED") == 1;
+                rbIsGuided = oRun != null && RowValue.Int(oRun, "GUIDED_UNGUIDED") == 1;
                 riStageId = -1;
                 if (oRun != null)
                 {
-                    DataTable oDt = ServerSql.Table(oTools, "SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = @p0 AND STATUS = 0 ORDER BY STAGE_ID LIMIT 1", WfSql.Int(oRun, "RUN_ID"));
-                    if (oDt.Rows.Count > 0) riStageId = WfSql.Int(oDt.Rows[0], "STAGE_ID");
+                    DataTable oDt = ServerSql.Table(oTools, "SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = @p0 AND STATUS = 0 ORDER BY STAGE_ID LIMIT 1", RowValue.Int(oRun, "RUN_ID"));
+                    if (oDt.Rows.Count > 0) riStageId = RowValue.Int(oDt.Rows[0], "STAGE_ID");
                 }
                 return 1;
             }
@@ -116,11 +116,11 @@ namespace Workflow
             {
                 DataRow oRun = ActiveRun(oTools, viObjectId, vsObjectType);
                 if (oRun == null) throw new Exception("The object has no active workflow.");
-                DataTable oDt = ServerSql.Table(oTools, "SELECT ROUTING_ID, ROUTING_SUB_ID FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = @p0 AND STATUS = 0 ORDER BY (SENT_TO = @p1) DESC, ROUTING_ID DESC, ROUTING_SUB_ID LIMIT 1", WfSql.Int(oRun, "RUN_ID"), oTools.LoginName ?? "");
+                DataTable oDt = ServerSql.Table(oTools, "SELECT ROUTING_ID, ROUTING_SUB_ID FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = @p0 AND STATUS = 0 ORDER BY (SENT_TO = @p1) DESC, ROUTING_ID DESC, ROUTING_SUB_ID LIMIT 1", RowValue.Int(oRun, "RUN_ID"), oTools.LoginName ?? "");
                 if (oDt.Rows.Count == 0) throw new Exception("The workflow of the object has no open routing.");
-                riRunId = WfSql.Int(oRun, "RUN_ID");
-                riRoutingId = WfSql.Int(oDt.Rows[0], "ROUTING_ID");
-                riRoutingSubId = WfSql.Int(oDt.Rows[0], "ROUTING_SUB_ID");
+                riRunId = RowValue.Int(oRun, "RUN_ID");
+                riRoutingId = RowValue.Int(oDt.Rows[0], "ROUTING_ID");
+                riRoutingSubId = RowValue.Int(oDt.Rows[0], "ROUTING_SUB_ID");
                 return 1;
             }
             catch (Exception eX)
@@ -179,11 +179,11 @@ namespace Workflow
             try
             {
                 DataRow oRun = ActiveRun(oTools, viObjectId, vsObjectType);
-                riWfTeamId = oRun == null ? -1 : WfSql.Int(oRun, "WF_TEAM_ID");
+                riWfTeamId = oRun == null ? -1 : RowValue.Int(oRun, "WF_TEAM_ID");
                 if (riWfTeamId < 1 && (vsObjectType == "DOC" || vsObjectType == "TSK"))
                 {
                     DataTable oDt = ServerSql.Table(oTools, vsObjectType == "DOC" ? "SELECT DOC_WF_TEAM_ID FROM DOC_INFO WHERE IDOC_ID = @p0" : "SELECT WF_TEAM_ID FROM WBS_DETAILS WHERE TASK_ID = @p0", viObjectId);
-                    if (oDt.Rows.Count > 0) riWfTeamId = WfSql.Int(oDt.Rows[0], oDt.Columns[0].ColumnName);
+                    if (oDt.Rows.Count > 0) riWfTeamId = RowValue.Int(oDt.Rows[0], oDt.Columns[0].ColumnName);
                 }
                 if (riWfTeamId < 1) throw new Exception("The object has no workflow team.");
                 return 1;
@@ -216,7 +216,7 @@ namespace Workflow
                 if (ActiveRun(voTools, viObjectId, vsObjectType) != null) throw new Exception("The object already has a workflow.");
                 DataTable oDtStage = ServerSql.Table(voTools, "SELECT STAGE_ID FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = @p0 ORDER BY STAGE_ID LIMIT 1", viWfTeamId);
                 if (oDtStage.Rows.Count == 0) throw new Exception("The workflow team has no stages.");
-                int iStageId = WfSql.Int(oDtStage.Rows[0], "STAGE_ID");
+                int iStageId = RowValue.Int(oDtStage.Rows[0], "STAGE_ID");
                 DataTable oDtRes = ServerSql.Table(voTools, "SELECT LOGIN_NAME FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = @p0 AND STAGE_ID = @p1 ORDER BY LOGIN_NAME", viWfTeamId, iStageId);
                 if (oDtRes.Rows.Count == 0) throw new Exception("The first stage of the workflow team has no resources.");
                 using (NpgsqlConnection oCon = voTools.OpenConnection())
@@ -277,7 +277,7 @@ namespace Workflow
             Load += (s, e) =>
             {
                 lstRows.DataSource = oDtRows;
-                int iIndex = oDtRows == null || Preselect() < 0 ? -1 : oDtRows.Rows.IndexOf(oDtRows.Rows.Cast<DataRow>().FirstOrDefault(r => WfSql.Int(r, oDtRows.Columns[0].ColumnName) == Preselect()));
+                int iIndex = oDtRows == null || Preselect() < 0 ? -1 : oDtRows.Rows.IndexOf(oDtRows.Rows.Cast<DataRow>().FirstOrDefault(r => RowValue.Int(r, oDtRows.Columns[0].ColumnName) == Preselect()));
                 lstRows.ClearSelected();
                 if (lstRows.Items.Count > 0) lstRows.SelectedIndex = Math.Max(iIndex, 0);
             };
@@ -451,9 +451,9 @@ namespace Workflow
                         Convert.ToInt32(oRow["RUN_ID"]), Convert.ToInt32(oRow["ROUTING_ID"]), Convert.ToInt32(oRow["ROUTING_SUB_ID"]));
                     if (oDt.Rows.Count == 0) continue;
                     DataRow oRh = oDt.Rows[0];
-                    if (WfSql.Int(oRh, "STATUS") != 0 || !string.Equals(oRh["SENT_TO"].ToString(), oTools.LoginName, StringComparison.OrdinalIgnoreCase))
+                    if (RowValue.Int(oRh, "STATUS") != 0 || !string.Equals(oRh["SENT_TO"].ToString(), oTools.LoginName, StringComparison.OrdinalIgnoreCase))
                     {
-                        oDtErrors.Rows.Add(WfSql.Int(oRh, "OBJECT_ID"));
+                        oDtErrors.Rows.Add(RowValue.Int(oRh, "OBJECT_ID"));
                         rsMsg = "The routing is not open for you.";
                         continue;
                     }
@@ -474,9 +474,9 @@ namespace Workflow
         /// <summary>Closes one routing and, when it was the last open one of its stage, moves the run on.</summary>
         private void Route(int viRunId, int viRoutingId, int viRoutingSubId, DataRow voRh)
         {
-            int iStageId = WfSql.Int(voRh, "SENT_TO_STAGE_ID"), iTeamId = WfSql.Int(voRh, "WF_TEAM_ID");
+            int iStageId = RowValue.Int(voRh, "SENT_TO_STAGE_ID"), iTeamId = RowValue.Int(voRh, "WF_TEAM_ID");
             DataTable oDtNext = ServerSql.Table(oTools, "SELECT COALESCE(ACCEPTED, 0) AS ACCEPTED FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = @p0 AND STAGE_ID = @p1", iTeamId, iStageId);
-            int iNext = oDtNext.Rows.Count == 0 ? 0 : WfSql.Int(oDtNext.Rows[0], "ACCEPTED");
+            int iNext = oDtNext.Rows.Count == 0 ? 0 : RowValue.Int(oDtNext.Rows[0], "ACCEPTED");
             DataTable oDtRes = ServerSql.Table(oTools, "SELECT LOGIN_NAME FROM WF_TEAM_STAGE_RES WHERE WF_TEAM_ID = @p0 AND STAGE_ID = @p1 ORDER BY LOGIN_NAME", iTeamId, iNext);
             using (NpgsqlConnection oCon = oTools.OpenConnection())
             using (NpgsqlTransaction oTrn = oCon.BeginTransaction())
@@ -488,7 +488,7 @@ namespace Workflow
                     if (iNext < 1 || oDtRes.Rows.Count == 0)
                         ServerSql.Command(oCon, oTrn, "UPDATE WF_RUN SET STATUS = 1 WHERE RUN_ID = @p0", viRunId).ExecuteNonQuery();
                     else
-                        cWorkFlow.SendToStage(oCon, oTrn, viRunId, iNext, oDtRes, Math.Max(WfSql.Int(voRh, "SEQUENCE"), 0) + 1, iStageId, oTools.LoginName ?? "");
+                        cWorkFlow.SendToStage(oCon, oTrn, viRunId, iNext, oDtRes, Math.Max(RowValue.Int(voRh, "SEQUENCE"), 0) + 1, iStageId, oTools.LoginName ?? "");
                 }
                 oTrn.Commit();
             }
@@ -612,7 +612,7 @@ namespace Workflow
         protected override bool Accept()
         {
             DataRow oTeam = Picked().Rows[0];
-            iWorkFlowTeamID = WfSql.Int(oTeam, "WF_TEAM_ID");
+            iWorkFlowTeamID = RowValue.Int(oTeam, "WF_TEAM_ID");
             sTeamName = oTeam["WF_TEAM_NAME"].ToString();
             iAssignSuccess = 1;
             if (oDtObjects == null || oDtObjects.Columns.Count == 0) return true;
@@ -620,7 +620,7 @@ namespace Workflow
             foreach (DataRow oRow in oDtObjects.Rows)
             {
                 string sErr = "";
-                if (cWorkFlow.StartRun(oTools, WfSql.Int(oRow, sCol), sObjectType, iWorkFlowTeamID, ref sErr) != 1) iAssignSuccess = -1;
+                if (cWorkFlow.StartRun(oTools, RowValue.Int(oRow, sCol), sObjectType, iWorkFlowTeamID, ref sErr) != 1) iAssignSuccess = -1;
             }
             return true;
         }

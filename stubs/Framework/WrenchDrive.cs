@@ -1,7 +1,7 @@
 // Replacement of the framework's WrenchDrive namespace: the shared-drive integration class (WrenchDrive) on the
 // product-drive tables (CONFIG_WRENCH_DRIVE, WRENCH_DRIVE_PATH_STATIC(_DET), WRENCH_DRIVE_SECURITY_FLAG); the
 // result object it returns (FunctionReturn) is in Shared/Shared.cs. Only the members GarraVo calls. The schema
-// keeps no dynamic product-drive setup (neither the code nor the reports name its table): its count is 0.
+// keeps no dynamic product-drive setup (the code names no table for it): its count is 0.
 using System;
 using Shared;
 

@@ -8,13 +8,13 @@ namespace Shared
 {
     internal static class TSql
     {
-        private enum K { Ws, Str, Word, Num, Punct }
+        private enum TokKind { Ws, Str, Word, Num, Punct }
 
         private class Tok
         {
-            public K Kind; public string Text;
-            public Tok(K k, string t) { Kind = k; Text = t; }
-            public bool Is(string s) { return (Kind == K.Word || Kind == K.Punct) && string.Equals(Text, s, StringComparison.OrdinalIgnoreCase); }
+            public TokKind Kind; public string Text;
+            public Tok(TokKind k, string t) { Kind = k; Text = t; }
+            public bool Is(string s) { return (Kind == TokKind.Word || Kind == TokKind.Punct) && string.Equals(Text, s, StringComparison.OrdinalIgnoreCase); }
             public override string ToString() { return Text; }
         }
 
@@ -38,19 +38,19 @@ namespace Shared
                 loCur.Add(t);
             }
             loStmts.Add(loCur);
-            return string.Join(";", loStmts.Where(s => s.Any(t => t.Kind != K.Ws)).Select(s => Join(Statement(s))));
+            return string.Join(";", loStmts.Where(s => s.Any(t => t.Kind != TokKind.Ws)).Select(s => Join(Statement(s))));
         }
 
         /// <summary>Splits "IF EXISTS(cond) BEGIN body END" into the condition's query and the body; false when it is not one.</summary>
         public static bool SplitIfExists(string vsSql, ref string rsCondition, ref string rsBody)
         {
-            List<Tok> t = Lex(vsSql).Where(x => x.Kind != K.Ws).ToList();
+            List<Tok> t = Lex(vsSql).Where(x => x.Kind != TokKind.Ws).ToList();
             if (t.Count < 6 || !t[0].Is("IF") || !t[1].Is("EXISTS") || !t[2].Is("(")) return false;
             List<Tok> all = Lex(vsSql);
             int iOpen = all.FindIndex(x => x.Is("("));
             int iClose = Close(all, iOpen);
             int iBegin = Next(all, iClose);
-            int iEnd = all.FindLastIndex(x => x.Kind != K.Ws);
+            int iEnd = all.FindLastIndex(x => x.Kind != TokKind.Ws);
             if (iBegin < 0 || !all[iBegin].Is("BEGIN") || !all[iEnd].Is("END")) return false;
             rsCondition = "SELECT EXISTS(" + Join(all.GetRange(iOpen + 1, iClose - iOpen - 1)) + ")";
             rsBody = Join(all.GetRange(iBegin + 1, iEnd - iBegin - 1));
@@ -70,20 +70,20 @@ namespace Shared
                 if (char.IsWhiteSpace(c))
                 {
                     while (j < s.Length && char.IsWhiteSpace(s[j])) j++;
-                    r.Add(new Tok(K.Ws, s.Substring(i, j - i)));
+                    r.Add(new Tok(TokKind.Ws, s.Substring(i, j - i)));
                 }
                 else if (c == '-' && j < s.Length && s[j] == '-')
                 {
                     while (j < s.Length && s[j] != '\n') j++;
-                    r.Add(new Tok(K.Ws, s.Substring(i, j - i)));
+                    r.Add(new Tok(TokKind.Ws, s.Substring(i, j - i)));
                 }
                 else if (c == '/' && j < s.Length && s[j] == '*')
                 {
                     int e = s.IndexOf("*/", j + 1, StringComparison.Ordinal);
                     j = e < 0 ? s.Length : e + 2;
-                    r.Add(new Tok(K.Ws, s.Substring(i, j - i)));
+                    r.Add(new Tok(TokKind.Ws, s.Substring(i, j - i)));
                 }
-                else if (c == '\'' || ((c == 'N' || c == 'n') && j < s.Length && s[j] == '\'' && !(r.Count > 0 && r[r.Count - 1].Kind == K.Word && Adjacent(s, i))))
+                else if (c == '\'' || ((c == 'N' || c == 'n') && j < s.Length && s[j] == '\'' && !(r.Count > 0 && r[r.Count - 1].Kind == TokKind.Word && Adjacent(s, i))))
                 {
                     int k = c == '\'' ? i + 1 : i + 2;
                     while (k < s.Length)
@@ -93,29 +93,29 @@ namespace Shared
                     }
                     int iStart = c == '\'' ? i : i + 1;
                     j = Math.Min(k + 1, s.Length);
-                    r.Add(new Tok(K.Str, s.Substring(iStart, j - iStart)));
+                    r.Add(new Tok(TokKind.Str, s.Substring(iStart, j - iStart)));
                 }
                 else if (c == '[')
                 {
                     int e = s.IndexOf(']', j);
                     j = e < 0 ? s.Length : e + 1;
                     string sName = s.Substring(i + 1, j - i - 2);
-                    r.Add(new Tok(K.Word, Reserved.Contains(sName.ToUpperInvariant()) || sName.Contains(" ") ? "\"" + sName + "\"" : sName));
+                    r.Add(new Tok(TokKind.Word, Reserved.Contains(sName.ToUpperInvariant()) || sName.Contains(" ") ? "\"" + sName + "\"" : sName));
                 }
                 else if (char.IsLetter(c) || c == '_' || c == '@' || c == '#')
                 {
                     while (j < s.Length && (char.IsLetterOrDigit(s[j]) || s[j] == '_' || s[j] == '@' || s[j] == '#' || s[j] == '$')) j++;
-                    r.Add(new Tok(K.Word, s.Substring(i, j - i)));
+                    r.Add(new Tok(TokKind.Word, s.Substring(i, j - i)));
                 }
                 else if (char.IsDigit(c))
                 {
                     while (j < s.Length && (char.IsDigit(s[j]) || s[j] == '.')) j++;
-                    r.Add(new Tok(K.Num, s.Substring(i, j - i)));
+                    r.Add(new Tok(TokKind.Num, s.Substring(i, j - i)));
                 }
                 else
                 {
                     if (j < s.Length && "<>!|".IndexOf(c) >= 0 && "=>|".IndexOf(s[j]) >= 0) j++;
-                    r.Add(new Tok(K.Punct, s.Substring(i, j - i)));
+                    r.Add(new Tok(TokKind.Punct, s.Substring(i, j - i)));
                 }
                 i = j;
             }
@@ -137,9 +137,9 @@ namespace Shared
             return t.Count - 1;
         }
 
-        private static int Next(List<Tok> t, int i) { for (i++; i < t.Count; i++) if (t[i].Kind != K.Ws) return i; return -1; }
+        private static int Next(List<Tok> t, int i) { for (i++; i < t.Count; i++) if (t[i].Kind != TokKind.Ws) return i; return -1; }
 
-        private static int Prev(List<Tok> t, int i) { for (i--; i >= 0; i--) if (t[i].Kind != K.Ws) return i; return -1; }
+        private static int Prev(List<Tok> t, int i) { for (i--; i >= 0; i--) if (t[i].Kind != TokKind.Ws) return i; return -1; }
 
         // The comma-separated arguments of the group t[iOpen..iClose].
         private static List<List<Tok>> Args(List<Tok> t, int iOpen, int iClose)
@@ -156,8 +156,6 @@ namespace Shared
             return r;
         }
 
-        private static List<Tok> W(string s) { return Lex(s); }
-
         #endregion
 
         #region "Rewriting"
@@ -166,17 +164,17 @@ namespace Shared
         {
             int f = Next(t, -1);
             if (f >= 0 && (t[f].Is("EXEC") || t[f].Is("EXECUTE"))) { t.RemoveRange(0, f + 1); f = Next(t, -1); }
-            if (f >= 0 && t[f].Kind == K.Word && !StatementWords.Any(w => t[f].Is(w)))
+            if (f >= 0 && t[f].Kind == TokKind.Word && !StatementWords.Any(w => t[f].Is(w)))
             {
                 // A bare procedure call: NAME arg, arg → SELECT * FROM name(arg, arg)
-                List<Tok> loCall = W("SELECT * FROM " + t[f].Text.ToLowerInvariant() + "(");
+                List<Tok> loCall = Lex("SELECT * FROM " + t[f].Text.ToLowerInvariant() + "(");
                 loCall.AddRange(t.Skip(f + 1));
-                loCall.Add(new Tok(K.Punct, ")"));
+                loCall.Add(new Tok(TokKind.Punct, ")"));
                 t = loCall;
             }
             else if (f >= 0 && t[f].Is("WITH") && !t[Next(t, f)].Is("RECURSIVE"))
             {
-                t.Insert(f + 1, new Tok(K.Word, " RECURSIVE"));
+                t.Insert(f + 1, new Tok(TokKind.Word, " RECURSIVE"));
             }
             return Group(t);
         }
@@ -205,32 +203,32 @@ namespace Shared
                 Tok x = t[i];
                 int n = Next(t, i);
                 if (x.Is("dbo") && n >= 0 && t[n].Is(".")) { t.RemoveRange(i, n - i + 1); i--; continue; }
-                if (x.Is("GETDATE") && n >= 0 && t[n].Is("(")) { t.RemoveRange(i, Close(t, n) - i + 1); t.Insert(i, new Tok(K.Word, "LOCALTIMESTAMP")); continue; }
-                if (x.Is("TOP") && n >= 0 && t[n].Kind == K.Num)
+                if (x.Is("GETDATE") && n >= 0 && t[n].Is("(")) { t.RemoveRange(i, Close(t, n) - i + 1); t.Insert(i, new Tok(TokKind.Word, "LOCALTIMESTAMP")); continue; }
+                if (x.Is("TOP") && n >= 0 && t[n].Kind == TokKind.Num)
                 {
                     sLimit = t[n].Text;
                     t.RemoveRange(i, n - i + 1);
                     i--; continue;
                 }
-                if (x.Is("+") && (IsText(t, Prev(t, i)) || IsText(t, n))) { t[i] = new Tok(K.Punct, "||"); continue; }
+                if (x.Is("+") && (IsText(t, Prev(t, i)) || IsText(t, n))) { t[i] = new Tok(TokKind.Punct, "||"); continue; }
                 if ((x.Is("OUTER") || x.Is("CROSS")) && n >= 0 && t[n].Is("APPLY"))
                 {
                     bool bOuter = x.Is("OUTER");
                     t.RemoveRange(i, n - i + 1);
-                    t.InsertRange(i, W(bOuter ? "LEFT JOIN LATERAL" : "CROSS JOIN LATERAL"));
+                    t.InsertRange(i, Lex(bOuter ? "LEFT JOIN LATERAL" : "CROSS JOIN LATERAL"));
                     if (bOuter)
                     {
                         int iOpen = Next(t, i + 2);
                         int iAlias = Next(t, Close(t, iOpen));
                         if (iAlias >= 0 && t[iAlias].Is("AS")) iAlias = Next(t, iAlias);
-                        t.InsertRange(iAlias + 1, W(" ON TRUE"));
+                        t.InsertRange(iAlias + 1, Lex(" ON TRUE"));
                     }
                     continue;
                 }
-                if (x.Is("LIKE") && n >= 0 && t[n].Kind == K.Str && t[n].Text.Contains("\\"))
+                if (x.Is("LIKE") && n >= 0 && t[n].Kind == TokKind.Str && t[n].Text.Contains("\\"))
                 {
                     int a = Next(t, n);
-                    if (a < 0 || !t[a].Is("ESCAPE")) t.InsertRange(n + 1, W(" ESCAPE ''"));
+                    if (a < 0 || !t[a].Is("ESCAPE")) t.InsertRange(n + 1, Lex(" ESCAPE ''"));
                     continue;
                 }
                 if ((x.Is("ISNULL") || x.Is("CONVERT") || x.Is("STUFF")) && n >= 0 && t[n].Is("("))
@@ -240,23 +238,23 @@ namespace Shared
                     string s = x.Is("ISNULL") ? IsNull(a) : x.Is("STUFF") ? Stuff(a) : Convert(a);
                     if (s == null) continue;
                     t.RemoveRange(i, c - i + 1);
-                    t.InsertRange(i, W(s));
+                    t.InsertRange(i, Lex(s));
                     continue;
                 }
             }
             t = ForXml(t);
-            if (sLimit != null) t.AddRange(W(" LIMIT " + sLimit));
+            if (sLimit != null) t.AddRange(Lex(" LIMIT " + sLimit));
             return t;
         }
 
-        private static bool IsText(List<Tok> t, int i) { return i >= 0 && t[i].Kind == K.Str; }
+        private static bool IsText(List<Tok> t, int i) { return i >= 0 && t[i].Kind == TokKind.Str; }
 
         private static string IsNull(List<List<Tok>> a)
         {
             if (a.Count != 2) return null;
-            List<Tok> b = a[1].Where(x => x.Kind != K.Ws).ToList();
+            List<Tok> b = a[1].Where(x => x.Kind != TokKind.Ws).ToList();
             // ISNULL(x,'') compares any column with text on SQL Server: PostgreSQL needs the text form.
-            if (b.Count == 1 && b[0].Kind == K.Str) return "COALESCE(CAST(" + Join(a[0]) + " AS TEXT)," + b[0].Text + ")";
+            if (b.Count == 1 && b[0].Kind == TokKind.Str) return "COALESCE(CAST(" + Join(a[0]) + " AS TEXT)," + b[0].Text + ")";
             return "COALESCE(" + Join(a[0]) + "," + Join(a[1]) + ")";
         }
 
@@ -302,7 +300,7 @@ namespace Shared
             if (iSel < 0 || iFrom < 0) return t;
             string sOrder = iOrder < 0 ? "" : " " + Join(t.GetRange(iOrder, iFor - iOrder));
             List<Tok> r = t.GetRange(0, iSel + 1);
-            r.AddRange(W(" STRING_AGG(CAST(" + Join(t.GetRange(iSel + 1, iFrom - iSel - 1)) + " AS TEXT), ''" + sOrder + ") "));
+            r.AddRange(Lex(" STRING_AGG(CAST(" + Join(t.GetRange(iSel + 1, iFrom - iSel - 1)) + " AS TEXT), ''" + sOrder + ") "));
             r.AddRange(t.GetRange(iFrom, (iOrder < 0 ? iFor : iOrder) - iFrom));
             return r;
         }

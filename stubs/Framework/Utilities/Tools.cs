@@ -33,7 +33,7 @@ namespace Utilities
                 if (vsObjectType != "DOC") return 1;
                 DataTable oDt = ServerSql.Table(oTools, "SELECT WO.TASK_ID FROM WBS_OBJECTS WO INNER JOIN WBS_DETAILS WD ON WD.TASK_ID = WO.TASK_ID " +
                     "WHERE WO.OBJECT_ID = @p0 AND WO.OBJECT_TYPE = 0 AND WO.LINK_TYPE = 0 AND WD.IS_DELETED = 0 ORDER BY WO.TASK_ID LIMIT 1", viObjectID);
-                if (oDt.Rows.Count > 0) riTaskId = Workflow.WfSql.Int(oDt.Rows[0], "TASK_ID");
+                if (oDt.Rows.Count > 0) riTaskId = Workflow.RowValue.Int(oDt.Rows[0], "TASK_ID");
                 return 1;
             }
             catch (Exception eX)
