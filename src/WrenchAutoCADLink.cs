@@ -1270,7 +1270,7 @@ namespace GarraVo
             try
             {
 
-                liRecordCnt = (int)roDsAutoCADFileData.Tables[0].Rows.Count;
+                liRecordCnt = roDsAutoCADFileData.Tables[0].Rows.Count;
                 for (liIdx = 0; liIdx < liRecordCnt; liIdx++)
                 {
                     // A CHAR_MODE that does not parse as an integer throws and aborts the whole
@@ -1350,7 +1350,7 @@ namespace GarraVo
             try
             {
 
-                liRecordCnt = (int)roDsAutoCADFileData.Tables[0].Rows.Count;
+                liRecordCnt = roDsAutoCADFileData.Tables[0].Rows.Count;
                 for (liIdx = 0; liIdx < liRecordCnt; liIdx++)
                 {
                     liReadMode = Convert.ToInt32(roDsAutoCADFileData.Tables[0].Rows[liIdx]["CHAR_MODE"].ToString());
@@ -1419,7 +1419,7 @@ namespace GarraVo
 
             try
             {
-                liRecordCnt = (int)roDsAutoCADFileData.Tables[0].Rows.Count;
+                liRecordCnt = roDsAutoCADFileData.Tables[0].Rows.Count;
                 for (liIdx = 0; liIdx < liRecordCnt; liIdx++)
                 {
                     liReadMode = Convert.ToInt32(roDsAutoCADFileData.Tables[0].Rows[liIdx]["CHAR_MODE"].ToString());
@@ -2038,7 +2038,7 @@ namespace GarraVo
             object[] loArgs;
             object[] loParams = new object[1];
             object loObjCollection = null;
-            object loObjCount = null;
+            object loObjSelSet = null;
             object loObjEntity = null;
             int liFound=0;
             int liIdx, liItmCount = 0;
@@ -2061,7 +2061,7 @@ namespace GarraVo
                         loObjCollection = moActiveDoc.GetType().InvokeMember("SelectionSets", System.Reflection.BindingFlags.GetProperty, null, moActiveDoc, null);
                         if (loObjCollection != null)
                         {
-                            loObjCount = loObjCollection.GetType().InvokeMember("Add", System.Reflection.BindingFlags.InvokeMethod, null, loObjCollection, loArgs);
+                            loObjSelSet = loObjCollection.GetType().InvokeMember("Add", System.Reflection.BindingFlags.InvokeMethod, null, loObjCollection, loArgs);
                             loParams[0] = 1;
 
                             loArgs = null;
@@ -2072,10 +2072,10 @@ namespace GarraVo
                             loArgs[2] = Type.Missing;
                             loArgs[3] = Type.Missing;
                             loArgs[4] = Type.Missing;
-                            loObjCount.GetType().InvokeMember("Select", System.Reflection.BindingFlags.InvokeMethod, null, loObjCount, loArgs);
-                            if (loObjCount != null)
+                            loObjSelSet.GetType().InvokeMember("Select", System.Reflection.BindingFlags.InvokeMethod, null, loObjSelSet, loArgs);
+                            if (loObjSelSet != null)
                             {
-                                loObjCollection = loObjCount.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, loObjCount, null);
+                                loObjCollection = loObjSelSet.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, loObjSelSet, null);
                                 if (loObjCollection != null)
                                 {
                                     iCnt = Convert.ToInt32(loObjCollection.ToString());
@@ -2086,7 +2086,7 @@ namespace GarraVo
                                             loArgs = null;
                                             loArgs = new object[1];
                                             loArgs[0] = liIdx;
-                                            loObjEntity = loObjCount.GetType().InvokeMember("Item", System.Reflection.BindingFlags.InvokeMethod, null, loObjCount, loArgs);
+                                            loObjEntity = loObjSelSet.GetType().InvokeMember("Item", System.Reflection.BindingFlags.InvokeMethod, null, loObjSelSet, loArgs);
 
                                             loObjCollection = loObjEntity.GetType().InvokeMember("ObjectName", System.Reflection.BindingFlags.GetProperty, null, loObjEntity, null);
                                             if (loObjCollection.Equals("AcDbBlockReference"))
@@ -2462,7 +2462,7 @@ namespace GarraVo
         private ReturnCodes GetAllVectorFileReferences(ref DataSet rDSXrefs, ref string rsErr)
         {
             ReturnCodes lReturnCode = ReturnCodes.Failure;
-            string lsRootPath = string.Empty;
+            string lsFileName = string.Empty;
             object loRslt=null;
             object loDb=null;
             object loFileDependency=null;
@@ -2530,12 +2530,12 @@ namespace GarraVo
                                                 else
                                                     lsPath2 = Path.GetFullPath(lsPath2 + Path.GetFileName(lsPath));
 
-                                                lsRootPath = Path.GetFileName(lsPath);
+                                                lsFileName = Path.GetFileName(lsPath);
 
                                                 // Single quotes are doubled so a file name such as
                                                 // "O'Neil.dwg" does not break the DataTable filter
                                                 // expression.
-                                                arrRow = rDSXrefs.Tables["FILES"].Select("FILE_NAME ='" + lsRootPath.Replace("'", "''") + "'");
+                                                arrRow = rDSXrefs.Tables["FILES"].Select("FILE_NAME ='" + lsFileName.Replace("'", "''") + "'");
                                                 if (arrRow != null && arrRow.Length != 0)
                                                 {
                                                     // An existing row that was unreadable (READ_STATUS
@@ -2552,7 +2552,7 @@ namespace GarraVo
                                                 {
                                                     dr = rDSXrefs.Tables["FILES"].NewRow();
                                                     dr["SL_NO"] = iSlNo++;
-                                                    dr["FILE_NAME"] = lsRootPath;
+                                                    dr["FILE_NAME"] = lsFileName;
                                                     dr["FILE_PATH"] = lsPath2;
                                                     dr["IS_ROOT"] = 0;
                                                     dr["WRENCH_STATUS"] = 0;
@@ -3191,7 +3191,7 @@ namespace GarraVo
             object loObjMySelSet = null;
             object loObjCount = null;
             object loObjItem = null;
-            string lsXrefPath;
+            string lsXrefName;
             DataRow[] loFilRow;
             
             short[] liFilterType = new Int16[1];
@@ -3247,8 +3247,8 @@ namespace GarraVo
                                                 // rsErr holds the last xref path read, even on
                                                 // Success.
                                                 rsErr = loObjCount.ToString();
-                                                lsXrefPath = Path.GetFileName(rsErr);
-                                                loFilRow = rdsXrefs.Tables["FILES"].Select("FILE_NAME = '" + lsXrefPath.Replace("'", "''") + "'");
+                                                lsXrefName = Path.GetFileName(rsErr);
+                                                loFilRow = rdsXrefs.Tables["FILES"].Select("FILE_NAME = '" + lsXrefName.Replace("'", "''") + "'");
                                                 if (loFilRow != null && loFilRow.Length != 0)
                                                 {
                                                     loFilRow[0]["IS_FIRST_LEVEL"] = 1;
@@ -3287,7 +3287,7 @@ namespace GarraVo
             object loBlocks = null;
             object loItem = null;
             object lodb = null;
-            object loDB = null;
+            object loBlocksColl = null;
 
 
             object[] loParams;
@@ -3304,11 +3304,11 @@ namespace GarraVo
                 lodb = moActiveDoc.GetType().InvokeMember("Database", System.Reflection.BindingFlags.GetProperty, null, moActiveDoc, null);
                 if (lodb != null)
                 {
-                    loDB = lodb.GetType().InvokeMember("Blocks", System.Reflection.BindingFlags.GetProperty, null, lodb, null);
-                    if (loDB != null)
+                    loBlocksColl = lodb.GetType().InvokeMember("Blocks", System.Reflection.BindingFlags.GetProperty, null, lodb, null);
+                    if (loBlocksColl != null)
                     {
 
-                        loBlocks = loDB.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, loDB, null);
+                        loBlocks = loBlocksColl.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, loBlocksColl, null);
                         if (loBlocks != null)
                         {
                             iCnt = Convert.ToInt32(loBlocks.ToString());
@@ -3319,7 +3319,7 @@ namespace GarraVo
                                 try
                                 {
                                     loParams[0] = i;
-                                    loItem = loDB.GetType().InvokeMember("Item", System.Reflection.BindingFlags.InvokeMethod, null, loDB, loParams);
+                                    loItem = loBlocksColl.GetType().InvokeMember("Item", System.Reflection.BindingFlags.InvokeMethod, null, loBlocksColl, loParams);
                                     if (loItem != null)
                                     {
 
@@ -3334,7 +3334,7 @@ namespace GarraVo
                                                 // string is the major version. Below 17, the child
                                                 // file name is taken as the block Name plus ".dwg";
                                                 // otherwise the file name of the xref Path is used.
-                                                if (Convert.ToInt32(lsVersion.Substring(0, Convert.ToInt32(lsVersion.IndexOf(".").ToString())).ToString()) < 17)
+                                                if (Convert.ToInt32(lsVersion.Substring(0, lsVersion.IndexOf("."))) < 17)
                                                 {
                                                     lsXrefName = string.Empty;
                                                     loRsltName = loItem.GetType().InvokeMember("Name", System.Reflection.BindingFlags.GetProperty, null, loItem, null);
@@ -3446,7 +3446,7 @@ namespace GarraVo
             object loRslt = null;
             object loBlocks = null;
             object loItem = null;
-            object loDB = null;
+            object loBlocksColl = null;
 
 
             object[] loParams;
@@ -3470,11 +3470,11 @@ namespace GarraVo
                 iPIndex = GetIndex(vsParentName, ref rdsXrefs);
                 if (iPIndex != -1)
                 {
-                    loDB = voAcadDB.GetType().InvokeMember("Blocks", System.Reflection.BindingFlags.GetProperty, null, voAcadDB, null);
-                    if (loDB != null)
+                    loBlocksColl = voAcadDB.GetType().InvokeMember("Blocks", System.Reflection.BindingFlags.GetProperty, null, voAcadDB, null);
+                    if (loBlocksColl != null)
                     {
 
-                        loBlocks = loDB.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, loDB, null);
+                        loBlocks = loBlocksColl.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, loBlocksColl, null);
                         if (loBlocks != null)
                         {
                             iCnt = Convert.ToInt32(loBlocks.ToString());
@@ -3484,7 +3484,7 @@ namespace GarraVo
                             for (i = 0; i < iCnt; i++)
                             {
                                 loParams[0] = i;
-                                loItem = loDB.GetType().InvokeMember("Item", System.Reflection.BindingFlags.InvokeMethod, null, loDB, loParams);
+                                loItem = loBlocksColl.GetType().InvokeMember("Item", System.Reflection.BindingFlags.InvokeMethod, null, loBlocksColl, loParams);
                                 if (loItem != null)
                                 {
 
@@ -3495,7 +3495,7 @@ namespace GarraVo
                                         if (loBlocks != null)
                                         {
                                             lsVersion = loBlocks.ToString();
-                                            if (Convert.ToInt32(lsVersion.Substring(0, Convert.ToInt32(lsVersion.IndexOf(".").ToString())).ToString()) < 17)
+                                            if (Convert.ToInt32(lsVersion.Substring(0, lsVersion.IndexOf("."))) < 17)
                                             {
                                                 lsXrefName = string.Empty;
                                                 loRsltName = loItem.GetType().InvokeMember("Name", System.Reflection.BindingFlags.GetProperty, null, loItem, null);
@@ -4242,15 +4242,15 @@ namespace GarraVo
             int iCount = 0;
             int iChMode = -1;
             int liTargetExists = 0;
-            int liTemp = 0;
-            int liRestore = 0;
+            int liCloseDoc = 0;
+            int liQuitApp = 0;
             object loRslt = null;
             object[] loParams;
             string lsFileExt = "";
             string lsAttributeBlock = "";
             string lsAttribute = "";
             string lsErr = "";
-            string lsLDPath = "";
+            string lsShortPath = "";
             object loVisible = "true";
             if (File.Exists(vsSourceFilePath) == false) //path is not valid.
             {
@@ -4258,7 +4258,7 @@ namespace GarraVo
                 return liRetVal;
             }
 
-            if (Path.GetExtension(vsSourceFilePath).ToString().Trim().ToUpper().Equals(".DWG") == false) //file is not a drawing
+            if (Path.GetExtension(vsSourceFilePath).Trim().ToUpper().Equals(".DWG") == false) //file is not a drawing
             {
                 rsErr = "Specified file is not an AutoCAD file";
                 return liRetVal;
@@ -4292,9 +4292,9 @@ namespace GarraVo
                 {
                     // Set on any successful connect, so the Quit below also ends an AutoCAD that
                     // was already running before this call.
-                    liRestore = 1;
+                    liQuitApp = 1;
 
-                    liReturnCode = GetShortPath(vsSourceFilePath, ref lsLDPath, ref lsErr);
+                    liReturnCode = GetShortPath(vsSourceFilePath, ref lsShortPath, ref lsErr);
                     if (liReturnCode != 1)
                     {
                         rsErr = "Document could not be opened.  Failed to read the short path";
@@ -4303,7 +4303,7 @@ namespace GarraVo
                     {
                         // The drawing is opened by its short path, so the document's name and path
                         // refer to the 8.3 form.
-                        vsSourceFilePath = lsLDPath;
+                        vsSourceFilePath = lsShortPath;
 
                         loRslt = moAcadApp.GetType().InvokeMember("Documents", System.Reflection.BindingFlags.GetProperty, null, moAcadApp, null);
                         if (loRslt == null)
@@ -4317,7 +4317,7 @@ namespace GarraVo
                             if (moActiveDoc != null)
                             {
                                 liReturnCode = 1;
-                                liTemp = 1;
+                                liCloseDoc = 1;
 
                                 iCount = roDsAutoCADFileData.Tables[0].Rows.Count;
                                 for (iIndex = 0; iIndex < iCount; iIndex++)
@@ -4367,15 +4367,15 @@ namespace GarraVo
 
             try
             {
-                // liTemp is set only after a successful Open, so Close never runs on a null
+                // liCloseDoc is set only after a successful Open, so Close never runs on a null
                 // document.
-                if (liTemp == 1)
+                if (liCloseDoc == 1)
                 {
                     loParams = new object[1];
                     loParams[0] = true;
                     moActiveDoc.GetType().InvokeMember("Close", System.Reflection.BindingFlags.InvokeMethod, null, moActiveDoc, loParams);
                 }
-                if (liRestore == 1)
+                if (liQuitApp == 1)
                 {
                     moAcadApp.GetType().InvokeMember("Quit", System.Reflection.BindingFlags.InvokeMethod, null, moAcadApp, null);
                     moAcadApp = null;
@@ -4463,14 +4463,14 @@ namespace GarraVo
             int liTargetExists = 0;
             object loValue = null;
             object loRslt;
-            int liTemp = 0;
-            int liRestore = 0;
+            int liCloseDoc = 0;
+            int liQuitApp = 0;
             object[] loParams;
             string lsErr = "";
             string lsFileExt = "";
             string lsAttributeBlock = "";
             string lsAttribute = "";
-            string lsLDPath = "";
+            string lsShortPath = "";
             object loVisible = "true";
             object loObject = null;
             if (File.Exists(vsSourceFilePath) == false) //path is not valid.
@@ -4479,7 +4479,7 @@ namespace GarraVo
                 return liRetVal;
             }
 
-            if (Path.GetExtension(vsSourceFilePath).ToString().Trim().ToUpper().Equals(".DWG") == false) //file is not a drawing
+            if (Path.GetExtension(vsSourceFilePath).Trim().ToUpper().Equals(".DWG") == false) //file is not a drawing
             {
                 rsErr = "Specified file is not an AutoCAD file";
                 return liRetVal;
@@ -4510,16 +4510,16 @@ namespace GarraVo
                 }
                 else
                 {
-                    liRestore = 1;
+                    liQuitApp = 1;
 
-                    liReturnCode = GetShortPath(vsSourceFilePath, ref lsLDPath, ref lsErr);
+                    liReturnCode = GetShortPath(vsSourceFilePath, ref lsShortPath, ref lsErr);
                     if (liReturnCode != 1)
                     {
                         rsErr = "Document could not be opened.  Failed to read the short path";
                     }
                     else
                     {
-                        vsSourceFilePath = lsLDPath;
+                        vsSourceFilePath = lsShortPath;
 
                         loRslt = moAcadApp.GetType().InvokeMember("Documents", System.Reflection.BindingFlags.GetProperty, null, moAcadApp, null);
                         if (loRslt == null)
@@ -4530,7 +4530,7 @@ namespace GarraVo
                         {
                             // Set before Open, so the cleanup below calls SaveAs and Close even if
                             // Open returned null. Those calls then throw into the silent catch.
-                            liTemp = 1;
+                            liCloseDoc = 1;
 
                             loParams = new object[1] { vsSourceFilePath };
                             moActiveDoc = loRslt.GetType().InvokeMember("Open", System.Reflection.BindingFlags.InvokeMethod, null, loRslt, loParams);
@@ -4585,7 +4585,7 @@ namespace GarraVo
 
             try
             {
-                if (liTemp == 1)
+                if (liCloseDoc == 1)
                 {
                     loParams = new object[1];
                     loParams[0] = vsSourceFilePath;
@@ -4602,7 +4602,7 @@ namespace GarraVo
                     loParams[0] = true;
                     moActiveDoc.GetType().InvokeMember("Close", System.Reflection.BindingFlags.InvokeMethod, null, moActiveDoc, loParams);
                 }
-                if (liRestore == 1)
+                if (liQuitApp == 1)
                 {
                     moAcadApp.GetType().InvokeMember("Quit", System.Reflection.BindingFlags.InvokeMethod, null, moAcadApp, null);
                     moAcadApp = null;
@@ -4637,7 +4637,7 @@ namespace GarraVo
 
             switch (viFieldType)
             {
-                case 0:
+                case FieldType.AttributeValue:
                     if (GetAttributeValue(vsLocation, vsContainer, ref rsValue, ref rsErr) != ReturnCodes.Success)
                     {
                         liReturnCode = -1;
@@ -4647,7 +4647,7 @@ namespace GarraVo
                         liReturnCode = 1;
                     }
                     break;
-                case 1:
+                case FieldType.FileProperties:
                     if (GetPropertyValue(vsLocation, ref rsValue, ref rsErr) != ReturnCodes.Success)
                     {
                         liReturnCode = -1;
@@ -4657,7 +4657,7 @@ namespace GarraVo
                         liReturnCode = 1;
                     }
                     break;
-                case 2:
+                case FieldType.CustomFileProperties:
                     break;
             }
 
@@ -4685,14 +4685,14 @@ namespace GarraVo
             int iChMode = -1;
             int liTargetExists = 0;
             object loRslt;
-            int liTemp = 0;
-            int liRestore = 0;
+            int liCloseDoc = 0;
+            int liQuitApp = 0;
             object[] loParams;
             string lsErr = "";
             string lsFileExt = "";
             string lsAttributeBlock = "";
             string lsAttribute = "";
-            string lsLDPath = "";
+            string lsShortPath = "";
             string lsValue = "";
             object loVisible = "true";
             if (File.Exists(vsSourceFilePath) == false) //path is not valid.
@@ -4701,7 +4701,7 @@ namespace GarraVo
                 return liRetVal;
             }
 
-            if (Path.GetExtension(vsSourceFilePath).ToString().Trim().ToUpper().Equals(".DWG") == false) //file is not a drawing
+            if (Path.GetExtension(vsSourceFilePath).Trim().ToUpper().Equals(".DWG") == false) //file is not a drawing
             {
                 rsErr = "Specified file is not an AutoCAD file";
                 return liRetVal;
@@ -4728,16 +4728,16 @@ namespace GarraVo
                 }
                 else
                 {
-                    liRestore = 1;
+                    liQuitApp = 1;
 
-                    liReturnCode = GetShortPath(vsSourceFilePath, ref lsLDPath, ref lsErr);
+                    liReturnCode = GetShortPath(vsSourceFilePath, ref lsShortPath, ref lsErr);
                     if (liReturnCode != 1)
                     {
                         rsErr = "Document could not be opened.  Failed to read the short path";
                     }
                     else
                     {
-                        vsSourceFilePath = lsLDPath;
+                        vsSourceFilePath = lsShortPath;
 
                         loRslt = moAcadApp.GetType().InvokeMember("Documents", System.Reflection.BindingFlags.GetProperty, null, moAcadApp, null);
                         if (loRslt == null)
@@ -4746,7 +4746,7 @@ namespace GarraVo
                         }
                         else
                         {
-                            liTemp = 1;
+                            liCloseDoc = 1;
 
                             loParams = new object[1] { vsSourceFilePath };
                             moActiveDoc = loRslt.GetType().InvokeMember("Open", System.Reflection.BindingFlags.InvokeMethod, null, loRslt, loParams);
@@ -4800,7 +4800,7 @@ namespace GarraVo
 
             try
             {
-                if (liTemp == 1)
+                if (liCloseDoc == 1)
                 {
                     loParams = new object[1];
                     loParams[0] = vsSourceFilePath;
@@ -4815,7 +4815,7 @@ namespace GarraVo
                     loParams[0] = true;
                     moActiveDoc.GetType().InvokeMember("Close", System.Reflection.BindingFlags.InvokeMethod, null, moActiveDoc, loParams);
                 }
-                if (liRestore == 1)
+                if (liQuitApp == 1)
                 {
                     moAcadApp.GetType().InvokeMember("Quit", System.Reflection.BindingFlags.InvokeMethod, null, moAcadApp, null);
                     moAcadApp = null;

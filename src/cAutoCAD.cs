@@ -237,7 +237,7 @@ namespace GarraVo
             }
             catch (Exception e)
             {
-                sError = e.Message.ToString();
+                sError = e.Message;
             }
             return bLoadToolsStatus;
         }
@@ -295,7 +295,7 @@ namespace GarraVo
             string[] sLogin = null;
             string sLogin_Name = string.Empty;
             string sPassword = string.Empty;
-            string sLogin_Id = string.Empty;
+            string sDomainName = string.Empty;
             DataSet oData = new DataSet();
             string sError = string.Empty;
             int iAuthType = 0;
@@ -343,9 +343,9 @@ namespace GarraVo
                 if (iAuthType == 0)
                 {
                     oTools.AuthenticationType = 0;
-                    Utilities.frmLogin frmTest = new Utilities.frmLogin(ref oTools);
-                    frmTest.IsCalledFromPlugIn = 1;
-                    frmTest.ShowDialog();
+                    Utilities.frmLogin oFrmLogin = new Utilities.frmLogin(ref oTools);
+                    oFrmLogin.IsCalledFromPlugIn = 1;
+                    oFrmLogin.ShowDialog();
 
                 }
                 else if (iAuthType == 1)
@@ -353,25 +353,25 @@ namespace GarraVo
                     oTools.LDAPAuthentication = false;
                     // For type 1 the result is read as follows: -1 aborts with a message, 0 shows
                     // the form, and 1 logs in silently with the Windows credentials returned.
-                    iRes = oTools.ValidateAuthentication(ref sLogin_Name, ref sPassword, ref sLogin_Id, ref sError);
+                    iRes = oTools.ValidateAuthentication(ref sLogin_Name, ref sPassword, ref sDomainName, ref sError);
                     if (iRes == -1)
                     {
                         MessageBox.Show("Windows authentication failed,please contact your Administrator", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return ReturnValue;
                     }
-                    Utilities.frmLogin frmTest = new Utilities.frmLogin(ref oTools);
+                    Utilities.frmLogin oFrmLogin = new Utilities.frmLogin(ref oTools);
                     if (iRes == 0)
                     {
 
                         oTools.AuthenticationType = 1;
-                        frmTest.IsCalledFromPlugIn = 1;
-                        frmTest.ShowDialog();
+                        oFrmLogin.IsCalledFromPlugIn = 1;
+                        oFrmLogin.ShowDialog();
                     }
                     else if (iRes == 1)
                     {
                         oTools.AuthenticationType = 1;
-                        frmTest.AutoLogin = 1;
-                        frmTest.Login(sLogin_Name, sLogin_Id, sPassword, ref sError);
+                        oFrmLogin.AutoLogin = 1;
+                        oFrmLogin.Login(sLogin_Name, sDomainName, sPassword, ref sError);
                     }
                 }
                 else
@@ -379,24 +379,24 @@ namespace GarraVo
                     if (iAuthType == 2)
                     {
                         oTools.LDAPAuthentication = false;
-                        iRes = oTools.ValidateAuthentication(ref sLogin_Name, ref sPassword, ref sLogin_Id, ref sError);
-                        Utilities.frmLogin frmTest = new Utilities.frmLogin(ref oTools);
+                        iRes = oTools.ValidateAuthentication(ref sLogin_Name, ref sPassword, ref sDomainName, ref sError);
+                        Utilities.frmLogin oFrmLogin = new Utilities.frmLogin(ref oTools);
                         // Type 2 never aborts. Both -1 and 0 fall back to the form, and only 1
                         // logs in automatically.
                         if (iRes == -1 || iRes == 0)
                         {
 
                             oTools.AuthenticationType = 2;
-                            frmTest.IsCalledFromPlugIn = 1;
-                            frmTest.ShowDialog();
+                            oFrmLogin.IsCalledFromPlugIn = 1;
+                            oFrmLogin.ShowDialog();
                         }
                         else
                         {
                             if (iRes == 1)
                             {
-                                frmTest.AutoLogin = 1;
+                                oFrmLogin.AutoLogin = 1;
                                 oTools.AuthenticationType = 2;
-                                frmTest.Login(sLogin_Name, sLogin_Id, sPassword, ref sError);
+                                oFrmLogin.Login(sLogin_Name, sDomainName, sPassword, ref sError);
                             }
                         }
 
@@ -662,9 +662,9 @@ namespace GarraVo
             try
             {
                 // The Attachment folder under the user temp root is created on demand.
-                if (!System.IO.Directory.Exists(oTools.LocalUserAppDataPath + "\\Attachment" + "".ToString()))
+                if (!System.IO.Directory.Exists(oTools.LocalUserAppDataPath + "\\Attachment"))
                 {
-                    DirectoryInfo odirInfo = System.IO.Directory.CreateDirectory(oTools.LocalUserAppDataPath + "\\Attachment" + "".ToString());
+                    DirectoryInfo odirInfo = System.IO.Directory.CreateDirectory(oTools.LocalUserAppDataPath + "\\Attachment");
                 }
 
                 // An existing copy is made writable and removed first, because File.Copy does not
@@ -728,12 +728,12 @@ namespace GarraVo
             DataSet oDsAssociate = new DataSet();
             DataRow dr = null;
             string sErr = string.Empty;
-            string sFileExt = string.Empty;
+            string sAttachFileName = string.Empty;
             string sPath = string.Empty;
             bool bPluginFixed = false;
             try
             {
-                sFileExt = Path.GetFileName(sFileName.ToString());
+                sAttachFileName = Path.GetFileName(sFileName.ToString());
 
                 oDocTool.SReplacePath = sFileName;
                 GarraVo.frmOpen oFrmOpen = new GarraVo.frmOpen(ref oTools);
@@ -772,9 +772,9 @@ namespace GarraVo
                                 {
                                     dr = oDsAssociate.Tables[0].NewRow();
                                     dr["IDOC_ID"] = iDocId;
-                                    dr["RUN_ID"] = (int)iRunId;
-                                    dr["ROUTING_ID"] = (int)iRoutingId;
-                                    dr["ROUTING_SUB_ID"] = (int)iRoutingSubId;
+                                    dr["RUN_ID"] = iRunId;
+                                    dr["ROUTING_ID"] = iRoutingId;
+                                    dr["ROUTING_SUB_ID"] = iRoutingSubId;
                                     oDsAssociate.Tables[0].Rows.Add(dr);
                                     oDsAssociate.AcceptChanges();
                                 }
@@ -808,9 +808,9 @@ namespace GarraVo
                                 }
                             // The temporary Attachment copy is deleted whether the add worked or
                             // not.
-                            if (System.IO.File.Exists(oTools.LocalUserAppDataPath + @"\Attachment\" + sFileExt))
+                            if (System.IO.File.Exists(oTools.LocalUserAppDataPath + @"\Attachment\" + sAttachFileName))
                             {
-                                System.IO.File.Delete(oTools.LocalUserAppDataPath + @"\Attachment\" + sFileExt);
+                                System.IO.File.Delete(oTools.LocalUserAppDataPath + @"\Attachment\" + sAttachFileName);
                             }
                         }
                         else
@@ -856,7 +856,7 @@ namespace GarraVo
                 }
 
 
-                string sFileFullPath = string.Empty;
+                string sSharedDriveErr = string.Empty;
                 bool isFileSavedToSharedDrive = false;
 
                 if (string.IsNullOrWhiteSpace(sFilePath))
@@ -866,7 +866,7 @@ namespace GarraVo
                 {
                     // A path on the shared drive goes to the overload that finds the document from
                     // the path. Any other path makes the user pick the document.
-                    isFileSavedToSharedDrive = IsFileSavedToSharedDrive(ref sFilePath, ref sFileFullPath);
+                    isFileSavedToSharedDrive = IsFileSavedToSharedDrive(ref sFilePath, ref sSharedDriveErr);
                 }
 
 
@@ -933,7 +933,7 @@ namespace GarraVo
             DataRow dr = null;
             string sErr = string.Empty;
             string s = string.Empty;
-            string sFileExt = string.Empty;
+            string sAttachFileName = string.Empty;
             string sPath = string.Empty;
             bool bPluginFixed = false;
             try
@@ -941,7 +941,7 @@ namespace GarraVo
                 // The document comes from the shared-drive path itself rather than from a picker.
                 // The form set up below is never shown in this overload.
                 GetDocInfoFromFilePath(ref sFileName, ref oDsDocDetails, ref s);
-                sFileExt = Path.GetFileName(sFileName.ToString());
+                sAttachFileName = Path.GetFileName(sFileName.ToString());
 
                 oDocTool.SReplacePath = sFileName;
 
@@ -976,9 +976,9 @@ namespace GarraVo
                                 {
                                     dr = oDsAssociate.Tables[0].NewRow();
                                     dr["IDOC_ID"] = iDocId;
-                                    dr["RUN_ID"] = (int)iRunId;
-                                    dr["ROUTING_ID"] = (int)iRoutingId;
-                                    dr["ROUTING_SUB_ID"] = (int)iRoutingSubId;
+                                    dr["RUN_ID"] = iRunId;
+                                    dr["ROUTING_ID"] = iRoutingId;
+                                    dr["ROUTING_SUB_ID"] = iRoutingSubId;
                                     oDsAssociate.Tables[0].Rows.Add(dr);
                                     oDsAssociate.AcceptChanges();
                                 }
@@ -1010,9 +1010,9 @@ namespace GarraVo
                                     sErr = "Operation cancelled by the user";
                                     rlError.Add(sErr);
                                 }
-                            if (System.IO.File.Exists(oTools.LocalUserAppDataPath + @"\Attachment\" + sFileExt))
+                            if (System.IO.File.Exists(oTools.LocalUserAppDataPath + @"\Attachment\" + sAttachFileName))
                             {
-                                System.IO.File.Delete(oTools.LocalUserAppDataPath + @"\Attachment\" + sFileExt);
+                                System.IO.File.Delete(oTools.LocalUserAppDataPath + @"\Attachment\" + sAttachFileName);
                             }
                         }
                         else
@@ -1045,7 +1045,7 @@ namespace GarraVo
             sErr = string.Empty;
             int iResult = -1;
             string[] sFieldCriteria = new string[1];
-            string sFileType = null;
+            string sXrefDocIds = null;
             DataSet oDsXref = new DataSet();
             try
             {
@@ -1063,23 +1063,23 @@ namespace GarraVo
                     {
                         for (int i = 0; i < oDsXref.Tables[0].Rows.Count; i++)
                         {
-                            sFileType += oDsXref.Tables[0].Rows[i]["IDOC_ID"].ToString() + ",";
+                            sXrefDocIds += oDsXref.Tables[0].Rows[i]["IDOC_ID"].ToString() + ",";
                         }
 
                     }
                 }
                 // This drops the trailing comma the loop leaves behind, so "12,15," becomes
-                // "12,15". When there are no rows, sFileType is still null here. The exception
+                // "12,15". When there are no rows, sXrefDocIds is still null here. The exception
                 // this call then throws is swallowed, and the method returns null, which Send
                 // treats as "no references".
-                sFileType = sFileType.Substring(0, sFileType.Length - 1);
+                sXrefDocIds = sXrefDocIds.Substring(0, sXrefDocIds.Length - 1);
             }
             catch (Exception e)
             {
 
             }
 
-            return sFileType;
+            return sXrefDocIds;
         }
 
         public bool IsCheckedOut(string sDocId)
@@ -1145,12 +1145,12 @@ namespace GarraVo
             bool bIsFixed = true;
             bool bIsUserInActStage = false;
             int iHasWorkFlow = -1;
-            int iResult3 = -1;
+            int iTaskNo = -1;
             string sErr = string.Empty;
             string sBugId = null;
             string[] sSql = null;
             string xrefs = string.Empty;
-            string taskDetails = null;
+            string sXrefErr = null;
             try
             {
                 // sFile_Type holds a ready-quoted SQL list, such as "'.DOC' ,'.DOCX'". An
@@ -1172,7 +1172,7 @@ namespace GarraVo
                 {
                     if (iDocId > 0)
                     {
-                        xrefs = GetXrefDetailsInternal(iDocId, ref taskDetails);
+                        xrefs = GetXrefDetailsInternal(iDocId, ref sXrefErr);
 
                         // The main document's ID is appended to the comma list of reference IDs,
                         // so one query covers them all. For example "31,40" becomes "31,40,12".
@@ -1196,7 +1196,7 @@ namespace GarraVo
                             // When the document has no workflow, the code goes on to look at its
                             // task. When it has one, only a user in the active stage may open the
                             // workflow window.
-                            iHasWorkFlow = oWorkflow.HasWorkFlow(iDocId, "DOC", ref bHasWorkFlow, ref iResult3, ref sErr);
+                            iHasWorkFlow = oWorkflow.HasWorkFlow(iDocId, "DOC", ref bHasWorkFlow, ref iTaskNo, ref sErr);
                             if (iHasWorkFlow == 1)//proceed for wft
                             {
                                 if (!bHasWorkFlow)
@@ -1209,7 +1209,7 @@ namespace GarraVo
                                         {
                                             // A workflow on the linked task blocks sending the
                                             // document on its own.
-                                            if (oWorkflow.HasWorkFlow(iTaskId, "TSK", ref bHasWorkFlow, ref iResult3, ref sErr) == 1)
+                                            if (oWorkflow.HasWorkFlow(iTaskId, "TSK", ref bHasWorkFlow, ref iTaskNo, ref sErr) == 1)
                                             {
                                                 if (bHasWorkFlow)
                                                 {
@@ -1355,7 +1355,7 @@ namespace GarraVo
             {
 
                 rsMsg.Add(e.Message);
-                rsMsg.Add(e.StackTrace.ToString());
+                rsMsg.Add(e.StackTrace);
             }
             finally { sbQuery = null; }
             return iRes;
@@ -1390,7 +1390,7 @@ namespace GarraVo
                 sql = "*, SELECT " + sReqFieldNames + " FROM USER_MSTR WHERE LOGIN_NAME=N'" + oTools.CompileSQL(oTools.LoginName) + "'";
 
 
-                sFieldCriteria[0] = sql.ToString();
+                sFieldCriteria[0] = sql;
                 iResult = oTools.GetData(oTools.Native, sFieldCriteria, ref rdsUserDetails, ref sErr);
 
                 if (iResult == 1)
@@ -1403,7 +1403,7 @@ namespace GarraVo
             catch (Exception e)
             {
                 rlError.Add(e.Message);
-                rlError.Add(e.StackTrace.ToString());
+                rlError.Add(e.StackTrace);
 
             }
             finally
@@ -1479,7 +1479,7 @@ namespace GarraVo
             {
 
                 rlMsg.Add(ex.Message);
-                rlMsg.Add("<STACKTRACE>" + ex.StackTrace.ToString());
+                rlMsg.Add("<STACKTRACE>" + ex.StackTrace);
             }
             finally { sFieldCriteria = null; oDtRel = null; }
             return iRes;
@@ -1515,7 +1515,6 @@ namespace GarraVo
                                 sFieldCriteria[0] = "*, SELECT * FROM DOC_INFO WHERE GENO_KEY =" + Convert.ToInt32(rdsDocument.Tables[0].Rows[0]["GENO_KEY"].ToString()) + " AND FILE_ID IN (SELECT FILE_ID FROM FILE_INDEX WHERE FILE_TYPE IN (" + BuildFileTypeList(rdsDocument.Tables[0].Rows[0]["FILE_TYPE"].ToString()) + "))";
                             else
                                 sFieldCriteria[0] = "*, SELECT * FROM DOC_INFO WHERE GENO_KEY =" + Convert.ToInt32(rdsDocument.Tables[0].Rows[0]["GENO_KEY"].ToString()) + "";
-                            sFieldCriteria[0] = sFieldCriteria[0].ToString() ?? "";
                             // The input DataSet is replaced with the results, so the caller's
                             // criteria row is gone afterwards.
                             rdsDocument = new DataSet();
@@ -1529,7 +1528,7 @@ namespace GarraVo
             catch (Exception e)
             {
                 rlMsg.Add(e.Message);
-                rlMsg.Add("<STACKTRACE>" + e.StackTrace.ToString());
+                rlMsg.Add("<STACKTRACE>" + e.StackTrace);
             }
             finally { sFieldCriteria = null; }
             return iRes;
@@ -1864,7 +1863,7 @@ namespace GarraVo
                     WriteLog("GetDocInfoFromFilePath : FileIds --> " + sFileIds, "GetDocInfoFromFilePath", "CDocLibrary", "WA_DocLib");
                     if (sFileIds.Trim().Length > 0)
                     {
-                        sFieldCriteria[0] = "*,SELECT IDOC_ID  FROM DOC_INFO WHERE FILE_ID IN(" + sFileIds.Trim().ToString() + ")";
+                        sFieldCriteria[0] = "*,SELECT IDOC_ID  FROM DOC_INFO WHERE FILE_ID IN(" + sFileIds.Trim() + ")";
 
                         iResult = oTools.GetData(oTools.Native, sFieldCriteria, ref oDsDocIds, ref rsErr);
                         if (oDsDocIds != null && oDsDocIds.Tables.Count > 0 && oDsDocIds.Tables[0].Rows.Count > 0)
@@ -1941,7 +1940,7 @@ namespace GarraVo
                 // matches the bare letter anywhere in the path, but Replace only changes "W:".
                 if (localPath.Contains(driveLetter))
                 {
-                    localPath = localPath.Replace(driveLetter.ToString().Trim() + ":", sharedPath);
+                    localPath = localPath.Replace(driveLetter.Trim() + ":", sharedPath);
                 }
                 return 1;
             }
@@ -2268,7 +2267,7 @@ namespace GarraVo
             {
                 rlMsg.Add("Error while  while reading WorkSpace Details");
                 rlMsg.Add(ex.Message);
-                rlMsg.Add("<STACKTRACE>" + ex.StackTrace.ToString());
+                rlMsg.Add("<STACKTRACE>" + ex.StackTrace);
             }
             finally
             { }
@@ -2314,7 +2313,7 @@ namespace GarraVo
             {
                 rlMsg.Add("Error while  while reading  Task WorkSpace Details");
                 rlMsg.Add(ex.Message);
-                rlMsg.Add("<STACKTRACE>" + ex.StackTrace.ToString());
+                rlMsg.Add("<STACKTRACE>" + ex.StackTrace);
             }
             finally
             { sbTasks = null; }
@@ -2470,7 +2469,7 @@ namespace GarraVo
             catch (Exception ex)
             {
                 rlError.Add(ex.Message);
-                rlError.Add(ex.StackTrace.ToString());
+                rlError.Add(ex.StackTrace);
             }
             return ReturnValue;
         }
@@ -2504,7 +2503,7 @@ namespace GarraVo
             catch (Exception ex)
             {
                 rlMsg.Add(ex.Message);
-                rlMsg.Add(ex.StackTrace.ToString());
+                rlMsg.Add(ex.StackTrace);
             }
             return iResult;
         }
@@ -2633,7 +2632,7 @@ namespace GarraVo
         public int SetXrefPath(string sMainFileName, string vsFilePath, int iIsCheckIn)
         {
             string sFileExt = Path.GetExtension(sMainFileName);
-            bool bAutocadStarted = false;
+            bool bAutocadAttached = false;
             bool bOpen = false;
             WrenchAutoCADLink oAutoCADLink = new WrenchAutoCADLink();
             string sErrMsg = string.Empty;
@@ -2655,7 +2654,7 @@ namespace GarraVo
                     }
                     else
                     {
-                        bAutocadStarted = true;
+                        bAutocadAttached = true;
                     }
                     if (oAutoCADLink.OpenFile(sMainFileName, ref sErrMsg) != WrenchAutoCADLink.ReturnCodes.Success)
                     {
@@ -2679,7 +2678,7 @@ namespace GarraVo
             catch (Exception e)
             {
             }
-            // bAutocadStarted is set when this method attached to an already running instance. The
+            // bAutocadAttached is set when this method attached to an already running instance. The
             // quit below therefore runs only for an instance this method launched, and leaves the
             // user's own session open.
             if (bOpen)
@@ -2689,7 +2688,7 @@ namespace GarraVo
                 if (oAutoCADLink.CloseDocument(WrenchAutoCADLink.SaveMode.Abandon, ref sErrMsg) != WrenchAutoCADLink.ReturnCodes.Success)
                 {
                 }
-                if (!bAutocadStarted)
+                if (!bAutocadAttached)
                 {
                     if (oAutoCADLink.QuitApplication(ref sErrMsg) != WrenchAutoCADLink.ReturnCodes.Success)
                     {
@@ -3348,7 +3347,7 @@ namespace GarraVo
             int iResult = -1;
             int iDocId = -1;
             int iDocStatus = -1;
-            bool iIsCheckInAccess = false;
+            bool bHasInplaceEditAccess = false;
             string sCheckedOutBy = string.Empty;
             string[] sFieldCriteria = new string[1];
             System.Data.DataSet oDs = new System.Data.DataSet();
@@ -3377,9 +3376,9 @@ namespace GarraVo
                     }
                     // A failed rights check replaces sErr with a fixed check-out message, so the
                     // detail from SM_CheckSecurity is lost.
-                    iIsCheckInAccess = oCsecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.Document, iDocId,
+                    bHasInplaceEditAccess = oCsecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.Document, iDocId,
                           oTools.LoginName, WSecurity.CSecurity.SecurityAccess.DocAsInplaceEditAllow, ref sErr);
-                    if (!iIsCheckInAccess)
+                    if (!bHasInplaceEditAccess)
                     {
                         sErr = "You do not have checkout permission for the selected document";
                         return -1;
@@ -3495,7 +3494,7 @@ namespace GarraVo
             int iResult = -1;
             int iDocId = -1;
             int iFileId = -1;
-            string sDocStatus = string.Empty;
+            string sCheckoutPath = string.Empty;
             string[] fieldCriteria = new string[1];
             DataSet oDsDocInfo = new DataSet();
             try
@@ -3531,12 +3530,11 @@ namespace GarraVo
                     }
                     else
                     {
-                        // This variable holds the check-out path, not a status. A check-out to a
-                        // local folder outside the shared drive still leaves the shared file
-                        // read-only.
-                        sDocStatus = oDsDocInfo.Tables[0].Rows[0]["COUT_PATH"].ToString();
-                        if (!string.IsNullOrWhiteSpace(sDocStatus) && !oTools.IsFilePathInSharedDrive(sDocStatus))
-                            if (File.Exists(sDocStatus)) System.IO.File.SetAttributes(filePath, System.IO.FileAttributes.ReadOnly);
+                        // A check-out to a local folder outside the shared drive still leaves the
+                        // shared file read-only.
+                        sCheckoutPath = oDsDocInfo.Tables[0].Rows[0]["COUT_PATH"].ToString();
+                        if (!string.IsNullOrWhiteSpace(sCheckoutPath) && !oTools.IsFilePathInSharedDrive(sCheckoutPath))
+                            if (File.Exists(sCheckoutPath)) System.IO.File.SetAttributes(filePath, System.IO.FileAttributes.ReadOnly);
                     }
 
                     // oDsDocInfo is reused for a fresh COUT_PATH read. Level 0 rights are applied
@@ -3823,7 +3821,7 @@ namespace GarraVo
 
         public static string ReadRegistry(string KeyName)
         {
-            string ReturnValue = "PlugInPath";
+            string sPlugInSubKey = "PlugInPath";
             string subkey = @"Software\ElviNor";
             string subkey64 = @"Software\Wow6432Node\ElviNor";
 
@@ -3846,7 +3844,7 @@ namespace GarraVo
                         return null;
                     }
                 }
-                Microsoft.Win32.RegistryKey key = rkey.OpenSubKey(ReturnValue);
+                Microsoft.Win32.RegistryKey key = rkey.OpenSubKey(sPlugInSubKey);
 
                 if (key == null)
 
