@@ -155,7 +155,7 @@ namespace GarraVo
             catch (Exception Ex)
             {
                 iResult = CConstants.FAILURE;
-                sErr = Ex.Message.ToString();
+                sErr = Ex.Message;
             }
             return iResult;
         }
@@ -185,7 +185,6 @@ namespace GarraVo
             string sProxyURL_DE = "";
             string sProxyUser_DE = "";
             string sProxyPassword_DE = "";
-            string sMac = string.Empty;
 
             try
             {
@@ -267,8 +266,7 @@ namespace GarraVo
                 oTools.ProxyPassword = sProxyPassword_DE;
 
                 //Get MAC ID
-                sMac = oTools.GetMAC_ID();
-                oTools.SloginID = sMac;
+                oTools.SloginID = oTools.GetMAC_ID();
 
                 try
                 {
@@ -280,8 +278,7 @@ namespace GarraVo
 
 
                 //Assign Interfaces
-                cInterfaceImpl oCallInterface = new cInterfaceImpl(ref oTools);
-                oTools.oIShowObj = oCallInterface;
+                oTools.oIShowObj = new cInterfaceImpl(ref oTools);
                 try
                 {
                     string spath = System.IO.Path.GetDirectoryName(ConfigFilePath);
@@ -297,7 +294,7 @@ namespace GarraVo
                 }
                 catch (Exception ex)
                 {
-                    Writelog("Error spath=" + ex.Message.ToString());
+                    Writelog("Error spath=" + ex.Message);
                 }
                 Writelog("ConnectToWrenchServer(), AssignInterfaces");
 
@@ -305,10 +302,10 @@ namespace GarraVo
                 try
                 {
                     int iLocal_Server = -1;
-                    string sAppPath = "-1";
+                    string sLocalServer = "-1";
                     Writelog("ConnectToWrenchServer(), Going To ReadLocal Server");
-                    if (Manager.ReadData("OPTIONS", "LOCAL_SERVER", ref sAppPath, ConfigFilePath, ref sErr) == CConstants.SUCCESS)
-                        iLocal_Server = Convert.ToInt32(sAppPath);
+                    if (Manager.ReadData("OPTIONS", "LOCAL_SERVER", ref sLocalServer, ConfigFilePath, ref sErr) == CConstants.SUCCESS)
+                        iLocal_Server = Convert.ToInt32(sLocalServer);
 
                     Writelog("ConnectToWrenchServer(), After Reading LOCAL_SERVER,Local Server=" + iLocal_Server + ", Error: " + sErr);
 
@@ -333,7 +330,7 @@ namespace GarraVo
                 CAccessGateway.Initialise(CEnum.AppLocation.Plugin, ref oTools);
 
                 oTools.ReadAndPopulateControlData();
-                iStatus = 1;
+                iStatus = CConstants.SUCCESS;
                 InilializationSuccess = true;
             }
             catch (Exception Ex)
@@ -413,7 +410,7 @@ namespace GarraVo
 
                         dtClientPath.Columns.Add("CLIENT_DIRECTORY_PATH", typeof(string));
                         DataRow drClientPath = dtClientPath.NewRow();
-                        drClientPath["CLIENT_DIRECTORY_PATH"] = folderBrowserDialog.SelectedPath.ToString();
+                        drClientPath["CLIENT_DIRECTORY_PATH"] = folderBrowserDialog.SelectedPath;
                         dtClientPath.Rows.Add(drClientPath);
 
                         dsClientPath.Tables.Add(dtClientPath);
@@ -426,7 +423,7 @@ namespace GarraVo
                         dsClientPath.WriteXml(sFilePath);
 
                         MessageBox.Show("Configuration Successful!", "WrenchENT", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                        sClientPath = folderBrowserDialog.SelectedPath.ToString();
+                        sClientPath = folderBrowserDialog.SelectedPath;
                         bSatus = true;
                     }
                     else
@@ -598,7 +595,7 @@ namespace GarraVo
             int iStatus = CConstants.FAILURE;
             int iConfigFlag = CConstants.FAILURE;
             int nTempStr = 0;
-            string ErrorCaption = "";
+            string sErr = "";
             string ConfigFilePath = "";
 
             string sServerURL = " ";
@@ -611,7 +608,6 @@ namespace GarraVo
             string sProxyURL_De = "";
             string sProxyUser_De = "";
             string sProxyPassword_De = "";
-            string sMac = string.Empty;
             string sServId_Enc = string.Empty;
             string sServerId = string.Empty;
 
@@ -648,23 +644,23 @@ namespace GarraVo
                     return CConstants.FAILURE;
                 }
                 sErrorConfig = string.Empty;
-                iStatus = Manager.ReadData("SERVER", "SERVER_URL", ref sServerURL_Enc, ConfigFilePath, ref ErrorCaption);
+                iStatus = Manager.ReadData("SERVER", "SERVER_URL", ref sServerURL_Enc, ConfigFilePath, ref sErr);
                 if (iStatus != CConstants.SUCCESS)
                 {
                     MessageBox.Show("Configuration URL is missing", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
 
-                iStatus = Manager.ReadData("SERVER", "PROXY_URL", ref sProxyURL_Enc, ConfigFilePath, ref ErrorCaption);
-                iStatus = Manager.ReadData("SERVER", "PROXY_USER_NAME", ref sProxyUser_Enc, ConfigFilePath, ref ErrorCaption);
-                iStatus = Manager.ReadData("SERVER", "PROXY_PASSWORD", ref sProxyPassword, ConfigFilePath, ref ErrorCaption);
+                iStatus = Manager.ReadData("SERVER", "PROXY_URL", ref sProxyURL_Enc, ConfigFilePath, ref sErr);
+                iStatus = Manager.ReadData("SERVER", "PROXY_USER_NAME", ref sProxyUser_Enc, ConfigFilePath, ref sErr);
+                iStatus = Manager.ReadData("SERVER", "PROXY_PASSWORD", ref sProxyPassword, ConfigFilePath, ref sErr);
                 // SERVER_ID is read from the AUTHENTICATION section, unlike the other values,
                 // which come from SERVER.
-                iStatus = Manager.ReadData("AUTHENTICATION", "SERVER_ID", ref sServId_Enc, ConfigFilePath, ref ErrorCaption);
-                iStatus = Cryptography.Decrypt_String(sServerURL_Enc, ref sServerURL_De, ref ErrorCaption);
-                iStatus = Cryptography.Decrypt_String(sProxyURL_Enc, ref sProxyURL_De, ref ErrorCaption);
-                iStatus = Cryptography.Decrypt_String(sProxyUser_Enc, ref sProxyUser_De, ref ErrorCaption);
-                iStatus = Cryptography.Decrypt_String(sProxyPassword, ref sProxyPassword_De, ref ErrorCaption);
-                iStatus = Cryptography.Decrypt_String(sServId_Enc, ref sServerId, ref ErrorCaption);
+                iStatus = Manager.ReadData("AUTHENTICATION", "SERVER_ID", ref sServId_Enc, ConfigFilePath, ref sErr);
+                iStatus = Cryptography.Decrypt_String(sServerURL_Enc, ref sServerURL_De, ref sErr);
+                iStatus = Cryptography.Decrypt_String(sProxyURL_Enc, ref sProxyURL_De, ref sErr);
+                iStatus = Cryptography.Decrypt_String(sProxyUser_Enc, ref sProxyUser_De, ref sErr);
+                iStatus = Cryptography.Decrypt_String(sProxyPassword, ref sProxyPassword_De, ref sErr);
+                iStatus = Cryptography.Decrypt_String(sServId_Enc, ref sServerId, ref sErr);
 
                 sServerURL_De = sServerURL_De.Replace("\0", "");
                 sProxyURL_De = sProxyURL_De.Replace("\0", "");
@@ -701,26 +697,24 @@ namespace GarraVo
                 oTools.ProxyPassword = sProxyPassword_De;
 
                 //Get MAC ID
-                sMac = oTools.GetMAC_ID();
-                oTools.SloginID = sMac;
+                oTools.SloginID = oTools.GetMAC_ID();
                 oTools.ServerID = nTempStr;
 
                 //Assign Interfaces
-                cInterfaceImpl oCallInterface = new cInterfaceImpl(ref oTools);
-                oTools.oIShowObj = oCallInterface;
+                oTools.oIShowObj = new cInterfaceImpl(ref oTools);
 
                 try
                 {
                     int iLocal_Server = -1;
-                    string sAppPath = "-1";
-                    if (Manager.ReadData("OPTIONS", "LOCAL_SERVER", ref sAppPath, ConfigFilePath, ref ErrorCaption) == CConstants.SUCCESS)
-                        iLocal_Server = Convert.ToInt32(sAppPath);
+                    string sLocalServer = "-1";
+                    if (Manager.ReadData("OPTIONS", "LOCAL_SERVER", ref sLocalServer, ConfigFilePath, ref sErr) == CConstants.SUCCESS)
+                        iLocal_Server = Convert.ToInt32(sLocalServer);
 
                     oTools.LocalServerID = 1;
                 }
                 catch
                 {
-                    MessageBox.Show("Error:" + ErrorCaption, ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    MessageBox.Show("Error:" + sErr, ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
 
 
@@ -790,7 +784,6 @@ namespace GarraVo
             string sProxyURL_DE = "";
             string sProxyUser_DE = "";
             string sProxyPassword_DE = "";
-            string sMac = string.Empty;
 
             try
             {
@@ -867,8 +860,7 @@ namespace GarraVo
                 oTools.ProxyPassword = sProxyPassword_DE;
 
                 //Get MAC ID
-                sMac = oTools.GetMAC_ID();
-                oTools.SloginID = sMac;
+                oTools.SloginID = oTools.GetMAC_ID();
 
                 try
                 {
@@ -877,8 +869,7 @@ namespace GarraVo
                 catch { }
 
                 //Assign Interfaces
-                cInterfaceImpl oCallInterface = new cInterfaceImpl(ref oTools);
-                oTools.oIShowObj = oCallInterface;
+                oTools.oIShowObj = new cInterfaceImpl(ref oTools);
                 try
                 {
                     string spath = System.IO.Path.GetDirectoryName(ConfigFilePath);
@@ -892,7 +883,7 @@ namespace GarraVo
                 }
                 catch (Exception ex)
                 {
-                    Writelog("Error spath=" + ex.Message.ToString());
+                    Writelog("Error spath=" + ex.Message);
                 }
                 Writelog("ConnectToWrenchServer(), AssignInterfaces");
 
@@ -900,10 +891,10 @@ namespace GarraVo
                 try
                 {
                     int iLocal_Server = -1;
-                    string sAppPath = "-1";
+                    string sLocalServer = "-1";
                     Writelog("ConnectToWrenchServer(), Going To ReadLocal Server");
-                    if (Manager.ReadData("OPTIONS", "LOCAL_SERVER", ref sAppPath, ConfigFilePath, ref sErr) == CConstants.SUCCESS)
-                        iLocal_Server = Convert.ToInt32(sAppPath);
+                    if (Manager.ReadData("OPTIONS", "LOCAL_SERVER", ref sLocalServer, ConfigFilePath, ref sErr) == CConstants.SUCCESS)
+                        iLocal_Server = Convert.ToInt32(sLocalServer);
 
                     Writelog("ConnectToWrenchServer(), After Reading LOCAL_SERVER,Local Server=" + iLocal_Server + ", Error: " + sErr);
 
@@ -922,7 +913,7 @@ namespace GarraVo
 
                 oTools.ReadAndPopulateControlData();
                 // Success is reported as 1. IsLogIn treats any result above zero as connected.
-                iStatus = 1;
+                iStatus = CConstants.SUCCESS;
                 InilializationSuccess = true;
                 
             }
@@ -947,7 +938,7 @@ namespace GarraVo
         public CEnumerator.ReturnCode Login(ref string rsLoginName)
         {
             CEnumerator.ReturnCode iReturn = CEnumerator.ReturnCode.Failure;
-            frmRelogin oTestApp = null;
+            frmRelogin oFrmRelogin = null;
             string[] sArrQuery = null;
             string AppName = string.Empty;
             string sUserName = string.Empty;
@@ -1067,9 +1058,9 @@ namespace GarraVo
                 sUserName = rsLoginName;
                 // The relogin form is built from the credentials now held on Tools and stored
                 // there for shared use.
-                oTestApp = new frmRelogin(oTools.LoginName, oTools.UserName, oTools.Password,oTools.ApplicationName,false); // Creating the frmReloginShared object
+                oFrmRelogin = new frmRelogin(oTools.LoginName, oTools.UserName, oTools.Password,oTools.ApplicationName,false); // Creating the frmReloginShared object
 
-                oTools.oFrmReloginShared = oTestApp; // Assigning the Frm Relogin Object to Shared
+                oTools.oFrmReloginShared = oFrmRelogin; // Assigning the Frm Relogin Object to Shared
 
                 iReturn = CEnumerator.ReturnCode.Success;
             }

@@ -120,8 +120,7 @@ namespace GarraVo
                     oCnnetion.sConfigPath = CLientDllPath;
                     // Only a positive return counts as a successful connection. On zero or
                     // negative, sError carries the server message back to the caller.
-                    int iRetVal = oCnnetion.ConnectToWrenchSrv(ref sError);
-                    if (iRetVal > 0)
+                    if (oCnnetion.ConnectToWrenchSrv(ref sError) > 0)
                     {
                         ToolsObject = oTools;
                         ConnectionObject = oCnnetion;
@@ -147,7 +146,7 @@ namespace GarraVo
             }
             catch (Exception ex)
             {
-                sError = ex.Message.ToString();
+                sError = ex.Message;
             }
             return bConnect;
         }
@@ -574,7 +573,6 @@ namespace GarraVo
         public string GetOverlayXMLPath()
         {
             string sErr = string.Empty;
-            string sXmlPath = string.Empty;
             string sDrivePath = string.Empty;
 
             if (!InitialiseTools(ref sErr))
@@ -583,8 +581,7 @@ namespace GarraVo
             }
             sDrivePath = oTools.GetSharedDrivePath();
             // The checkout list lives beside the overlay icon in the shared drive's TEMP folder.
-            sXmlPath = Path.Combine(sDrivePath, "TEMP", "Checkout.xml");
-            return sXmlPath;
+            return Path.Combine(sDrivePath, "TEMP", "Checkout.xml");
         }
 
         #endregion

@@ -326,7 +326,7 @@ namespace GarraVo
             string[] sSql = new string[2];
             string[] strOutput = new string[2];
             int iReturn = -1;
-            DataSet dsGeno = new DataSet();
+            DataSet dsDocCount = new DataSet();
             int iCount = -1;
             int iNewFileID = -1;
             string dRevDate = string.Empty;
@@ -356,10 +356,10 @@ namespace GarraVo
                 // The N prefix keeps Unicode names intact.
                 sSql[0] = string.Format("*,SELECT COUNT(FILE_ID)  AS DOCCOUNT FROM FILE_INDEX WHERE ORIGINAL_F_NAME = N'{0}' ", oTools.CompileSQL(System.IO.Path.GetFileName(filePath)));
 
-                iReturn = oTools.GetData(oTools.Native, sSql, ref dsGeno, ref sErr);
+                iReturn = oTools.GetData(oTools.Native, sSql, ref dsDocCount, ref sErr);
 
-                if (dsGeno != null && dsGeno.Tables.Count > 0 && dsGeno.Tables[0].Rows.Count > 0)
-                    int.TryParse(dsGeno.Tables[0].Rows[0]["DOCCOUNT"].ToString(), out iCount);
+                if (dsDocCount != null && dsDocCount.Tables.Count > 0 && dsDocCount.Tables[0].Rows.Count > 0)
+                    int.TryParse(dsDocCount.Tables[0].Rows[0]["DOCCOUNT"].ToString(), out iCount);
                 // A central model kept in the vault is recorded under its vault name (FILE_ID_NAME.RVT); its own name is its Revit server path.
                 if (bCentralFile && RevitDocumentType == 0 && new cRevitServer { ToolsObject = oTools, ConnectionObject = oCnnetion }.GetRevitFileInforForRSN(txtFileName.Text.ToUpper().Trim() + ".RVT", ref sErr) == CEnumerator.ReturnCode.Success)
                     iCount = 1;
@@ -390,10 +390,10 @@ namespace GarraVo
                     {
                         string[] sSQl = new string[1];
                         string sServerPath = string.Empty;
-                        string sErrorNew = string.Empty;
-                        string sFilePathSaveNew = string.Empty;
+                        string sFileURL = string.Empty;
+                        string sVaultFileName = string.Empty;
                         string sFileName1 = string.Empty;
-                        int DocIDSave = -1;
+                        int iEncrypted = -1;
                         DataSet dsPath = new DataSet();
                         sSQl[0] = "*,SELECT SERVER_VAULT_PATH FROM SERVER_MST WHERE SERVER_ID=" +oTools.ServerID;
                         iReturn = oTools.GetData(oTools.Native, sSQl, ref dsPath, ref sErr);
@@ -406,8 +406,8 @@ namespace GarraVo
                             // The vault copy is named from FILE_ID and the upper-cased name. For
                             // example, ID 1042 and "Tower A " give "1042_TOWER A.RVT" inside
                             // SERVER_VAULT_PATH.
-                            sFilePathSaveNew = iNewFileID + "_" + txtFileName.Text.ToUpper().Trim() + ".RVT";
-                            sServerPath = sServerPath + "\\" + sFilePathSaveNew;
+                            sVaultFileName = iNewFileID + "_" + txtFileName.Text.ToUpper().Trim() + ".RVT";
+                            sServerPath = sServerPath + "\\" + sVaultFileName;
                             sFileName1 = txtFileName.Text.ToUpper().Trim() + ".RVT";
                             //Add the document to revit server
                             cFileManager oNucl = new cFileManager(ref oTools);
@@ -415,16 +415,16 @@ namespace GarraVo
                             oRev.ToolsObject = oTools;
                             oRev.ConnectionObject = oCnnetion;
                             // A result below 1 aborts with sErr before any insert. On success
-                            // sErrorNew carries a path whose file name is looked up in the temp
+                            // sFileURL carries a path whose file name is looked up in the temp
                             // folder and copied to the vault; when it is empty nothing is copied.
-                            if (oRev.UploadFile(RevitLocalPath, ref sErrorNew, ref DocIDSave, ref sErr, -1, null) < 1)
+                            if (oRev.UploadFile(RevitLocalPath, ref sFileURL, ref iEncrypted, ref sErr, -1, null) < 1)
                             {
                                 throw new System.Exception(sErr);
                             }
                             //Copy it to the server vault path
-                            if (!string.IsNullOrWhiteSpace(sErrorNew))
+                            if (!string.IsNullOrWhiteSpace(sFileURL))
                             {
-                                string sPathFile = System.IO.Path.Combine(oNucl.GetTempFilePath(ref sErr), System.IO.Path.GetFileName(sErrorNew));                                   
+                                string sPathFile = System.IO.Path.Combine(oNucl.GetTempFilePath(ref sErr), System.IO.Path.GetFileName(sFileURL));                                   
                                 iReturn = oNucl.CopyFile(sPathFile, sServerPath, ref sErr);
                             }
                         }
@@ -446,7 +446,7 @@ namespace GarraVo
                                 sSql[0] = string.Format(@"INSERT INTO FILE_INDEX(FILE_ID,VAULT_PATH,SERVER_ID,IS_ENCRYPTED,PDF_CREATION_STATUS,LOGIN_NAME,
                                             IS_REVIT_CENTRALFILE,FILE_TYPE,ORIGINAL_F_NAME,DOC_TYPE,VAULT_TYPE,UPLOAD_STATUS) 
                                             VALUES({0},N'{1}',{2},{3},{4},N'{5}',1,N'{6}',N'{7}',1,1,2)",
-                                            iNewFileID, oTools.CompileSQL(sServerPath), oTools.ServerID, 0, 0, oTools.CompileSQL(oTools.LoginName), ".RVT", oTools.CompileSQL(sFilePathSaveNew));
+                                            iNewFileID, oTools.CompileSQL(sServerPath), oTools.ServerID, 0, 0, oTools.CompileSQL(oTools.LoginName), ".RVT", oTools.CompileSQL(sVaultFileName));
                                 // Only a central file with a vault path gets a REVIT_SERVER_FILES
                                 // row, and that row stores the bare upper-cased name, not the
                                 // vault path.
@@ -556,7 +556,7 @@ namespace GarraVo
                 // iFileId gets -1 if no ID was taken yet, otherwise the reserved FILE_ID even when
                 // the inserts failed.
                 iFileID = iNewFileID;
-                dsGeno = null;
+                dsDocCount = null;
                 sSql = null;
                 strOutput = null;
                 
@@ -700,7 +700,6 @@ namespace GarraVo
             DataSet oDs = new DataSet();
             DataSet oDsRevision = new DataSet();
             int iReturn = -1;
-            int iRevisionSet = -1;
             int iSeriesId = -1;
             int iRevNo = -1;
             sErr = string.Empty;
@@ -723,8 +722,7 @@ namespace GarraVo
                         {
                             sRevNo = oDsRevision.Tables[0].Rows[0]["EXTERNAL_REV_NO"].ToString();
                             int.TryParse(oDsRevision.Tables[0].Rows[0]["INTERNAL_REV_NO"].ToString(), out iRevNo);
-                            iRevisionSet = iSeriesId;
-                            iRevSeriesId = iRevisionSet;
+                            iRevSeriesId = iSeriesId;
                         }
                     }
                 }
@@ -737,8 +735,7 @@ namespace GarraVo
                         {
                             sRevNo = oDsRevision.Tables[0].Rows[0]["EXTERNAL_REV_NO"].ToString();
                             int.TryParse(oDsRevision.Tables[0].Rows[0]["INTERNAL_REV_NO"].ToString(), out iRevNo);
-                            iRevisionSet = iSeriesId;
-                            iRevSeriesId = iRevisionSet;                            
+                            iRevSeriesId = iSeriesId;                            
                         }
                     }                    
                     if (oDsRevision == null || oDsRevision.Tables.Count == 0 || oDsRevision.Tables[0].Rows.Count == 0)
@@ -750,8 +747,7 @@ namespace GarraVo
                             int.TryParse(oDsRevision.Tables[0].Rows[0]["INTERNAL_REV_NO"].ToString(), out iRevNo);
                             // The default series supplies no ID. iRevSeriesId takes whatever
                             // iSeriesId holds from the steps above, -1 if neither ran.
-                            iRevisionSet = iSeriesId;
-                            iRevSeriesId = iRevisionSet;
+                            iRevSeriesId = iSeriesId;
                         }
                     }
                 }

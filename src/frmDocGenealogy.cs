@@ -120,7 +120,7 @@ namespace GarraVo
             try
             {
                 // create the sql statements
-                string[] x = new string[5];
+                string[] sArrQuery = new string[5];
 
                 string sError = string.Empty;
                 int iRetrieveAllLevels = 0;
@@ -128,14 +128,14 @@ namespace GarraVo
 
                 // CreateNodes and the selection handlers read only Tables[0]; both flags are
                 // passed to the procedures as 0.
-                x[0] = "*,COLLECT_GENEALOGY_LEVELS_DOC N'" + EscapeSql(oTools.LoginName) + "'," + iRetrieveAllLevels + "," + iAutoGenNumbering + " ";
-                x[1] = "*,COLLECT_GENEALOGY_TREE N'" + EscapeSql(oTools.LoginName) + "'," + iRetrieveAllLevels + " ";
-                x[2] = "*,SELECT USER_MSTR.XREF_GENO_KEY AS GENO_KEY FROM USER_MSTR WHERE USER_MSTR.LOGIN_NAME = N'" + EscapeSql(oTools.LoginName) + "'";
-                x[3] = "*,SELECT GENO_KEY FROM DOC_LINK_DEFAULTS";
-                x[4] = "*, SELECT DEF_GENO_KEY_CORRES FROM SYS_CONFIG";
+                sArrQuery[0] = "*,COLLECT_GENEALOGY_LEVELS_DOC N'" + EscapeSql(oTools.LoginName) + "'," + iRetrieveAllLevels + "," + iAutoGenNumbering + " ";
+                sArrQuery[1] = "*,COLLECT_GENEALOGY_TREE N'" + EscapeSql(oTools.LoginName) + "'," + iRetrieveAllLevels + " ";
+                sArrQuery[2] = "*,SELECT USER_MSTR.XREF_GENO_KEY AS GENO_KEY FROM USER_MSTR WHERE USER_MSTR.LOGIN_NAME = N'" + EscapeSql(oTools.LoginName) + "'";
+                sArrQuery[3] = "*,SELECT GENO_KEY FROM DOC_LINK_DEFAULTS";
+                sArrQuery[4] = "*, SELECT DEF_GENO_KEY_CORRES FROM SYS_CONFIG";
 
                 // get the data sets
-                oTools.GetData(oTools.Native, x, ref oDsGeno, ref sError);
+                oTools.GetData(oTools.Native, sArrQuery, ref oDsGeno, ref sError);
 
                 // sort them accoringly 
                 oDsGeno.Tables[0].DefaultView.Sort = "LEVEL_CODE";
@@ -165,8 +165,7 @@ namespace GarraVo
             // Clearing first keeps a second fill from adding the nodes twice.
             tvGenealogy.Nodes.Clear();
 
-            TreeNode[] tnRecursiveNodeCall = RecurseRows(genealogyRows);
-            tvGenealogy.Nodes.AddRange(tnRecursiveNodeCall);
+            tvGenealogy.Nodes.AddRange(RecurseRows(genealogyRows));
 
             tvGenealogy.EndUpdate();
         }

@@ -97,14 +97,14 @@ namespace GarraVo
                 Cursor.Current = Cursors.WaitCursor;
                 int iDocID = 0;
                 int iRev = 0;
-                DataRow o = null;
+                DataRow oDrDoc = null;
                 // GetDataRow gives null for a group row or when no row is focused; the exception
                 // that follows is caught, and no dialog opens.
-                o = gvDocumentList.GetDataRow(gvDocumentList.FocusedRowHandle);
+                oDrDoc = gvDocumentList.GetDataRow(gvDocumentList.FocusedRowHandle);
                 // TryParse leaves 0 for DBNull or non-numeric values, and an ID of 0 opens
                 // nothing.
-                int.TryParse(o["IDOC_ID"].ToString(), out iDocID);
-                int.TryParse(o["REVISION_NO"].ToString(), out iRev);
+                int.TryParse(oDrDoc["IDOC_ID"].ToString(), out iDocID);
+                int.TryParse(oDrDoc["REVISION_NO"].ToString(), out iRev);
 
                 if (iDocID > 0)
                 {
@@ -134,10 +134,10 @@ namespace GarraVo
                 Cursor.Current = Cursors.WaitCursor;
                 int iDocID = 0;
                 int iRev = 0;
-                DataRow o = null;
-                o = gvDocumentList.GetDataRow(gvDocumentList.FocusedRowHandle);
-                int.TryParse(o["IDOC_ID"].ToString(), out iDocID);
-                int.TryParse(o["REVISION_NO"].ToString(), out iRev);
+                DataRow oDrDoc = null;
+                oDrDoc = gvDocumentList.GetDataRow(gvDocumentList.FocusedRowHandle);
+                int.TryParse(oDrDoc["IDOC_ID"].ToString(), out iDocID);
+                int.TryParse(oDrDoc["REVISION_NO"].ToString(), out iRev);
 
                 if (iDocID > 0)
                 {
