@@ -158,7 +158,7 @@ namespace GarraVo
             }
             catch (Exception ex)
             {
-                sError = ex.Message.ToString();
+                sError = ex.Message;
             }
 
             return IsSuccess;
@@ -218,7 +218,7 @@ namespace GarraVo
             try
             {
                 oDs = new DataSet();
-                string[] sbQueryString = new string[1];
+                string[] asQuery = new string[1];
                 string sError = string.Empty;
                 int iRet = -1;
 
@@ -231,9 +231,9 @@ namespace GarraVo
                 sbSQL.Append("FROM GENEALOGY LEFT OUTER JOIN LEVEL_MASTER ON GENEALOGY.OBJECT = LEVEL_MASTER.OBJECT AND GENEALOGY.LEVEL_NUMBER = LEVEL_MASTER.LEVEL_NUMBER ");
                 sbSQL.Append("WHERE GENEALOGY.IS_HIDDEN_IN_TREE=0 AND GENEALOGY.OBJECT<>2 AND GENEALOGY.OBJECT<>8 AND GENEALOGY.OBJECT<>17 AND GENEALOGY.OBJECT<>26 ");
 
-                sbQueryString[0] = sbSQL.ToString();
+                asQuery[0] = sbSQL.ToString();
 
-                iRet = oTools.GetData(oTools.Native, sbQueryString, ref oDs, ref sError);
+                iRet = oTools.GetData(oTools.Native, asQuery, ref oDs, ref sError);
 
                 if (iRet == 1) return CEnumerator.ReturnCode.Success;
             }
@@ -329,7 +329,7 @@ namespace GarraVo
                     Date = System.DateTime.Now.ToString();
                 }
 
-                string ComputerName = System.Environment.MachineName.ToString();
+                string ComputerName = System.Environment.MachineName;
                 int iSlNo = 0;
 
                 // A counter failure aborts before the insert, so no row is ever written with SL_NO
@@ -370,7 +370,7 @@ namespace GarraVo
         {
             string sError = string.Empty;
             int iRet = -1;
-            int blockAccess = 0;
+            int iAllowAccess = 0;
             string[] oSqlCmd = new string[1];
             string sSavedBy = string.Empty;
             DataSet oDsSetting = new DataSet();
@@ -384,9 +384,9 @@ namespace GarraVo
 
                 if (oDsSetting != null && oDsSetting.Tables.Count > 0 && oDsSetting.Tables[0].Rows.Count > 0)
                 {
-                    int.TryParse(oDsSetting.Tables[0].Rows[0]["ALLOW_ACCESS"].ToString(), out blockAccess);
+                    int.TryParse(oDsSetting.Tables[0].Rows[0]["ALLOW_ACCESS"].ToString(), out iAllowAccess);
                     sSavedBy = oDsSetting.Tables[0].Rows[0]["SAVED_BY"].ToString();
-                    if (blockAccess > 0)
+                    if (iAllowAccess > 0)
                     {
                         eUserAccess = CEnumerator.UserAccess.Allow;
 
@@ -534,7 +534,7 @@ namespace GarraVo
                     throw new Exception("Wrench cannot find any information regarding the file : " + filePath);
                 }
 
-                string sMachineName = System.Environment.MachineName.ToString();
+                string sMachineName = System.Environment.MachineName;
                 oSQLCommand[0] = null;
                 oDsRevitInfo = new DataSet();
 
@@ -625,11 +625,11 @@ namespace GarraVo
                         WriteLog("filePath  :" + filePath);
                     }
                 }
-                string uf = filePath.ToUpper();
-                string us = sharedPath.ToUpper();
+                string sUpperFilePath = filePath.ToUpper();
+                string sUpperSharedPath = sharedPath.ToUpper();
 
                 // The comparison ignores case, because both sides are upper-cased.
-                if (!string.IsNullOrWhiteSpace(sharedPath) && uf.Contains(us))
+                if (!string.IsNullOrWhiteSpace(sharedPath) && sUpperFilePath.Contains(sUpperSharedPath))
                 {
                     return true;
                 }
@@ -759,7 +759,7 @@ namespace GarraVo
 
                 WriteLog_RevitVersion("Raise Replication Request Start");
                 sqlCmd[0] = string.Format(@"*,SELECT ORS.SERVER_ID FROM ORDER_REPLICA_SERVER_CONFIG ORS INNER JOIN DOC_INFO DI ON DI.ORDER_ID=ORS.ORDER_ID WHERE DI.FILE_ID={0} AND ORS.SERVER_ID!=(SELECT SERVER_ID FROM FILE_INDEX WHERE FILE_ID={0})", iFileID);
-                WriteLog_RevitVersion("Get Server list : " + sqlCmd[0].ToString());
+                WriteLog_RevitVersion("Get Server list : " + sqlCmd[0]);
                 iRet = oTools.GetData(oTools.Native, sqlCmd, ref servers, ref sErr);
 
 
@@ -806,8 +806,7 @@ namespace GarraVo
                         }
                         // The request dataset is written, with its schema, next to the application
                         // after a successful request.
-                        string strPomFile = oTools.ApplicationPath + "\\RaiseReplicationNucleusSchema.XML";
-                        itemIDs.WriteXml(strPomFile, XmlWriteMode.WriteSchema);
+                        itemIDs.WriteXml(oTools.ApplicationPath + "\\RaiseReplicationNucleusSchema.XML", XmlWriteMode.WriteSchema);
                     }
 
                 }
@@ -815,7 +814,7 @@ namespace GarraVo
             }
             catch (Exception ex)
             {
-                WriteLog_RevitVersion("Raise Replication Request Error: " + ex.Message.ToString());
+                WriteLog_RevitVersion("Raise Replication Request Error: " + ex.Message);
                 iRet = -1;
 
             }
@@ -885,7 +884,7 @@ namespace GarraVo
                         throw new Exception("Wrench cannot find any information regarding the file : " + filePath);
                     }
 
-                    machineName = System.Environment.MachineName.ToString();
+                    machineName = System.Environment.MachineName;
                     oSQLCommand[0] = null;
                     oDsRevitInfo = new DataSet();
 
@@ -1133,8 +1132,8 @@ namespace GarraVo
                                 {
                                     if (!File.Exists(localFilePath))
                                     {
-                                        string path = Environment.MachineName.ToString();
-                                        if (UndoCheckout(userName, iFileId, filePath, path, ref rsErr) == CEnumerator.ReturnCode.Failure)
+                                        string sMachineName = Environment.MachineName;
+                                        if (UndoCheckout(userName, iFileId, filePath, sMachineName, ref rsErr) == CEnumerator.ReturnCode.Failure)
                                         {
                                             throw new Exception(rsErr);
                                         }
@@ -1300,9 +1299,8 @@ namespace GarraVo
             CEnumerator.ReturnCode iRet = CEnumerator.ReturnCode.Failure;
             frmAddCentralFile oFrmAddCentralfile = null;
 
-            string machine_name = string.Empty;
-            string machine_ipaddress = string.Empty;
             string sSharedPath = string.Empty;
+            string sDriveLetter = string.Empty;
             string sRevitDriveLetter = string.Empty;
             try
             {
@@ -1319,15 +1317,13 @@ namespace GarraVo
                 }
 
 
-                // The arguments go in positionally. sSharedPath receives DRIVE_LETTER and
-                // machine_ipaddress receives SHARED_FOLDER. The letter is then made into a root,
-                // for example "W" becomes "W:\".
-                if (ReadSharedDriveDetail(ref machine_name, ref sSharedPath, ref sErr, ref machine_ipaddress) != 1) throw new System.ApplicationException(sErr);
-                if (!sSharedPath.Contains(":\\")) sSharedPath = sSharedPath + @":\";
+                // sDriveLetter receives DRIVE_LETTER and is then made into a root, for example "W" becomes "W:\".
+                if (ReadSharedDriveDetail(ref sSharedPath, ref sDriveLetter, ref sErr, ref sRevitDriveLetter) != 1) throw new System.ApplicationException(sErr);
+                if (!sDriveLetter.Contains(":\\")) sDriveLetter = sDriveLetter + @":\";
 
                 // The dialog collects the target path and metadata. Its results are read back
                 // after it closes and before Dispose in the finally block.
-                oFrmAddCentralfile = new frmAddCentralFile(bCentralFile, sSharedPath, ref oTools, RevitLocalPath, ConnectionObject);
+                oFrmAddCentralfile = new frmAddCentralFile(bCentralFile, sDriveLetter, ref oTools, RevitLocalPath, ConnectionObject);
                 oFrmAddCentralfile.RevitDocumentType = RDoc_Type;
                 oFrmAddCentralfile.ShowDialog();
                 iFileId = oFrmAddCentralfile.iFileId;
@@ -1369,7 +1365,7 @@ namespace GarraVo
                 oAcad = new cAutoCAD(ref oTools);
                 oAcad.replaceDriveLetterWithSharedPath(ref fileSavedPath, ref sErr);
 
-                sDirectoryPath = Directory.GetParent(fileSavedPath).FullName.ToString();
+                sDirectoryPath = Directory.GetParent(fileSavedPath).FullName;
 
                 if (Directory.Exists(sDirectoryPath))
                 {
@@ -1775,12 +1771,12 @@ namespace GarraVo
             CEnumerator.ReturnCode eReturn = CEnumerator.ReturnCode.Failure;
             CEnumerator.ReturnCode iRet1 = CEnumerator.ReturnCode.Failure;
             string localFilePath = string.Empty;
-            int iRetVal = 0;
-            int iRetVal1 = 0;
+            int iDocId = 0;
+            int iFileId = 0;
             int iIsCentralFile = 0;
             DataSet oDs = new DataSet();
             int iRet = -1;
-            string strError = string.Empty;
+            string sMachineName = string.Empty;
             string sLocalFilePath = string.Empty;
             string sLoginName = string.Empty;
             string sCentralPath = string.Empty;
@@ -1799,9 +1795,8 @@ namespace GarraVo
 
 
                 cAutoCAD oAcad = new cAutoCAD(ref oTools);
-                // The ref order matters: iRetVal1 receives the file id and strError receives the
-                // machine name. Both are passed on to UndoCheckout below.
-                iRet1 = GetRevitFileInfoForUndoCheckout(filePath, ref iIsCentralFile, ref sLocalFilePath, ref sLoginName, ref iRetVal, ref iRetVal1, ref strError, ref sErr);
+                // iFileId and sMachineName are passed on to UndoCheckout below.
+                iRet1 = GetRevitFileInfoForUndoCheckout(filePath, ref iIsCentralFile, ref sLocalFilePath, ref sLoginName, ref iDocId, ref iFileId, ref sMachineName, ref sErr);
                 if (iRet1 == CEnumerator.ReturnCode.Success)
                 {
                     oAcad.replaceDriveLetterWithSharedPath(ref filePath, ref sErr);
@@ -1811,7 +1806,7 @@ namespace GarraVo
                         return CEnumerator.ReturnCode.Failure;
                     }
 
-                    iRet1 = UndoCheckout(oTools.LoginName, iRetVal1, filePath, strError, ref sErr);
+                    iRet1 = UndoCheckout(oTools.LoginName, iFileId, filePath, sMachineName, ref sErr);
 
                     if (iRet1 == CEnumerator.ReturnCode.Success)
                     {
@@ -1842,12 +1837,12 @@ namespace GarraVo
             CEnumerator.ReturnCode eReturn = CEnumerator.ReturnCode.Failure;
             CEnumerator.ReturnCode iRet1 = CEnumerator.ReturnCode.Failure;
             string localFilePath = string.Empty;
-            int iRetVal = 0;
-            int iRetVal1 = 0;
+            int iDocId = 0;
+            int iFileId = 0;
             int iIsCentralFile = 0;
             DataSet oDs = new DataSet();
             int iRet = -1;
-            string strError = string.Empty;
+            string sMachineName = string.Empty;
             string sLocalFilePath = string.Empty;
             string sLoginName = string.Empty;
             string sCentralPath = string.Empty;
@@ -1867,7 +1862,7 @@ namespace GarraVo
                 if (IsInlineFilePathIsInSharedDrvie(ref sCentralfilePath, ref sErr).Equals(true))
                 {
                     oAcad.replaceDriveLetterWithSharedPath(ref sCentralfilePath, ref sErr);
-                    iRet1 = GetRevitFileInfoForUndoCheckout(sCentralfilePath, ref iIsCentralFile, ref sLocalFilePath, ref sLoginName, ref iRetVal, ref iRetVal1, ref strError, ref sErr);
+                    iRet1 = GetRevitFileInfoForUndoCheckout(sCentralfilePath, ref iIsCentralFile, ref sLocalFilePath, ref sLoginName, ref iDocId, ref iFileId, ref sMachineName, ref sErr);
                     if (iRet1 == CEnumerator.ReturnCode.Success)
                     {
                         if (sLocalFilePath != null && !oTools.LoginName.Equals(sLoginName) && sLocalFilePath.Trim().Equals(filePath.Trim()))
@@ -1876,7 +1871,7 @@ namespace GarraVo
                             return CEnumerator.ReturnCode.Failure;
                         }
 
-                        iRet1 = UndoCheckout(oTools.LoginName, iRetVal1, sCentralfilePath, strError, ref sErr);
+                        iRet1 = UndoCheckout(oTools.LoginName, iFileId, sCentralfilePath, sMachineName, ref sErr);
 
                         if (iRet1 == CEnumerator.ReturnCode.Success)
                         {
@@ -1917,7 +1912,7 @@ namespace GarraVo
         public CEnumerator.ReturnCode ValidateExternalLinksRevitDocument(List<string> linkedDocuments, ref string sErr)
         {
             CEnumerator.ReturnCode iRet1 = CEnumerator.ReturnCode.Failure;
-            string sfilePath = string.Empty;
+            string sPathList = string.Empty;
             string[] oSQLCmd = new string[1];
             DataSet oDsFileInfo = new DataSet();
             int count = 0;
@@ -1939,9 +1934,9 @@ namespace GarraVo
                     // The paths are joined and each comma is turned into "','", which builds the
                     // IN list. For example, "a","b" becomes a','b inside N'...'. A comma inside a
                     // path would also be split.
-                    sfilePath = string.Join(",", linkedDocuments.ConvertAll(sLink => oTools.CompileSQL(sLink)));
-                    sfilePath = sfilePath.Replace(",", "','");
-                    oSQLCmd[0] = string.Format(@"*,SELECT VAULT_PATH FROM FILE_INDEX WHERE VAULT_PATH IN (N'{0}')", sfilePath);
+                    sPathList = string.Join(",", linkedDocuments.ConvertAll(sLink => oTools.CompileSQL(sLink)));
+                    sPathList = sPathList.Replace(",", "','");
+                    oSQLCmd[0] = string.Format(@"*,SELECT VAULT_PATH FROM FILE_INDEX WHERE VAULT_PATH IN (N'{0}')", sPathList);
                     int iRet = oTools.GetData(oTools.Native, oSQLCmd, ref oDsFileInfo, ref sErr);
                     if (oDsFileInfo != null && oDsFileInfo.Tables.Count > 0 && oDsFileInfo.Tables[0].Rows.Count > 0)
                     {
@@ -2072,14 +2067,14 @@ namespace GarraVo
             DataSet x_DsDocInfo = new DataSet();
             int iRet1 = -1;
             string sDate = string.Empty;
-            int iRetVal = -1;
+            int iCloneFileId = -1;
             string FileName = string.Empty;
 
             int iErrCode = -1;
             string[] oSQLCommand1 = new string[2];
             string[] oRetStat1 = new string[2];
-            string machine_name = string.Empty;
-            string machine_ipaddress = string.Empty;
+            string sSharedPath = string.Empty;
+            string sDriveLetter = string.Empty;
             try
             {
                 try
@@ -2103,7 +2098,7 @@ namespace GarraVo
                 if (oAcad == null) oAcad = new cAutoCAD(ref oTools);
 
                 WriteLog_RevitVersion("oAcad.ReadSharedDriveDetails() Started");
-                if (oAcad.ReadSharedDriveDetails(ref machine_name, ref machine_ipaddress, ref sErr) != 1)
+                if (oAcad.ReadSharedDriveDetails(ref sSharedPath, ref sDriveLetter, ref sErr) != 1)
                 {
                     WriteLog_RevitVersion("ReadSharedDriveDetails() Error :" + sErr);
                     throw new System.ApplicationException(sErr);
@@ -2112,10 +2107,10 @@ namespace GarraVo
 
 
                 WriteLog_RevitVersion("fileManager.Clone() Started");
-                // Clone returns the id of a copied file row through iRetVal. That id, not fileId,
+                // Clone returns the id of a copied file row through iCloneFileId. That id, not fileId,
                 // is what the DOC_INFO_VER row created below points at, so the version history
                 // keeps the earlier file.
-                iRet1 = oFileManager.Clone(fileId, ref iRetVal, ref sErr);
+                iRet1 = oFileManager.Clone(fileId, ref iCloneFileId, ref sErr);
                 if (iRet1 < 0)
                 {
                     WriteLog_RevitVersion("fileManager.Clone() Error:" + sErr);
@@ -2136,8 +2131,8 @@ namespace GarraVo
                 oSQLCommand1[1] = string.Format(@"UPDATE FILE_INDEX SET VAULT_PATH =N'{0}',SERVER_ID={1}, FILE_LAST_MODIFIED_ON = N'{2}'
                                         WHERE FILE_ID = {3}"
                     , oTools.CompileSQL(filePath), oTools.ServerID, sDate, fileId);
-                WriteLog_RevitVersion("UPdate Doc_info : " + oSQLCommand1[0].ToString());
-                WriteLog_RevitVersion("UPdate FILE_INDEX : " + oSQLCommand1[1].ToString());
+                WriteLog_RevitVersion("UPdate Doc_info : " + oSQLCommand1[0]);
+                WriteLog_RevitVersion("UPdate FILE_INDEX : " + oSQLCommand1[1]);
                 
                 iRet1 = oTools.ExecuteSQL(oTools.Native, oSQLCommand1, ref oRetStat1, ref sErr);
 
@@ -2150,8 +2145,8 @@ namespace GarraVo
                 }
                 WriteLog_RevitVersion("Executed the above query successfully");
                 WriteLog_RevitVersion("CreateRevitDocumenVersion() Started. iDocId" + iDocId +
-                                      " \t iCloneFileID:" + iRetVal);
-                iRet1 = CreateRevitDocumenVersion(iDocId, iRetVal, ref sErr);
+                                      " \t iCloneFileID:" + iCloneFileId);
+                iRet1 = CreateRevitDocumenVersion(iDocId, iCloneFileId, ref sErr);
                 if (iRet1 < 0)
                 {
                     WriteLog_RevitVersion("CreateRevitDocumenVersion() Started. Error : " + sErr);
@@ -2202,7 +2197,7 @@ namespace GarraVo
                 // only STATUS 2 as current.
                 oSQLCommand[0] = string.Format(@"UPDATE FILE_REPLICA SET  VAULT_PATH = NULL,PROCESSED_ON = NULL,STATUS = 1,
                                          REMARKS='Replication Raised' WHERE FILE_ID={0}", iFileId);
-                WriteLog_RevitVersion("PostReplication() update file_replica query" + oSQLCommand[0].ToString());
+                WriteLog_RevitVersion("PostReplication() update file_replica query" + oSQLCommand[0]);
 
                 iRet = oTools.ExecuteSQL(oTools.Native, oSQLCommand, ref oRetStat, ref sErr);
 
@@ -2241,7 +2236,7 @@ namespace GarraVo
 
             DataSet oDs = new DataSet();
             DataSet dga = new DataSet();
-            DataSet FileInfo = new DataSet();
+            DataSet oDsControl = new DataSet();
             DataSet copy = new DataSet();
             Document.DocumentTools oDocument = new Document.DocumentTools(ref oTools);
 
@@ -2252,7 +2247,7 @@ namespace GarraVo
 
                 oSQLCommand[0] = "*, Select DB_TYPE From SYS_CONFIG";
                 oSQLCommand[1] = @"*, Select NUMBER_OF_VERSIONS  From DP_LEVEL_DOC WHERE GENO_KEY = (SELECT TOP 1 GENO_KEY FROM DOC_INFO WHERE IDOC_ID = " + iDocId + ")";
-                iRet = oTools.GetData(oTools.Native, oSQLCommand, ref FileInfo, ref sErr);
+                iRet = oTools.GetData(oTools.Native, oSQLCommand, ref oDsControl, ref sErr);
 
                 if (iRet < 0)
                 {
@@ -2261,8 +2256,8 @@ namespace GarraVo
                 }
                 // Rows[0] is read without a count check, so a SYS_CONFIG with no row ends up in
                 // the catch block and returns -1.
-                dbType = FileInfo.Tables[0].Rows[0]["DB_TYPE"].ToString();
-                if (FileInfo != null && FileInfo.Tables.Count > 1 && FileInfo.Tables[1].Rows.Count > 0)
+                dbType = oDsControl.Tables[0].Rows[0]["DB_TYPE"].ToString();
+                if (oDsControl != null && oDsControl.Tables.Count > 1 && oDsControl.Tables[1].Rows.Count > 0)
                 {
                 }
                 try
@@ -2339,7 +2334,7 @@ namespace GarraVo
                 oDocument = null;
                 oDs = null;
                 dga = null;
-                FileInfo = null;
+                oDsControl = null;
                 copy = null;
             }
 
@@ -2512,16 +2507,16 @@ namespace GarraVo
             string createrName = string.Empty;
             string[] oSqlCmd = new string[1];
             string sError = string.Empty;
-            DataSet oSSWDSetting = new DataSet();
+            DataSet oDsCreator = new DataSet();
             try
             {
                 oSqlCmd[0] = "*, SELECT CREATED_BY FROM DOC_INFO WHERE IDOC_ID =" + iDocID;
 
-                if (oTools.GetData(oTools.Native, oSqlCmd, ref oSSWDSetting, ref sError) == 1)
-                    if (oSSWDSetting != null)
-                        if (oSSWDSetting.Tables.Count > 0)
-                            if (oSSWDSetting.Tables[0].Rows.Count > 0)
-                                createrName = oSSWDSetting.Tables[0].Rows[0]["CREATED_BY"].ToString();
+                if (oTools.GetData(oTools.Native, oSqlCmd, ref oDsCreator, ref sError) == 1)
+                    if (oDsCreator != null)
+                        if (oDsCreator.Tables.Count > 0)
+                            if (oDsCreator.Tables[0].Rows.Count > 0)
+                                createrName = oDsCreator.Tables[0].Rows[0]["CREATED_BY"].ToString();
 
             }
             catch (Exception ex)
@@ -2639,8 +2634,8 @@ namespace GarraVo
                             {
                                 if (!File.Exists(localFilePath))
                                 {
-                                    string path = Environment.MachineName.ToString();
-                                    if (UndoCheckout(userName, iFileId, filePath, path, ref rsErr) == CEnumerator.ReturnCode.Failure)
+                                    string sMachineName = Environment.MachineName;
+                                    if (UndoCheckout(userName, iFileId, filePath, sMachineName, ref rsErr) == CEnumerator.ReturnCode.Failure)
                                     {
                                         throw new Exception(rsErr);
                                     }
@@ -3208,7 +3203,7 @@ namespace GarraVo
                 }
                 cAutoCAD oAcad = new cAutoCAD(ref oTools);
                 oAcad.replaceDriveLetterWithSharedPath(ref scentralPath, ref sErr);
-                directoryPath = Directory.GetParent(scentralPath).FullName.ToString();
+                directoryPath = Directory.GetParent(scentralPath).FullName;
 
 
 
@@ -3377,7 +3372,7 @@ namespace GarraVo
                     oAcad.replaceDriveLetterWithSharedPath(ref sCentralPath, ref sErr);
 
                     WriteLog_RevitVersion("replaceDriveLetterWithSharedPath End, if error sErr :" + sErr ?? "");
-                    sDirectoryPath = Directory.GetParent(sCentralPath).FullName.ToString();
+                    sDirectoryPath = Directory.GetParent(sCentralPath).FullName;
                     WriteLog_RevitVersion("sDirectoryPath =" + sDirectoryPath);
 
                     WriteLog_RevitVersion("ApplyWindowsSecurityToDirectory() Started");
@@ -3455,8 +3450,8 @@ namespace GarraVo
             CEnumerator.ReturnCode oReturnCode = CEnumerator.ReturnCode.Failure;
             string[] command = null;
             string LoginName = string.Empty;
-            string domainName = string.Empty;
-            string strError = string.Empty;
+            string sPassword = string.Empty;
+            string sDomainName = string.Empty;
             DataSet ds = new DataSet();
             string sErr = string.Empty;
             int iAuthType = 0;
@@ -3514,7 +3509,7 @@ namespace GarraVo
                 else if (iAuthType == 1)
                 {
                     oTools.LDAPAuthentication = false;
-                    iRet = oTools.ValidateAuthentication(ref LoginName, ref domainName, ref strError, ref sErr);
+                    iRet = oTools.ValidateAuthentication(ref LoginName, ref sPassword, ref sDomainName, ref sErr);
                     if (iRet == -1)
                     {
                         MessageBox.Show("Windows authentication failed,please contact your Administrator", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -3533,13 +3528,13 @@ namespace GarraVo
                     {
                         oTools.AuthenticationType = 1;
                         frmLogin.AutoLogin = 1;
-                        frmLogin.Login(LoginName, strError, domainName, ref sErr);
+                        frmLogin.Login(LoginName, sDomainName, sPassword, ref sErr);
                     }
                 }
-                else if (iAuthType == 2)
+                else if (iAuthType == (int)Global.AUTHENTICATION_TYPE.MIX)
                 {
                     oTools.LDAPAuthentication = false;
-                    iRet = oTools.ValidateAuthentication(ref LoginName, ref domainName, ref strError, ref sErr);
+                    iRet = oTools.ValidateAuthentication(ref LoginName, ref sPassword, ref sDomainName, ref sErr);
                     Utilities.frmLogin frmLogin = new Utilities.frmLogin(ref oTools);
                     if ((iRet == -1) || (iRet == 0))
                     {
@@ -3553,7 +3548,7 @@ namespace GarraVo
                         {
                             frmLogin.AutoLogin = 1;
                             oTools.AuthenticationType = (int)Global.AUTHENTICATION_TYPE.MIX;
-                            frmLogin.Login(LoginName, strError, domainName, ref sErr);
+                            frmLogin.Login(LoginName, sDomainName, sPassword, ref sErr);
                         }
                     }
                 }

@@ -84,7 +84,7 @@ namespace GarraVo
         {
             CEnumerator.ReturnCode lenReturnCode = CEnumerator.ReturnCode.Failure;
             string[] sSQL = null;
-            string sLoginID = string.Empty, sLoginName = string.Empty, sPwd = string.Empty, sErr = string.Empty;
+            string sWinLoginName = string.Empty, sDomainName = string.Empty, sPwd = string.Empty, sErr = string.Empty;
 
             DataSet oDs = new DataSet();
             string sError = string.Empty;
@@ -145,7 +145,7 @@ namespace GarraVo
 
                     oTools.LDAPAuthentication = false;
 
-                    iRet = oTools.ValidateAuthentication(ref sLoginID, ref sPwd, ref sLoginName, ref sError);
+                    iRet = oTools.ValidateAuthentication(ref sWinLoginName, ref sPwd, ref sDomainName, ref sError);
 
                     if (iRet == -1)
                     {
@@ -165,7 +165,7 @@ namespace GarraVo
                     {
                         oTools.AuthenticationType = 1;
                         oForm.AutoLogin = 1;
-                        oForm.Login(sLoginID, sLoginName, sPwd, ref sError);
+                        oForm.Login(sWinLoginName, sDomainName, sPwd, ref sError);
                     }
 
                 }
@@ -174,7 +174,7 @@ namespace GarraVo
 
                     oTools.LDAPAuthentication = false;
 
-                    iRet = oTools.ValidateAuthentication(ref sLoginID, ref sPwd, ref sLoginName, ref sError);
+                    iRet = oTools.ValidateAuthentication(ref sWinLoginName, ref sPwd, ref sDomainName, ref sError);
 
                     frmLogin oForm = new frmLogin(ref oTools);
 
@@ -189,7 +189,7 @@ namespace GarraVo
                     {
                         oForm.AutoLogin = 1;
                         oTools.AuthenticationType = 2;
-                        oForm.Login(sLoginID, sLoginName, sPwd, ref sError);
+                        oForm.Login(sWinLoginName, sDomainName, sPwd, ref sError);
                     }
 
                 }
@@ -261,7 +261,7 @@ namespace GarraVo
             frmAddCentralFile oFrmAddToCentralFile = null;
             string sLoginName = string.Empty;
             string sSharedPath = string.Empty;
-            string sLoginID = string.Empty;
+            string sRevitDriveLetter = string.Empty;
             string sDriveLetter = string.Empty;
 
             try
@@ -278,7 +278,7 @@ namespace GarraVo
                     return CEnumerator.ReturnCode.Failure;
                 }
 
-                if (ReadSharedDriveDetail(ref sSharedPath, ref sDriveLetter, ref sErr, ref sLoginID) != 1)
+                if (ReadSharedDriveDetail(ref sSharedPath, ref sDriveLetter, ref sErr, ref sRevitDriveLetter) != 1)
                     throw new ApplicationException(sErr);
 
 
@@ -365,7 +365,7 @@ namespace GarraVo
         {
             CEnumerator.ReturnCode lenReturnVal = CEnumerator.ReturnCode.Failure;
 
-            string sPath = string.Empty;
+            string sPathList = string.Empty;
             string[] sSQL = new string[1];
             DataSet oDsObject = new DataSet();
             int rowCount = 0;
@@ -388,10 +388,10 @@ namespace GarraVo
                     // Each path is escaped, then the commas are turned into "',N'" to build an IN
                     // list. A path that itself contains a comma is split into two entries and
                     // breaks the count match.
-                    sPath = string.Join(",", linkedDocuments.Select(sDocument => oTools.CompileSQL(sDocument)));
-                    sPath = sPath.Replace(",", "',N'");
+                    sPathList = string.Join(",", linkedDocuments.Select(sDocument => oTools.CompileSQL(sDocument)));
+                    sPathList = sPathList.Replace(",", "',N'");
 
-                    sSQL[0] = string.Format("*,SELECT VAULT_PATH FROM FILE_INDEX WHERE VAULT_PATH IN (N'{0}')", sPath);
+                    sSQL[0] = string.Format("*,SELECT VAULT_PATH FROM FILE_INDEX WHERE VAULT_PATH IN (N'{0}')", sPathList);
                     int iRetVal = oTools.GetData(oTools.Native, sSQL, ref oDsObject, ref sErr);
 
                     if (oDsObject != null && oDsObject.Tables.Count > 0 && oDsObject.Tables[0].Rows.Count > 0)
@@ -475,7 +475,7 @@ namespace GarraVo
             }
             catch (Exception ex)
             {
-                sError = ex.Message.ToString();
+                sError = ex.Message;
             }
             return bRetVal;
         }
@@ -686,7 +686,7 @@ namespace GarraVo
                 {
                     throw new Exception("Wrench cannot find any information regarding the file : " + filePath);
                 }
-                hostName = System.Environment.MachineName.ToString();
+                hostName = System.Environment.MachineName;
 
                 sSQL[0] = null;
                 oDsLocalFilePath = new DataSet();
@@ -805,7 +805,7 @@ namespace GarraVo
         private CEnumerator.ReturnCode OpenRevitFile(int iFileId, string filePath, ref string localFilePath, int isCentralFile, ref string sErr)
         {
             string oLastOpendFilePath = string.Empty;
-            string sFilePath = string.Empty;
+            string sErrMsg = string.Empty;
             bool bSecurity = false;
             try
             {
@@ -824,12 +824,12 @@ namespace GarraVo
                     {
                         if (!string.IsNullOrWhiteSpace(localFilePath) && System.IO.File.Exists(localFilePath))
                         {
-                            if (IsCheckoutPermissionExists(filePath, ref bSecurity, ref sFilePath) == CEnumerator.ReturnCode.Failure)
-                                throw new Exception(sFilePath);
+                            if (IsCheckoutPermissionExists(filePath, ref bSecurity, ref sErrMsg) == CEnumerator.ReturnCode.Failure)
+                                throw new Exception(sErrMsg);
                             if (bSecurity.Equals(false))
                             {
-                                if (!string.IsNullOrWhiteSpace(sFilePath))
-                                    throw new Exception(sFilePath);
+                                if (!string.IsNullOrWhiteSpace(sErrMsg))
+                                    throw new Exception(sErrMsg);
                                 else
                                     throw new Exception("You do not have edit permission for the current document.");
                             }
@@ -839,12 +839,12 @@ namespace GarraVo
                         }
                         else
                         {
-                            if (IsCheckoutPermissionExists(filePath, ref bSecurity, ref sFilePath) == CEnumerator.ReturnCode.Failure)
-                                throw new Exception(sFilePath);
+                            if (IsCheckoutPermissionExists(filePath, ref bSecurity, ref sErrMsg) == CEnumerator.ReturnCode.Failure)
+                                throw new Exception(sErrMsg);
                             if (bSecurity.Equals(false))
                             {
-                                if (!string.IsNullOrWhiteSpace(sFilePath))
-                                    throw new Exception(sFilePath);
+                                if (!string.IsNullOrWhiteSpace(sErrMsg))
+                                    throw new Exception(sErrMsg);
                                 else
                                     throw new Exception("You do not have edit permission for the current document.");
                             }
@@ -1031,7 +1031,7 @@ namespace GarraVo
                                 if (!File.Exists(localFilePath))
                                 {
 
-                                    string hostName = System.Environment.MachineName.ToString();
+                                    string hostName = System.Environment.MachineName;
                                     if (UndoCheckout(userName, iFileId, filePath, hostName, ref rsErr) == CEnumerator.ReturnCode.Failure)
                                     {
                                         throw new Exception(rsErr);
@@ -1139,8 +1139,8 @@ namespace GarraVo
         /// </summary>
         public CEnumerator.ReturnCode UndoCheckout(string sUsername, int fileID, string filePath, string sMachineName, ref string sErr)
         {
-            string[] asSQL = null;
-            string sFileData = string.Empty;
+            string[] asResults = null;
+            string sLoginErr = string.Empty;
             int iRetVal = -1;
             string[] sSQL = new string[1];
             string sPath = string.Empty;
@@ -1154,7 +1154,7 @@ namespace GarraVo
 
                 // This works only when the session is logged in and the local file exists.
                 // Otherwise it reports Success without changing anything.
-                if (oCnnetion.IsLogIn(ref sFileData))
+                if (oCnnetion.IsLogIn(ref sLoginErr))
                 {
                     oAcad = new cAutoCAD(ref oTools);
                     if (System.IO.File.Exists(filePath))
@@ -1191,7 +1191,7 @@ namespace GarraVo
                             oTools.CompileSQL(filePath.Trim()),
                             oTools.CompileSQL(sUsername),
                             oTools.CompileSQL(sMachineName.Trim()));
-                        if (oTools.ExecuteSQL(oTools.Native, sSQL, ref asSQL, ref sErr) < 0)
+                        if (oTools.ExecuteSQL(oTools.Native, sSQL, ref asResults, ref sErr) < 0)
                         {
                             return CEnumerator.ReturnCode.Failure;
                         }
@@ -1269,7 +1269,7 @@ namespace GarraVo
             int iRetVal = -1;
             string sHost_name = string.Empty;
             string[] sSQL = new string[1];
-            string[] asSQL = new string[1];
+            string[] asResults = new string[1];
             int iSlNo = 0;
 
             try
@@ -1296,14 +1296,14 @@ namespace GarraVo
                     sSavedDate = DateTime.Now.ToString();
                 }
 
-                sHost_name = System.Environment.MachineName.ToString();
+                sHost_name = System.Environment.MachineName;
 
                 // Serial numbers come from the shared counter row, not from an identity column.
                 if (oTools.GetNextID("NEXT_REVIT_RECENT_FILE_SLNO", "SYS_COUNTERS", ref iSlNo, ref sErr) < 1) throw new ApplicationException(sErr);
 
                 sSQL[0] = string.Format("INSERT INTO REVIT_LATEST_FILES (SL_NO,FILE_ID,CENTRAL_FILE_PATH,LOCAL_FILE_PATH,SAVED_ON,SAVED_BY,MACHINE_NAME)\r\n                                   VALUES({0},{1},N'{2}',N'{3}',N'{4}',N'{5}',N'{6}')"
                     , iSlNo, iFileID, oTools.CompileSQL(sCentralFilePath), oTools.CompileSQL(sLocalFilePath), sSavedDate, oTools.CompileSQL(oTools.LoginName), oTools.CompileSQL(sHost_name));
-                iRetVal = oTools.ExecuteSQL(oTools.Native, sSQL, ref asSQL, ref sErr);
+                iRetVal = oTools.ExecuteSQL(oTools.Native, sSQL, ref asResults, ref sErr);
 
                 if (iRetVal < 0) throw new Exception(sErr);
 
@@ -1318,7 +1318,7 @@ namespace GarraVo
             finally
             {
                 sSQL = null;
-                asSQL = null;
+                asResults = null;
             }
 
         }
@@ -1663,7 +1663,7 @@ namespace GarraVo
             int iRetVal = -1;
             string[] sMult_Err = new string[1];
             int iRet = -1;
-            string sSQL = string.Empty;
+            string sServerUrl = string.Empty;
             Nucleus_GateWay.Nucleus_FileManager.FileManager oWebServiceHandle = new Nucleus_GateWay.Nucleus_FileManager.FileManager();
 
             try
@@ -1671,17 +1671,17 @@ namespace GarraVo
 
                 sToken = oTools.sToken;
 
-                string[] sErr = new string[1];
+                string[] asSQL = new string[1];
                 DataSet oDs = new DataSet();
 
-                sErr[0] = "*,SELECT * FROM SERVER_MST WHERE SERVER_ID=" + oTools.ServerID;
-                iRet = oTools.GetData(oTools.Native, sErr, ref oDs, ref rsError);
+                asSQL[0] = "*,SELECT * FROM SERVER_MST WHERE SERVER_ID=" + oTools.ServerID;
+                iRet = oTools.GetData(oTools.Native, asSQL, ref oDs, ref rsError);
                 if (oDs != null && oDs.Tables != null && oDs.Tables.Count > 0 && oDs.Tables[0].Rows.Count > 0)
                 {
-                    sSQL = oDs.Tables[0].Rows[0]["SERVER_URL"].ToString();
+                    sServerUrl = oDs.Tables[0].Rows[0]["SERVER_URL"].ToString();
                     // The file service URL is taken from the main service URL by renaming the
                     // .asmx endpoint, ignoring case.
-                    oWebServiceHandle.Url = Regex.Replace(sSQL.ToString(), "WrenchENTService.asmx", "FileManager.asmx", RegexOptions.IgnoreCase);
+                    oWebServiceHandle.Url = Regex.Replace(sServerUrl, "WrenchENTService.asmx", "FileManager.asmx", RegexOptions.IgnoreCase);
                 }
 
                 iRetVal = oWebServiceHandle.CopyFile(ref sToken, sSourcePath, sTargetPath, ref sMult_Err);
@@ -1724,7 +1724,7 @@ namespace GarraVo
             string hostName = string.Empty;
             string sHostIP = string.Empty;
             string[] asSQL = new string[2];
-            string[] sSQL = new string[2];
+            string[] asResults = new string[2];
             string sMoveSourcePath = string.Empty;
             string sMoveTargetPath = string.Empty;
             try
@@ -1785,10 +1785,10 @@ namespace GarraVo
                 // The main file entry is moved to the newly copied vault path on this server.
                 asSQL[1] = string.Format("UPDATE FILE_INDEX SET VAULT_PATH =N'{0}',SERVER_ID={1}, FILE_LAST_MODIFIED_ON = N'{2}'\r\n                                        WHERE FILE_ID = {3}", oTools.CompileSQL(filePath), oTools.ServerID, sCheckinDate, fileId);
 
-                WriteLog_RevitVersion("UPdate Doc_info : " + asSQL[0].ToString());
-                WriteLog_RevitVersion("UPdate FILE_INDEX : " + asSQL[1].ToString());
+                WriteLog_RevitVersion("UPdate Doc_info : " + asSQL[0]);
+                WriteLog_RevitVersion("UPdate FILE_INDEX : " + asSQL[1]);
 
-                ret = oTools.ExecuteSQL(oTools.Native, asSQL, ref sSQL, ref sErr);
+                ret = oTools.ExecuteSQL(oTools.Native, asSQL, ref asResults, ref sErr);
                 if (ret < 0)
                 {
                     WriteLog_RevitVersion("Error executing the above query" + sErr);
@@ -1833,7 +1833,7 @@ namespace GarraVo
             string dbType = "";
             string sTemp = "";
             string[] asSQL = new string[2];
-            string[] sSQL = new string[1];
+            string[] asResults = new string[1];
 
             DataSet oDs = new DataSet();
             DataSet odSControl = new DataSet();
@@ -1882,7 +1882,7 @@ namespace GarraVo
 
                 // Insert into new version
                 asSQL = new string[3];
-                sSQL = new string[3];
+                asResults = new string[3];
                 // The version row copies the document's current revision and version numbers
                 // before the increment below, and it points at the clone.
                 asSQL[0] = string.Format("INSERT INTO DOC_INFO_VER \r\n                                        (IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO\r\n                                        ,DOC_STATUS, IS_UNDER_REV,TIME_TAKEN, CREATED_BY,CREATED_ON,\r\n                                        FILE_ID,IS_PUBLISHED,FILE_COMPOSITION,IS_TRANS_DOC,IS_DEPENDENT,SERVER_ID) VALUES\r\n                                        ({0},{1},{2},N'{3}',{4}\r\n                                        ,NULL,NULL,N'{5}',N'{6}',{7}\r\n                                        ,{8},{9},0,{10},{11})"
@@ -1909,7 +1909,7 @@ namespace GarraVo
                     , cloneFildID);
 
 
-                ret = oTools.ExecuteSQL(oTools.Native, asSQL, ref sSQL, ref sErr);
+                ret = oTools.ExecuteSQL(oTools.Native, asSQL, ref asResults, ref sErr);
                 if (ret < 0) return ret;
 
                 try
@@ -1941,8 +1941,8 @@ namespace GarraVo
         /// </summary>
         public int CreateSynchAlert(int iCentralFileId, int centralFileiDocId, string centralFileName, string localFileName, ref string sErr)
         {
-            string[] sMilestone = new string[1];
-            string[] sSQLArr = new string[1];
+            string[] asSQL = new string[1];
+            string[] asResults = new string[1];
             string sCheckinDate = string.Empty;
             int ret = -1;
             int iSlNo = 0;
@@ -1979,10 +1979,10 @@ namespace GarraVo
                 // ALERT_STATUS starts at 0.
                 if (oTools.GetNextID("NEXT_REVIT_SYNC_ALERT_ID", "SYS_COUNTERS", ref iSlNo, ref sErr) < 1) throw new ApplicationException(sErr);
 
-                sMilestone[0] = string.Format("INSERT INTO REVIT_SYNCHRONIZATION_ALERT(ID,CENTRAL_IDOC_ID,CENTRAL_FILE_ID,CENTRAL_FILE_NAME,ALERT_FROM,ALERT_ON,ALERT_STATUS,LOCAL_FILE_NAME)\r\n                                         VALUES({0},{1},{2},N'{3}',N'{4}',N'{5}',0,N'{6}')"
+                asSQL[0] = string.Format("INSERT INTO REVIT_SYNCHRONIZATION_ALERT(ID,CENTRAL_IDOC_ID,CENTRAL_FILE_ID,CENTRAL_FILE_NAME,ALERT_FROM,ALERT_ON,ALERT_STATUS,LOCAL_FILE_NAME)\r\n                                         VALUES({0},{1},{2},N'{3}',N'{4}',N'{5}',0,N'{6}')"
                     , iSlNo, centralFileiDocId, iCentralFileId, oTools.CompileSQL(centralFileName), oTools.CompileSQL(oTools.LoginName), sCheckinDate, oTools.CompileSQL(localFileName));
 
-                ret = oTools.ExecuteSQL(oTools.Native, sMilestone, ref sSQLArr, ref sErr);
+                ret = oTools.ExecuteSQL(oTools.Native, asSQL, ref asResults, ref sErr);
                 if (ret < 0) throw new Exception(sErr);
 
                 #endregion
@@ -2186,7 +2186,7 @@ namespace GarraVo
 
                 sServerArchieveURL = oDsTopLvlInfo.Tables[3].Rows[0]["SERVER_URL"].ToString();
 
-                oNucleusFileManager.Url = Regex.Replace(sServerArchieveURL.ToString(), "WrenchENTService.asmx", "FileManager.asmx", RegexOptions.IgnoreCase);
+                oNucleusFileManager.Url = Regex.Replace(sServerArchieveURL, "WrenchENTService.asmx", "FileManager.asmx", RegexOptions.IgnoreCase);
                 try
                 {
                     // If the primary server URL throws, the catch below retries against
@@ -2209,7 +2209,7 @@ namespace GarraVo
                     if (oDsTopLvlInfo.Tables[3].Columns.Contains("EXT_SERVER_URL") && oDsTopLvlInfo.Tables[3].Rows[0]["EXT_SERVER_URL"].ToString().Length > 0)
                     {
                         sServerArchieveURL = oDsTopLvlInfo.Tables[3].Rows[0]["EXT_SERVER_URL"].ToString();
-                        oNucleusFileManager.Url = Regex.Replace(sServerArchieveURL.ToString(), "WrenchENTService.asmx", "FileManager.asmx", RegexOptions.IgnoreCase);
+                        oNucleusFileManager.Url = Regex.Replace(sServerArchieveURL, "WrenchENTService.asmx", "FileManager.asmx", RegexOptions.IgnoreCase);
                         sTempPath = oNucleusFileManager.GetTempFilePath(ref sToken, ref asTempFilePath);
 
                         #region Relogin purpose
@@ -2394,7 +2394,7 @@ namespace GarraVo
                 // gives 500,000-byte chunks. A setting of 0 gives a zero-length buffer.
                 lBufferSize = iChunkSize * 1000;
 
-                oNucleusFileManager.Url = Regex.Replace(sServerURL.ToString(), "WrenchENTService.asmx", "FileManager.asmx", RegexOptions.IgnoreCase);
+                oNucleusFileManager.Url = Regex.Replace(sServerURL, "WrenchENTService.asmx", "FileManager.asmx", RegexOptions.IgnoreCase);
 
                 using (oFileStream = System.IO.File.OpenRead(sLocalPath))
                 {
@@ -2513,7 +2513,7 @@ namespace GarraVo
                                     sTimeRemaining = Math.Round(iSecondsRemaining, 0) + " Seconds";
                                 }
                             }
-                            oWorker.ReportProgress(iPercent, sTimeRemaining + " remaining: " + Math.Round(((Double)lTotalBytesRead / 1024 / 1024), 2).ToString() + " of " + Math.Round((Double)iFileSize / 1024, 2).ToString() + " MB Total " + iPercent.ToString() + " % (" + sSpeed + " )");
+                            oWorker.ReportProgress(iPercent, sTimeRemaining + " remaining: " + Math.Round(((Double)lTotalBytesRead / 1024 / 1024), 2).ToString() + " of " + Math.Round(iFileSize / 1024, 2).ToString() + " MB Total " + iPercent.ToString() + " % (" + sSpeed + " )");
                         }
                     }
                 }
@@ -2523,7 +2523,7 @@ namespace GarraVo
                 // Exceptions are told apart by their message text, so arithmetic faults from the
                 // rate maths get their own message. The method still returns 1 after any caught
                 // exception, so callers see success.
-                if (ex.Message.ToString().Contains("Arithmetic"))
+                if (ex.Message.Contains("Arithmetic"))
                 {
                     rsErr = WMsg.MsgManager.GetMessage("M_6241");
                 }
