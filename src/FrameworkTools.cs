@@ -892,12 +892,9 @@ namespace GarraVo
         public int GetPersonalFolderContents(Shared.Enumerators.Objects eObjectType, int iPersonalFoderId, Shared.Enumerators.EnumExplorerView eExplorerView, string ViewColumns, ref DataSet oDsObjectItems,
             string sCondition, ref string rsErr)
         {
-            int iRetVal = -1;
             string[] sqlQry = new string[2];
-            iRetVal = GetPersonalFolderContents(eObjectType, iPersonalFoderId, eExplorerView, ViewColumns, ref oDsObjectItems,
+            return GetPersonalFolderContents(eObjectType, iPersonalFoderId, eExplorerView, ViewColumns, ref oDsObjectItems,
                                         sCondition, ref sqlQry, ref rsErr);
-
-            return iRetVal;
         }
 
         public int GetPersonalFolderContents(Shared.Enumerators.Objects eObjectType, int iPersonalFoderId, Shared.Enumerators.EnumExplorerView eExplorerView,
@@ -1229,11 +1226,11 @@ namespace GarraVo
             int iReturn = -1;
             try
             {
-                string sRulesObjectIDs = string.Empty;
-                string sManualyaddedObjects = string.Empty;
+                string sManualObjectIDs = string.Empty;
+                string sRuleCondition = string.Empty;
                 string query = string.Empty;
                 string sFinalRuleQry = string.Empty;
-                int sMixedMode = -1;
+                int iContentsMode = -1;
                 string[] sSql = new string[1];
                 DataSet oDSTemp = new DataSet();
                 sSql[0] = "*,SELECT RULE_DESC,MANUALY_ADDED_ONLY FROM  EXPLORER_FOLDER WHERE FOLDER_ID=" + iPersonalFoderId;
@@ -1241,11 +1238,11 @@ namespace GarraVo
                 {
                     if (oDSTemp != null && oDSTemp.Tables.Count > 0 && oDSTemp.Tables[0].Rows.Count > 0)
                     {
-                        sManualyaddedObjects = oDSTemp.Tables[0].Rows[0]["RULE_DESC"].ToString();
-                        int.TryParse(oDSTemp.Tables[0].Rows[0]["MANUALY_ADDED_ONLY"].ToString(), out sMixedMode);
+                        sRuleCondition = oDSTemp.Tables[0].Rows[0]["RULE_DESC"].ToString();
+                        int.TryParse(oDSTemp.Tables[0].Rows[0]["MANUALY_ADDED_ONLY"].ToString(), out iContentsMode);
                     }
                 }
-                if (sMixedMode != (int)ShowPFContentsMode.ShowRuleBased)
+                if (iContentsMode != (int)ShowPFContentsMode.ShowRuleBased)
                 {
                     sSql[0] = string.Format(@"*, SELECT	OBJECT_ID, FOLDER_TYPE FROM EXPLORER_PF_SEND_TO 
                         WHERE	FOLDER_ID = {0}
@@ -1263,210 +1260,210 @@ namespace GarraVo
                         {
                             foreach (DataRow dr in oDSTemp.Tables[0].Rows)
                             {
-                                sRulesObjectIDs = sRulesObjectIDs + dr["OBJECT_ID"].ToString() + ",";
+                                sManualObjectIDs = sManualObjectIDs + dr["OBJECT_ID"].ToString() + ",";
                             }
-                            if (sRulesObjectIDs.Length > 0)
+                            if (sManualObjectIDs.Length > 0)
                             {
-                                sRulesObjectIDs = sRulesObjectIDs.Substring(0, sRulesObjectIDs.Length - 1);
+                                sManualObjectIDs = sManualObjectIDs.Substring(0, sManualObjectIDs.Length - 1);
                             }
                         }
                     }
                 }
                 else
                 {
-                    sRulesObjectIDs = string.Empty;
+                    sManualObjectIDs = string.Empty;
                 }
 
                 switch (eObjectType)
                 {
                     case Shared.Enumerators.Objects.Document:
-                        if (sManualyaddedObjects != string.Empty)
-                            sManualyaddedObjects = sManualyaddedObjects.Replace("ORDER_MASTER", "OM");
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sRuleCondition != string.Empty)
+                            sRuleCondition = sRuleCondition.Replace("ORDER_MASTER", "OM");
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  DOC_INFO.IDOC_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  DOC_INFO.IDOC_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( DOC_INFO.IDOC_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( DOC_INFO.IDOC_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (DOC_INFO.IDOC_ID =-999)";
                         }
                         break;
                     case Shared.Enumerators.Objects.WBS:
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  WD.TASK_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  WD.TASK_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( WD.TASK_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( WD.TASK_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (WD.TASK_ID =-999)";
                         }
                         break;
                     case Shared.Enumerators.Objects.ChangeRequest:
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  CR_MST.CR_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  CR_MST.CR_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( CR_MST.CR_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( CR_MST.CR_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (CR_MST.CR_ID =-999)";
                         }
                         break;
                     case Shared.Enumerators.Objects.ChangeNote:
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  DCN_MST.DCN_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  DCN_MST.DCN_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( DCN_MST.DCN_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( DCN_MST.DCN_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (DCN_MST.DCN_ID =-999)";
                         }
                         break;
                     case Shared.Enumerators.Objects.Project:
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  OM.ORDER_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  OM.ORDER_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( OM.ORDER_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( OM.ORDER_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (OM.ORDER_ID =-999)";
                         }
                         break;
                     case Shared.Enumerators.Objects.ProjectIssue:
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  WBS.WBS_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  WBS.WBS_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( WBS.WBS_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( WBS.WBS_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (WBS.WBS_ID =-999)";
                         }
                         break;
                     case Shared.Enumerators.Objects.Part:
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  PART_MASTER.PART_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  PART_MASTER.PART_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( PART_MASTER.PART_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( PART_MASTER.PART_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (PART_MASTER.PART_ID =-999)";
                         }
                         break;
                     case Shared.Enumerators.Objects.ProductStructure:
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  BOM_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  BOM_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( BOM_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( BOM_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (BOM_ID =-999)";
                         }
                         break;
                     case Shared.Enumerators.Objects.Transmittal:
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  TM.TRANS_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  TM.TRANS_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( TM.TRANS_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( TM.TRANS_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (TM.TRANS_ID =-999)";
                         }
                         break;
                     case Shared.Enumerators.Objects.ReportView:
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length > 0)
                         {
-                            query = " OR  RCV.VIEW_ID IN (" + sRulesObjectIDs + ")";
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + query + ")";
+                            query = " OR  RCV.VIEW_ID IN (" + sManualObjectIDs + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + query + ")";
                         }
-                        if (sRulesObjectIDs.Length > 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length > 0 && sRuleCondition.Length == 0)
                         {
-                            sFinalRuleQry = " ( RCV.VIEW_ID IN (" + sRulesObjectIDs + "))";
+                            sFinalRuleQry = " ( RCV.VIEW_ID IN (" + sManualObjectIDs + "))";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length > 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length > 0)
                         {
-                            sFinalRuleQry = " ( " + sManualyaddedObjects + ")";
+                            sFinalRuleQry = " ( " + sRuleCondition + ")";
                         }
-                        if (sRulesObjectIDs.Length == 0 && sManualyaddedObjects.Length == 0)
+                        if (sManualObjectIDs.Length == 0 && sRuleCondition.Length == 0)
                         {
                             sFinalRuleQry = " (RCV.VIEW_ID =-999)";
                         }
@@ -1755,7 +1752,7 @@ namespace GarraVo
             string[] listseperators = null;
             string sToken = "";
             string sSplitChar = " And";
-            string sTempText = "' And";
+            string sQuotedSplitText = "' And";
             string sFieldNameToken = "";
             string sColumnNameToken = "";
             string sValToken = "";
@@ -1819,15 +1816,15 @@ namespace GarraVo
                                     if (i < 0) i = vsIN.Length;
 
                                     sFieldNameToken = vsIN.Substring(iPos, j - iPos);
-                                    sValToken = vsIN.Substring(j + 3, i - (j + 3)).ToString();
+                                    sValToken = vsIN.Substring(j + 3, i - (j + 3));
                                 }
                                 else
                                 {
-                                    i = vsIN.IndexOf(sTempText, j + 4, StringComparison.CurrentCultureIgnoreCase);
+                                    i = vsIN.IndexOf(sQuotedSplitText, j + 4, StringComparison.CurrentCultureIgnoreCase);
                                     if (i < 0) i = vsIN.Length - 1;
 
                                     sFieldNameToken = vsIN.Substring(iPos, j - iPos);
-                                    sValToken = vsIN.Substring(j + 4, i - (j + 4)).ToString();
+                                    sValToken = vsIN.Substring(j + 4, i - (j + 4));
                                 }
                                 sColumnNameToken = vsIN.Substring(iPos + sToken.Length, j - iPos - sToken.Length);
                                 iPos = i;

@@ -142,7 +142,7 @@ namespace GarraVo
             {
                 // Exceptions are reported only through sError. Callers get false and must show the
                 // message themselves.
-                sError = ex.Message.ToString();
+                sError = ex.Message;
             }
             return isConnected;
         }
@@ -184,7 +184,7 @@ namespace GarraVo
                 oDs = new System.Data.DataSet();
                 string[] sSQL = new string[1];
                 string serr = string.Empty;
-                int iSQL = -1;
+                int iStatus = -1;
                 SQL = new StringBuilder();
                 // The leading "*, " is part of the query string format that oTools.GetData
                 // accepts. The other queries in this class use the same prefix.
@@ -198,11 +198,11 @@ namespace GarraVo
                 // out.
                 SQL.Append("WHERE GENEALOGY.IS_HIDDEN_IN_TREE=0 AND GENEALOGY.OBJECT<>2 AND GENEALOGY.OBJECT<>8 AND GENEALOGY.OBJECT<>17 AND GENEALOGY.OBJECT<>26 ");
                 sSQL[0] = SQL.ToString();
-                iSQL = oTools.GetData(this.oTools.Native, sSQL, ref oDs, ref serr);
+                iStatus = oTools.GetData(this.oTools.Native, sSQL, ref oDs, ref serr);
 
                 // Success requires GetData to return exactly 1. Any other value falls through to
                 // Failure, with the dataset left as GetData filled it.
-                if (iSQL == 1)
+                if (iStatus == 1)
                     return CEnumerator.ReturnCode.Success;
             }
             catch (System.Exception ex)
@@ -319,7 +319,7 @@ namespace GarraVo
             catch (System.Exception ex)
             {
                 rlMsg.Add(ex.Message);
-                rlMsg.Add(ex.StackTrace.ToString());
+                rlMsg.Add(ex.StackTrace);
             }
 
             return retVal;
@@ -463,7 +463,7 @@ namespace GarraVo
             catch (System.Exception ex)
             {
                 rlError.Add(ex.Message);
-                rlError.Add(ex.StackTrace.ToString());
+                rlError.Add(ex.StackTrace);
             }
 
             return retVal;
@@ -479,7 +479,7 @@ namespace GarraVo
         public string GetXrefDetails(int iDocId, ref string sErr)
         {
             sErr = string.Empty;
-            int _iCNT = -1;
+            int iStatus = -1;
             string[] sqlArray1 = new string[1];
             string sDocDetails = null;
             System.Data.DataSet dstxrefDetails = new System.Data.DataSet();
@@ -496,8 +496,8 @@ namespace GarraVo
                                                 WHERE  DI.IDOC_ID IN (
                                                 SELECT X_IDOC_ID FROM   DOC_INFO_LINKS WHERE  IDOC_ID = {0})", iDocId);
 
-                    _iCNT = oTools.GetData(oTools.Native, sqlArray1, ref dstxrefDetails, ref sErr);
-                    if (_iCNT > 0)
+                    iStatus = oTools.GetData(oTools.Native, sqlArray1, ref dstxrefDetails, ref sErr);
+                    if (iStatus > 0)
                     {
                         if (dstxrefDetails != null && dstxrefDetails.Tables.Count > 0 && dstxrefDetails.Tables[0].Rows.Count > 0)
                         {
@@ -527,7 +527,7 @@ namespace GarraVo
         public bool IsCheckedOut(string sDocId)
         {
             string sErr = string.Empty;
-            int _iCNT = -1;
+            int iStatus = -1;
             string[] sqlArray1 = new string[1];
             System.Data.DataSet dstxrefdetails = new System.Data.DataSet();
             bool bCheckedOut = false;
@@ -550,9 +550,9 @@ namespace GarraVo
                         sqlArray1[0] = string.Format(@"*,SELECT * FROM DOC_INFO DI INNER JOIN FILE_INDEX FI ON FI.FILE_ID = DI.FILE_ID " +
                                                       "WHERE DI.IDOC_ID IN ({0}) AND FI.COUT_BY IS NOT NULL", string.Join(",", lDocIds));
 
-                        _iCNT = oTools.GetData(oTools.Native, sqlArray1, ref dstxrefdetails, ref sErr);
+                        iStatus = oTools.GetData(oTools.Native, sqlArray1, ref dstxrefdetails, ref sErr);
                         // A failed query or an empty result both count as "not checked out".
-                        if (_iCNT > 0)
+                        if (iStatus > 0)
                         {
                             if (dstxrefdetails != null && dstxrefdetails.Tables.Count > 0 && dstxrefdetails.Tables[0].Rows.Count > 0)
                             {
@@ -595,7 +595,7 @@ namespace GarraVo
             bool bAssign = true;
             bool bAct = false;
             int iTaskNo = -1;
-            string sRole = string.Empty;
+            string sWfErr = string.Empty;
             string[] arrFiletype = null;
             string sAllDocIds = string.Empty;
 
@@ -658,14 +658,14 @@ namespace GarraVo
                             // The first HasWorkFlow call tells whether the document itself is
                             // linked to a workflow. If it is not, the task that owns the document
                             // is checked next.
-                            iResult = WF.HasWorkFlow(iDocId, "DOC", ref bLinked, ref iTaskNo, ref sRole);
+                            iResult = WF.HasWorkFlow(iDocId, "DOC", ref bLinked, ref iTaskNo, ref sWfErr);
                             if (iResult == 1)
                             {
                                 if (bLinked == false)
                                 {
                                     Utilities.WBSPublicTools WBSTools = new Utilities.WBSPublicTools(ref oTools);
 
-                                    if (WBSTools.Get_Task_ID(iDocId, Shared.NucleusEnumerators.Nucleus_Objects.DOC, ref iTaskId, ref sRole) == 1)
+                                    if (WBSTools.Get_Task_ID(iDocId, Shared.NucleusEnumerators.Nucleus_Objects.DOC, ref iTaskId, ref sWfErr) == 1)
                                     {
                                         if (iTaskId > 0)
                                         {
@@ -673,7 +673,7 @@ namespace GarraVo
                                             // document on its own. Otherwise the user is offered a
                                             // workflow assignment, and answering No still returns
                                             // Success.
-                                            if (WF.HasWorkFlow(iTaskId, "TSK", ref bLinked, ref iTaskNo, ref sRole) == 1)
+                                            if (WF.HasWorkFlow(iTaskId, "TSK", ref bLinked, ref iTaskNo, ref sWfErr) == 1)
                                             {
                                                 if (bLinked == true)
                                                 {
@@ -687,7 +687,7 @@ namespace GarraVo
                                                     if (msgboxResult == DialogResult.Yes)
                                                     {
                                                         Document.DocumentTools dt = new Document.DocumentTools(ref oTools);
-                                                        dt.AssignWorkflow(iDocId, bAssign, ref sRole);
+                                                        dt.AssignWorkflow(iDocId, bAssign, ref sWfErr);
                                                         retVal = CEnumerator.ReturnCode.Success;
 
                                                     }
@@ -704,7 +704,7 @@ namespace GarraVo
                                             if (msgboxResult == DialogResult.Yes)
                                             {
                                                 Document.DocumentTools dt = new Document.DocumentTools(ref oTools);
-                                                dt.AssignWorkflow(iDocId, bAssign, ref sRole);
+                                                dt.AssignWorkflow(iDocId, bAssign, ref sWfErr);
                                                 retVal = CEnumerator.ReturnCode.Success;
 
                                             }
@@ -719,19 +719,19 @@ namespace GarraVo
                                     // A document that already has a workflow can be sent only by a
                                     // user in an active stage. The workflow window then decides
                                     // the result.
-                                    if (WF.CurrUsrInActStage(iDocId, "DOC", ref bAct, ref sRole) == 1)//check logined user in active state for specified file.
+                                    if (WF.CurrUsrInActStage(iDocId, "DOC", ref bAct, ref sWfErr) == 1)//check logined user in active state for specified file.
                                     {
                                         if (bAct)
                                         {
 
-                                            iResult = CS.ShowWorkFlow(Workflow.cWorkFlow.DefaultWorkflowTab.ActiveStages, iDocId, "DOC", ref sRole);
+                                            iResult = CS.ShowWorkFlow(Workflow.cWorkFlow.DefaultWorkflowTab.ActiveStages, iDocId, "DOC", ref sWfErr);
                                             if (iResult != 1)
                                             {
                                                 // On failure ShowWorkFlow returns its message
-                                                // through sRole. Only a non-blank message is shown.
-                                                if (sRole.Trim() != "")
+                                                // through sWfErr. Only a non-blank message is shown.
+                                                if (sWfErr.Trim() != "")
                                                 {
-                                                    MessageBox.Show(sRole, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                                    MessageBox.Show(sWfErr, oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                                 }
                                             }
                                             else
@@ -750,10 +750,10 @@ namespace GarraVo
                     }
 
                 }
-                // Errors collected in sErr are shown using sRole as the message text, not sErr.
+                // Errors collected in sErr are shown using sWfErr as the message text, not sErr.
                 if (sErr.Length > 0)
                 {
-                    MessageBox.Show(sRole, "Wrench Enterprise", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(sWfErr, "Wrench Enterprise", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }
             catch (System.Exception ex)
@@ -867,23 +867,23 @@ namespace GarraVo
                     System.IO.File.Delete(sTokenPth);
                 }
 
-                DataSet dtToken = new DataSet();
-                DataTable dsTbl_Token = new DataTable();
-                dsTbl_Token.Columns.Add("TOKEN", typeof(string));
-                dsTbl_Token.Columns.Add("STRING", typeof(string));
-                dtToken.Tables.Add(dsTbl_Token);
-                dtToken.AcceptChanges();
+                DataSet oDsToken = new DataSet();
+                DataTable oDtToken = new DataTable();
+                oDtToken.Columns.Add("TOKEN", typeof(string));
+                oDtToken.Columns.Add("STRING", typeof(string));
+                oDsToken.Tables.Add(oDtToken);
+                oDsToken.AcceptChanges();
                 DataRow rowToken = null;
 
                 // The file holds a single row whose TOKEN column is the literal "TOKEN" and whose
                 // STRING column is the session token. Any failure is silently ignored.
-                rowToken = dtToken.Tables[0].NewRow();
+                rowToken = oDsToken.Tables[0].NewRow();
                 rowToken["TOKEN"] = "TOKEN";
                 rowToken["STRING"] = oTools.sToken;
-                dtToken.Tables[0].Rows.Add(rowToken);
-                dtToken.AcceptChanges();
+                oDsToken.Tables[0].Rows.Add(rowToken);
+                oDsToken.AcceptChanges();
 
-                dtToken.WriteXml(sTokenPth);
+                oDsToken.WriteXml(sTokenPth);
             }
             catch
             { }
@@ -1102,7 +1102,7 @@ namespace GarraVo
             System.Data.DataRow orow = null;
             string sErr = string.Empty;
             string sOpenFile = string.Empty;
-            string sDocType = string.Empty;
+            string sAttachFileName = string.Empty;
             string sFile = string.Empty;
             string serr = string.Empty;
             bool bWF = false;
@@ -1134,7 +1134,7 @@ namespace GarraVo
 
                 // End here
 
-                sDocType = Path.GetFileName(sFileName.ToString());
+                sAttachFileName = Path.GetFileName(sFileName.ToString());
 
                 objdocu.SReplacePath = sFileName;
 
@@ -1220,9 +1220,9 @@ namespace GarraVo
                                 }
                             // The local copy under Attachment, named after the source file, is
                             // removed whether or not the association succeeded.
-                            if (File.Exists(oTools.LocalUserAppDataPath + "\\Attachment\\" + sDocType))
+                            if (File.Exists(oTools.LocalUserAppDataPath + "\\Attachment\\" + sAttachFileName))
                             {
-                                File.Delete(oTools.LocalUserAppDataPath + "\\Attachment\\" + sDocType);
+                                File.Delete(oTools.LocalUserAppDataPath + "\\Attachment\\" + sAttachFileName);
                             }
                         }
                         else
@@ -1463,7 +1463,7 @@ namespace GarraVo
                 int iIntRevNo = -1;
                 int iVerNo = -1;
                 string sFileName = string.Empty;
-                bool bIsUpdateCheckedout = false;
+                bool bIsCancelled = false;
                 Document.DocumentTools dt = null;
 
                 frmReceiver frm = new frmReceiver();
@@ -1516,14 +1516,14 @@ namespace GarraVo
                         }
 
                     }
-                    DataSet dsIconst = new DataSet();
+                    DataSet dsXrefFiles = new DataSet();
                     DataSet dsLinkDoc = new DataSet();
-                    DataSet dsPDFValue = new DataSet();
+                    DataSet dsUnpublishedDocs = new DataSet();
                     DataSet dsDocDetails = new DataSet();
-                    objUtilDoc.Get_Published_ExternalLinks(iDocID, -1, -1, ref dsIconst, ref dsLinkDoc, ref dsPDFValue, ref sErr);
-                    if (dsIconst != null && dsIconst.Tables.Count > 0 && dsIconst.Tables[0].Rows.Count > 0)
+                    objUtilDoc.Get_Published_ExternalLinks(iDocID, -1, -1, ref dsXrefFiles, ref dsLinkDoc, ref dsUnpublishedDocs, ref sErr);
+                    if (dsXrefFiles != null && dsXrefFiles.Tables.Count > 0 && dsXrefFiles.Tables[0].Rows.Count > 0)
                     {
-                        dt.Get_DocumentDetails(dsIconst, ref dsDocDetails, ref sErr);
+                        dt.Get_DocumentDetails(dsXrefFiles, ref dsDocDetails, ref sErr);
                         if (dsDocDetails != null && dsDocDetails.Tables.Count > 0 && dsDocDetails.Tables[0].Rows.Count > 0)
                         {
                             // The reference dialog is shown only when at least one referenced
@@ -1539,12 +1539,12 @@ namespace GarraVo
                                 frmReferenceHandler.ShowDialog();
                                 // Cancelling the reference dialog cancels the whole undo-checkout.
                                 if (frmReferenceHandler.Cancelled)
-                                    bIsUpdateCheckedout = true;
+                                    bIsCancelled = true;
                             }
                         }
                     }
                 }
-                if (bIsUpdateCheckedout)
+                if (bIsCancelled)
                 {
                     MessageBox.Show("Operation Cancelled.", oTools.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return retVal;

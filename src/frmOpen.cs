@@ -415,7 +415,7 @@ namespace GarraVo
                 sMultipleFields = "LOGIN_NAME,PASSWORD,USER_NAME,EXT_MAIL_ID,DEFAULT_CHECK_OUT_PATH";
                 sSQLString = "*, SELECT " + sMultipleFields + " FROM USER_MSTR WHERE LOGIN_NAME=N'" + oTools.CompileSQL(oTools.LoginName) + "'";
 
-                sSQLTxt[0] = sSQLString.ToString();
+                sSQLTxt[0] = sSQLString;
                 iStatus = oTools.GetData(oTools.Native, sSQLTxt, ref rdsUserDetails, ref sErr);
 
                 if (iStatus == 1)
@@ -427,7 +427,7 @@ namespace GarraVo
             catch (Exception ex)
             {
                 rlError.Add(ex.Message);
-                rlError.Add(ex.StackTrace.ToString());
+                rlError.Add(ex.StackTrace);
             }
             finally
             {
@@ -516,7 +516,7 @@ namespace GarraVo
             catch (Exception ex)
             {
                 rlMsg.Add(ex.Message);
-                rlMsg.Add("<STACKTRACE>" + ex.StackTrace.ToString());
+                rlMsg.Add("<STACKTRACE>" + ex.StackTrace);
             }
             finally
             {
@@ -556,7 +556,7 @@ namespace GarraVo
             catch (Exception ex)
             {
                 rlMsg.Add(ex.Message);
-                rlMsg.Add("<STACKTRACE>" + ex.StackTrace.ToString());
+                rlMsg.Add("<STACKTRACE>" + ex.StackTrace);
             }
             finally
             {
@@ -620,7 +620,7 @@ namespace GarraVo
             catch (Exception ex)
             {
                 rsMsg.Add(ex.Message);
-                rsMsg.Add(ex.StackTrace.ToString());
+                rsMsg.Add(ex.StackTrace);
             }
             finally
             {
@@ -706,7 +706,7 @@ namespace GarraVo
 
                 rlMsg.Add("Error while  while reading WorkSpace Details");
                 rlMsg.Add(exp.Message);
-                rlMsg.Add("<STACKTRACE>" + exp.StackTrace.ToString());
+                rlMsg.Add("<STACKTRACE>" + exp.StackTrace);
 
             }
             finally
@@ -760,7 +760,7 @@ namespace GarraVo
             {
                 rlMsg.Add("Error while reading Task WorkSpace Details");
                 rlMsg.Add(exp.Message);
-                rlMsg.Add("<STACKTRACE>" + exp.StackTrace.ToString());
+                rlMsg.Add("<STACKTRACE>" + exp.StackTrace);
             }
             finally
             {
@@ -797,7 +797,7 @@ namespace GarraVo
                         if (ods.Tables[0].Rows[0]["DEFAULT_CHECK_OUT_PATH"].ToString().Length > 0)
                             txtTargetPath.Text = ods.Tables[0].Rows[0]["DEFAULT_CHECK_OUT_PATH"].ToString();
                         else
-                            txtTargetPath.Text = Application.StartupPath.ToString();
+                            txtTargetPath.Text = Application.StartupPath;
 
                     }
                 }
@@ -817,7 +817,7 @@ namespace GarraVo
         private int ShowWrenchGenealogies()
         {
             int iRetVal = 1;
-            List<string> srdsMsg = new List<string>();
+            List<string> osMsgList = new List<string>();
             DataSet rdsGenealogyList = new DataSet();
             DataRow dr;
             int iParentGenoKey = 0;
@@ -826,8 +826,8 @@ namespace GarraVo
             {
 
                 if (GetGeneologyList(1, 0, ref rdsGenealogyList,
-                                           ref srdsMsg) == -1)
-                    CTool.ShowError(srdsMsg.ToArray(), SystemIcons.Error);
+                                           ref osMsgList) == -1)
+                    CTool.ShowError(osMsgList.ToArray(), SystemIcons.Error);
                 if (rdsGenealogyList != null && rdsGenealogyList.Tables.Count > 0 && rdsGenealogyList.Tables[0].Rows.Count > 0)
                 {
 
@@ -918,14 +918,14 @@ namespace GarraVo
                     {
                         for (int i = 0; i < oDirectories.Length; i++)
                         {
-                            DirectoryInfo oDirectoryInfo = new DirectoryInfo(oDirectories[i].ToString());
+                            DirectoryInfo oDirectoryInfo = new DirectoryInfo(oDirectories[i]);
                             // The attribute flags print as text such as "Hidden, System,
                             // Directory", so this test excludes any folder that has the Hidden
                             // flag.
                             if (!oDirectoryInfo.Attributes.ToString().ToUpper().Contains("HIDDEN"))
                             {
                                 dr = oDsDrives.Tables["Drives"].NewRow();
-                                dr["FILE_NAME"] = oDirectories[i].ToString();
+                                dr["FILE_NAME"] = oDirectories[i];
                                 dr["GENO_KEy"] = iSiNo++;
                                 dr["PARENT_GENO_KEy"] = iGenoKey;
                                 dr["FROM_WRENCH"] = 0;
@@ -1270,7 +1270,7 @@ namespace GarraVo
             }
             catch (Exception exp)
             {
-                rlError.Add(exp.Message.ToString());
+                rlError.Add(exp.Message);
             }
             return iRetVal;
         }
@@ -1318,14 +1318,14 @@ namespace GarraVo
                 }
                 for (int i = 0; i < oFiles.Length; i++)
                 {
-                    FileInfo oFileInfo = new FileInfo(oFiles[i].ToString());
+                    FileInfo oFileInfo = new FileInfo(oFiles[i]);
                     if (!oFileInfo.Attributes.ToString().ToUpper().Contains("HIDDEN") && scheckFiles.Contains(oFileInfo.Extension.ToUpper()))
                     {
                         dr = oDtFiles.NewRow();
-                        dr["FILE_NAME"] = Path.GetFileName(oFiles[i].ToString());
+                        dr["FILE_NAME"] = Path.GetFileName(oFiles[i]);
                         // Local rows keep the full path here, and OpenInNativeApllication returns
                         // it in sFile_Name.
-                        dr["ORIGINAL_F_NAME"] = oFiles[i].ToString();
+                        dr["ORIGINAL_F_NAME"] = oFiles[i];
                         dr["FROM_WRENCH"] = 0;
                         dr["IDOC_ID"] = 0;
                         dr["FILE_ID"] = 0;
@@ -1521,9 +1521,9 @@ namespace GarraVo
                 }
                     // The folder is created before any download. CreateDirectory also creates any
                     // missing parent folders.
-                    if (!Directory.Exists(txtTargetPath.Text.ToString()))
+                    if (!Directory.Exists(txtTargetPath.Text))
                     {
-                        Directory.CreateDirectory(txtTargetPath.Text.ToString());
+                        Directory.CreateDirectory(txtTargetPath.Text);
                     }
 
                     if (iDocId > 0 && iFileId > 0)
@@ -1626,7 +1626,7 @@ namespace GarraVo
                 DataSet odsExternalLinks = new DataSet();
                 DataSet odsXrefFilesCopy = null;
                 DataSet odsError = new DataSet();
-                bool iStatus = false;
+                bool bHasAccess = false;
                 int iStatusvalue = 0;
                 int iDocStatus = 0;
                 int iCurSelectedversionNo = 0;
@@ -1689,7 +1689,7 @@ namespace GarraVo
 
                     if (oSecurity == null)
                         oSecurity = new CSecurity(ref oTools);
-                    iStatus = false;
+                    bHasAccess = false;
 
                     oResults = new DataSet();
                     // The clone has the columns of the linked file table but no rows, so
@@ -1711,7 +1711,7 @@ namespace GarraVo
 
                     // Checks checkout-file rights on every distinct linked document. Rows it
                     // refuses carry an OBJECT_PERMISSION other than 1.
-                    iStatus = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, ref oResults, oTools.LoginName, CSecurity.SecurityAccess.eCheckOutFile);
+                    bHasAccess = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, ref oResults, oTools.LoginName, CSecurity.SecurityAccess.eCheckOutFile);
 
                     if (oResults.Tables[0].Columns.Contains("OBJECT_ID"))
                     {
@@ -1720,7 +1720,7 @@ namespace GarraVo
                     }
 
                     iRetVal = 1;
-                    if (!iStatus)
+                    if (!bHasAccess)
                     {
                         iRetVal = 0;
                         // Refused rows go into oDsErr and 0 is returned, so GetXrefsIfExists
@@ -1743,7 +1743,7 @@ namespace GarraVo
                         {
                             if (oSecurity == null)
                                 oSecurity = new CSecurity(ref oTools);
-                            iStatus = false;
+                            bHasAccess = false;
 
                             oResults = new DataSet();
                             oResults = odsXrefFiles.Clone();  // To store copy of results(Doc Details)
@@ -1757,7 +1757,7 @@ namespace GarraVo
                                 oResults.Tables[0].Columns["IDOC_ID"].ColumnName = "OBJECT_ID";
                                 oResults.AcceptChanges();
                             }
-                            iStatus = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, ref oResults, oTools.LoginName, CSecurity.SecurityAccess.eCopy);
+                            bHasAccess = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, ref oResults, oTools.LoginName, CSecurity.SecurityAccess.eCopy);
 
                             if (oResults.Tables[0].Columns.Contains("OBJECT_ID"))
                             {
@@ -1766,7 +1766,7 @@ namespace GarraVo
                             }
 
                             iRetVal = 1;
-                            if (!iStatus)
+                            if (!bHasAccess)
                             {
                                 iRetVal = 0;
                                 DataRow[] Rows = oResults.Tables[0].Select("OBJECT_PERMISSION <> 1");
@@ -1814,7 +1814,7 @@ namespace GarraVo
                             // To bypass copyright permission
                             if (oSecurity == null)
                                 oSecurity = new CSecurity(ref oTools);
-                            iStatus = false;
+                            bHasAccess = false;
 
                             oResults = new DataSet();
                             oResults = odsXrefFiles.Clone();  // To store copy of results(Doc Details)
@@ -1829,7 +1829,7 @@ namespace GarraVo
                                 oResults.AcceptChanges();
                             }
 
-                            iStatus = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, ref oResults, oTools.LoginName, CSecurity.SecurityAccess.eCopy);
+                            bHasAccess = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, ref oResults, oTools.LoginName, CSecurity.SecurityAccess.eCopy);
 
                             if (oResults.Tables[0].Columns.Contains("OBJECT_ID"))
                             {
@@ -1838,7 +1838,7 @@ namespace GarraVo
                             }
 
                             iRetVal = 1;
-                            if (!iStatus)
+                            if (!bHasAccess)
                             {
                                 iRetVal = 0;
                                 DataRow[] Rows = oResults.Tables[0].Select("OBJECT_PERMISSION <>1");
@@ -1939,9 +1939,9 @@ namespace GarraVo
 
                         if (oSecurity == null) 
                             oSecurity = new CSecurity(ref oTools);
-                        iStatus = false;
-                        iStatus = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, iDocID, oTools.LoginName, CSecurity.SecurityAccess.eCopy, ref rsErr);
-                        if (!iStatus && rsErr != string.Empty)
+                        bHasAccess = false;
+                        bHasAccess = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, iDocID, oTools.LoginName, CSecurity.SecurityAccess.eCopy, ref rsErr);
+                        if (!bHasAccess && rsErr != string.Empty)
                         {
                             rsErr = "Cannot view the document." + rsErr;
                             oDsErr = odsError;
@@ -1979,9 +1979,9 @@ namespace GarraVo
 
                     if (oSecurity == null)
                         oSecurity = new CSecurity(ref oTools);
-                    iStatus = false;
-                    iStatus = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, iDocID, oTools.LoginName, CSecurity.SecurityAccess.eCopy, ref rsErr);
-                    if (!iStatus && rsErr != string.Empty)
+                    bHasAccess = false;
+                    bHasAccess = oSecurity.SM_CheckSecurity(Shared.NucleusEnumerators.Nucleus_Objects.DOC, iDocID, oTools.LoginName, CSecurity.SecurityAccess.eCopy, ref rsErr);
+                    if (!bHasAccess && rsErr != string.Empty)
                     {
                         rsErr = "Cannot view the document." + rsErr;
                         return -1;
