@@ -106,12 +106,13 @@ namespace GarraVo
                 // object set through ToolsObject is replaced.
                 if (this.ToolsObject == null || this.ConnectionObject == null || (this.ConnectionObject != null && (!((cWrenchConnection)this.ConnectionObject).InilializationSuccess)))
                 {
+                    isConnected = false;
                     oTools = new Shared.Tools();
                     oCnnetion = new cWrenchConnection(ref oTools);
                     oCnnetion.sConfigPath = CLientDllPath;
                     // A result greater than zero counts as connected. Only then are the new
                     // objects published through the properties, so a failed connect leaves the
-                    // previous ones in place.
+                    // previous ones in place and returns false.
                     if (oCnnetion.ConnectToWrenchSrv(ref sError) > 0)
                     {
                         this.ToolsObject = oTools;

@@ -133,6 +133,7 @@ namespace GarraVo
                 if (ToolsObject == null || ConnectionObject == null
                   || (ConnectionObject != null && !((cWrenchConnection)ConnectionObject).InilializationSuccess))
                 {
+                    IsSuccess = false;
                     oTools = new Tools();
 
                     oCnnetion = new cWrenchConnection(ref oTools);

@@ -450,6 +450,7 @@ namespace GarraVo
 
                 if ((ToolsObject == null || ConnectionObject == null) || (ConnectionObject != null && ((cWrenchConnection)ConnectionObject).InilializationSuccess == false))
                 {
+                    bRetVal = false;
                     oTools = new Tools();
                     oCnnetion = new cWrenchConnection(ref oTools);
                     oCnnetion.sConfigPath = CLientDllPath;

@@ -115,6 +115,7 @@ namespace GarraVo
                 // reused and nothing is reconnected.
                 if (ToolsObject == null || ConnectionObject == null || (ConnectionObject != null && ((cWrenchConnection)ConnectionObject).InilializationSuccess == false))
                 {
+                    bConnect = false;
                     oTools = new Shared.Tools();
                     oCnnetion = new cWrenchConnection(ref oTools);
                     oCnnetion.sConfigPath = CLientDllPath;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Xunit;
 using static GarraVo.Tests.Setup;
 
@@ -17,6 +18,26 @@ namespace GarraVo.Tests
             {
                 Assert.Equal(CEnumerator.ReturnCode.Failure, oCad.Login(ref sName));
                 Assert.NotEmpty(oDlg.Texts);
+            }
+        }
+
+        [Fact]
+        public void AnInjectedConnectionThatFailedIsRefusedWhenTheReconnectFails()
+        {
+            string sMissing = Server.ConfigPath + ".missing", sErr = "", sLocal = "", sCreatedBy = "";
+            int iEncrypted = 0, iCentral = 0, iDocId = 0, iFileId = 0, iOrderId = 0;
+            Shared.Tools oTools = new Shared.Tools();
+            cWrenchConnection oFailed = new cWrenchConnection(ref oTools);
+            List<string> lErr = new List<string>();
+            using (Dialogs oDlg = new Dialogs("frmLogin"))
+            {
+                Assert.Equal(CEnumerator.ReturnCode.Failure, new cMsExcelWord { ToolsObject = oTools, ConnectionObject = oFailed, CLientDllPath = sMissing }.UndoCheckout(1, "", ref lErr));
+                Assert.Equal(-1, new cRevitServer { ToolsObject = oTools, ConnectionObject = oFailed, CLientDllPath = sMissing }.UploadFile(sMissing, ref sLocal, ref iEncrypted, ref sErr));
+                Assert.Equal(CEnumerator.ReturnCode.Failure, new cRevit { ToolsObject = oTools, ConnectionObject = oFailed, CLientDllPath = sMissing }.GetRevitFileInfo(sMissing, ref iCentral, ref sLocal, ref iDocId, ref iFileId, ref sCreatedBy, ref iOrderId, ref sErr));
+                Assert.Equal(-1, new cWrenchDrive { ToolsObject = oTools, ConnectionObject = oFailed, CLientDllPath = sMissing }.AddToWrench(sMissing, ref sErr));
+                // Each stops at the connect, with its message and no sign-in screen.
+                Assert.Equal(new[] { "Configuration File is missing" }, lErr);
+                Assert.Equal(Enumerable.Repeat("Configuration File is missing", 3), oDlg.Texts);
             }
         }
 
