@@ -1412,7 +1412,7 @@ namespace GarraVo
                 }
 
 
-                oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iNextId, ref sErr);
+                if (oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iNextId, ref sErr) < 1) throw new System.ApplicationException(sErr);
                 if (bCentralFile.Equals(false))
                 {
                     sqlCmd[0] = string.Format(@"INSERT INTO FILE_INDEX(FILE_ID,VAULT_PATH,SERVER_ID,IS_ENCRYPTED,PDF_CREATION_STATUS,LOGIN_NAME,

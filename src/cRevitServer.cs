@@ -2235,8 +2235,6 @@ namespace GarraVo
                 // get a single attempt, and any other value is rejected.
                 if (iFileTransport == 1)
                 {
-                    // A failed first attempt whose error is not the XML one falls through and
-                    // still reports success.
                     if (UploadFile_InChunks(sTempFilePath, sTargetPath, sServerArchieveURL, iChunkSize, ref rsErr, oWrker) <= 0)
                     {
                         // Response is not well formed when xml is not received fully. Correcting this by calling it again.
@@ -2247,6 +2245,8 @@ namespace GarraVo
                                 return -1;
                             }
                         }
+                        else
+                            return -1;
                     }
                 }
                 else if (iFileTransport == 2 || iFileTransport == 3)
@@ -2267,9 +2267,8 @@ namespace GarraVo
             }
             catch (Exception ex)
             {
-                // The caught error only sets a message, and the method still returns 1 below, so
-                // callers must check rsErr.
                 rsErr = WMsg.MsgManager.GetMessage("M_6246");
+                return -1;
             }
             finally
             {
@@ -2522,8 +2521,7 @@ namespace GarraVo
             catch (Exception ex)
             {
                 // Exceptions are told apart by their message text, so arithmetic faults from the
-                // rate maths get their own message. The method still returns 1 after any caught
-                // exception, so callers see success.
+                // rate maths get their own message.
                 if (ex.Message.Contains("Arithmetic"))
                 {
                     rsErr = WMsg.MsgManager.GetMessage("M_6241");
@@ -2532,6 +2530,7 @@ namespace GarraVo
                 {
                     rsErr = WMsg.MsgManager.GetMessage("M_7361") + ex.Message;
                 }
+                return -1;
             }
             finally
             {

@@ -381,7 +381,8 @@ namespace GarraVo
                     if (oFileManager.replaceDriveLetterWithSharedPath(ref sFilePathSave, ref sErr) < 0)
                         return -1;
                     
-                    oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iNewFileID, ref sErr);
+                    if (oTools.GetNextID("NEXT_FILE_ID", "CONFIG_DOC", ref iNewFileID, ref sErr) < 1)
+                        throw new System.Exception(sErr);
 
                     #region Vault_Server Ting
 
@@ -426,6 +427,8 @@ namespace GarraVo
                             {
                                 string sPathFile = System.IO.Path.Combine(oNucl.GetTempFilePath(ref sErr), System.IO.Path.GetFileName(sFileURL));                                   
                                 iReturn = oNucl.CopyFile(sPathFile, sServerPath, ref sErr);
+                                if (iReturn < 1)
+                                    throw new System.Exception(sErr);
                             }
                         }
                         
@@ -483,7 +486,8 @@ namespace GarraVo
                     if (oTools.ExecuteSQL(oTools.Native, sSql, ref strOutput, ref sErr) < 0)
                         throw new System.Exception(sErr);
                     // Stored in the public iDocID, so the caller sees the new IDOC_ID.
-                    oTools.GetNextID("NEXT_DOC_ID", "CONFIG_DOC", ref iDocID, ref sErr);
+                    if (oTools.GetNextID("NEXT_DOC_ID", "CONFIG_DOC", ref iDocID, ref sErr) < 1)
+                        throw new System.Exception(sErr);
                     string sVersion = string.Empty;
                     int iRev = 0;
                     if (cmbRevSeries.Text != null)

@@ -336,23 +336,45 @@ namespace GarraVo.Tests
             }
         }
 
+        // Fills the save screen with document vsDocNo (level 3, project 1, sheet A1) and confirms; a refused save is closed.
+        // Confirmed from the form's own loop, so that the timer answers the message of a refused save.
+        private static Action<Form> SaveScreen(string vsDocNo)
+        {
+            bool bBusy = false;
+            return f =>
+            {
+                if (bBusy) return;
+                bBusy = true;
+                f.Controls.Find("txtDocNo", true)[0].Text = vsDocNo;
+                f.Controls.Find("txtGenealogy", true)[0].Text = "DOCUMENTS-->GENERAL";
+                f.Controls.Find("txtNoOfSheets", true)[0].Text = "1";
+                f.Controls.Find("txtSheetNo", true)[0].Text = "A1";
+                f.GetType().GetField("iSelectedGenId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 3);
+                f.GetType().GetField("orderID", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 1);
+                f.BeginInvoke((Action)(() =>
+                {
+                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    if (f.Visible) f.Close();
+                }));
+            };
+        }
+
+        // Runs vAct while the file counter cannot move on (it stands at the largest int), then puts it back.
+        private static void FileCounterAtItsEnd(Action vAct)
+        {
+            object oNext = Server.Sql("SELECT NEXT_FILE_ID FROM CONFIG_DOC");
+            Server.Sql("UPDATE CONFIG_DOC SET NEXT_FILE_ID = 2147483647");
+            try { vAct(); }
+            finally { Server.Sql("UPDATE CONFIG_DOC SET NEXT_FILE_ID = " + oNext); }
+        }
+
         [Fact]
         public void SaveIntoTheVaultUploadsTheCentralModel()
         {
             using (Dialogs oDlg = new Dialogs())
             {
-                string sName = "NEW" + iFileId, sLocal = Model(sTmp + "/saveas" + iFileId + "/" + sName + ".rvt"), sDocNo = "DOC-" + iFileId;
-                oDlg.Answer("frmAddCentralFile", f =>
-                {
-                    f.Controls.Find("txtDocNo", true)[0].Text = sDocNo;
-                    f.Controls.Find("txtGenealogy", true)[0].Text = "DOCUMENTS-->GENERAL";
-                    f.Controls.Find("txtNoOfSheets", true)[0].Text = "1";
-                    f.Controls.Find("txtSheetNo", true)[0].Text = "A1";
-                    f.GetType().GetField("iSelectedGenId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 3);
-                    f.GetType().GetField("orderID", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 1);
-                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
-                    if (f.Visible) f.Close();
-                });
+                string sName = "NEW" + iFileId, sLocal = Model(sTmp + "/saveas" + iFileId + "/" + sName + ".rvt");
+                oDlg.Answer("frmAddCentralFile", SaveScreen("DOC-" + iFileId));
                 cRevit oRevit = Revit(oDlg);
                 int iFile = 0;
                 string sPath = "", sErr = "";
@@ -369,11 +391,46 @@ namespace GarraVo.Tests
                 cRevitServer oServer = ServerOf(oRevit);
                 Assert.Equal(CEnumerator.ReturnCode.Success, oServer.GetRevitFileInforForRSN("RSN://srv/proj/" + sName + ".rvt", ref sErr));
                 // The server's save of another model.
-                sDocNo = "DOC2-" + iFileId;
+                oDlg.Answer("frmAddCentralFile", SaveScreen("DOC2-" + iFileId));
                 sLocal = Model(sTmp + "/saveas" + iFileId + "/S" + sName + ".rvt");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oServer.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, sLocal));
                 Assert.Equal(iFile, Server.Sql("SELECT FILE_ID FROM REVIT_SERVER_FILES WHERE REVIT_SERVER_PATH = 'S" + sName.ToUpper() + ".RVT'"));
                 Assert.True(File.Exists(Path.Combine(Server.Root, "vault", iFile + "_S" + sName.ToUpper() + ".RVT")));
+            }
+        }
+
+        [Fact]
+        public void SaveIntoTheVaultRecordsNothingWhenTheUploadOrTheVaultCopyFails()
+        {
+            using (Dialogs oDlg = new Dialogs())
+            {
+                cRevit oRevit = Revit(oDlg);
+                string sName = "", sURL = "", sErr = "", sPath = "";
+                int iEncrypted = 0, iFile = 0;
+                bool bVaultDoc = false;
+                DataSet oDs = null;
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.Login(ref sName));
+                cRevitServer oServer = ServerOf(oRevit);
+                // The copy to the temp folder fails.
+                Environment.SetEnvironmentVariable("TEMP", sTmp + "/notemp");
+                Assert.Equal(-1, oServer.UploadFile(sCentral, ref sURL, ref iEncrypted, ref sErr));
+                Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
+                // The first chunk is refused (no server to send it to).
+                object oUrl = Server.Sql("SELECT SERVER_URL FROM SERVER_MST WHERE SERVER_ID = 1");
+                Server.Sql("UPDATE SERVER_MST SET SERVER_URL = '' WHERE SERVER_ID = 1");
+                try { Assert.Equal(-1, oServer.UploadFile(sCentral, ref sURL, ref iEncrypted, ref sErr)); }
+                finally { Server.Sql("UPDATE SERVER_MST SET SERVER_URL = '" + oUrl + "' WHERE SERVER_ID = 1"); }
+                // The vault copy fails: the model's name is as long as a file name can be, and the vault file's name
+                // (<file id>_<name>) is longer.
+                string sLong = "VC" + iFileId + new string('X', 242);
+                oDlg.Answer("frmAddCentralFile", SaveScreen("VC-" + iFileId));
+                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, Model(sTmp + "/" + sLong + ".rvt")));
+                Assert.Contains(oDlg.Texts, t => t.Contains("too long"));
+                Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM FILE_INDEX WHERE ORIGINAL_F_NAME LIKE 'VC" + iFileId + "%'"));
+                // No file id can be drawn.
+                oDlg.Answer("frmAddCentralFile", SaveScreen("NC-" + iFileId));
+                FileCounterAtItsEnd(() => oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, Model(sTmp + "/nocounter" + iFileId + "/NC" + iFileId + ".rvt")));
+                Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = 'NC-" + iFileId + "'"));
             }
         }
 
@@ -386,6 +443,10 @@ namespace GarraVo.Tests
                 string sErr = "", sPath = Path.Combine(sFolder, "other.rvt");
                 Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.UpdateFileInfo(iFileId, "rvt_a", sPath, true, ref sErr));
                 Assert.Equal("other.rvt", Server.Sql("SELECT FI.ORIGINAL_F_NAME FROM FILE_INDEX FI INNER JOIN DOC_INFO DI ON DI.FILE_ID = FI.FILE_ID WHERE FI.IS_REVIT_CENTRALFILE = 1 AND DI.IDOC_ID = " + iFileId).ToString());
+                // Without a new file id the document keeps its file.
+                object oFile = Server.Sql("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + iFileId);
+                FileCounterAtItsEnd(() => Assert.Equal(CEnumerator.ReturnCode.Failure, oRevit.UpdateFileInfo(iFileId, "rvt_a", sPath, true, ref sErr)));
+                Assert.Equal(oFile, Server.Sql("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = " + iFileId));
             }
         }
 
