@@ -895,6 +895,11 @@ namespace GarraVo
             
             try
             {
+                // The field, value and controls of a previously picked genealogy are cleared, so
+                // a genealogy without a custom characteristic saves none.
+                sCustFieldName = string.Empty;
+                txtCustomValue.Text = string.Empty;
+                lblCustPropName.Visible = txtCustomValue.Visible = btnCustomValueSelect.Visible = false;
                 sSql[0] = string.Format(@"*,SELECT CCM.CHAR_NAME,COT.FIELD_NAME FROM CUSTOM_CHAR_MSTR CCM
                                             INNER JOIN CUSTOM_CLASS_CHAR_MSTR CCCM ON CCM.CHAR_ID=CCCM.CHAR_ID  
                                             INNER JOIN CUSTOM_OBJ_TYPE_CLASS_LINK COTCL ON CCCM.CLASS_ID=COTCL.CLASS_ID

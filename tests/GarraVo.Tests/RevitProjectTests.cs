@@ -139,12 +139,13 @@ namespace GarraVo.Tests
             using (Dialogs oDlg = new Dialogs())
             {
                 // As when the genealogy is picked; the advanced details opened, the value is picked from the characteristic's list.
-                AddWithProject(oDlg, "DOC-" + sName, 1717, f =>
+                Action<Form> oPickNorth = f =>
                 {
                     f.GetType().GetMethod("GetCustomCharDetails", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
                     f.GetType().GetMethod("lnklblAdvncDetails_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(object), typeof(LinkLabelLinkClickedEventArgs) }, null).Invoke(f, new object[] { null, null });
                     ((Button)f.Controls.Find("btnCustomValueSelect", true)[0]).PerformClick();
-                });
+                };
+                AddWithProject(oDlg, "DOC-" + sName, 1717, oPickNorth);
                 oDlg.Answer("frmSearchLOV", Choose("Z-NORTH")).SignIn("rvp_a", "rvp");
                 cRevit oRevit = new cRevit { CLientDllPath = Server.ConfigPath };
                 int iFile = 0;
@@ -154,6 +155,17 @@ namespace GarraVo.Tests
                 Assert.True(oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, RevitTests.Model(Path.Combine(sTmp, sName + ".rvt"))) == CEnumerator.ReturnCode.Success, sErr);
                 Assert.Equal(@"W:\PRJ17\NORTH\" + sName + ".rvt", sPath);
                 Assert.Equal("Z-NORTH", Server.Sql("SELECT C.ZONE_1717 FROM CUSTOM_DOC_CHAR_DETAILS C INNER JOIN DOC_INFO DI ON DI.IDOC_ID = C.OBJECT_ID WHERE DI.FILE_ID = " + iFile).ToString());
+                // The value picked, then the genealogy changed to one without a characteristic: the model goes to that
+                // genealogy's folder and keeps no value.
+                AddWithProject(oDlg, "DOC2-" + sName, 1717, f =>
+                {
+                    oPickNorth(f);
+                    f.GetType().GetField("iSelectedGenId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, 3);
+                    f.GetType().GetMethod("GetCustomCharDetails", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, null);
+                });
+                Assert.True(oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, RevitTests.Model(Path.Combine(sTmp, "G" + sName + ".rvt"))) == CEnumerator.ReturnCode.Success, sErr);
+                Assert.Equal(@"W:\PRJ17\G" + sName + ".rvt", sPath);
+                Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM CUSTOM_DOC_CHAR_DETAILS C INNER JOIN DOC_INFO DI ON DI.IDOC_ID = C.OBJECT_ID WHERE DI.FILE_ID = " + iFile));
             }
         }
     }
