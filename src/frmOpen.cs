@@ -108,8 +108,9 @@ namespace GarraVo
             InitializeComponent();
         }
         /// <Consturctor overload to check whether we have to chceckout or not/>
-        public frmOpen(int isForCheckout)
+        public frmOpen(ref Shared.Tools roTools, int isForCheckout)
         {
+            oTools = roTools;
             iSForCheckout = isForCheckout;
             InitializeComponent();
         }

@@ -130,6 +130,20 @@ namespace GarraVo.Tests
         }
 
         [Fact]
+        public void TheCheckOutScreenTargetsTheUsersCheckOutFolder()
+        {
+            Shared.Tools oTools = ToolsOf(SignedIn<cAutoCAD>());
+            using (Dialogs oDlg = new Dialogs())
+            using (frmOpen oForm = new frmOpen(ref oTools, 1))
+            {
+                oForm.Show();
+                // admin has no DEFAULT_CHECK_OUT_PATH: the folder of the running program.
+                Assert.Equal(Application.StartupPath, Field<TextBox>(oForm, "txtTargetPath").Text);
+                Assert.Empty(oDlg.Texts);
+            }
+        }
+
+        [Fact]
         public void ShowDocGenoKeysReturnsThePickedLevel()
         {
             Level(9704, "T9704", 3, null);
