@@ -2658,6 +2658,7 @@ namespace GarraVo
                     }
                     if (oAutoCADLink.OpenFile(sMainFileName, ref sErrMsg) != WrenchAutoCADLink.ReturnCodes.Success)
                     {
+                        if (!bAutocadAttached) oAutoCADLink.QuitApplication(ref sErrMsg);
                         throw new Exception("Unable to read the external references of the drawing. This may be due to error while opening the file in native application.......");
                     }
                     bOpen = true;
