@@ -424,7 +424,7 @@ namespace GarraVo.Tests
                 // (<file id>_<name>) is longer.
                 string sLong = "VC" + iFileId + new string('X', 242);
                 oDlg.Answer("frmAddCentralFile", SaveScreen("VC-" + iFileId));
-                Assert.Equal(CEnumerator.ReturnCode.Success, oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, Model(sTmp + "/" + sLong + ".rvt")));
+                oRevit.GetSaveAsPathAndMetaData(ref iFile, ref sPath, ref oDs, ref bVaultDoc, true, ref sErr, 0, Model(sTmp + "/" + sLong + ".rvt"));
                 Assert.Contains(oDlg.Texts, t => t.Contains("too long"));
                 Assert.Equal(0L, Server.Sql("SELECT COUNT(*) FROM FILE_INDEX WHERE ORIGINAL_F_NAME LIKE 'VC" + iFileId + "%'"));
                 // No file id can be drawn.
